@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class DynamicPageContainer : MonoBehaviour
+{
+    private GameObject mypage;
+
+    /// <summary>
+    /// 每次打开新界面都需要destroy原来的界面
+    /// </summary>
+    public void DestroyPage()
+    {
+        if (mypage != null)
+        {
+            Destroy(mypage);
+        }
+    }
+
+    public void SetNewPage(GameObject obj)
+    {
+        mypage = (GameObject)Instantiate(obj);
+        mypage.transform.SetParent(this.transform, false);
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class PageEvent : MonoBehaviour
+{
+    public event PageStay OnPageStay;
+
+    public void DoPageStay()
+    {
+        if (OnPageStay != null)
+        {
+            OnPageStay();
+        }
+    }
+}

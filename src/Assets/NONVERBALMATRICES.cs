@@ -1,0 +1,644 @@
+using System.Collections.Generic;
+using UnityEngine;
+using System.Linq;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using System;
+
+public partial class NonverbalMatrices : MonoBehaviour
+{
+    void ChooseUIGroup(string mode)
+    {   switch (mode)
+        {   case "ninebox":
+                {   halfheightobj.SetActive(true);
+                    
+                    nineboxobj.SetActive(true);
+                    sixboxobj.SetActive(true);
+
+                    fourboxobj.SetActive(false);
+                    fullheightobj.SetActive(false);
+                    
+                    break;
+                }
+            case "fourbox":
+                {   halfheightobj.SetActive(true);
+                    
+                    fourboxobj.SetActive(true);
+                    sixboxobj.SetActive(true);
+
+                    nineboxobj.SetActive(false);
+                    fullheightobj.SetActive(false);
+
+                    break;
+                }
+            case "threenumbercircle":
+                {   halfheightobj.SetActive(false);
+                    fullheightobj.SetActive(true);
+
+                    threeholderobj.SetActive(true);
+                    
+                    fourholderobj.SetActive(false);
+                    fiveholderobj.SetActive(false);
+
+                    singlequestion.SetActive(false);
+                    calculaterect.SetActive(false);
+
+                    break;
+                }
+            case "fournumbercircle":
+                {   halfheightobj.SetActive(false);
+                    fullheightobj.SetActive(true);
+
+                    fourholderobj.SetActive(true);
+
+                    threeholderobj.SetActive(false);
+                    fiveholderobj.SetActive(false);
+
+                    singlequestion.SetActive(false);
+                    calculaterect.SetActive(false);
+
+                    break;
+                }
+            case "fivenumbercircle":
+                {   halfheightobj.SetActive(false);
+                    fullheightobj.SetActive(true);
+
+                    fiveholderobj.SetActive(true);
+
+                    threeholderobj.SetActive(false);
+                    fourholderobj.SetActive(false);
+
+                    singlequestion.SetActive(false);
+                    calculaterect.SetActive(false);
+
+                    break;
+                }
+            case "singlequestion":
+                {   halfheightobj.SetActive(false);
+                    fullheightobj.SetActive(true);
+
+                    singlequestion.SetActive(true);
+
+                    threeholderobj.SetActive(false);
+                    fourholderobj.SetActive(false);
+                    fiveholderobj.SetActive(false);
+                    
+
+                    calculaterect.SetActive(false);
+
+                    break;
+                }
+            case "calculaterect":
+                {   halfheightobj.SetActive(false);
+                    fullheightobj.SetActive(true);
+
+                    calculaterect.SetActive(true);
+                    
+                    threeholderobj.SetActive(false);
+                    fourholderobj.SetActive(false);
+                    fiveholderobj.SetActive(false);
+
+                    singlequestion.SetActive(false);
+
+                    break;
+                }
+        }
+    }
+
+    int PlaceCalculate(int val)
+    {   string str = val.ToString();
+        string res = string.Empty;
+
+        for (int i=0;i<str.Length-1;i++)
+            res += (int.Parse(str[i].ToString()) + int.Parse(str[i + 1].ToString())).ToString();
+
+        return int.Parse(res);
+    }
+
+    int PlaceCalculate2(int val)
+    {   string str = val.ToString();
+        int res = 0;
+
+        for (int i = 0; i < str.Length; i++)
+            res += (int)Mathf.Pow(int.Parse(str[i].ToString()), 2);
+
+        return res;
+    }
+
+    int PlaceCalculate3(int val)
+    {   string str = val.ToString();
+        int res = 0;
+
+        for (int i = 0; i < str.Length; i++)
+            res += int.Parse(str[i].ToString());
+
+        return res;
+    }
+
+    int SymbolCalculate(List<int> valA,List<int> symA)
+    {   int res = 0;
+
+        for (int i=0;i<symA.Count;i++)
+            res += valA[symA[i]];
+
+        return res;
+    }
+
+    List<int> ListCalculatePoint(List<int> LA,List<int> LB)
+    {   List<int> res = new List<int>();
+        
+        for (int i=0;i<LA.Count;i++)
+        {   if (LA[i] == 0)
+                res.Add(LB[i]);
+            else if (LA[i] == 1)
+            {   if (LB[i] == 1)
+                    res.Add(2);
+                else if (LB[i] == 2)
+                    res.Add(0);
+                else
+                    res.Add(1);
+            }
+            else if (LA[i] == 2)
+            {   if (LB[i] == 1)
+                    res.Add(0);
+                else if (LB[i] == 2)
+                    res.Add(1);
+                else
+                    res.Add(2);
+            }
+        }
+
+        return res;
+    }
+
+    List<int> ListIntersection(List<int> LA,List<int> LB)
+    {   List<int> res = new List<int>();
+
+        for (int i=0;i<LA.Count;i++)
+        {   if (LB.Contains(LA[i]))
+                res.Add(LA[i]);
+        }
+
+        res.Sort();
+        return res;
+    }
+
+    List<int> ListUnion(List<int> LA,List<int> LB)
+    {   List<int> res = new List<int>();
+        res.AddRange(LB);
+
+        for (int i = 0; i < LA.Count; i++)
+        {   if (!res.Contains(LA[i]))
+                res.Add(LA[i]);
+        }
+
+        res.Sort();
+        return res;
+    }
+
+    List<int> ListComplement(List<int> LA,List<int> LB)
+    {   List<int> res = new List<int>();
+
+        for (int i = 0; i < LA.Count; i++)
+        {   if (!LB.Contains(LA[i]))
+                res.Add(LA[i]);
+        }
+
+        for (int i = 0; i < LB.Count; i++)
+        {   if (!LA.Contains(LB[i]))
+                res.Add(LB[i]);
+        }
+
+        res.Sort();
+        return res;
+    }
+
+    bool CheckContainLine(List<List<Segment>> map,List<Segment> ans)
+    {   for (int round=0;round<map.Count;round++)
+        {   if (MyUtils.IsFrameSame(map[round],ans))
+                return true;
+        }
+
+        return false;
+    }
+
+    Rect FoldRect(Rect rt,int mode)
+    {   if (mode == 0)
+            return new Rect(rt.x, 2 - rt.height, rt.width, 2 - rt.y);
+        else if (mode == 1)
+            return new Rect(-rt.width, rt.y, -rt.x, rt.height);
+        else if (mode == 2)
+            return new Rect(rt.x, -rt.height, rt.width, -rt.y);
+        else if (mode == 3)
+            return new Rect(2 - rt.width, rt.y, 2 - rt.x, rt.height);
+        else if (mode == 4)
+            return new Rect(-rt.width, rt.y, -rt.x, rt.height);
+        else
+            return rt;
+    }
+
+    Rect CombineRect(Rect rectA,Rect rectB)
+    {   return new Rect(rectA.x > rectB.x ? rectB.x : rectA.x, rectA.y > rectB.y ? rectB.y : rectA.y,
+                        rectA.width < rectB.width ? rectB.width : rectA.width, rectA.height < rectB.height ? rectB.height : rectA.height);
+    }
+
+    Rect GetLocate_16(int index)
+    {   while (index < 0)
+            index += 16;
+        index %= 16;
+
+        return new Rect((index % 4) / 4.0f, (1 - (index / 4) / 4.0f) - 0.25f, (index % 4) / 4.0f + 0.25f, 1 - (index / 4) / 4.0f);
+    }
+
+    Rect GetLocate_9(int index)
+    {   while (index < 0)
+            index += 9;
+        index %= 9;
+
+        return new Rect((index % 3) / 3.0f, (1 - (index / 3) / 3.0f) - 0.33333334f, (index % 3) / 3.0f + 0.33333334f, 1 - (index / 3) / 3.0f);
+    }
+
+    Rect GetLocate_4(int index)
+    {   while (index < 0)
+            index += 4;
+        index %= 4;
+
+        return new Rect((index % 2) / 2.0f, (1 - (index / 2) / 2.0f) - 0.5f, (index % 2) / 2.0f + 0.5f, 1 - (index / 2) / 2.0f);
+    }
+
+    List<int> ChangeEffect(List<int> tl, int mode)
+    {   List<int> list = new List<int>();
+
+        for (int round = 0; round < tl.Count; round++)
+            list.Add(tl[round]);
+
+        switch (mode)
+        {   case 0://clockwise
+                {   int temp;
+
+                    for (int idx = 0; idx < clockwise.Length - 1; idx++)
+                    {   temp = list[clockwise[idx]];
+                        list[clockwise[idx]] = list[clockwise[idx + 1]];
+                        list[clockwise[idx + 1]] = temp;
+                    }
+
+                    break;
+                }
+            case 1:
+                {   int temp;
+
+                    for (int idx = clockwise.Length - 1; idx > 0; idx--)
+                    {   temp = list[clockwise[idx]];
+                        list[clockwise[idx]] = list[clockwise[idx - 1]];
+                        list[clockwise[idx - 1]] = temp;
+                    }
+
+                    break;
+                }
+            case 2:
+                {   int temp;
+
+                    for (int idx = clockwise.Length - 1; idx > 1; idx--)
+                    {   temp = list[clockwise[idx]];
+                        list[clockwise[idx]] = list[clockwise[idx - 2]];
+                        list[clockwise[idx - 2]] = temp;
+                    }
+
+                    break;
+                }
+            case 3:
+                {   int temp;
+
+                    for (int idx = 0; idx < clockwise.Length - 2; idx++)
+                    {   temp = list[clockwise[idx]];
+                        list[clockwise[idx]] = list[clockwise[idx + 2]];
+                        list[clockwise[idx + 2]] = temp;
+                    }
+
+                    break;
+                }
+            case 4:
+                {   int temp;
+
+                    for (int idx = clockwise.Length - 1; idx > 3; idx--)
+                    {   temp = list[clockwise[idx]];
+                        list[clockwise[idx]] = list[clockwise[idx - 4]];
+                        list[clockwise[idx - 4]] = temp;
+                    }
+
+                    break;
+                }
+            case 5:
+                {   int temp;
+
+                    for (int idx = 0; idx < list.Count - 1; idx++)
+                    {   temp = list[idx];
+                        list[idx] = list[idx + 1];
+                        list[idx + 1] = temp;
+                    }
+
+                    break;
+                }
+            case 6:
+                {   int temp;
+
+                    for (int idx = list.Count - 1; idx > 0; idx--)
+                    {   temp = list[idx];
+                        list[idx] = list[idx - 1];
+                        list[idx - 1] = temp;
+                    }
+
+                    break;
+                }
+            case 7:
+                {   int temp;
+
+                    temp = list[0];
+                    list[0] = list[3];
+                    list[3] = list[6];
+                    list[6] = list[1];
+                    list[1] = list[4];
+                    list[4] = list[7];
+                    list[7] = list[2];
+                    list[2] = list[5];
+                    list[5] = list[8];
+                    list[8] = temp;
+
+                    break;
+                }
+            case 8:
+                {   int temp;
+
+                    temp = list[8];
+                    list[8] = list[5];
+                    list[5] = list[2];
+                    list[2] = list[7];
+                    list[7] = list[4];
+                    list[4] = list[1];
+                    list[1] = list[6];
+                    list[6] = list[3];
+                    list[3] = list[0];
+                    list[0] = temp;
+
+                    break;
+                }
+            case 9:
+                {   int temp;
+
+                    for (int idx = 0; idx < 2; idx++)
+                    {   temp = list[idx];
+                        list[idx] = list[idx + 1];
+                        list[idx + 1] = temp;
+                    }
+                    
+                    break;
+                }
+            case 10:
+                {   int temp;
+
+                    for (int idx = 2; idx > 0; idx--)
+                    {   temp = list[idx];
+                        list[idx] = list[idx - 1];
+                        list[idx - 1] = temp;
+                    }
+
+                    break;
+                }
+            case 11:
+                {   int temp;
+
+                    for (int idx = 3; idx < 5; idx++)
+                    {   temp = list[idx];
+                        list[idx] = list[idx + 1];
+                        list[idx + 1] = temp;
+                    }
+
+                    break;
+                }
+            case 12:
+                {   int temp;
+
+                    for (int idx = 5; idx > 3; idx--)
+                    {   temp = list[idx];
+                        list[idx] = list[idx - 1];
+                        list[idx - 1] = temp;
+                    }
+
+                    break;
+                }
+            case 13:
+                {   int temp;
+
+                    for (int idx = 6; idx < 8; idx++)
+                    {   temp = list[idx];
+                        list[idx] = list[idx + 1];
+                        list[idx + 1] = temp;
+                    }
+
+                    break;
+                }
+            case 14:
+                {   int temp;
+
+                    for (int idx = 8; idx > 6; idx--)
+                    {   temp = list[idx];
+                        list[idx] = list[idx - 1];
+                        list[idx - 1] = temp;
+                    }
+
+                    break;
+                }
+            case 15:
+                {   int temp;
+
+                    temp = list[0];
+                    list[0] = list[3];
+                    list[3] = list[6];
+                    list[6] = temp;
+
+                    break;
+                }
+            case 16:
+                {   int temp;
+
+                    temp = list[6];
+                    list[6] = list[3];
+                    list[3] = list[0];
+                    list[0] = temp;
+
+                    break;
+                }
+            case 17:
+                {   int temp;
+
+                    temp = list[1];
+                    list[1] = list[4];
+                    list[4] = list[7];
+                    list[7] = temp;
+
+                    break;
+                }
+            case 18:
+                {   int temp;
+
+                    temp = list[7];
+                    list[7] = list[4];
+                    list[4] = list[1];
+                    list[1] = temp;
+
+                    break;
+                }
+            case 19:
+                {   int temp;
+
+                    temp = list[2];
+                    list[2] = list[5];
+                    list[5] = list[8];
+                    list[8] = temp;
+
+                    break;
+                }
+            case 20:
+                {   int temp;
+
+                    temp = list[8];
+                    list[8] = list[5];
+                    list[5] = list[2];
+                    list[2] = temp;
+
+                    break;
+                }
+            case 21:
+                {   int temp;
+
+                    temp = list[0];
+                    list[0] = list[2];
+                    list[2] = temp;
+                    temp = list[3];
+                    list[3] = list[5];
+                    list[5] = temp;
+                    temp = list[6];
+                    list[6] = list[8];
+                    list[8] = temp;
+
+                    break;
+                }
+            case 22:
+                {   int temp;
+
+                    temp = list[0];
+                    list[0] = list[6];
+                    list[6] = temp;
+                    temp = list[1];
+                    list[1] = list[7];
+                    list[7] = temp;
+                    temp = list[2];
+                    list[2] = list[8];
+                    list[8] = temp;
+
+                    break;
+                }
+            case 23:
+                {   for (int idx = 0; idx < list.Count; idx++)
+                        list[idx] = (list[idx] + 1) % 3;
+
+                    break;
+                }
+            case 24:
+                {   for (int idx = 0; idx < list.Count; idx++)
+                        list[idx] = (list[idx] + 2) % 3;
+
+                    break;
+                }
+            case 25:
+                {   int temp;
+
+                    temp = list[0];
+                    list[0] = list[1];
+                    list[1] = list[2];
+                    list[2] = temp;
+                    temp = list[3];
+                    list[3] = list[4];
+                    list[4] = list[5];
+                    list[5] = temp;
+                    temp = list[6];
+                    list[6] = list[7];
+                    list[7] = list[8];
+                    list[8] = temp;
+
+                    break;
+                }
+            case 26:
+                {   int temp;
+
+                    temp = list[2];
+                    list[2] = list[1];
+                    list[1] = list[0];
+                    list[0] = temp;
+                    temp = list[5];
+                    list[5] = list[4];
+                    list[4] = list[3];
+                    list[3] = temp;
+                    temp = list[8];
+                    list[8] = list[7];
+                    list[7] = list[6];
+                    list[6] = temp;
+
+                    break;
+                }
+            case 27:
+                {   int temp;
+
+                    temp = list[0];
+                    list[0] = list[3];
+                    list[3] = list[6];
+                    list[6] = temp;
+                    temp = list[1];
+                    list[1] = list[4];
+                    list[4] = list[7];
+                    list[7] = temp;
+                    temp = list[2];
+                    list[2] = list[5];
+                    list[5] = list[8];
+                    list[8] = temp;
+
+                    break;
+                }
+            case 28:
+                {   int temp;
+
+                    temp = list[8];
+                    list[8] = list[5];
+                    list[5] = list[2];
+                    list[2] = temp;
+                    temp = list[7];
+                    list[7] = list[4];
+                    list[4] = list[1];
+                    list[1] = temp;
+                    temp = list[6];
+                    list[6] = list[3];
+                    list[3] = list[0];
+                    list[0] = temp;
+
+                    break;
+                }
+        }
+        
+        return list;
+    }
+
+    List<int> GetRandomModeOrder()
+    {   string str = "0;5;,0;8;,0;11;,0;12;,0;17;,0;18;,0;23;,0;24;,0;25;,0;26;,0;27;,0;28;,1;6;,1;7;,1;8;,1;11;,1;12;,1;17;,1;18;,1;23;,1;24;,1;25;,1;26;,1;27;,1;28;,2;5;,2;6;,2;8;,2;9;,2;11;,2;12;,2;14;,2;16;,2;17;,2;18;,2;19;,2;23;,2;24;,3;5;,3;6;,3;7;,3;8;,3;10;,3;11;,3;12;,3;13;,3;15;,3;17;,3;18;,3;20;,3;23;,3;24;,5;7;,6;8;,0;2;6;,0;2;7;,0;2;8;,0;2;11;,0;2;12;,0;2;17;,0;2;18;,0;2;23;,0;2;24;,0;2;25;,0;2;26;,0;2;27;,0;2;28;,0;3;11;,0;3;12;,0;3;17;,0;3;18;,0;3;23;,0;3;24;,0;3;25;,0;3;27;,0;3;28;,0;4;11;,0;4;12;,0;4;17;,0;4;18;,0;4;23;,0;4;24;,0;4;25;,0;4;26;,0;4;27;,0;5;8;,0;5;11;,0;5;13;,0;5;14;,0;5;19;,0;5;20;,0;5;23;,0;5;24;,0;5;28;,0;6;7;,0;6;15;,0;6;16;,0;6;23;,0;6;24;,0;6;27;,0;7;13;,0;7;14;,0;7;20;,0;7;23;,0;7;24;,0;7;26;,0;8;9;,0;8;10;,0;8;15;,0;8;18;,0;8;19;,0;8;20;,0;8;23;,0;8;24;,0;8;25;,0;9;11;,0;9;12;,0;9;18;,0;9;20;,0;9;23;,0;9;24;,0;9;26;,0;10;12;,0;10;19;,0;10;25;,0;10;26;,0;10;27;,0;11;13;,0;11;14;,0;11;16;,0;11;18;,0;11;21;,0;11;22;,0;11;23;,0;11;24;,0;12;14;,0;12;17;,0;12;19;,0;12;21;,0;12;22;,0;12;23;,0;12;24;,0;13;16;,0;13;25;,0;13;26;,0;13;28;,0;14;15;,0;14;17;,0;14;23;,0;14;24;,0;14;25;,0;14;28;,0;15;17;,0;15;18;,0;15;25;,0;15;27;,0;15;28;,0;16;17;,0;16;18;,0;16;23;,0;16;24;,0;16;25;,0;16;27;,0;17;19;,0;17;20;,0;17;22;,0;17;23;,0;17;24;,0;17;27;,0;18;19;,0;18;20;,0;18;22;,0;18;23;,0;18;24;,0;18;28;,0;19;23;,0;19;24;,0;19;26;,0;19;28;,0;20;27;,0;20;28;,0;23;25;,0;23;26;,0;23;27;,0;23;28;,0;24;25;,0;24;26;,0;24;27;,0;24;28;,0;25;27;,0;25;28;,0;26;27;,1;2;11;,1;2;12;,1;2;17;,1;2;18;,1;2;23;,1;2;24;,1;2;25;,1;2;26;,1;2;27;,1;3;5;,1;3;8;,1;3;11;,1;3;12;,1;3;17;,1;3;18;,1;3;23;,1;3;24;,1;3;25;,1;3;26;,1;3;27;,1;3;28;,1;4;11;,1;4;12;,1;4;17;,1;4;18;,1;4;23;,1;4;24;,1;4;25;,1;4;27;,1;4;28;,1;5;7;,1;5;8;,1;5;11;,1;5;14;,1;5;20;,1;5;23;,1;5;24;,1;5;28;,1;6;7;,1;6;8;,1;6;9;,1;6;12;,1;6;13;,1;6;14;,1;6;15;,1;6;16;,1;6;23;,1;6;24;,1;6;27;,1;7;13;,1;7;14;,1;7;17;,1;7;19;,1;7;20;,1;7;23;,1;7;24;,1;7;26;,1;8;9;,1;8;10;,1;8;15;,1;8;16;,1;8;18;,1;8;23;,1;8;24;,1;8;25;,1;9;12;,1;9;15;,1;9;25;,1;9;26;,1;9;27;,1;10;11;,1;10;12;,1;10;16;,1;10;18;,1;10;23;,1;10;24;,1;10;25;,1;10;27;,1;11;13;,1;11;14;,1;11;15;,1;11;21;,1;11;22;,1;11;23;,1;11;24;,1;11;25;,1;12;13;,1;12;14;,1;12;18;,1;12;20;,1;12;21;,1;12;22;,1;12;23;,1;12;24;,1;12;26;,1;13;17;,1;13;23;,1;13;24;,1;13;26;,1;13;28;,1;14;20;,1;14;26;,1;14;28;,1;15;17;,1;15;18;,1;15;23;,1;15;24;,1;15;28;,1;16;18;,1;16;27;,1;16;28;,1;17;19;,1;17;20;,1;17;21;,1;17;22;,1;17;23;,1;17;24;,1;17;27;,1;18;19;,1;18;20;,1;18;21;,1;18;22;,1;18;23;,1;18;24;,1;19;26;,1;19;27;,1;19;28;,1;20;23;,1;20;24;,1;20;26;,1;20;27;,1;23;25;,1;23;26;,1;23;27;,1;23;28;,1;24;25;,1;24;26;,1;24;27;,1;24;28;,1;25;28;,1;26;27;,2;4;5;,2;4;6;,2;4;7;,2;4;8;,2;4;10;,2;4;11;,2;4;12;,2;4;13;,2;4;15;,2;4;17;,2;4;18;,2;4;20;,2;4;23;,2;4;24;,2;5;9;,2;5;11;,2;5;13;,2;5;15;,2;5;17;,2;5;19;,2;5;22;,2;5;23;,2;5;24;,2;5;25;,2;5;27;,2;6;10;,2;6;12;,2;6;14;,2;6;16;,2;6;18;,2;6;20;,2;6;22;,2;6;23;,2;6;24;,2;6;26;,2;6;28;,2;7;13;,2;7;16;,2;7;20;,2;7;22;,2;7;23;,2;7;24;,2;7;25;,2;7;28;,2;8;10;,2;8;12;,2;8;14;,2;8;15;,2;8;17;,2;8;19;,2;8;22;,2;8;23;,2;8;24;,2;8;26;,2;8;27;,2;9;11;,2;9;18;,2;9;22;,2;9;23;,2;9;24;,2;9;26;,2;10;12;,2;10;15;,2;10;17;,2;10;22;,2;10;23;,2;10;24;,2;10;25;,2;10;26;,2;10;27;,2;10;28;,2;11;13;,2;11;16;,2;11;18;,2;11;20;,2;11;21;,2;11;22;,2;11;23;,2;11;24;,2;11;25;,2;11;28;,2;12;14;,2;12;15;,2;12;17;,2;12;19;,2;12;21;,2;12;22;,2;12;23;,2;12;24;,2;12;26;,2;12;27;,2;13;18;,2;13;20;,2;13;21;,2;13;22;,2;13;23;,2;13;24;,2;13;25;,2;13;26;,2;13;28;,2;14;17;,2;14;21;,2;14;22;,2;14;23;,2;14;24;,2;14;25;,2;14;28;,2;15;17;,2;15;21;,2;15;22;,2;15;23;,2;15;24;,2;15;25;,2;15;26;,2;15;27;,2;15;28;,2;16;18;,2;16;21;,2;16;22;,2;16;23;,2;16;24;,2;16;25;,2;16;27;,2;17;19;,2;17;21;,2;17;22;,2;17;23;,2;17;24;,2;17;25;,2;17;27;,2;18;20;,2;18;21;,2;18;22;,2;18;23;,2;18;24;,2;18;26;,2;18;28;,2;19;22;,2;19;23;,2;19;24;,2;19;26;,2;19;28;,2;20;22;,2;20;23;,2;20;24;,2;20;25;,2;20;26;,2;20;27;,2;20;28;,2;23;25;,2;23;26;,2;23;27;,2;23;28;,2;24;25;,2;24;26;,2;24;27;,2;24;28;,3;4;5;,3;4;6;,3;4;8;,3;4;9;,3;4;11;,3;4;12;,3;4;14;,3;4;16;,3;4;17;,3;4;18;,3;4;19;,3;4;23;,3;4;24;,3;5;8;,3;5;10;,3;5;12;,3;5;14;,3;5;15;,3;5;17;,3;5;19;,3;5;21;,3;5;23;,3;5;24;,3;5;26;,3;5;27;,3;6;7;,3;6;9;,3;6;11;,3;6;13;,3;6;18;,3;6;20;,3;6;21;,3;6;23;,3;6;24;,3;6;25;,3;6;28;,3;7;9;,3;7;11;,3;7;13;,3;7;15;,3;7;17;,3;7;19;,3;7;21;,3;7;23;,3;7;24;,3;7;25;,3;7;27;,3;8;10;,3;8;12;,3;8;14;,3;8;16;,3;8;18;,3;8;20;,3;8;21;,3;8;23;,3;8;24;,3;8;26;,3;8;28;,3;9;11;,3;9;17;,3;9;19;,3;9;21;,3;9;22;,3;9;23;,3;9;24;,3;9;25;,3;9;26;,3;9;27;,3;9;28;,3;10;12;,3;10;18;,3;10;21;,3;10;22;,3;10;23;,3;10;24;,3;10;25;,3;10;27;,3;11;13;,3;11;15;,3;11;17;,3;11;19;,3;11;21;,3;11;22;,3;11;23;,3;11;24;,3;11;25;,3;11;27;,3;12;14;,3;12;16;,3;12;18;,3;12;20;,3;12;21;,3;12;22;,3;12;23;,3;12;24;,3;12;26;,3;12;28;,3;13;17;,3;13;21;,3;13;23;,3;13;24;,3;13;26;,3;13;28;,3;14;16;,3;14;18;,3;14;21;,3;14;23;,3;14;24;,3;14;25;,3;14;26;,3;14;27;,3;14;28;,3;15;17;,3;15;21;,3;15;23;,3;15;24;,3;15;25;,3;15;28;,3;16;18;,3;16;21;,3;16;23;,3;16;24;,3;16;25;,3;16;26;,3;16;27;,3;16;28;,3;17;19;,3;17;21;,3;17;22;,3;17;23;,3;17;24;,3;17;27;,3;18;20;,3;18;21;,3;18;22;,3;18;23;,3;18;24;,3;18;25;,3;18;28;,3;19;21;,3;19;22;,3;19;23;,3;19;24;,3;19;25;,3;19;27;,3;19;28;,3;20;21;,3;20;22;,3;20;23;,3;20;24;,3;20;26;,3;20;27;,3;23;25;,3;23;26;,3;23;27;,3;23;28;,3;24;25;,3;24;26;,3;24;27;,3;24;28;,4;5;13;,4;5;14;,4;6;9;,4;6;10;,4;7;19;,4;7;20;,4;8;15;,4;8;16;,4;9;15;,4;9;16;,4;9;17;,4;9;20;,4;10;16;,4;10;17;,4;10;19;,4;10;20;,4;11;19;,4;11;20;,4;12;15;,4;12;16;,4;13;15;,4;13;16;,4;13;18;,4;13;19;,4;14;15;,4;14;18;,4;14;19;,4;14;20;,5;7;9;,5;7;10;,5;7;11;,5;7;12;,5;7;17;,5;7;18;,5;7;19;,5;7;20;,5;7;23;,5;7;24;,5;8;11;,5;8;13;,5;8;18;,5;8;20;,5;8;21;,5;8;22;,5;8;23;,5;8;24;,5;9;18;,5;9;20;,5;9;22;,5;9;27;,5;10;18;,5;10;20;,5;10;22;,5;10;23;,5;10;24;,5;11;18;,5;11;20;,5;11;27;,5;12;18;,5;12;20;,5;12;22;,5;12;23;,5;12;24;,5;13;18;,5;13;20;,5;13;22;,5;13;27;,5;14;18;,5;14;20;,5;14;23;,5;14;24;,6;7;10;,6;7;12;,6;7;15;,6;7;17;,6;7;21;,6;7;23;,6;7;24;,6;8;11;,6;8;12;,6;8;13;,6;8;14;,6;8;15;,6;8;16;,6;8;17;,6;8;18;,6;8;23;,6;8;24;,6;9;17;,6;9;23;,6;9;24;,6;10;15;,6;10;17;,6;10;22;,6;10;28;,6;11;15;,6;11;17;,6;11;22;,6;11;23;,6;11;24;,6;12;15;,6;12;17;,6;12;28;,6;13;15;,6;13;17;,6;13;22;,6;13;23;,6;13;24;,6;14;15;,6;14;17;,6;14;28;,7;10;16;,7;10;17;,7;10;18;,7;10;19;,7;10;20;,7;12;15;,7;12;16;,7;12;17;,7;12;18;,7;12;19;,7;12;20;,7;15;25;,7;16;21;,7;16;23;,7;16;24;,7;17;25;,7;18;21;,7;18;23;,7;18;24;,7;19;21;,7;19;25;,7;20;23;,7;20;24;,8;11;15;,8;11;16;,8;11;17;,8;11;18;,8;11;19;,8;11;20;,8;13;15;,8;13;16;,8;13;17;,8;13;19;,8;13;20;,8;15;23;,8;15;24;,8;16;21;,8;16;26;,8;17;21;,8;17;23;,8;17;24;,8;18;26;,8;19;21;,8;19;23;,8;19;24;,8;20;26;,9;15;23;,9;15;24;,9;16;23;,9;16;24;,9;17;22;,9;17;23;,9;17;24;,9;18;23;,9;18;24;,9;19;22;,9;19;23;,9;19;24;,9;20;23;,9;20;24;,10;15;21;,10;15;23;,10;15;24;,10;16;21;,10;16;23;,10;16;24;,10;17;22;,10;17;23;,10;17;24;,10;18;23;,10;18;24;,10;19;22;,10;19;23;,10;19;24;,10;20;23;,10;20;24;,11;15;23;,11;15;24;,11;16;23;,11;16;24;,11;17;23;,11;17;24;,11;18;23;,11;18;24;,11;19;21;,11;19;23;,11;19;24;,11;20;21;,11;20;23;,11;20;24;,12;15;21;,12;15;23;,12;15;24;,12;16;21;,12;16;23;,12;16;24;,12;17;23;,12;17;24;,12;18;23;,12;18;24;,12;19;23;,12;19;24;,12;20;23;,12;20;24;,13;15;23;,13;15;24;,13;16;22;,13;16;23;,13;16;24;,13;17;23;,13;17;24;,13;18;23;,13;18;24;,13;19;21;,13;19;23;,13;19;24;,13;20;21;,13;20;22;,13;20;23;,13;20;24;,14;15;21;,14;15;23;,14;15;24;,14;16;21;,14;16;22;,14;16;23;,14;16;24;,14;17;23;,14;17;24;,14;18;23;,14;18;24;,14;19;23;,14;19;24;,14;20;22;,14;20;23;,14;20;24;";
+        string[] allTypes = str.Split(',');
+        string chosenType = allTypes[UnityEngine.Random.Range(0, allTypes.Length)];
+
+        string[] parts = chosenType.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+        List<int> idx = Global.CreatRandomList(parts.Length, parts.Length);
+        List<int> res = new List<int>();
+
+        for (int round = 0; round < idx.Count; round++)
+            res.Add(int.Parse(parts[idx[round]]));
+
+        return res;
+    }
+}

@@ -1,0 +1,418 @@
+using System.Collections;
+using System.Collections.Generic;
+using LitJson;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ISTGameController : AssessmentTest
+{
+	private const int initialblockpoints = 100;
+
+	private const int fixedscore = 100;
+
+	private const int decreasingscore = 250;
+
+	public List<Button> btnlist = new List<Button>();
+
+	public List<Image> imglist = new List<Image>();
+
+	private int blocknumber;
+
+	private string assessed;
+
+	private string wincondition;
+
+	private int finalblockpoints;
+
+	private int trialnumber;
+
+	private string passed;
+
+	private int initialpoint;
+
+	private int finalpoint;
+
+	private int majoritycolor;
+
+	private int colorchosen;
+
+	private string majorityrevealedcolorchosen;
+
+	private int decisionlatecy;
+
+	private string sequence;
+
+	private List<int> map = new List<int>();
+
+	private List<JsonData> revealedlist = new List<JsonData>();
+
+	private int openedbox;
+
+	private string colorrevealed;
+
+	private int latency;
+
+	private int box;
+
+	public GameObject btn1;
+
+	public GameObject btn2;
+
+	public Text totals;
+
+	public Text adds;
+
+	public Text dels;
+
+	private int delscore;
+
+	private int addscore;
+
+	private bool isfixed;
+
+	private float latencytime;
+
+	private int totalchoosed;
+
+	private Sprite sa;
+
+	private Sprite sb;
+
+	private int totalscore;
+
+	public override JsonData CreatQuestion(int index, int mode)
+	{
+		JsonData jsonData = new JsonData();
+		jsonData["blocknumber"] = index;
+		int num = 0;
+		if (mode == 1)
+		{
+			jsonData["assessed"] = "no";
+			jsonData["wincondition"] = "fixed";
+			num = 1;
+		}
+		else if (mode > 1)
+		{
+			jsonData["assessed"] = "yes";
+			num = 10;
+			if (mode == 2)
+			{
+				jsonData["wincondition"] = "fixed";
+			}
+			else if (index == 3)
+			{
+				jsonData["wincondition"] = "decreasing";
+			}
+		}
+		jsonData["initialbolckpoints"] = 100;
+		jsonData["question"] = new JsonData();
+		for (int i = 0; i < num; i++)
+		{
+			JsonData jsonData2 = new JsonData();
+			jsonData2["trialnumber"] = i + 1;
+			string text = string.Empty;
+			int num2 = 0;
+			int num3 = 0;
+			for (int j = 0; j < 25; j++)
+			{
+				num2 = Random.Range(0, 2);
+				num3 += num2;
+				text += num2;
+				if (j < 24)
+				{
+					text += ",";
+				}
+			}
+			jsonData2["sequence"] = text;
+			if (num3 > 12)
+			{
+				jsonData2["majoritycolor"] = 1;
+			}
+			else
+			{
+				jsonData2["majoritycolor"] = 0;
+			}
+			jsonData["question"].Add(jsonData2);
+		}
+		return jsonData;
+	}
+
+	public override void SpecialSceneInit()
+	{
+		SceneManager.GetInstance().curscenename = "ISTTest";
+		AssessmentID = "1004";
+		Assessmentname = "IST信息采集任务";
+		questionlist = new List<int> { 1, 2, 3 };
+		totalquenumber = 21;
+		sa = Global.LoadSprite("Assessment/abgoegg");
+		sb = Global.LoadSprite("Assessment/abgbegg");
+		totals.fontSize = (int)Global.dp2px(18f);
+		adds.fontSize = (int)Global.dp2px(18f);
+		dels.fontSize = (int)Global.dp2px(18f);
+		btn1.GetComponent<Image>().sprite = sa;
+		btn2.GetComponent<Image>().sprite = sb;
+	}
+
+	public override IEnumerator StartTest()
+	{
+		teststarttime = Global.ComTime();
+		uicontroller.qtext.gameObject.SetActive(false);
+		for (int i = 0; i < questionlist.Count; i++)
+		{
+			blockindex = i + 1;
+			uicontroller.qtext.gameObject.SetActive(true);
+			switch (blockindex)
+			{
+			case 1:
+			case 2:
+				uicontroller.qtext.text = "固定赌注阶段：测试开始时，你需要随机点选空白格子，并根据点选出的小球颜色个数来判断所有盒子中那种颜色的小球数量更多。只要猜对便可获得100分，否则倒扣100分";
+				break;
+			case 3:
+				uicontroller.qtext.text = "可变赌注阶段：接下来，只要你点选的盒子越多，你可能会赢得的分数就越少";
+				break;
+			}
+			if (blockindex == 1)
+			{
+				uicontroller.Result.gameObject.SetActive(true);
+				uicontroller.Result.text = "即将开始，时间：3s";
+				yield return new WaitForSeconds(1f);
+				uicontroller.Result.text = "即将开始，时间：2s";
+				yield return new WaitForSeconds(1f);
+				uicontroller.Result.text = "即将开始，时间：1s";
+				yield return new WaitForSeconds(1f);
+				uicontroller.Result.gameObject.SetActive(false);
+			}
+			else
+			{
+				uicontroller.Result.gameObject.SetActive(true);
+				uicontroller.Result.text = "即将进入下一阶段，时间：3s";
+				yield return new WaitForSeconds(1f);
+				uicontroller.Result.text = "即将进入下一阶段，时间：2s";
+				yield return new WaitForSeconds(1f);
+				uicontroller.Result.text = "即将进入下一阶段，时间：1s";
+				yield return new WaitForSeconds(1f);
+				uicontroller.Result.gameObject.SetActive(false);
+			}
+			uicontroller.qtext.gameObject.SetActive(false);
+			GamePanel.SetActive(true);
+			CurrentQuestion = CreatQuestion(blockindex, questionlist[blockindex - 1]);
+			yield return StartCoroutine(ShowQuestion(CurrentQuestion));
+			GamePanel.SetActive(false);
+		}
+		testendtime = Global.ComTime();
+		durationtime = testendtime - teststarttime;
+		averagetime = (float)correcttime * 1f / 1000f / (float)correctnumber;
+		correctrate = (float)correctnumber * 1f / (float)assessquenumber;
+		JsonData jsonData = new JsonData();
+		jsonData["assessmentid"] = AssessmentID;
+		jsonData["answerlist"] = new JsonData();
+		score += addscore;
+		for (int j = 0; j < AnswerList.Count; j++)
+		{
+			jsonData["answerlist"].Add(AnswerList[j]);
+		}
+		jsonData["teststarttime"] = teststarttime;
+		jsonData["testendtime"] = testendtime;
+		jsonData["durationtime"] = durationtime;
+		jsonData["gender"] = PlayerPrefs.GetString("AssessTesterGender");
+		jsonData["age"] = PlayerPrefs.GetInt("AssessTesterAges");
+		jsonData["Assessmentname"] = Assessmentname;
+		jsonData["correctrate"] = correctrate;
+		jsonData["averagetime"] = averagetime;
+		jsonData["score"] = totalscore;
+		UploadAssessmentData(jsonData);
+		uicontroller.ResultShow(totalscore, averagetime, correctrate, totalquenumber);
+		yield return null;
+	}
+
+	public override IEnumerator ShowQuestion(JsonData data)
+	{
+		blocknumber = (int)data["blocknumber"];
+		assessed = data["assessed"].ToString();
+		CurrentAnswer = new JsonData();
+		CurrentAnswer["blocknumber"] = data["blocknumber"];
+		CurrentAnswer["assessed"] = data["assessed"];
+		CurrentAnswer["wincondition"] = data["wincondition"];
+		if ((string)data["wincondition"] == "fixed")
+		{
+			isfixed = true;
+			delscore = 100;
+		}
+		else
+		{
+			isfixed = false;
+			delscore = 250;
+		}
+		CurrentAnswer["initialbolckpoints"] = data["initialbolckpoints"];
+		CurrentAnswer["question"] = data["question"];
+		addscore = 100;
+		totals.text = "总分：" + addscore;
+		adds.text = "得分：" + delscore;
+		dels.text = "扣分：" + 100;
+		operatejson = new JsonData();
+		bool finished = false;
+		int n = 0;
+		while (!finished)
+		{
+			yield return StartCoroutine(ShowSingleQuestion(data["question"][n]));
+			n++;
+			if (n >= data["question"].Count)
+			{
+				finished = true;
+			}
+			curquenumber++;
+			uicontroller.ProcessImg.fillAmount = (float)curquenumber * 1f / (float)totalquenumber;
+			yield return null;
+		}
+		finalblockpoints = finalpoint;
+		if (assessed == "yes")
+		{
+			totalscore += finalpoint;
+		}
+		CurrentAnswer["finalblockpoints"] = finalblockpoints;
+		AnswerList.Add(CurrentAnswer);
+	}
+
+	public override IEnumerator ShowSingleQuestion(JsonData data)
+	{
+		revealedlist.Clear();
+		totalchoosed = 0;
+		openedbox = 0;
+		if (isfixed)
+		{
+			delscore = 100;
+		}
+		else
+		{
+			delscore = 250;
+		}
+		trialnumber = (int)data["trialnumber"];
+		majoritycolor = (int)data["majoritycolor"];
+		char[] separator = new char[1] { ',' };
+		string q = data["sequence"].ToString();
+		string[] qs = q.Split(separator);
+		map.Clear();
+		for (int i = 0; i < qs.Length; i++)
+		{
+			map.Add(int.Parse(qs[i]));
+		}
+		btn1.GetComponent<Button>().interactable = false;
+		btn2.GetComponent<Button>().interactable = false;
+		for (int k = 0; k < btnlist.Count; k++)
+		{
+			btnlist[k].interactable = true;
+		}
+		for (int m = 0; m < imglist.Count; m++)
+		{
+			if (map[m] == 0)
+			{
+				imglist[m].sprite = sa;
+			}
+			else
+			{
+				imglist[m].sprite = sb;
+			}
+			imglist[m].gameObject.SetActive(false);
+		}
+		choosed = -1;
+		reactiontime = 0f;
+		initialpoint = addscore;
+		data["initialpoint"] = initialpoint;
+		data["revealed"] = new JsonData();
+		while (choosed == -1)
+		{
+			reactiontime += Time.deltaTime * 1000f;
+			latencytime += Time.deltaTime * 1000f;
+			yield return null;
+		}
+		int num = ((totalchoosed > revealedlist.Count / 2) ? 1 : 0);
+		if (choosed == num)
+		{
+			majorityrevealedcolorchosen = "yes";
+		}
+		else
+		{
+			majorityrevealedcolorchosen = "no";
+		}
+		if (choosed == majoritycolor)
+		{
+			passed = "yes";
+			addscore += delscore;
+			if (assessed == "yes")
+			{
+				correctnumber++;
+				correcttime += reactiontime;
+			}
+			totals.text = "赢了 " + delscore + "分";
+		}
+		else
+		{
+			passed = "no";
+			addscore -= 100;
+			totals.text = "输了 " + 100 + "分";
+		}
+		if (assessed == "yes")
+		{
+			assessquenumber++;
+		}
+		colorchosen = choosed;
+		decisionlatecy = (int)reactiontime;
+		data["majorityrevealedcolorchosen"] = majorityrevealedcolorchosen;
+		data["decisionlatecy"] = decisionlatecy;
+		data["colorchosen"] = colorchosen;
+		data["passed"] = passed;
+		finalpoint = addscore;
+		data["finalpoint"] = finalpoint;
+		for (int l = 0; l < revealedlist.Count; l++)
+		{
+			data["revealed"].Add(revealedlist[l]);
+		}
+		RecordOperate(data);
+		btn1.GetComponent<Button>().interactable = false;
+		btn2.GetComponent<Button>().interactable = false;
+		foreach (Button btn in btnlist)
+		{
+			btn.interactable = false;
+		}
+		foreach (Image img in imglist)
+		{
+			img.gameObject.SetActive(true);
+		}
+		yield return new WaitForSeconds(3f);
+		totals.text = "总分：" + addscore;
+		foreach (Image img2 in imglist)
+		{
+			img2.gameObject.SetActive(false);
+		}
+		yield return null;
+	}
+
+	public void FlipTile(int index)
+	{
+		btn1.GetComponent<Button>().interactable = true;
+		btn2.GetComponent<Button>().interactable = true;
+		btnlist[index].interactable = false;
+		imglist[index].gameObject.SetActive(true);
+		box = index;
+		openedbox++;
+		JsonData jsonData = new JsonData();
+		jsonData["openedbox"] = openedbox;
+		jsonData["box"] = box;
+		latency = (int)latencytime;
+		jsonData["latency"] = latency;
+		jsonData["colorrevealed"] = map[index];
+		revealedlist.Add(jsonData);
+		latencytime = 0f;
+		totalchoosed += map[index];
+		if (!isfixed)
+		{
+			delscore -= 10;
+			adds.text = "得分：" + delscore;
+		}
+	}
+
+	public void DecisionChoice(int index)
+	{
+		choosed = index;
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class MaskPanelPb : MonoBehaviour
+{
+	public PanelPB pb;
+
+	public void SetShow(Element ele)
+	{
+		RectTransform component = GetComponent<RectTransform>();
+		component.anchorMax = new Vector2(ele.rect.width, ele.rect.height);
+		component.anchorMin = new Vector2(ele.rect.x, ele.rect.y);
+		ele.rect = new Rect((0f - ele.rect.x) / (ele.rect.width - ele.rect.x), (0f - ele.rect.y) / (ele.rect.height - ele.rect.y), 1f + (1f - ele.rect.width) / (ele.rect.width - ele.rect.x), 1f + (1f - ele.rect.height) / (ele.rect.height - ele.rect.y));
+		pb.SetShow(ele);
+	}
+}

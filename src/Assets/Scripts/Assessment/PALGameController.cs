@@ -1,0 +1,414 @@
+using System.Collections;
+using System.Collections.Generic;
+using LitJson;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class PALGameController : AssessmentTest
+{
+	private List<int> problemlevels = new List<int> { 3, 3, 4, 5, 6, 7 };
+
+	private const int maximumattempts = 4;
+
+	private int problemnumber;
+
+	private string assessed;
+
+	private int numberofstimuli;
+
+	private int numberoflocation;
+
+	private string texturelist;
+
+	private string boxlist;
+
+	private int attemptnumber;
+
+	private const int fdisplayduration = 3200;
+
+	private const int sdisplayduration = 2200;
+
+	private string passed;
+
+	private int displayduration;
+
+	private int presentationorder;
+
+	private int stimulusshown;
+
+	private int correctlocation;
+
+	private int timetaken;
+
+	private int locationchosen;
+
+	private int stimulusatchosenlocation;
+
+	private string correct;
+
+	public Image qimg;
+
+	public List<GameObject> boxes_6 = new List<GameObject>();
+
+	public List<GameObject> boxes_8 = new List<GameObject>();
+
+	public List<GameObject> boxes_10 = new List<GameObject>();
+
+	public List<GameObject> boxes_12 = new List<GameObject>();
+
+	private List<GameObject> curboxlist = new List<GameObject>();
+
+	public List<Image> imges_6 = new List<Image>();
+
+	public List<Image> imges_8 = new List<Image>();
+
+	public List<Image> imges_10 = new List<Image>();
+
+	public List<Image> imges_12 = new List<Image>();
+
+	private List<Image> curimglist = new List<Image>();
+
+	private Color32 bgcolor = new Color32(24, 53, 61, byte.MaxValue);
+
+	private JsonData CreatQuestion(List<int> indexlist)
+	{
+		JsonData jsonData = new JsonData();
+		jsonData["question"] = new JsonData();
+		for (int i = 0; i < indexlist.Count; i++)
+		{
+			JsonData jsonData2 = new JsonData();
+			jsonData2["assessed"] = "yes";
+			jsonData2["problemnumber"] = i + 1;
+			if (indexlist[i] == 1)
+			{
+				numberofstimuli = 1;
+				numberoflocation = 6;
+			}
+			else if (indexlist[i] == 2)
+			{
+				numberofstimuli = 2;
+				numberoflocation = 6;
+			}
+			else if (indexlist[i] == 3)
+			{
+				numberofstimuli = 3;
+				numberoflocation = 6;
+			}
+			else if (indexlist[i] == 4)
+			{
+				numberofstimuli = 6;
+				numberoflocation = 6;
+			}
+			else if (indexlist[i] == 5)
+			{
+				numberofstimuli = 8;
+				numberoflocation = 8;
+			}
+			else if (indexlist[i] == 6)
+			{
+				numberofstimuli = 10;
+				numberoflocation = 10;
+			}
+			else if (indexlist[i] == 7)
+			{
+				numberofstimuli = 12;
+				numberoflocation = 12;
+			}
+			jsonData2["numberofstimuli"] = numberofstimuli;
+			jsonData2["numberoflocation"] = numberoflocation;
+			numberofstimuli = ((numberofstimuli > 12) ? 12 : numberofstimuli);
+			List<int> list = CreatRandomList(15, numberofstimuli);
+			List<int> list2 = CreatRandomList(numberoflocation, numberofstimuli);
+			texturelist = string.Empty;
+			boxlist = string.Empty;
+			for (int j = 0; j < numberofstimuli; j++)
+			{
+				texturelist = texturelist + list[j] + ",";
+				boxlist = boxlist + list2[j] + ",";
+			}
+			texturelist = texturelist.Remove(texturelist.Length - 1);
+			boxlist = boxlist.Remove(boxlist.Length - 1);
+			jsonData2["texturelist"] = texturelist;
+			jsonData2["boxlist"] = boxlist;
+			jsonData["question"].Add(jsonData2);
+		}
+		return jsonData;
+	}
+
+	public override void SpecialSceneInit()
+	{
+		SceneManager.GetInstance().curscenename = "PALTest";
+		AssessmentID = "1005";
+		Assessmentname = "PAL配对联想学习";
+		totalquenumber = 6;
+		questionlist = new List<int> { 1 };
+	}
+
+	public override IEnumerator StartTest()
+	{
+		teststarttime = Global.ComTime();
+		uicontroller.qtext.gameObject.SetActive(false);
+		for (int i = 0; i < questionlist.Count; i++)
+		{
+			blockindex = i + 1;
+			uicontroller.qtext.gameObject.SetActive(true);
+			switch (blockindex)
+			{
+			case 1:
+				uicontroller.qtext.text = "记住图片出现的位置，选择正确的位置";
+				break;
+			}
+			if (blockindex == 1)
+			{
+				uicontroller.Result.gameObject.SetActive(true);
+				uicontroller.Result.text = "即将开始，时间：3s";
+				yield return new WaitForSeconds(1f);
+				uicontroller.Result.text = "即将开始，时间：2s";
+				yield return new WaitForSeconds(1f);
+				uicontroller.Result.text = "即将开始，时间：1s";
+				yield return new WaitForSeconds(1f);
+				uicontroller.Result.gameObject.SetActive(false);
+			}
+			else
+			{
+				uicontroller.Result.gameObject.SetActive(true);
+				uicontroller.Result.text = "即将进入下一阶段，时间：3s";
+				yield return new WaitForSeconds(1f);
+				uicontroller.Result.text = "即将进入下一阶段，时间：2s";
+				yield return new WaitForSeconds(1f);
+				uicontroller.Result.text = "即将进入下一阶段，时间：1s";
+				yield return new WaitForSeconds(1f);
+				uicontroller.Result.gameObject.SetActive(false);
+			}
+			uicontroller.qtext.gameObject.SetActive(false);
+			GamePanel.SetActive(true);
+			CurrentQuestion = CreatQuestion(problemlevels);
+			yield return StartCoroutine(ShowQuestion(CurrentQuestion));
+			GamePanel.SetActive(false);
+		}
+		testendtime = Global.ComTime();
+		durationtime = testendtime - teststarttime;
+		correctrate = (float)correctnumber * 1f / (float)assessquenumber;
+		score = 150f * correctrate;
+		averagetime = (float)correcttime * 1f / 1000f / (float)correctnumber;
+		JsonData jsonData = new JsonData();
+		jsonData["assessmentid"] = AssessmentID;
+		jsonData["answerlist"] = new JsonData();
+		for (int j = 0; j < AnswerList.Count; j++)
+		{
+			jsonData["answerlist"].Add(AnswerList[j]);
+		}
+		jsonData["teststarttime"] = teststarttime;
+		jsonData["testendtime"] = testendtime;
+		jsonData["durationtime"] = durationtime;
+		jsonData["gender"] = PlayerPrefs.GetString("AssessTesterGender");
+		jsonData["age"] = PlayerPrefs.GetInt("AssessTesterAges");
+		jsonData["Assessmentname"] = Assessmentname;
+		jsonData["correctrate"] = correctrate;
+		jsonData["averagetime"] = averagetime;
+		jsonData["score"] = score;
+		UploadAssessmentData(jsonData);
+		uicontroller.ResultShow(score, averagetime, correctrate, totalquenumber);
+		yield return null;
+	}
+
+	public void Choose(GameObject obj)
+	{
+		choosed = curboxlist.IndexOf(obj);
+	}
+
+	public override IEnumerator ShowQuestion(JsonData data)
+	{
+		CurrentAnswer = new JsonData();
+		CurrentAnswer["question"] = new JsonData();
+		operatejson = new JsonData();
+		bool finished = false;
+		int n = 0;
+		while (!finished)
+		{
+			yield return StartCoroutine(ShowSingleQuestion(data["question"][n]));
+			n++;
+			if (n >= data["question"].Count)
+			{
+				finished = true;
+			}
+			curquenumber++;
+			uicontroller.ProcessImg.fillAmount = (float)curquenumber * 1f / (float)totalquenumber;
+			yield return null;
+		}
+		for (int i = 0; i < operatejson.Count; i++)
+		{
+			CurrentAnswer["question"].Add(operatejson[i]);
+		}
+		AnswerList.Add(CurrentAnswer);
+	}
+
+	public override IEnumerator ShowSingleQuestion(JsonData data)
+	{
+		problemnumber = (int)data["problemnumber"];
+		assessed = data["assessed"].ToString();
+		numberofstimuli = (int)data["numberofstimuli"];
+		numberoflocation = (int)data["numberoflocation"];
+		List<int> tlist = new List<int>();
+		List<int> blist = new List<int>();
+		char[] sp = new char[1] { ',' };
+		string[] ts = data["texturelist"].ToString().Split(sp);
+		string[] bs = data["boxlist"].ToString().Split(sp);
+		for (int k = 0; k < ts.Length; k++)
+		{
+			tlist.Add(int.Parse(ts[k]));
+			blist.Add(int.Parse(bs[k]));
+		}
+		if (numberoflocation == 6)
+		{
+			curboxlist = boxes_6;
+			curimglist = imges_6;
+		}
+		else if (numberoflocation == 8)
+		{
+			curboxlist = boxes_8;
+			curimglist = imges_8;
+		}
+		else if (numberoflocation == 10)
+		{
+			curboxlist = boxes_10;
+			curimglist = imges_10;
+		}
+		else if (numberoflocation == 12)
+		{
+			curboxlist = boxes_12;
+			curimglist = imges_12;
+		}
+		score += numberofstimuli * itemscore;
+		for (int num = 0; num < boxes_12.Count; num++)
+		{
+			boxes_12[num].SetActive(false);
+			imges_12[num].gameObject.SetActive(false);
+			imges_12[num].color = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, 0);
+		}
+		for (int m = 0; m < curboxlist.Count; m++)
+		{
+			curboxlist[m].SetActive(true);
+			curboxlist[m].GetComponent<Image>().sprite = Global.LoadSprite("Assessment/bgbox");
+			curboxlist[m].GetComponent<Image>().color = Color.white;
+		}
+		for (int i = 0; i < blist.Count; i++)
+		{
+			curimglist[blist[i]].sprite = Global.LoadSprite("Assessment/pal" + tlist[i]);
+			curimglist[blist[i]].color = Color.white;
+		}
+		bool ispassed = false;
+		int apt = 0;
+		data["attempt"] = new JsonData();
+		while (!ispassed && apt < 4)
+		{
+			JsonData attempts = new JsonData();
+			ispassed = true;
+			apt++;
+			List<int> randomshowlist = CreatRandomList(numberoflocation, numberoflocation);
+			if (apt == 1)
+			{
+				displayduration = 3200;
+			}
+			else
+			{
+				displayduration = 2200;
+			}
+			attempts["attemptnumber"] = apt;
+			string pl = string.Empty;
+			for (int j = 0; j < numberoflocation; j++)
+			{
+				pl = pl + randomshowlist[j] + ",";
+			}
+			attempts["presentationlist"] = pl;
+			for (int l = 0; l < numberoflocation; l++)
+			{
+				yield return new WaitForSeconds(1f);
+				curboxlist[randomshowlist[l]].GetComponent<Image>().sprite = Global.LoadSprite("Assessment/background");
+				curboxlist[randomshowlist[l]].GetComponent<Image>().color = bgcolor;
+				curimglist[randomshowlist[l]].gameObject.SetActive(true);
+				yield return new WaitForSeconds((float)displayduration / 1000f);
+				curboxlist[randomshowlist[l]].GetComponent<Image>().sprite = Global.LoadSprite("Assessment/bgbox");
+				curboxlist[randomshowlist[l]].GetComponent<Image>().color = Color.white;
+				curimglist[randomshowlist[l]].gameObject.SetActive(false);
+			}
+			attempts["passed"] = string.Empty;
+			attempts["operation"] = new JsonData();
+			List<int> tshowlist = CreatRandomList(numberofstimuli, numberofstimuli);
+			for (int i = 0; i < numberofstimuli; i++)
+			{
+				JsonData sl = new JsonData();
+				qimg.gameObject.SetActive(true);
+				stimulusshown = tlist[tshowlist[i]];
+				for (int n = 0; n < randomshowlist.Count; n++)
+				{
+					if (randomshowlist[n] == blist[tshowlist[i]])
+					{
+						presentationorder = n;
+						break;
+					}
+				}
+				qimg.sprite = Global.LoadSprite("Assessment/pal" + stimulusshown);
+				choosed = -1;
+				reactiontime = 0f;
+				while (choosed == -1)
+				{
+					reactiontime += Time.deltaTime * 1000f;
+					yield return null;
+				}
+				qimg.gameObject.SetActive(false);
+				timetaken = (int)reactiontime;
+				correctlocation = blist[tshowlist[i]] + 1;
+				locationchosen = choosed + 1;
+				if (blist.Contains(locationchosen - 1))
+				{
+					stimulusatchosenlocation = tlist[blist.IndexOf(locationchosen - 1)];
+				}
+				else
+				{
+					stimulusatchosenlocation = -1;
+				}
+				if (locationchosen != correctlocation)
+				{
+					ispassed = false;
+					correct = "no";
+				}
+				else
+				{
+					correct = "yes";
+					correctnumber++;
+					correcttime += reactiontime;
+				}
+				assessquenumber++;
+				sl["displayduration"] = displayduration;
+				sl["presentationorder"] = presentationorder;
+				sl["stimulusshown"] = stimulusshown;
+				sl["correctlocation"] = correctlocation;
+				sl["timetaken"] = timetaken;
+				sl["locationchosen"] = locationchosen;
+				sl["stimulusatchosenlocation"] = stimulusatchosenlocation;
+				sl["correct"] = correct;
+				attempts["operation"].Add(sl);
+			}
+			passed = (ispassed ? "yes" : "no");
+			attempts["passed"] = passed;
+			data["attempt"].Add(attempts);
+		}
+		apt--;
+		apt = Mathf.Clamp(apt, 0, numberofstimuli);
+		score -= apt * itemscore;
+		yield return new WaitForSeconds(2f);
+		RecordOperate(data);
+		qimg.gameObject.SetActive(false);
+		for (int num2 = 0; num2 < boxes_12.Count; num2++)
+		{
+			boxes_12[num2].SetActive(false);
+			imges_12[num2].gameObject.SetActive(false);
+		}
+		for (int j = 0; j < blist.Count; j++)
+		{
+			curimglist[blist[j]].color = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, 0);
+		}
+		yield return null;
+	}
+}

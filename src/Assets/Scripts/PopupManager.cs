@@ -1,0 +1,248 @@
+using UnityEngine;
+using System.Collections;
+using LitJson;
+using System;
+using System.Collections.Generic;
+
+public class PopupManager : MonoBehaviour
+{
+	private PopupManager ()
+	{
+	}
+
+	private static PopupManager _instance = null;
+
+	public static PopupManager GetInstance() {
+		if (_instance == null) {
+			_instance = new PopupManager ();
+		} 
+
+		return _instance;
+	}
+
+	private bool executing;
+
+	void Awake()
+	{
+		_instance = this;
+	}
+
+	public Queue<JsonData> taskqueue = new Queue<JsonData> ();
+
+	public void AddTask(JsonData data )
+	{
+		if (data ["poptype"].ToString () == "single") {
+			taskqueue.Enqueue (data);
+			if (!executing) {
+				StartTask ();
+			}
+		} else if (data ["poptype"].ToString () == "special") {
+			PopUpPrepare ();
+			cpw.PopupMessage (data, SpecialCallBack);
+		}
+	}
+
+	public void StartTask ()
+	{
+		if (taskqueue.Count > 0 && !executing) {
+			executing = true;
+			DoTask ();
+		}
+	}
+
+	public void DoTask ()
+	{
+		PopUpPrepare ();
+		cpw.PopupMessage (taskqueue.Peek (), CallBack);
+	}
+
+	public void CallBack (JsonData data)
+	{
+		Utils.print (LogLevel.DEBUG, "|keyword|-> {0},|data|-> {1}", data ["keyword"], data.ToJson ());
+		BroadcastManager.GetInstance ().BroadCast (data ["keyword"].ToString (), data);
+
+		executing = false;
+		if (taskqueue.Count > 0) {
+			taskqueue.Dequeue ();  
+		}
+		StartTask ();
+	}
+
+	void Update()
+	{
+		if (executing && taskqueue.Count>0) {
+			PopWindow[] windows =GetComponentsInChildren<PopWindow>();
+			bool contains = true;
+			foreach (PopWindow w in windows) {
+				if (w.key.Equals (taskqueue.Peek () ["keyword"].ToString ())	&& w.used)
+				{
+					contains = false;
+					break;
+				}
+			}
+			if (contains) {
+				JsonData data = taskqueue.Peek ();
+				data ["result"] = 0;
+				Utils.print (LogLevel.INFO, "错误弹窗：{0}", data.ToJson ());
+				CallBack (data);
+			}
+		}
+	}
+
+	public void SpecialCallBack (JsonData data)
+	{
+		BroadcastManager.GetInstance ().BroadCast (data ["keyword"].ToString (), data);
+		StartTask ();
+	}
+
+	void Start()
+	{
+		BroadcastManager.GetInstance ().register ("PPManager","LoginCallback",HideHodeOnPage);
+		BroadcastManager.GetInstance ().register ("PPManager","ShareCallback",HideHodeOnPage);
+		BroadcastManager.GetInstance ().register ("PPManager","APIErrorCallback",HideHodeOnPage);
+	}
+
+	void OnDestroy()
+	{
+		BroadcastManager.GetInstance ().unregister("PPManager","LoginCallback");
+		BroadcastManager.GetInstance ().unregister("PPManager","ShareCallback");
+		BroadcastManager.GetInstance ().unregister("PPManager","APIErrorCallback");
+	}
+
+	public void PopupMessage (string keyword, string message )
+	{
+		JsonData data = new JsonData ();
+		data ["keyword"] = keyword;
+		data ["message"] = message;
+		data ["type"] = "noreply";
+		data ["poptype"] = "single";
+		AddTask (data);
+	}
+
+	public void PopupMessage (string keyword, string message, long spacetime )
+	{
+		JsonData data = new JsonData ();
+		data ["keyword"] = keyword;
+		data ["message"] = message;
+		data ["spacetime"] = spacetime;
+		data ["type"] = "notification";
+		data ["poptype"] = "single";
+		AddTask (data);
+	}
+
+	public void PopupMessage (string keyword, string message , string positivestr)
+	{
+		JsonData data = new JsonData ();
+		data ["keyword"] = keyword;
+		data ["message"] = message;
+		data ["positive"] = positivestr;
+		data ["type"] = "single";
+		data ["poptype"] = "special";
+		AddTask (data);
+	}
+
+	public void PopupMessage (string keyword, string message, string positivestr, string negativestr )
+	{
+		JsonData data = new JsonData ();
+		data ["keyword"] = keyword;
+		data ["message"] = message;
+		data ["positive"] = positivestr;
+		data ["negative"] = negativestr;
+		data ["type"] = "choice";
+		data ["poptype"] = "special";
+		AddTask (data);
+	}
+
+	public void PopupMessage (string keyword, JsonData data, string positivestr, string negativestr )
+	{
+		JsonData message = new JsonData ();
+		message ["keyword"] = keyword;
+		message ["message"] = data ["content"];
+		message ["ext"] = data ["ext"];
+		message ["positive"] = positivestr;
+		message ["negative"] = negativestr;
+		message ["type"] = "choice";
+		message ["poptype"] = "special";
+		AddTask (message);
+	}
+
+	public void PopupFriendMessage(string keyword, JsonData message, string positivestr, string negativestr )
+	{
+		JsonData data = new JsonData ();
+		data ["keyword"] = keyword;
+		data ["message"] = message;
+		data ["positive"] = positivestr;
+		data ["negative"] = negativestr;
+		data ["type"] = "friend";
+		data ["poptype"] = "special";
+		AddTask (data);
+	}
+
+	public void PopupFriendMessage(string keyword, JsonData message, string positivestr )
+	{
+		PopupFriendMessage (keyword,message,positivestr,string.Empty);
+	}
+	public void PopupShareWindow (string keyword, string message, string state){
+		JsonData data = new JsonData ();
+		data ["keyword"] = keyword;
+		data ["message"] = message;
+		data ["sharestate"] = state;
+		data ["type"] = "share";
+		data ["poptype"] = "special";
+		AddTask (data);
+	}
+
+
+	public void PopupLevelChange (string keyword, JsonData data)
+	{
+		JsonData message = new JsonData ();
+		message ["keyword"] = keyword;
+		message ["type"] = "level";
+		message ["poptype"] = "special";
+		message ["message"] = data;
+		AddTask (message);
+	}
+
+	public void Hide ()
+	{
+		JsonData data = new JsonData ();
+		BroadcastManager.GetInstance ().BroadCast ("HidePopWin", data);
+	}
+
+	#region Pop
+	public GameObject popuppage;
+
+	private CPopupWindowNew cpw;
+
+	private void PopUpPrepare ()
+	{
+		if (cpw != null) {
+			return;
+		}
+
+		if (FindObjectOfType<CPopupWindowNew> () != null) {
+			cpw = FindObjectOfType<CPopupWindowNew> ();
+			if (cpw.transform.parent != this.transform) {
+				cpw.transform.SetParent (this.transform, false);
+			}
+		} else {
+			GameObject go = (GameObject)Instantiate (popuppage);
+			go.transform.SetParent (this.transform, false);
+			cpw = go.GetComponent<CPopupWindowNew> ();
+		}
+	}
+	#endregion
+	public void PopupHodeOnPage(string  message){
+		JsonData data = new JsonData ();
+		data ["keyword"] = "HodeOn";
+		data ["message"] = message;
+		data ["type"] = "hodeon";
+		data ["poptype"] = "special";
+		AddTask (data);
+	}
+
+	public void HideHodeOnPage(JsonData data){
+		BroadcastManager.GetInstance ().BroadCast ("HideHodeOnPage", data);
+	}
+
+}

@@ -1,0 +1,72 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections;
+/// <summary>
+/// 微信分享图片截屏管理者
+/// </summary>
+public class ScreenShot : MonoBehaviour
+{
+    private static ScreenShot _instance=null;
+    public static ScreenShot GetInstance()
+    {
+        return _instance;
+    }
+    private void Awake()
+    {
+        _instance = this;
+    }
+    
+    public void SetCallback(PictureShot callback)
+    {
+        onpictureshot = callback;
+    }
+
+    private void shotcallback(Texture2D tex)
+    {
+        if (onpictureshot!=null)
+        {
+            onpictureshot(tex);
+        }
+    }
+
+    public PictureShot onpictureshot;
+    public delegate void PictureShot(Texture2D tex);
+
+
+    public void ShotSharePicture(Rect textrect, PictureShot callback)
+    {
+        SetCallback(callback);
+        StartCoroutine(DoScreenShot(textrect, false));
+    }
+
+    public void ShotSharePicture(Rect textrect, PictureShot callback, bool replace)
+    {
+        SetCallback(callback);
+        StartCoroutine(DoScreenShot(textrect,replace));
+    }
+
+    private IEnumerator DoScreenShot(Rect textrect, bool replace)
+    {
+        yield return new WaitForEndOfFrame();
+        Texture2D tex = new Texture2D((int)textrect.width, (int)textrect.height, TextureFormat.RGB24, false);
+        tex.ReadPixels(textrect, 0, 0);
+        tex.Apply();
+        Texture2D t = tex;
+        byte[] bytes = tex.EncodeToPNG();
+
+        string oldFilePath = string.Empty;
+        if (replace)
+        {
+            oldFilePath = Application.persistentDataPath + "/sharepicture.png";
+        }
+        else
+        {
+            oldFilePath = Application.persistentDataPath + @"/截屏" + System.DateTime.Now.ToString("s");
+        }
+        File.WriteAllBytes(oldFilePath, bytes);
+        
+        shotcallback(t);
+    }
+    
+}
