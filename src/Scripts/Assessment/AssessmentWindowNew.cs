@@ -97,7 +97,7 @@ public class AssessmentWindowNew : MonoBehaviour
 
     public void EnterPress()
     {
-    	SceneManager.LoadScene(scenename);
+    	UnityEngine.SceneManagement.SceneManager.LoadScene(scenename);
     }
 		//选择性别
 	public void ChooseGender(int val)

@@ -1,5 +1,7 @@
 using UnityEngine;
 
+public delegate void PageStay();
+
 public class PageEvent : MonoBehaviour
 {
     public event PageStay OnPageStay;

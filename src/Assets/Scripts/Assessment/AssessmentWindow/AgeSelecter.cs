@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using LitJson;
-using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 //Desc: 测试中选择用户的类的年龄输入下拉列表框选择
 public class AgeSelecter : MonoBehaviour

@@ -123,7 +123,7 @@ public class AssessmentWindow : MonoBehaviour {
     public void EnterPress()
     {
         Close();
-        SceneManager.LoadScene(scenename);
+        UnityEngine.SceneManagement.SceneManager.LoadScene(scenename);
     }
     public void ChooseGender(int val)
     {

@@ -88,7 +88,7 @@ public class AssessmentWindowForTest : MonoBehaviour {
     }
     public void EnterPress()
     {
-        SceneManager.LoadScene(scenename);
+        UnityEngine.SceneManagement.SceneManager.LoadScene(scenename);
     }
     public void ChooseGender(int val)
     {
