@@ -1,0 +1,52 @@
+// The project's missing grade-change pop-up (gaps.md §1.3): message.ext {levelChange, lastLevel, currLevel} → title and the two grade icons.
+using UnityEngine;
+using UnityEngine.UI;
+
+using LitJson;
+
+public class PW_Level : PopWindow 
+{
+	public GameObject Container;
+
+	public Text title;
+	public Image lastlevel;
+	public Image currentlevel;
+
+	private JsonData popdata;
+
+	public override void SetShow(JsonData data, PopCallback callback)
+	{
+		key = data ["keyword"].ToString ();
+		popdata = data;
+		Container.SetActive (true);
+		used = true;
+
+		JsonData ext = data ["message"] ["ext"];
+		if ((int)ext ["levelChange"] == 1) {
+			title.text = "恭喜您升级啦";
+		} else if ((int)ext ["levelChange"] == -1) {
+			title.text = "很遗憾，您降级了";
+		}
+		int lastlv = Mathf.Max ((int)ext ["lastLevel"] - 1, 0);
+		int currlv = Mathf.Max ((int)ext ["currLevel"] - 1, 0);
+		lastlevel.sprite = Global.LoadSprite ("GradeIcons/g" + lastlv.ToString ("D2"));
+		currentlevel.sprite = Global.LoadSprite ("GradeIcons/g" + currlv.ToString ("D2"));
+
+		SetPopCallback (callback);
+	}
+
+	public override void SetHide(int index)
+	{
+		if (used) {
+			Container.SetActive (false);
+			used = false;
+
+			popdata ["result"] = index;
+			JsonData data = popdata;
+
+			key = string.Empty;
+			popdata = new JsonData ();
+			onPop (data);
+		}
+	}
+}

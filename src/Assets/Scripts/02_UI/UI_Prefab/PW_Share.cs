@@ -1,0 +1,46 @@
+// The project's missing share pop-up (gaps.md §1.3): {message, sharestate}; buttons Choose(1..4) = WeChat, Moments, QQ, Weibo as ShareManager.ShareToPlantform expects, 0 = cancel.
+using UnityEngine;
+using UnityEngine.UI;
+
+using LitJson;
+
+public class PW_Share : PopWindow 
+{
+	public GameObject Container;
+
+	public Text messagetext;
+	public Button wechat;
+	public Button moments;
+	public Button qq;
+	public Button weibo;
+
+	private JsonData popdata;
+
+	public override void SetShow(JsonData data, PopCallback callback)
+	{
+		key = data ["keyword"].ToString ();
+		popdata = data;
+		Container.SetActive (true);
+		used = true;
+		messagetext.text = data ["message"].ToString ();
+		wechat.interactable = PlantformManager.GetInstance ().WechatPlantform;
+		moments.interactable = PlantformManager.GetInstance ().WechatPlantform;
+		qq.interactable = PlantformManager.GetInstance ().QQPlantform;
+		SetPopCallback (callback);
+	}
+
+	public override void SetHide(int index)
+	{
+		if (used) {
+			Container.SetActive (false);
+			used = false;
+
+			popdata ["result"] = index;
+			JsonData data = popdata;
+
+			key = string.Empty;
+			popdata = new JsonData ();
+			onPop (data);
+		}
+	}
+}
