@@ -25,9 +25,14 @@ public static class Program
         Screen.dpi = 320;
         Engine.Output = line => Console.WriteLine("> " + line);
 
+        // The API server stand-in on a free port; "Main" builds APITool, which is pointed at it.
+        using var server = new ApiServer { Log = line => Console.WriteLine("> " + line) };
+        server.Start();
+
         Scenes.Register();
         var printer = new ScreenPrinter();
         Engine.LoadSceneNow(first);
+        if (APITool.GetInstance() != null) APITool.GetInstance().SetHost("localhost:" + server.Port);
         Engine.Run(0.1f);
         printer.Print();
 
@@ -66,11 +71,21 @@ public static class Program
         }
         else if (words[0] == "tap" || words[0] == "down" || words[0] == "up")
         {
-            var go = Find(rest);
+            // NAME, or NAME X Y: at that screen position (else the centre); a tap at a position is a press and a release there
+            var parts = rest.Split(' ');
+            bool at = parts.Length == 3;
+            var position = at ? new Vector2(Number(parts[1]), Number(parts[2])) : center;
+            var go = Find(at ? parts[0] : rest);
             if (go == null) return;
-            if (words[0] == "down") Engine.PointerDown(go, center);
-            else if (words[0] == "up") Engine.PointerUp(go, center);
-            else if (!Engine.Click(go)) Console.WriteLine("error: " + rest + " is inactive or not interactable");
+            if (words[0] == "tap" && !at)
+            {
+                if (!Engine.Click(go)) Console.WriteLine("error: " + rest + " is inactive or not interactable");
+            }
+            else
+            {
+                if (words[0] != "up") Engine.PointerDown(go, position);
+                if (words[0] != "down") Engine.PointerUp(go, position);
+            }
         }
         else
         {
@@ -82,7 +97,7 @@ public static class Program
 
     static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-    // PointerDown, the move in five steps with a frame between each, EndDrag, PointerUp.
+    // PointerDown, the move in five steps with a frame between each, then as in Unity PointerUp before EndDrag.
     static void Drag(GameObject go, Vector2 delta)
     {
         Engine.PointerDown(go, center);
@@ -91,8 +106,8 @@ public static class Program
             Engine.Drag(go, new Vector2(delta.x / 5, delta.y / 5));
             Engine.Step();
         }
-        Engine.EndDrag(go);
         Engine.PointerUp(go, new Vector2(center.x + delta.x, center.y + delta.y));
+        Engine.EndDrag(go);
     }
 
     // By name, or by path ("a/b/c") when it holds a slash; the first active match, else any match.

@@ -2,15 +2,19 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public static class Scenes
+public static partial class Scenes
 {
     public static void Register()
     {
         Engine.RegisterScene("Main", BuildMain);
-        Engine.RegisterScene("AssessmentPageForTest", () => Managers("AssessmentPage"));
-        Engine.RegisterScene("ASTTest", () => Managers("ASTTest"));
+        Engine.RegisterScene("AssessmentPageForTest", BuildAssessmentPage);
+        Engine.RegisterScene("ASTTest", () => TestScene<AssessmentTest>("ASTTest")); // the base flow until AST's own scene
         Engine.RegisterScene("CPopupWindow", BuildCPopupWindow);
         Engine.RegisterScene("PopupManagerForSave", BuildPopupManagerForSave);
+        RegisterServices();
+        RegisterControls();
+        RegisterAssessment();
+        RegisterMatrices();
     }
 
     // ---- building helpers ----
@@ -60,6 +64,7 @@ public static class Scenes
         Btn("Disagree", gate.window.transform, gate, "Choose", 0);
         Btn("AgreementLink", gate.window.transform, gate, "ToAgreementUrl");
         Add<APITool>(new GameObject("APITool"));
+        Add<ResourceLoad>(new GameObject("ResourceLoad"));
     }
 
     // What every screen holds: the canvas, the project's SceneManager, PopupManager with its prefab, PlantformManager.

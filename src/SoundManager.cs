@@ -25,12 +25,17 @@ public class SoundManager : MonoBehaviour {
 
 	public void BgMusicPlay()
 	{
-
+		if(BGMusic != null && !audiosrc.isPlaying)
+		{
+			audiosrc.clip = BGMusic;
+			audiosrc.loop = true;
+			audiosrc.Play();
+		}
 	}
 
 	public void BgMusicStop()
 	{
-
+		audiosrc.Stop();
 	}
 
 	public void Vibration()

@@ -349,6 +349,7 @@ public class Selecter : MonoBehaviour
         }
 
         isflying = false;
+        BroadcastManager.GetInstance().BroadCast("GameSelecter");
     }
 
     public void ClickSelect(BaseEventData data)

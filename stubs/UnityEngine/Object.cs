@@ -191,6 +191,23 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f) => Engine.Print("sound: " + (clip is null ? "null" : clip.name));
+
+        // No clip lengths here: a clip plays until Stop.
+        public AudioClip clip { get; set; }
+        public bool loop { get; set; }
+        public bool isPlaying { get; private set; }
+
+        public void Play()
+        {
+            isPlaying = true;
+            Engine.Print("play: " + (clip is null ? "null" : clip.name) + (loop ? " (loop)" : ""));
+        }
+
+        public void Stop()
+        {
+            if (isPlaying) Engine.Print("stop: " + (clip is null ? "null" : clip.name));
+            isPlaying = false;
+        }
     }
 
     public class YieldInstruction { }

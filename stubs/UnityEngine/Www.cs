@@ -37,7 +37,9 @@ namespace UnityEngine
             task = Fetch(form);
         }
 
-        public bool isDone => task.IsCompleted;
+        // Frames here take no real time: asking about a request still on its way lets up to one frame of real time pass,
+        // as the frame of a running engine would (so code polling isDone each frame gets the answer a local server gives at once).
+        public bool isDone => task.IsCompleted || task.Wait(TimeSpan.FromSeconds(Engine.FrameTime));
         public string error => isDone ? err : null;
         public byte[] bytes => isDone ? data : new byte[0];
         public string text => Encoding.UTF8.GetString(bytes);

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using LitJson;
 using UnityEngine.UI;
 
-public class PassMatrixController : AssessmentTest
+public partial class PassMatrixController : AssessmentTest
 {
 	#region variable
 
@@ -65,6 +65,82 @@ public class PassMatrixController : AssessmentTest
 	// 选项文本
 	public Text[] ChoiceTexts;
 	#endregion
+
+	// 题目文件（StreamingAssets下）：题目数组，每项的格式即ShowSingleQuestion所读
+	private const string questionfile = "PassMatrix.json";
+
+	public override void SpecialSceneInit()
+	{
+		SceneManager.GetInstance().curscenename = "MatrixTest";
+		AssessmentID = "1017";
+		Assessmentname = "PASS非言语矩阵";
+		uicontroller.assesst.text = "PMT 测试结果";
+		questionlist = new List<int>() { 1 };//测试时选取的题型：题目文件
+	}
+
+	public override JsonData CreatQuestion(int index, int mode)
+	{
+		JsonData que = new JsonData();
+		que["problemnumber"] = index;
+		que["assessed"] = "yes";
+		byte[] bytes;
+		Utils.readStreamingAssets(questionfile, out bytes);
+		que["question"] = JsonMapper.ToObject(System.Text.Encoding.UTF8.GetString(bytes));
+		totalquenumber = que["question"].Count;//测试总题目数
+		return que;
+	}
+
+	public override IEnumerator StartTest()
+	{
+		teststarttime = Global.ComTime();
+		uicontroller.qtext.gameObject.SetActive(false);
+		for (int i = 0; i < questionlist.Count; i++)
+		{
+			blockindex = i + 1;
+			uicontroller.qtext.gameObject.SetActive(true);
+			uicontroller.qtext.text = "选出应填入问号处的图形或数字";
+			uicontroller.Result.gameObject.SetActive(true);
+			uicontroller.Result.text = "即将开始，时间：3s";
+			yield return new WaitForSeconds(1);
+			uicontroller.Result.text = "即将开始，时间：2s";
+			yield return new WaitForSeconds(1);
+			uicontroller.Result.text = "即将开始，时间：1s";
+			yield return new WaitForSeconds(1);
+			uicontroller.Result.gameObject.SetActive(false);
+			uicontroller.qtext.gameObject.SetActive(false);
+			GamePanel.SetActive(true);//显示测试面板
+			CurrentQuestion = CreatQuestion(blockindex, questionlist[blockindex - 1]);
+			yield return StartCoroutine(ShowQuestion(CurrentQuestion));
+			GamePanel.SetActive(false);
+		}
+
+		testendtime = Global.ComTime();
+		durationtime = testendtime - teststarttime;
+		correctrate = correctnumber / (float)totalquenumber;//测试准确率
+		score = 150 * correctrate;//测试得分
+		averagetime = (correcttime / 1000f) / correctnumber;//平均用时
+
+		JsonData payloaddata = new JsonData();
+		payloaddata["assessmentid"] = AssessmentID;
+		payloaddata["answerlist"] = new JsonData();
+		for (int i = 0; i < AnswerList.Count; i++)
+		{
+			payloaddata["answerlist"].Add(AnswerList[i]);
+		}
+		payloaddata["teststarttime"] = teststarttime;
+		payloaddata["testendtime"] = testendtime;
+		payloaddata["durationtime"] = durationtime;
+		payloaddata["gender"] = PlayerPrefs.GetString("AssessTesterGender");
+		payloaddata["age"] = PlayerPrefs.GetInt("AssessTesterAges");
+		payloaddata["Assessmentname"] = Assessmentname;
+		payloaddata["correctrate"] = correctrate;
+		payloaddata["averagetime"] = averagetime;
+		payloaddata["score"] = score;
+		UploadAssessmentData(payloaddata);
+		uicontroller.ResultShow(score, averagetime, correctrate, totalquenumber);
+
+		yield return null;
+	}
 
 	//一次回答，生成一套完整动画
 	// 重载AssessmentTest的方法展示一道完整题目

@@ -3,11 +3,18 @@ using System.IO;
 using System.Collections;
 using System.Collections.Generic;
 using LitJson;
+using Microsoft.Data.Sqlite;
 
 public static class SqliteWrapper
 {
+	static SqliteConnection connection;
+
 	public static void open (string uri)
 	{
+		connection = new SqliteConnection ("Data Source=" + uri);
+		connection.Open ();
+		//读一次文件头: 不是数据库的文件在这里抛出
+		new SqliteCommand ("PRAGMA schema_version", connection).ExecuteScalar ();
 	}
 }
 

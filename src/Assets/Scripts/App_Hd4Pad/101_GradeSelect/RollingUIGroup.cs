@@ -89,6 +89,7 @@ public class RollingUIGroup : MonoBehaviour
         }
         selectedstr = UIList[index];
         selectedindex = index;
+        isbacking = false;
     }
 
     public void Rolling(BaseEventData data)

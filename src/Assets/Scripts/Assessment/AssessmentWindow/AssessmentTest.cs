@@ -247,6 +247,7 @@ public class AssessmentTest:MonoBehaviour
             uicontroller.ProcessImg.fillAmount = curquenumber * 1f / totalquenumber;
             yield return null;
         }
+        CurrentAnswer["question"] = new JsonData();
         for (int idx1 = 0; idx1 < operatejson.Count; idx1++)
         {
             CurrentAnswer["question"].Add(operatejson[idx1]);

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 
-public class PassMatrixController : AssessmentTest {
+public partial class PassMatrixController : AssessmentTest {
 
     int[] clockwise; 
 
