@@ -174,6 +174,7 @@ public class AssessmentTest:MonoBehaviour
     {
         correcttime = 0;
         correctnumber = 0;
+        assessquenumber = 0;
         blockindex = 0;
         StartCoroutine(StartTest());
     }
