@@ -172,8 +172,8 @@ public static partial class Scenes
     // The scene every test runs in: Managers(curscenename), the hidden GamePanel, the HUD with the hidden result panel
     // (AssessmentUIController with all its fields; Back and the result's BackButton call Exit), and the test controller T on
     // "Test", beside GamePanel and not under it (GamePanel is hidden between blocks, which would stop its coroutines).
-    // APITool is not here: it comes from "Main" (DontDestroyOnLoad). The sharing issue adds ScreenShot, the share sheet and
-    // the Share button.
+    // APITool is not here: it comes from "Main" (DontDestroyOnLoad). ShareSheet adds ScreenShot, the share sheet and the
+    // result panel's Share button.
     // A test's builder takes the controller, builds its own objects under GamePanel and fills the controller's fields:
     //     static void BuildPAL()
     //     {
@@ -215,11 +215,34 @@ public static partial class Scenes
         var back = Btn("BackButton", panel, ui, "Exit");
         ui.backbtnimg = back.image;
         ui.backbtntext = ResultLabel("backbtntext", back.transform, "返回");
+        ShareSheet(canvas, panel, ui);
 
         var test = Add<T>(Node("Test", canvas));
         test.Tran = (RectTransform)canvas;
         test.GamePanel = game;
         return test;
+    }
+
+    // J12: the result panel's Share button (AssessmentShare), ScreenShot, ShotSharePicture, ShareManager with its ShareSDK, and
+    // the hidden share sheet (AssessmentShareController) whose buttons call Select(1 WeChat, 2 Moments, 4 Weibo, 0 cancel).
+    static void ShareSheet(Transform canvas, Transform panel, AssessmentUIController ui)
+    {
+        Btn("ShareButton", panel, ui, "AssessmentShare");
+        Add<ScreenShot>(new GameObject("ScreenShot"));
+        Add<ShotSharePicture>(new GameObject("ShareObj"));
+        var share = new GameObject("ShareManager");
+        Add<cn.sharesdk.unity3d.ShareSDK>(share);
+        Add<ShareManager>(share);
+        var s = Add<AssessmentShareController>(Node("AssessmentShare", canvas));
+        s.BG = Node("BG", s.transform, false);
+        var box = s.BG.transform;
+        s.sharewechat = Btn("ShareWeChat", box, s, "Select", 1).image;
+        s.sharewechatcircles = Btn("ShareMoments", box, s, "Select", 2).image;
+        s.shareweibo = Btn("ShareWeibo", box, s, "Select", 4).image;
+        s.textwechat = Txt("textwechat", box);
+        s.textwechatcircles = Txt("textwechatcircles", box);
+        s.textweibo = Txt("textweibo", box);
+        s.textcancle = Txt("textcancle", Btn("ShareCancel", box, s, "Select", 0).transform);
     }
 
     // A radial Image filled by the code, empty at first.

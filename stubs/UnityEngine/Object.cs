@@ -91,6 +91,13 @@ namespace UnityEngine
             Engine.Refresh(this, true);
         }
 
+        // The native side's UnitySendMessage: methodName(value) on each MonoBehaviour of this object that has it, private too.
+        public void SendMessage(string methodName, object value)
+        {
+            foreach (var b in GetComponents<MonoBehaviour>())
+                b.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(b, new[] { value });
+        }
+
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public Component AddComponent(Type componentType)
