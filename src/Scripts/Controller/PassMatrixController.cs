@@ -147,6 +147,10 @@ public partial class PassMatrixController : AssessmentTest
 	public override IEnumerator ShowSingleQuestion (JsonData data)
 	{
 		operatecorrect = "no";
+		// 清除上一题的图块
+		ClearTiles(NineBoxes);
+		ClearTiles(FourBoxes);
+		ClearTiles(AnswerBoxes);
 		UIGroupStyle = data["UIGroupStyle"].ToString();
 		answerindex = (int)data["answerindex"];
 
@@ -1022,6 +1026,21 @@ public partial class PassMatrixController : AssessmentTest
 		RecordOperate(data);
 
 		yield return null;
+	}
+
+	void ClearTiles(RectTransform[] boxes)
+	{
+		for (int i = 0; i < boxes.Length; i++)
+		{
+			Transform[] appendtransforms = boxes[i].GetComponentsInChildren<Transform>();
+			for (int j = 0; j < appendtransforms.Length; j++)
+			{
+				if (appendtransforms[j] != boxes[i] && appendtransforms[j] != null)
+				{
+					DestroyImmediate(appendtransforms[j].gameObject);
+				}
+			}
+		}
 	}
 
 	void ChooseUIGroup(string mode)

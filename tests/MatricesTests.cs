@@ -1,0 +1,195 @@
+// Jobs J40 and J41 run through the host's scenes: the PASS matrices test and the nonverbal-matrices item generator,
+// and the frame rules the generator's four-box items rest on.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using LitJson;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class MatricesTests : IDisposable
+{
+    readonly List<string> output = new List<string>();
+    ApiServer server;
+
+    // A fresh engine and data folder, the host's scenes, scene `name` loaded and run for a few frames.
+    void Start(string name)
+    {
+        Engine.Reset();
+        Application.persistentDataPath = Directory.CreateTempSubdirectory("host-test").FullName;
+        Engine.Output = output.Add;
+        Scenes.Register();
+        Engine.LoadSceneNow(name);
+        Engine.Run(0.1f);
+    }
+
+    public void Dispose()
+    {
+        Engine.Output = Console.WriteLine;
+        server?.Dispose();
+    }
+
+    static GameObject Shown(string name) => Engine.AllObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+
+    static void Tap(string name)
+    {
+        Assert.True(Engine.Click(Shown(name)), name);
+        Engine.Run(0.1f);
+    }
+
+    static void RunUntil(Func<bool> done)
+    {
+        for (int i = 0; i < 600 && !done(); i++) Engine.Step();
+    }
+
+    // The tiles (panels and line panels) in a box: its children.
+    static List<Transform> Tiles(string box)
+    {
+        var t = Shown(box).transform;
+        return Enumerable.Range(0, t.childCount).Select(t.GetChild).ToList();
+    }
+
+    class Near : IEqualityComparer<double>
+    {
+        public bool Equals(double a, double b) => Math.Abs(a - b) < 0.01;
+        public int GetHashCode(double a) => 0;
+    }
+
+    static string Text(string name) => Shown(name).GetComponent<Text>().text;
+
+    static string[] Choices() => Enumerable.Range(0, 6).Select(i => Text("ChoiceTexts[" + i + "]")).ToArray();
+
+    // ---- J40 the PASS matrices test ----
+
+    [Fact]
+    public void PassMatrixPlaysEveryItemOfItsFileAndUploadsTheAnswers()
+    {
+        server = new ApiServer { Log = _ => { } };
+        server.Start();
+        Start("Main");
+        APITool.GetInstance().SetHost("localhost:" + server.Port);
+        Engine.LoadSceneNow("PassMatrixTest");
+        Engine.Run(0.1f);
+        var ui = AssessmentUIController.GetInstance();
+        Assert.Equal(("选出应填入问号处的图形或数字", "即将开始，时间：3s"), (ui.qtext.text, ui.Result.text));
+        Engine.Run(3.5f);
+
+        // 3×3: eight boxes get a shape each, the answer boxes the right one (slot 2) and the five others
+        Assert.All(Enumerable.Range(0, 8), i => Assert.Equal(new[] { "shape" + new[] { "circle", "square", "triangle" }[i % 3] },
+            Tiles("NineBoxes" + i).Select(t => t.GetComponent<Image>().sprite.name)));
+        Assert.Empty(Tiles("NineBoxes8"));
+        Assert.Equal(new[] { "shapecircle", "shapesquare", "shapetriangle", "shapetriangle", "shapetriangle", "shapetriangle" },
+            Enumerable.Range(0, 6).Select(i => Tiles("answer" + i).Single().GetComponent<Image>().sprite.name));
+        Tap("answer2");
+
+        // 2×2 of lines: the last one (a cross of diagonals) in slot 4; the shapes of the item before are gone
+        Assert.Equal(new[] { 1, 2, 1 }, Enumerable.Range(0, 3).Select(i => Tiles("FourBoxes" + i).Single().childCount));
+        var panel = (RectTransform)Tiles("answer4").Single();
+        var cross = Enumerable.Range(0, panel.childCount).Select(i => (RectTransform)panel.GetChild(i)).ToList();
+        double corner = Math.Atan2(panel.rect.height, panel.rect.width) * 180 / Math.PI;
+        Assert.Equal(new[] { corner, -corner }, cross.Select(l => (double)l.eulerAngles.z), new Near());
+        Assert.All(cross, l => Assert.Equal((0.5f, 0.5f), (l.anchorMin.x, l.anchorMin.y)));
+        Assert.All(Enumerable.Range(0, 6), i => Assert.NotNull(Tiles("answer" + i).Single().GetComponent<DrawLine>()));
+        Tap("answer0"); // wrong
+
+        Assert.Equal("2,4,8,16,?", Text("singlequestion"));
+        Assert.Equal(new[] { "24", "18", "30", "32", "64", "20" }, Choices());
+        Tap("choice3");
+        Assert.Equal("3,5,8,7,4,11,6,9,?", string.Join(",", Enumerable.Range(0, 9).Select(i => Text("ThreeHolderTexts[" + i + "]"))));
+        Assert.Equal("15", Choices()[1]);
+        Tap("choice1");
+        Assert.Equal("?", Text("FourHolderTexts[10]"));
+        Assert.Equal("4", Choices()[0]);
+        Tap("choice0");
+        Assert.Equal("?", Text("FiveHolderTexts[14]"));
+        Assert.Equal("10", Choices()[5]);
+        Tap("choice5");
+        Assert.Equal("ABCDAABBCCDDDCBA", string.Concat(Enumerable.Range(0, 16).Select(i => Text("RectSymbolTexts[" + i + "]"))));
+        Assert.Equal(new[] { "10", "6", "14", "?", "9" }, Enumerable.Range(0, 5).Select(i => Text("RectSumTexts[" + i + "]")));
+        Assert.Equal("10", Choices()[2]);
+        Tap("choice2");
+
+        RunUntil(() => server.Posted("uploadcognitivedata").Count == 1);
+        Engine.Run(1.5f);
+        Assert.True(ui.ResultPanel.activeSelf);
+        Assert.Equal(("PMT 测试结果", "129", "85.7%", "7"), (ui.assesst.text, ui.scoretext.text, ui.correctratetext.text, ui.totalnumbertext.text));
+        Assert.Equal("100.0%", ui.percentagetext.text);
+        Assert.Equal("MatrixTest", SceneManager.GetInstance().curscenename);
+
+        var posted = server.Posted("uploadcognitivedata").Single();
+        Assert.Equal(("1017", "PASS非言语矩阵"), (posted["assessmentid"], posted["Assessmentname"]));
+        Assert.Equal(150 * 6 / 7f, float.Parse(posted["score"]), 3);
+        var items = JsonMapper.ToObject(posted["answerlist"])[0]["question"];
+        Assert.Equal(7, items.Count);
+        var answers = Enumerable.Range(0, 7).Select(i => items[i]["operation"][0]["inspections"][0]).ToList();
+        Assert.Equal(new[] { 2, 0, 3, 1, 0, 5, 2 }, answers.Select(a => (int)a["choiceindex"]));
+        Assert.Equal(new[] { "correct", "incorrect", "correct", "correct", "correct", "correct", "correct" },
+            answers.Select(a => a["operatecorrect"].ToString()));
+        Assert.DoesNotContain(output, l => l.StartsWith("exception"));
+    }
+
+    // ---- J41 the nonverbal-matrices item generator ----
+
+    [Fact]
+    public void NonverbalMatricesDrawsAnItemOfEachMode()
+    {
+        for (int mode = 1; mode <= 27; mode++)
+        {
+            UnityEngine.Random.InitState(mode);
+            Start("NonverbalMatrices" + mode);
+            Assert.DoesNotContain(output, l => l.StartsWith("exception") || l.StartsWith("error"));
+            if (mode <= 21)
+            {
+                Assert.All(Enumerable.Range(0, 8), i => Assert.NotEmpty(Tiles("NineBoxes" + i)));
+                Assert.All(Enumerable.Range(0, 6), i => Assert.NotEmpty(Tiles("answer" + i)));
+                Assert.Null(Shown("fourbox"));
+            }
+            else if (mode == 22)
+            {
+                Assert.All(Enumerable.Range(0, 3), i => Assert.NotEmpty(Tiles("FourBoxes" + i)));
+                Assert.All(Enumerable.Range(0, 6), i => Assert.NotEmpty(Tiles("answer" + i)));
+                Assert.Null(Shown("ninebox"));
+            }
+            else
+            {
+                Assert.Null(Shown("halfheight"));
+                Assert.All(Choices(), c => Assert.Matches("^-?[0-9]+$", c));
+                Assert.Equal(6, Choices().Distinct().Count());
+                var question = mode switch { 23 => "singlequestion", 24 => "threeholder", 25 => "fourholder", 26 => "fiveholder", _ => "calculaterect" };
+                Assert.Contains("?", string.Concat(Shown(question).GetComponentsInChildren<Text>().Select(t => t.text)));
+            }
+        }
+    }
+
+    // ---- the frame rules (the four-box items keep only distractors whose merged outline differs) ----
+
+    static Segment Seg(float x1, float y1, float x2, float y2) => new Segment { startpoint = new Vector2(x1, y1), endpoint = new Vector2(x2, y2) };
+
+    static List<Segment> Square(float x0, float y0, float x1, float y1) =>
+        new List<Segment> { Seg(x0, y0, x0, y1), Seg(x0, y0, x1, y0), Seg(x1, y0, x1, y1), Seg(x1, y1, x0, y1) };
+
+    [Fact]
+    public void FramesAreTheSameWhateverTheOrderAndDirectionOfTheirSegments()
+    {
+        var a = new List<Segment> { Seg(0, 0, 100, 0), Seg(0, 0, 0, 100) };
+        Assert.True(MyUtils.IsFrameSame(a, new List<Segment> { Seg(0, 100, 0, 0), Seg(100, 0, 0, 0) }));
+        Assert.False(MyUtils.IsFrameSame(a, new List<Segment> { Seg(0, 0, 100, 0) }));
+        Assert.False(MyUtils.IsFrameSame(a, new List<Segment> { Seg(0, 0, 100, 0), Seg(0, 0, 0, 50) }));
+    }
+
+    [Fact]
+    public void TheOutlineMergesTheSidesThatLieOnOneLine()
+    {
+        // the square with a strip along its bottom: the strip's bottom and sides lie on the square's sides
+        var outline = MyUtils.CalculateFrame2(new List<List<Segment>> { Square(0, 0, 100, 100), Square(0, 0, 100, 25) });
+        Assert.True(MyUtils.IsFrameSame(Square(0, 0, 100, 100).Append(Seg(0, 25, 100, 25)).ToList(), outline));
+
+        // two strips side by side give the same figure as one strip cut in the middle
+        var two = MyUtils.CalculateFrame2(new List<List<Segment>> { Square(0, 0, 100, 100), Square(0, 0, 50, 25), Square(50, 0, 100, 25) });
+        var cut = MyUtils.CalculateFrame2(new List<List<Segment>> { Square(0, 0, 100, 100), Square(0, 0, 100, 25), new List<Segment> { Seg(50, 0, 50, 25) } });
+        Assert.True(MyUtils.IsFrameSame(two, cut));
+        Assert.False(MyUtils.IsFrameSame(two, outline));
+    }
+}
