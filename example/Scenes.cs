@@ -8,13 +8,14 @@ public static partial class Scenes
     {
         Engine.RegisterScene("Main", BuildMain);
         Engine.RegisterScene("AssessmentPageForTest", BuildAssessmentPage);
-        Engine.RegisterScene("ASTTest", () => TestScene<AssessmentTest>("ASTTest")); // the base flow until AST's own scene
+        Engine.RegisterScene("ASTTest", BuildAST);
         Engine.RegisterScene("CPopupWindow", BuildCPopupWindow);
         Engine.RegisterScene("PopupManagerForSave", BuildPopupManagerForSave);
         RegisterServices();
         RegisterControls();
         RegisterAssessment();
         RegisterMatrices();
+        RegisterAttention();
     }
 
     // ---- building helpers ----

@@ -216,7 +216,11 @@ public class AssessmentFlowTests : IDisposable
     [Fact]
     public void TheBaseFlowEndsOnTheResultPanelAndExitGoesBackToTheList()
     {
-        Start("ASTTest");
+        // the base class alone in the test scene (every real test has its own scene)
+        Start("Main");
+        Engine.RegisterScene("BaseTest", () => Scenes.TestScene<AssessmentTest>("BaseTest"));
+        Engine.LoadSceneNow("BaseTest");
+        Engine.Run(0.1f);
         var ui = AssessmentUIController.GetInstance();
         Assert.True(ui.ResultPanel.activeSelf);
         Assert.Equal(("0", "0%", 0f), (ui.scoretext.text, ui.percentagetext.text, ui.fillimg.fillAmount));

@@ -544,7 +544,7 @@ public class RVPGameController : AssessmentTest
         while (!finished)
         {
             trialindex = trailindex + 1;
-            stimuli = data["question"][trailindex]["stimuli"].ToString();
+            string stimuli = data["question"][trailindex]["stimuli"].ToString();
 
             for (int i = 0; i < stimuli.Length; i++)
             {
