@@ -20,6 +20,7 @@ public class SharingTests : IDisposable
         Application.persistentDataPath = Directory.CreateTempSubdirectory("host-test").FullName;
         Engine.Output = output.Add;
         Scenes.Register();
+        Engine.RegisterScene("BaseTest", () => Scenes.TestScene<AssessmentTest>("BaseTest")); // the base flow: straight to the result panel
         Engine.LoadSceneNow(name);
         Engine.Run(0.1f);
     }
@@ -41,7 +42,7 @@ public class SharingTests : IDisposable
     [Fact]
     public void TheShareButtonShotsTheScreenAndWeChatOrWeiboShareIt()
     {
-        Start("ASTTest");
+        Start("BaseTest");
         BroadcastManager.GetInstance().register("test", "ShareCallback", d => heard.Add("ShareCallback"));
         var sheet = AssessmentShareController.GetInstance().BG;
         string picture = Application.persistentDataPath + "/sharepicture.png";
