@@ -380,11 +380,11 @@ public class SSPGameController : AssessmentTest
 		int n = 0;
 		data["memorydelay"] = memorydelay;
 		data["operate"] = new JsonData();
-		reactiontime = 0f;
 		while (n < span)
 		{
 			JsonData operate = new JsonData();
 			choosed = -1;
+			reactiontime = 0f;
 			while (choosed == -1)
 			{
 				reactiontime += Time.deltaTime * 1000f;
