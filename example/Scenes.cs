@@ -16,6 +16,7 @@ public static partial class Scenes
         RegisterAssessment();
         RegisterMatrices();
         RegisterAttention();
+        RegisterMemoryB();
     }
 
     // ---- building helpers ----
