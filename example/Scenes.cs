@@ -15,6 +15,7 @@ public static partial class Scenes
         RegisterControls();
         RegisterAssessment();
         RegisterMatrices();
+        RegisterMemoryA();
     }
 
     // ---- building helpers ----

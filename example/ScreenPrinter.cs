@@ -60,6 +60,8 @@ public class ScreenPrinter
         if (image != null)
         {
             look.sprite = image.sprite != null ? image.sprite.name : "none";
+            var c = (Color32)image.color;
+            if (image.color != Color.white) look.sprite += $" #{c.r:X2}{c.g:X2}{c.b:X2}{c.a:X2}"; // a tint: its colour
             if (image.type == Image.Type.Filled) look.fill = image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture);
         }
         return look;

@@ -530,7 +530,6 @@ public class DMSGameController : AssessmentTest
 		box4imgs[2].gameObject.SetActive(false);
 		box4imgs[3].gameObject.SetActive(false);
 		
-		correctpanel.gameObject.SetActive(false);
 		data["firstchoicecorrect"]=firstchoicecorrect;
 		data["anychoicecorrect"]=anychoicecorrect;
 		

@@ -1,0 +1,183 @@
+// Jobs J27 (DMS), J29 (PAL) and J30 (PRM) played through the host's scenes, each with one wrong answer among right ones.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using LitJson;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class MemoryATests : IDisposable
+{
+    readonly List<string> output = new List<string>();
+    ApiServer server;
+
+    // "Main" (APITool) pointed at a server stand-in, the tester's details, then the test's scene; its controller.
+    T Start<T>(string scene) where T : AssessmentTest
+    {
+        Engine.Reset();
+        UnityEngine.Random.InitState(5);
+        Application.persistentDataPath = Directory.CreateTempSubdirectory("memory-test").FullName;
+        Engine.Output = output.Add;
+        server?.Dispose();
+        server = new ApiServer { Log = _ => { } };
+        server.Start();
+        Scenes.Register();
+        Engine.LoadSceneNow("Main");
+        APITool.GetInstance().SetHost("localhost:" + server.Port);
+        PlayerPrefs.SetString("AssessTesterGender", "female");
+        PlayerPrefs.SetInt("AssessTesterAges", 2012);
+        Engine.LoadSceneNow(scene);
+        Engine.Step();
+        return UnityEngine.Object.FindObjectOfType<T>();
+    }
+
+    public void Dispose()
+    {
+        Engine.Output = Console.WriteLine;
+        server?.Dispose();
+    }
+
+    static bool Ended => AssessmentUIController.GetInstance().ResultPanel.activeSelf;
+
+    // Frames until done or the result panel shows, at most 90 s of the clock; false when the test has ended.
+    static bool WaitFor(Func<bool> done)
+    {
+        for (int i = 0; i < 5400 && !done() && !Ended; i++) Engine.Step();
+        Assert.True(done() || Ended);
+        return !Ended;
+    }
+
+    static void Tap(GameObject go)
+    {
+        Assert.True(Engine.Click(go), go.name);
+        Engine.Step();
+    }
+
+    // The fields uploaded (once the server has them) with the answer list parsed; the result panel's texts.
+    (Dictionary<string, string> fields, JsonData answers, (string, string, string) panel) Result(string id)
+    {
+        for (int i = 0; i < 600 && server.Posted("uploadcognitivedata").Count == 0; i++) Engine.Step();
+        var fields = server.Posted("uploadcognitivedata").Single();
+        Assert.Equal((id, "female", "2012"), (fields["assessmentid"], fields["gender"], fields["age"]));
+        Assert.DoesNotContain(output, l => l.StartsWith("exception"));
+        var ui = AssessmentUIController.GetInstance();
+        return (fields, JsonMapper.ToObject(fields["answerlist"]), (ui.scoretext.text, ui.correctratetext.text, ui.totalnumbertext.text));
+    }
+
+    static float Number(string s) => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
+
+    // The box of problem `n` that holds the pattern qimg shows (from the controller's question).
+    static int BoxOf(PALGameController pal, int n)
+    {
+        var problem = pal.CurrentQuestion["question"][n];
+        var textures = problem["texturelist"].ToString().Split(',');
+        return int.Parse(problem["boxlist"].ToString().Split(',')[Array.IndexOf(textures, pal.qimg.sprite.name.Substring(3))]);
+    }
+
+    // PAL: 3+3+6+8+10+12 patterns; the second placement is wrong, so problem 1 is shown and asked again.
+    [Fact]
+    public void PalRepeatsTheProblemWithAWrongPlacementAndUploadsEveryChoice()
+    {
+        var pal = Start<PALGameController>("PALTest");
+        var chosen = new List<int>();
+        while (WaitFor(() => pal.qimg.gameObject.activeSelf && pal.choosed == -1))
+        {
+            int box = BoxOf(pal, pal.curquenumber);
+            if (chosen.Count == 1) box = (box + 1) % 6;
+            chosen.Add(box + 1);
+            Tap(pal.boxes_12[box]);
+        }
+        var (fields, answers, panel) = Result("1005");
+        var problems = answers[0]["question"];
+        Assert.Equal(6, problems.Count);
+        Assert.Equal(new[] { "no", "yes" }, Enumerable.Range(0, 2).Select(i => problems[0]["attempt"][i]["passed"].ToString()));
+        var recorded = new List<int>();
+        for (int p = 0; p < 6; p++)
+            for (int a = 0; a < problems[p]["attempt"].Count; a++)
+                for (int o = 0; o < problems[p]["attempt"][a]["operation"].Count; o++)
+                    recorded.Add((int)problems[p]["attempt"][a]["operation"][o]["locationchosen"]);
+        Assert.Equal(chosen, recorded);
+        Assert.Equal(45, recorded.Count);
+        Assert.Equal(44f / 45, Number(fields["correctrate"]), 5);
+        Assert.Equal(150f * 44 / 45, Number(fields["score"]), 3);
+        Assert.Equal(("147", "97.8%", "6"), panel);
+    }
+
+    // PRM: 2 blocks of 12 pictures; the 17th choice takes the new picture.
+    [Fact]
+    public void PrmCountsTheOneWrongChoiceOfTwentyFour()
+    {
+        var prm = Start<PRMGameController>("PRMTest");
+        int n = 0;
+        while (WaitFor(() => prm.btnobj1.activeSelf && prm.choosed == 0))
+        {
+            var shown = new HashSet<string>();
+            for (int i = 0; i < 12; i++) shown.Add("prm" + prm.CurrentQuestion["question"][i]["correctstimulus"]);
+            bool left = shown.Contains(prm.btn1.sprite.name) != (n++ == 16);
+            Tap(left ? prm.btnobj1 : prm.btnobj2);
+        }
+        var (fields, answers, panel) = Result("1006");
+        var correct = Enumerable.Range(0, 24).Select(i => answers[i / 12]["question"][i % 12]["correct"].ToString()).ToList();
+        Assert.Equal(Enumerable.Range(0, 24).Select(i => i == 16 ? "no" : "yes"), correct);
+        Assert.Equal(23f / 24, Number(fields["correctrate"]), 5);
+        Assert.Equal(("144", "95.8%", "24"), panel);
+    }
+
+    // What four pictures show: shape and colour.
+    static (string, Color32)[] Looks(List<Image> images) => images.Select(i => (i.sprite.name, (Color32)i.color)).ToArray();
+
+    // DMS: 23 trials, the first three not assessed; trial 10 is first answered wrong, then right. The box matching the
+    // sample (shapes and colours) is the one the question names; the right-answer feedback stays up.
+    [Fact]
+    public void DmsRetriesAfterAWrongBoxAndRatesTheAssessedChoices()
+    {
+        var dms = Start<DMSGameController>("DMSTest");
+        var buttons = new[] { dms.btn1, dms.btn2, dms.btn3, dms.btn4 };
+        var boxes = new[] { dms.box1imgs, dms.box2imgs, dms.box3imgs, dms.box4imgs };
+        bool missed = false;
+        while (WaitFor(() => dms.box1imgs[0].gameObject.activeSelf && dms.choosed == 0))
+        {
+            int right = (int)dms.CurrentQuestion["question"][dms.curquenumber]["correctbox"];
+            Assert.Equal(Looks(dms.qimgs), Looks(boxes[right - 1]));
+            if (dms.curquenumber == 9 && !missed)
+            {
+                missed = true;
+                Tap(buttons[right % 4].gameObject);
+                continue;
+            }
+            Tap(buttons[right - 1].gameObject);
+            Engine.Run(0.1f);
+            Assert.Equal("dmsright", dms.correctpanel.gameObject.activeSelf ? dms.correctpanel.sprite.name : "hidden");
+        }
+        var (fields, answers, panel) = Result("1003");
+        Assert.Equal(23, answers.Count);
+        var trial = answers[9]["choices"];
+        Assert.Equal((2, "no", "yes"), (trial.Count, trial[0]["correct"].ToString(), trial[1]["correct"].ToString()));
+        Assert.Equal(("no", "yes"), (answers[9]["firstchoicecorrect"].ToString(), answers[9]["anychoicecorrect"].ToString()));
+        Assert.Equal(20f / 21, Number(fields["correctrate"]), 5);
+        Assert.Equal(("143", "95.2%", "23"), panel);
+    }
+
+    // The limits of a retry: a DMS trial ends after four wrong boxes (not counted in the first three trials), a PAL problem
+    // after four failed attempts.
+    [Fact]
+    public void FourWrongTriesEndADmsTrialAndAPalProblem()
+    {
+        var dms = Start<DMSGameController>("DMSTest");
+        for (int i = 0; i < 4; i++)
+        {
+            WaitFor(() => dms.box1imgs[0].gameObject.activeSelf && dms.choosed == 0);
+            Tap(new[] { dms.btn1, dms.btn2, dms.btn3, dms.btn4 }[(int)dms.CurrentQuestion["question"][0]["correctbox"] % 4].gameObject);
+        }
+        Engine.Run(0.1f);
+        Assert.Equal((1, 4, "", 0), (dms.operatejson.Count, dms.operatejson[0]["choices"].Count, dms.operatejson[0]["anychoicecorrect"].ToString(), dms.assessquenumber));
+
+        var pal = Start<PALGameController>("PALTest");
+        while (pal.curquenumber == 0 && WaitFor(() => pal.qimg.gameObject.activeSelf && pal.choosed == -1 || pal.curquenumber > 0))
+            if (pal.curquenumber == 0) Tap(pal.boxes_12[(BoxOf(pal, 0) + 1) % 6]);
+        Assert.Equal(4, pal.CurrentQuestion["question"][0]["attempt"].Count);
+        Assert.Equal((12, 0), (pal.assessquenumber, pal.correctnumber));
+    }
+}
