@@ -17,6 +17,7 @@ public static partial class Scenes
         RegisterMatrices();
         RegisterAttention();
         RegisterMemoryB();
+        RegisterMemoryA();
     }
 
     // ---- building helpers ----
