@@ -15,6 +15,7 @@ public static partial class Scenes
         RegisterControls();
         RegisterAssessment();
         RegisterMatrices();
+        RegisterPass();
     }
 
     // ---- building helpers ----

@@ -1,4 +1,5 @@
-// The host's view of the screen: what changed since the last look (objects shown or hidden, texts, sprites, fills).
+// The host's view of the screen: what changed since the last look (objects shown or hidden, texts, sprites, fills, colours
+// as RRGGBBAA, fonts).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -10,7 +11,7 @@ public class ScreenPrinter
     class Look
     {
         public bool active;
-        public string text, sprite, fill;
+        public string text, sprite, fill, color, font;
     }
 
     Dictionary<GameObject, Look> last = new Dictionary<GameObject, Look>();
@@ -45,6 +46,8 @@ public class ScreenPrinter
             if (look.text != null && look.text != (before?.text ?? "")) Console.WriteLine("text " + path + ": \"" + look.text + "\"");
             if (look.sprite != before?.sprite && (look.sprite != "none" || before?.sprite != null)) Console.WriteLine("image " + path + ": " + look.sprite);
             if (look.fill != null && look.fill != before?.fill) Console.WriteLine("fill " + path + ": " + look.fill);
+            if (look.color != before?.color && (look.color != "FFFFFFFF" || before?.color != null)) Console.WriteLine("color " + path + ": " + look.color);
+            if (look.font != null && look.font != before?.font) Console.WriteLine("font " + path + ": " + look.font);
         }
         last = now;
     }
@@ -55,7 +58,13 @@ public class ScreenPrinter
         var look = new Look { active = go.activeInHierarchy };
         if (!look.active) return look;
         var text = go.GetComponent<Text>();
-        if (text != null) look.text = text.text;
+        if (text != null) (look.text, look.font) = (text.text, text.font?.name);
+        var graphic = go.GetComponent<Graphic>();
+        if (graphic != null)
+        {
+            Color32 c = graphic.color;
+            look.color = c.r.ToString("X2") + c.g.ToString("X2") + c.b.ToString("X2") + c.a.ToString("X2");
+        }
         var image = go.GetComponent<Image>();
         if (image != null)
         {

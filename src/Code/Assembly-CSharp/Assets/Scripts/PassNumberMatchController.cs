@@ -333,7 +333,6 @@ public class PassNumberMatchController : AssessmentTest {
             img.color = colorhide;
             choosedstring = img.GetComponentInChildren<Text>().text;
             selecttype = "deselect";
-            choicelist.Remove(choosedstring);
         }
 
         JsonData data = new JsonData();

@@ -98,7 +98,7 @@ public class PassReceptiveAttentionController : AssessmentTest
                     {
                         textlist[i] -= halfnumber;
                     }
-                    if (textlist[i] / singlelistnum < halflistnum && textlist[i] % singlelistnum < halflistnum || textlist[i] / singlelistnum > halflistnum && textlist[i] % singlelistnum > halflistnum)
+                    if (textlist[i] / singlelistnum < halflistnum && textlist[i] % singlelistnum < halflistnum || textlist[i] / singlelistnum >= halflistnum && textlist[i] % singlelistnum >= halflistnum)
                     {
                         answerlist.Add(0);
                     }
