@@ -18,6 +18,7 @@ public static partial class Scenes
         RegisterAttention();
         RegisterMemoryB();
         RegisterMemoryA();
+        RegisterPass();
     }
 
     // ---- building helpers ----
