@@ -6,20 +6,13 @@ using LitJson;
 
 public class PW_Level : PopWindow 
 {
-	public GameObject Container;
-
 	public Text title;
 	public Image lastlevel;
 	public Image currentlevel;
 
-	private JsonData popdata;
-
 	public override void SetShow(JsonData data, PopCallback callback)
 	{
-		key = data ["keyword"].ToString ();
-		popdata = data;
-		Container.SetActive (true);
-		used = true;
+		Show (data, callback);
 
 		JsonData ext = data ["message"] ["ext"];
 		if ((int)ext ["levelChange"] == 1) {
@@ -32,21 +25,5 @@ public class PW_Level : PopWindow
 		lastlevel.sprite = Global.LoadSprite ("GradeIcons/g" + lastlv.ToString ("D2"));
 		currentlevel.sprite = Global.LoadSprite ("GradeIcons/g" + currlv.ToString ("D2"));
 
-		SetPopCallback (callback);
-	}
-
-	public override void SetHide(int index)
-	{
-		if (used) {
-			Container.SetActive (false);
-			used = false;
-
-			popdata ["result"] = index;
-			JsonData data = popdata;
-
-			key = string.Empty;
-			popdata = new JsonData ();
-			onPop (data);
-		}
 	}
 }

@@ -2,25 +2,17 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using System.Collections;
 
 using LitJson;
 
 public class PW_Notification : PopWindow 
 {
-	public GameObject Container;
-
 	public Text messagetext;
 	public Text timetext;
 
-	private JsonData popdata;
-
 	public override void SetShow(JsonData data, PopCallback callback)
 	{
-		key = data ["keyword"].ToString ();
-		popdata = data;
-		Container.SetActive (true);
-		used = true;
+		Show (data, callback);
 		messagetext.text = data ["message"].ToString ();
 
 		long tlong = (DateTime.Now.Ticks - (long)data ["spacetime"]) / 10000000;
@@ -40,28 +32,6 @@ public class PW_Notification : PopWindow
 		}
 		timetext.text = time;
 
-		SetPopCallback (callback);
 		StartCoroutine (AutoClose (2f));
-	}
-
-	IEnumerator AutoClose(float t)
-	{
-		yield return new WaitForSeconds (t);
-		SetHide (0);
-	}
-
-	public override void SetHide(int index)
-	{
-		if (used) {
-			Container.SetActive (false);
-			used = false;
-
-			popdata ["result"] = index;
-			JsonData data = popdata;
-
-			key = string.Empty;
-			popdata = new JsonData ();
-			onPop (data);
-		}
 	}
 }

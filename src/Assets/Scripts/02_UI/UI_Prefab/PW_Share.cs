@@ -6,41 +6,18 @@ using LitJson;
 
 public class PW_Share : PopWindow 
 {
-	public GameObject Container;
-
 	public Text messagetext;
 	public Button wechat;
 	public Button moments;
 	public Button qq;
 	public Button weibo;
 
-	private JsonData popdata;
-
 	public override void SetShow(JsonData data, PopCallback callback)
 	{
-		key = data ["keyword"].ToString ();
-		popdata = data;
-		Container.SetActive (true);
-		used = true;
+		Show (data, callback);
 		messagetext.text = data ["message"].ToString ();
 		wechat.interactable = PlantformManager.GetInstance ().WechatPlantform;
 		moments.interactable = PlantformManager.GetInstance ().WechatPlantform;
 		qq.interactable = PlantformManager.GetInstance ().QQPlantform;
-		SetPopCallback (callback);
-	}
-
-	public override void SetHide(int index)
-	{
-		if (used) {
-			Container.SetActive (false);
-			used = false;
-
-			popdata ["result"] = index;
-			JsonData data = popdata;
-
-			key = string.Empty;
-			popdata = new JsonData ();
-			onPop (data);
-		}
 	}
 }

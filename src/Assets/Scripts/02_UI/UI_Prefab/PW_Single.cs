@@ -6,36 +6,13 @@ using LitJson;
 
 public class PW_Single : PopWindow 
 {
-	public GameObject Container;
-
 	public Text messagetext;
 	public Text positive;
 
-	private JsonData popdata;
-
 	public override void SetShow(JsonData data, PopCallback callback)
 	{
-		key = data ["keyword"].ToString ();
-		popdata = data;
-		Container.SetActive (true);
-		used = true;
+		Show (data, callback);
 		messagetext.text = data ["message"].ToString ();
 		positive.text = data ["positive"].ToString ();
-		SetPopCallback (callback);
-	}
-
-	public override void SetHide(int index)
-	{
-		if (used) {
-			Container.SetActive (false);
-			used = false;
-
-			popdata ["result"] = index;
-			JsonData data = popdata;
-
-			key = string.Empty;
-			popdata = new JsonData ();
-			onPop (data);
-		}
 	}
 }

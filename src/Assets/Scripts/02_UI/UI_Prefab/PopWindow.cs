@@ -1,5 +1,6 @@
 // The project's missing pop-up window base (gaps.md §1.3): CPopupWindowNew shows its subclasses, PopupManager watches key/used.
 using UnityEngine;
+using System.Collections;
 
 using LitJson;
 
@@ -9,6 +10,10 @@ public abstract class PopWindow : MonoBehaviour
 {
 	public string key = "";
 	public bool used;
+
+	public GameObject Container;
+
+	protected JsonData popdata;
 
 	private PopCallback popcallback;
 
@@ -24,7 +29,36 @@ public abstract class PopWindow : MonoBehaviour
 
 	public abstract void SetShow(JsonData data, PopCallback callback);
 
-	public abstract void SetHide(int index);
+	// what every window's SetShow does first: keep the data and the callback, open the window
+	protected void Show(JsonData data, PopCallback callback)
+	{
+		key = data ["keyword"].ToString ();
+		popdata = data;
+		Container.SetActive (true);
+		used = true;
+		SetPopCallback (callback);
+	}
+
+	public virtual void SetHide(int index)
+	{
+		if (used) {
+			Container.SetActive (false);
+			used = false;
+
+			popdata ["result"] = index;
+			JsonData data = popdata;
+
+			key = string.Empty;
+			popdata = new JsonData ();
+			onPop (data);
+		}
+	}
+
+	protected IEnumerator AutoClose(float t)
+	{
+		yield return new WaitForSeconds (t);
+		SetHide (0);
+	}
 
 	public virtual void SetHide()
 	{
