@@ -1,4 +1,4 @@
-// Stands in for LitJson's JsonData (only the members the scripts use; see /work/shared/thirdparty.md §4).
+// Stands in for LitJson's JsonData (only the members the scripts use).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
