@@ -25,7 +25,7 @@ public class SoundManager : MonoBehaviour {
 
 	public void BgMusicPlay()
 	{
-		if(BGMusic != null && !audiosrc.isPlaying)
+		if(!audiosrc.isPlaying)
 		{
 			audiosrc.clip = BGMusic;
 			audiosrc.loop = true;
