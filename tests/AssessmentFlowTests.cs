@@ -1,7 +1,5 @@
 // Jobs J2-J7 run through the host's scenes: the list, the tester dialogs, the test scene, the upload, the API client.
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -10,46 +8,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class AssessmentFlowTests : IDisposable
+public class AssessmentFlowTests : HostTest
 {
-    readonly List<string> output = new List<string>();
-    ApiServer server;
-
-    // A fresh engine and data folder, the host's scenes, scene `name` loaded and run for a few frames.
-    void Start(string name)
-    {
-        Engine.Reset();
-        Application.persistentDataPath = Directory.CreateTempSubdirectory("host-test").FullName;
-        Engine.Output = output.Add;
-        Scenes.Register();
-        Engine.LoadSceneNow(name);
-        Engine.Run(0.1f);
-    }
-
-    // "Main" (which builds APITool) with APITool pointed at a server stand-in of its own.
-    APITool StartWithServer()
-    {
-        server = new ApiServer { Log = _ => { } };
-        server.Start();
-        Start("Main");
-        APITool.GetInstance().SetHost("localhost:" + server.Port);
-        return APITool.GetInstance();
-    }
-
-    public void Dispose()
-    {
-        Engine.Output = Console.WriteLine;
-        server?.Dispose();
-    }
-
-    static GameObject Shown(string name) => Engine.AllObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-
-    static void Tap(string name)
-    {
-        Assert.True(Engine.Click(Shown(name)), name);
-        Engine.Run(0.1f);
-    }
-
     static void TypeInto(string name, string text)
     {
         Engine.EndEdit(Shown(name), text);
@@ -79,12 +39,6 @@ public class AssessmentFlowTests : IDisposable
         }
         Engine.PointerUp(go, new Vector2(540 + dx, 960 + dy));
         Engine.EndDrag(go);
-    }
-
-    // Frames until done (a request's answer comes in real time), at most 20 s of the clock.
-    static void RunUntil(Func<bool> done)
-    {
-        for (int i = 0; i < 600 && !done(); i++) Engine.Step();
     }
 
     static List<FreeItemUIForAssessment> Rows() =>
@@ -250,9 +204,7 @@ public class AssessmentFlowTests : IDisposable
     public void AnUploadReachesTheServerWithTheKeptGuidAndTheRankFillsTheRing()
     {
         StartWithServer();
-        PlayerPrefs.SetString("AssessTesterGender", "female");
-        PlayerPrefs.SetInt("AssessTesterAges", 2012);
-        Engine.LoadSceneNow("ASTTest");
+        LoadForTester("ASTTest");
         Engine.Run(0.1f);
         var test = UnityEngine.Object.FindObjectOfType<AssessmentTest>();
         var ui = AssessmentUIController.GetInstance();

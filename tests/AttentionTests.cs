@@ -1,39 +1,25 @@
 // Jobs J25, J26, J28, J31, J32: each attention test played whole through the host's scene, answering from what it shows.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using LitJson;
 using UnityEngine;
 using Xunit;
 
-public class AttentionTests : IDisposable
+public class AttentionTests : HostTest
 {
-    readonly List<string> output = new List<string>();
-    ApiServer server;
     AssessmentUIController ui;
 
     // "Main" (which builds APITool) pointed at a server stand-in, then the test's scene; its controller.
     T Open<T>(string scene, int seed) where T : AssessmentTest
     {
-        Engine.Reset();
-        Application.persistentDataPath = Directory.CreateTempSubdirectory("host-test").FullName;
-        Engine.Output = output.Add;
+        Reset();
         UnityEngine.Random.InitState(seed);
-        server = new ApiServer { Log = _ => { } };
-        server.Start();
-        Scenes.Register();
-        Engine.LoadSceneNow("Main");
-        APITool.GetInstance().SetHost("localhost:" + server.Port);
+        StartServer();
+        LoadMain();
         Engine.LoadSceneNow(scene);
         ui = AssessmentUIController.GetInstance();
         return UnityEngine.Object.FindObjectOfType<T>();
-    }
-
-    public void Dispose()
-    {
-        Engine.Output = Console.WriteLine;
-        server?.Dispose();
     }
 
     // The player looks at the screen every frame until the result panel shows; then the upload's answer fills the ring.
@@ -45,7 +31,7 @@ public class AttentionTests : IDisposable
             look();
             Engine.Step();
         }
-        for (int i = 0; i < 600 && server.Posted("uploadcognitivedata").Count == 0; i++) Engine.Step();
+        RunUntil(() => server.Posted("uploadcognitivedata").Count > 0);
         Engine.Run(1.5f);
         Assert.DoesNotContain(output, l => l.StartsWith("exception"));
         var fields = server.Posted("uploadcognitivedata").Single();

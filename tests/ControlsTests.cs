@@ -3,35 +3,22 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-public class ControlsTests : IDisposable
+public class ControlsTests : HostTest
 {
     static readonly Vector2 centre = new Vector2(540, 960);
-    readonly List<string> output = new List<string>();
 
     // A fresh engine and data folder, the host's scenes, scene `name` built (no frame run yet).
     void Load(string name)
     {
-        Engine.Reset();
-        Application.persistentDataPath = Directory.CreateTempSubdirectory("host-test").FullName;
-        Engine.Output = output.Add;
-        Scenes.Register();
+        Reset();
         Engine.LoadSceneNow(name);
     }
-
-    void Start(string name)
-    {
-        Load(name);
-        Engine.Run(0.1f);
-    }
-
-    public void Dispose() => Engine.Output = Console.WriteLine;
 
     static T Get<T>(string name) => Engine.Find(name).GetComponent<T>();
 
@@ -72,7 +59,7 @@ public class ControlsTests : IDisposable
         Engine.Run(1);
     }
 
-    static void Tap(string name)
+    new static void Tap(string name)
     {
         Assert.True(Engine.Click(Engine.Find(name)));
         Engine.Run(0.5f);

@@ -2,48 +2,14 @@
 // and the frame rules the generator's four-box items rest on.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class MatricesTests : IDisposable
+public class MatricesTests : HostTest
 {
-    readonly List<string> output = new List<string>();
-    ApiServer server;
-
-    // A fresh engine and data folder, the host's scenes, scene `name` loaded and run for a few frames.
-    void Start(string name)
-    {
-        Engine.Reset();
-        Application.persistentDataPath = Directory.CreateTempSubdirectory("host-test").FullName;
-        Engine.Output = output.Add;
-        Scenes.Register();
-        Engine.LoadSceneNow(name);
-        Engine.Run(0.1f);
-    }
-
-    public void Dispose()
-    {
-        Engine.Output = Console.WriteLine;
-        server?.Dispose();
-    }
-
-    static GameObject Shown(string name) => Engine.AllObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-
-    static void Tap(string name)
-    {
-        Assert.True(Engine.Click(Shown(name)), name);
-        Engine.Run(0.1f);
-    }
-
-    static void RunUntil(Func<bool> done)
-    {
-        for (int i = 0; i < 600 && !done(); i++) Engine.Step();
-    }
-
     // The tiles (panels and line panels) in a box: its children.
     static List<Transform> Tiles(string box)
     {
@@ -66,10 +32,7 @@ public class MatricesTests : IDisposable
     [Fact]
     public void PassMatrixPlaysEveryItemOfItsFileAndUploadsTheAnswers()
     {
-        server = new ApiServer { Log = _ => { } };
-        server.Start();
-        Start("Main");
-        APITool.GetInstance().SetHost("localhost:" + server.Port);
+        StartWithServer();
         Engine.LoadSceneNow("PassMatrixTest");
         Engine.Run(0.1f);
         var ui = AssessmentUIController.GetInstance();

@@ -1,42 +1,24 @@
 // Jobs J27 (DMS), J29 (PAL) and J30 (PRM) played through the host's scenes, each with one wrong answer among right ones.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class MemoryATests : IDisposable
+public class MemoryATests : HostTest
 {
-    readonly List<string> output = new List<string>();
-    ApiServer server;
-
     // "Main" (APITool) pointed at a server stand-in, the tester's details, then the test's scene; its controller.
     T Start<T>(string scene) where T : AssessmentTest
     {
-        Engine.Reset();
+        Reset();
         UnityEngine.Random.InitState(5);
-        Application.persistentDataPath = Directory.CreateTempSubdirectory("memory-test").FullName;
-        Engine.Output = output.Add;
-        server?.Dispose();
-        server = new ApiServer { Log = _ => { } };
-        server.Start();
-        Scenes.Register();
-        Engine.LoadSceneNow("Main");
-        APITool.GetInstance().SetHost("localhost:" + server.Port);
-        PlayerPrefs.SetString("AssessTesterGender", "female");
-        PlayerPrefs.SetInt("AssessTesterAges", 2012);
-        Engine.LoadSceneNow(scene);
+        StartServer();
+        LoadMain();
+        LoadForTester(scene);
         Engine.Step();
         return UnityEngine.Object.FindObjectOfType<T>();
-    }
-
-    public void Dispose()
-    {
-        Engine.Output = Console.WriteLine;
-        server?.Dispose();
     }
 
     static bool Ended => AssessmentUIController.GetInstance().ResultPanel.activeSelf;
@@ -58,7 +40,7 @@ public class MemoryATests : IDisposable
     // The fields uploaded (once the server has them) with the answer list parsed; the result panel's texts.
     (Dictionary<string, string> fields, JsonData answers, (string, string, string) panel) Result(string id)
     {
-        for (int i = 0; i < 600 && server.Posted("uploadcognitivedata").Count == 0; i++) Engine.Step();
+        RunUntil(() => server.Posted("uploadcognitivedata").Count > 0);
         var fields = server.Posted("uploadcognitivedata").Single();
         Assert.Equal((id, "female", "2012"), (fields["assessmentid"], fields["gender"], fields["age"]));
         Assert.DoesNotContain(output, l => l.StartsWith("exception"));

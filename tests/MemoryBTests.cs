@@ -1,41 +1,26 @@
 // Jobs J33-J35 played through the host's scenes: SRM, SSP and SWM from the first frame to the upload and the result panel.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class MemoryBTests : IDisposable
+public class MemoryBTests : HostTest
 {
-    ApiServer server;
     AssessmentUIController ui;
 
     // "Main" (APITool, pointed at a server stand-in), then the test scene, as the list's dialog loads it.
     T Play<T>(string scene) where T : AssessmentTest
     {
-        Engine.Reset();
-        Application.persistentDataPath = Directory.CreateTempSubdirectory("host-test").FullName;
-        Engine.Output = _ => { };
-        server = new ApiServer { Log = _ => { } };
-        server.Start();
-        Scenes.Register();
-        Engine.LoadSceneNow("Main");
-        APITool.GetInstance().SetHost("localhost:" + server.Port);
-        PlayerPrefs.SetString("AssessTesterGender", "female");
-        PlayerPrefs.SetInt("AssessTesterAges", 2012);
-        Engine.LoadSceneNow(scene);
+        Reset();
+        StartServer();
+        LoadMain();
+        LoadForTester(scene);
         Engine.Step();
         ui = AssessmentUIController.GetInstance();
         return UnityEngine.Object.FindObjectOfType<T>();
-    }
-
-    public void Dispose()
-    {
-        Engine.Output = Console.WriteLine;
-        server?.Dispose();
     }
 
     // Frames until done, at most 10 minutes of the clock.
@@ -54,7 +39,7 @@ public class MemoryBTests : IDisposable
     // The upload the server received (after the real-time round trip), its answer list parsed.
     (Dictionary<string, string> fields, JsonData answers) Upload()
     {
-        for (int i = 0; i < 600 && server.Posted("uploadcognitivedata").Count == 0; i++) Engine.Step();
+        RunUntil(() => server.Posted("uploadcognitivedata").Count > 0);
         var fields = server.Posted("uploadcognitivedata").Single();
         Assert.Equal(("female", "2012"), (fields["gender"], fields["age"]));
         return (fields, JsonMapper.ToObject(fields["answerlist"]));

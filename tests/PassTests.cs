@@ -3,46 +3,23 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class PassTests : IDisposable
+public class PassTests : HostTest
 {
-    readonly List<string> output = new List<string>();
-    ApiServer server;
-
     // "Main" (APITool, pointed at a server stand-in of its own), the tester's details, then the test scene past its countdown.
     T Start<T>(string scene) where T : AssessmentTest
     {
-        server = new ApiServer { Log = _ => { } };
-        server.Start();
-        Engine.Reset();
-        Application.persistentDataPath = Directory.CreateTempSubdirectory("host-test").FullName;
-        Engine.Output = output.Add;
-        Scenes.Register();
-        Engine.LoadSceneNow("Main");
-        APITool.GetInstance().SetHost("localhost:" + server.Port);
-        PlayerPrefs.SetString("AssessTesterGender", "female");
-        PlayerPrefs.SetInt("AssessTesterAges", 2012);
-        Engine.LoadSceneNow(scene);
+        StartServer();
+        Reset();
+        LoadMain();
+        LoadForTester(scene);
         Engine.Run(3.2f);
         return UnityEngine.Object.FindObjectOfType<T>();
-    }
-
-    public void Dispose()
-    {
-        Engine.Output = Console.WriteLine;
-        server?.Dispose();
-    }
-
-    static void Tap(string name)
-    {
-        Assert.True(Engine.Click(Engine.AllObjects().First(g => g.name == name && g.activeInHierarchy)), name);
-        Engine.Run(0.1f);
     }
 
     static AssessmentUIController UI => AssessmentUIController.GetInstance();
@@ -62,7 +39,7 @@ public class PassTests : IDisposable
                 Tap(button);
             }
         }
-        for (int i = 0; i < 600 && server.Posted("uploadcognitivedata").Count == 0; i++) Engine.Step();
+        RunUntil(() => server.Posted("uploadcognitivedata").Count > 0);
         Engine.Run(1.5f);
         Assert.DoesNotContain(output, l => l.StartsWith("exception"));
         var posted = server.Posted("uploadcognitivedata").Single();

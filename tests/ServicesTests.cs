@@ -8,37 +8,24 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
-using LitJson;
 using Microsoft.Data.Sqlite;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class ServicesTests : IDisposable
+public class ServicesTests : HostTest
 {
-    readonly List<string> output = new List<string>();
-    HttpListener server;
+    HttpListener pictureServer;
     int requests;
 
-    // A fresh engine and data folder, the host's scenes, scene `name` loaded and run for a few frames.
-    void Start(string name, string data = null)
+    public override void Dispose()
     {
-        Engine.Reset();
-        Application.persistentDataPath = data ?? Directory.CreateTempSubdirectory("host-test").FullName;
-        Engine.Output = output.Add;
-        Scenes.Register();
-        Engine.LoadSceneNow(name);
-        Engine.Run(0.1f);
-    }
-
-    public void Dispose()
-    {
-        Engine.Output = Console.WriteLine;
-        server?.Close();
+        base.Dispose();
+        pictureServer?.Close();
     }
 
     // Frames until the downloads have come back (real time passes for the HTTP requests).
-    static void RunUntil(Func<bool> done)
+    new static void RunUntil(Func<bool> done)
     {
         var clock = Stopwatch.StartNew();
         while (!done() && clock.Elapsed < TimeSpan.FromSeconds(10))
@@ -48,8 +35,6 @@ public class ServicesTests : IDisposable
         }
         Engine.Run(0.1f);
     }
-
-    static JsonData Json(string text) => JsonMapper.ToObject(text);
 
     // ---- J15 remote pictures with a cache ----
 
@@ -62,16 +47,16 @@ public class ServicesTests : IDisposable
         probe.Start();
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
-        server = new HttpListener();
-        server.Prefixes.Add("http://127.0.0.1:" + port + "/");
-        server.Start();
+        pictureServer = new HttpListener();
+        pictureServer.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        pictureServer.Start();
         Task.Run(async () =>
         {
             try
             {
                 while (true)
                 {
-                    var context = await server.GetContextAsync();
+                    var context = await pictureServer.GetContextAsync();
                     Interlocked.Increment(ref requests);
                     if (context.Request.Url.AbsolutePath == "/avatar.png")
                         await context.Response.OutputStream.WriteAsync(png);
@@ -195,8 +180,7 @@ public class ServicesTests : IDisposable
     [Fact]
     public void ServerJsonFillsTheProfile()
     {
-        Engine.Reset();
-        Application.persistentDataPath = Directory.CreateTempSubdirectory("host-test").FullName;
+        Reset();
         PlayerPrefs.SetString("LevelData", "{\"levels\":[{\"name\":\"青铜\"},{\"name\":\"白银\"},{\"name\":\"黄金\"}]}");
         var user = new UserInfoClass();
         string info = "\"mailverified\":true,\"nickname\":\" 小明\\ud83d\\ude00 \",\"birthday\":\"2012\",\"age\":\"12\",\"education\":\"primary\","

@@ -1,5 +1,4 @@
 // Jobs J12-J14: share a result from the test scene's result panel, sign-in and installed apps, save a result to files.
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -8,32 +7,9 @@ using LitJson;
 using UnityEngine;
 using Xunit;
 
-public class SharingTests : IDisposable
+public class SharingTests : HostTest
 {
-    readonly List<string> output = new List<string>();
     readonly List<string> heard = new List<string>();
-
-    // A fresh engine and data folder, the host's scenes, scene `name` loaded and run for a few frames.
-    void Start(string name)
-    {
-        Engine.Reset();
-        Application.persistentDataPath = Directory.CreateTempSubdirectory("host-test").FullName;
-        Engine.Output = output.Add;
-        Scenes.Register();
-        Engine.RegisterScene("BaseTest", () => Scenes.TestScene<AssessmentTest>("BaseTest")); // the base flow: straight to the result panel
-        Engine.LoadSceneNow(name);
-        Engine.Run(0.1f);
-    }
-
-    public void Dispose() => Engine.Output = Console.WriteLine;
-
-    static void Tap(string name)
-    {
-        Assert.True(Engine.Click(Engine.AllObjects().First(g => g.name == name && g.activeInHierarchy)), name);
-        Engine.Run(0.1f);
-    }
-
-    static T Open<T>() where T : PopWindow => Engine.AllObjects().Select(g => g.GetComponent<T>()).SingleOrDefault(w => w != null && w.used);
 
     static string[] Lines(string file) => File.ReadAllLines(Path.Combine(Application.persistentDataPath, file));
 
@@ -42,7 +18,10 @@ public class SharingTests : IDisposable
     [Fact]
     public void TheShareButtonShotsTheScreenAndWeChatOrWeiboShareIt()
     {
-        Start("BaseTest");
+        Reset();
+        Engine.RegisterScene("BaseTest", () => Scenes.TestScene<AssessmentTest>("BaseTest")); // the base flow: straight to the result panel
+        Engine.LoadSceneNow("BaseTest");
+        Engine.Run(0.1f);
         BroadcastManager.GetInstance().register("test", "ShareCallback", d => heard.Add("ShareCallback"));
         var sheet = AssessmentShareController.GetInstance().BG;
         string picture = Application.persistentDataPath + "/sharepicture.png";
@@ -108,8 +87,7 @@ public class SharingTests : IDisposable
     [Fact]
     public void SaveDataWritesTheJsonAndATableOfItsLeafKeys()
     {
-        Engine.Reset();
-        Application.persistentDataPath = Directory.CreateTempSubdirectory("host-test").FullName;
+        Reset();
         // a PAL upload: two blocks of two answers each
         string json = "{\"assessmentid\":\"1005\",\"answerlist\":[{\"block\":1,\"question\":[{\"pos\":3,\"correct\":1},{\"pos\":5,\"correct\":0}]},"
             + "{\"block\":2,\"question\":[{\"pos\":1,\"correct\":1},{\"pos\":2,\"correct\":1}]}],\"gender\":\"female\",\"age\":2012,\"score\":60}";

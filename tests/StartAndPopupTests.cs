@@ -7,26 +7,9 @@ using LitJson;
 using UnityEngine;
 using Xunit;
 
-// The engine stand-in is one static world: tests that drive it must not run at the same time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
-public class StartAndPopupTests : IDisposable
+public class StartAndPopupTests : HostTest
 {
-    readonly List<string> output = new List<string>();
     readonly List<string> heard = new List<string>();
-
-    // A fresh engine and data folder, the host's scenes, scene `name` loaded and run for a few frames.
-    void Start(string name, string data = null)
-    {
-        Engine.Reset();
-        Application.persistentDataPath = data ?? Directory.CreateTempSubdirectory("host-test").FullName;
-        Engine.Output = output.Add;
-        Scenes.Register();
-        Engine.LoadSceneNow(name);
-        Engine.Run(0.1f);
-    }
-
-    public void Dispose() => Engine.Output = Console.WriteLine;
 
     // Records "keyword=result" for each answer broadcast under these keywords.
     void Listen(params string[] keys)
@@ -34,24 +17,11 @@ public class StartAndPopupTests : IDisposable
         foreach (var key in keys) BroadcastManager.GetInstance().register("test", key, d => heard.Add(key + "=" + d["result"]));
     }
 
-    static void Tap(string name)
-    {
-        Assert.True(Engine.Click(Engine.AllObjects().First(g => g.name == name && g.activeInHierarchy)));
-        Engine.Run(0.1f);
-    }
-
     static void Escape()
     {
         Engine.PressKey(KeyCode.Escape);
         Engine.Run(0.1f);
     }
-
-    static bool Shown(string name) => Engine.AllObjects().Any(g => g.name == name && g.activeInHierarchy);
-
-    // The open window of that type (the one in use).
-    static T Open<T>() where T : PopWindow => Engine.AllObjects().Select(g => g.GetComponent<T>()).Single(w => w != null && w.used);
-
-    static JsonData Json(string text) => JsonMapper.ToObject(text);
 
     static long MinutesAgo(int minutes) => DateTime.Now.Ticks - minutes * TimeSpan.TicksPerMinute;
 
@@ -61,7 +31,7 @@ public class StartAndPopupTests : IDisposable
     public void FirstStartShowsTheAgreementAndAgreeingGoesToTheList()
     {
         Start("Main");
-        Assert.True(Shown("window"));
+        Assert.NotNull(Shown("window"));
         Tap("Disagree");
         Assert.Equal("Main", Engine.CurrentScene);
         Assert.False(PlayerPrefs.HasKey("AgreementState"));
