@@ -11,6 +11,7 @@ public static partial class Scenes
         Engine.RegisterScene("ASTTest", BuildAST);
         Engine.RegisterScene("CPopupWindow", BuildCPopupWindow);
         Engine.RegisterScene("PopupManagerForSave", BuildPopupManagerForSave);
+        Engine.RegisterScene("PopupManager", BuildPopupManager);
         RegisterServices();
         RegisterControls();
         RegisterAssessment();
@@ -85,8 +86,31 @@ public static partial class Scenes
     static void BuildPopupManagerForSave()
     {
         var canvas = Node("Canvas", null).transform;
-        Add<PopupManagerForSave>(Node("PopupManagerForSave", canvas)).popuppage = PopupPage();
+        var pm = Add<PopupManagerForSave>(Node("PopupManagerForSave", canvas));
+        pm.popuppage = PopupPage();
         Add<PlantformManager>(new GameObject("PlantformManager"));
+        PopupButtons(canvas, pm);
+    }
+
+    // The pop-up manager of every screen, with a button for each of its forms (no screen of the app shows most of them).
+    static void BuildPopupManager()
+    {
+        var canvas = Managers("Popups");
+        PopupButtons(canvas, canvas.GetComponentInChildren<PopupManager>());
+    }
+
+    static void PopupButtons(Transform canvas, Object manager)
+    {
+        Btn("PopupNoReply", canvas, manager, "PopupMessage", "NoReply", "已保存");
+        Btn("PopupNotification", canvas, manager, "PopupMessage", "Notification", "好友请求", System.DateTime.Now.Ticks - 3000000000L);
+        Btn("PopupSingle", canvas, manager, "PopupMessage", "Single", "版本已更新", "知道了");
+        Btn("PopupChoice", canvas, manager, "PopupMessage", "Choice", "确定删除？", "删除", "取消");
+        Btn("PopupFriend", canvas, manager, "PopupFriendMessage", "Friend", LitJson.JsonMapper.ToObject(
+            "{\"content\":\"加个好友吧\",\"ext\":{\"info\":{\"headimguri\":\"\",\"nickname\":\"Tom\",\"gender\":\"1\",\"province\":\"\",\"country\":\"中国\"}}}"), "接受", "拒绝");
+        Btn("PopupShare", canvas, manager, "PopupShareWindow", "Share", "分享测试结果", "0");
+        Btn("PopupLevel", canvas, manager, "PopupLevelChange", "Level", LitJson.JsonMapper.ToObject("{\"ext\":{\"levelChange\":1,\"lastLevel\":2,\"currLevel\":3}}"));
+        Btn("PopupHoldOn", canvas, manager, "PopupHodeOnPage", "请稍候…");
+        Btn("PopupHide", canvas, manager, "Hide");
     }
 
     // The older all-in-one pop-up host with its windows, on its own (nothing in the scripts routes to it).
@@ -128,7 +152,13 @@ public static partial class Scenes
         w.negativeb3 = Txt("negativeb3", Btn("rightbutton3", box, w, "Choose", 0).transform);
         box = w.windows[4].transform;
         w.sharebuttons = new Button[4];
-        for (int i = 0; i < 4; i++) w.sharebuttons[i] = Btn("sharebuttons[" + i + "]", box, w, "ShareChoose", i + 1);
+        string[] logos = { "logowechatc", "logowechatq", "logotengxunc", "logoweiboc" }, greys = { "logowechatg", "logowechatqg", "logotengxung", "logoweiboc" };
+        for (int i = 0; i < 4; i++)
+        {
+            w.sharebuttons[i] = Btn("sharebuttons[" + i + "]", box, w, "ShareChoose", i + 1);
+            var logo = Global.LoadSprite("Textures/" + logos[i]);
+            w.sharebuttons[i].spriteState = new SpriteState { highlightedSprite = logo, pressedSprite = logo, disabledSprite = Global.LoadSprite("Textures/" + greys[i]) };
+        }
         w.sharemessage = Add<InputField>(Node("sharemessage", box));
         box = w.windows[5].transform;
         w.titletext = Txt("titletext", box);
@@ -144,6 +174,13 @@ public static partial class Scenes
         w.timetext = Txt("timetext", w.MessageWin.transform);
         w.HodeOnWin = Node("HodeOnWin", t, false);
         w.hodemsgtext = Txt("hodemsgtext", w.HodeOnWin.transform);
+        // buttons for its own forms (nothing in the scripts calls them)
+        Btn("ShowError", canvas, w, "SetShow", "网络错误");
+        Btn("ShowMessage", canvas, w, "SetShow", "新消息", 900000000L); // its age in ticks
+        Btn("ShowSingle", canvas, w, "SetShow", "版本已更新", "知道了");
+        Btn("ShowChoice", canvas, w, "SetShow", "确定删除？", "删除", "取消");
+        Btn("ShowShare", canvas, w, "SetShowShareWindow", "分享测试结果");
+        Btn("ShowHoldOn", canvas, w, "ShowHodeOnPage", "请稍候…");
     }
 
     // ---- the pop-up prefabs ----
