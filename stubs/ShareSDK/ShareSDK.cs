@@ -1,8 +1,6 @@
 // Plain stand-in for the ShareSDK sharing and sign-in service (cn.sharesdk.unity3d): a share is written to a file, no account is ever signed in.
 using System.Collections;
-using System.Globalization;
 using System.IO;
-using System.Text;
 using UnityEngine;
 
 namespace cn.sharesdk.unity3d
@@ -103,90 +101,10 @@ namespace cn.sharesdk.unity3d
 
     public class MiniJSON
     {
+        // only the encoder: the scripts log the handlers' tables with it
         public static string jsonEncode(object json)
         {
-            StringBuilder sb = new StringBuilder();
-            Write(sb, json);
-            return sb.ToString();
-        }
-
-        static void Write(StringBuilder sb, object value)
-        {
-            if (value == null)
-            {
-                sb.Append("null");
-            }
-            else if (value is string s)
-            {
-                WriteString(sb, s);
-            }
-            else if (value is bool b)
-            {
-                sb.Append(b ? "true" : "false");
-            }
-            else if (value is IDictionary dict)
-            {
-                sb.Append('{');
-                bool first = true;
-                foreach (DictionaryEntry entry in dict)
-                {
-                    if (!first) sb.Append(',');
-                    first = false;
-                    WriteString(sb, entry.Key.ToString());
-                    sb.Append(':');
-                    Write(sb, entry.Value);
-                }
-                sb.Append('}');
-            }
-            else if (value is IList list)
-            {
-                sb.Append('[');
-                for (int i = 0; i < list.Count; i++)
-                {
-                    if (i > 0) sb.Append(',');
-                    Write(sb, list[i]);
-                }
-                sb.Append(']');
-            }
-            else if (value is float f)
-            {
-                sb.Append(f.ToString("R", CultureInfo.InvariantCulture));
-            }
-            else if (value is double d)
-            {
-                sb.Append(d.ToString("R", CultureInfo.InvariantCulture));
-            }
-            else if (value is int || value is long || value is short || value is byte || value is uint || value is ulong || value is ushort || value is sbyte || value is decimal)
-            {
-                sb.Append(((System.IConvertible)value).ToString(CultureInfo.InvariantCulture));
-            }
-            else
-            {
-                WriteString(sb, value.ToString());
-            }
-        }
-
-        static void WriteString(StringBuilder sb, string s)
-        {
-            sb.Append('"');
-            foreach (char c in s)
-            {
-                switch (c)
-                {
-                    case '"': sb.Append("\\\""); break;
-                    case '\\': sb.Append("\\\\"); break;
-                    case '\b': sb.Append("\\b"); break;
-                    case '\f': sb.Append("\\f"); break;
-                    case '\n': sb.Append("\\n"); break;
-                    case '\r': sb.Append("\\r"); break;
-                    case '\t': sb.Append("\\t"); break;
-                    default:
-                        if (c >= 32 && c <= 126) sb.Append(c);
-                        else sb.Append("\\u").Append(((int)c).ToString("x4"));
-                        break;
-                }
-            }
-            sb.Append('"');
+            return System.Text.Json.JsonSerializer.Serialize(json);
         }
     }
 }
