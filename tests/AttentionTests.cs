@@ -123,6 +123,9 @@ public class AttentionTests : HostTest
             if (t.imglist[box].sprite.name == "abgbegg") count1++; else count0++;
         });
         Assert.Equal(21, opened.Count);
+        // a box opened each frame: each latency is one frame, the first of a trial too
+        Assert.All(Each(answers, "revealed").SelectMany(b => b).Select(JsonMapper.ToObject),
+            r => Assert.All(Enumerable.Range(0, r.Count), i => Assert.Equal("33", r[i]["latency"].ToString())));
         Assert.All(Each(answers, "passed").SelectMany(b => b), p => Assert.Equal("yes", p));
         Assert.Equal(opened.Skip(11), Each(answers, "revealed")[2].Select(r => JsonMapper.ToObject(r).Count));
         // fixed: 100 + 10 wins of 100; decreasing: 100 + 10 wins of 250 less 10 a box opened
@@ -219,5 +222,15 @@ public class AttentionTests : HostTest
         // 28 of 28 targets, 28 of 30 presses
         Assert.Equal(("1008", "1.000", "140"), (fields["assessmentid"], fields["hitrate"], fields["score"]));
         AssertResult("140", "0.27s", "93.3%", "300");
+    }
+
+    // Each try at a block's filler digits starts afresh: a try that held a target froze the app at the block's start.
+    [Fact]
+    public void RVPBlocksStartWhenAFillerTryHeldATarget()
+    {
+        Open<RVPGameController>("RVPTest", 8);
+        var run = System.Threading.Tasks.Task.Run(() => Engine.Run(400f));
+        Assert.True(run.Wait(TimeSpan.FromSeconds(20)), "frozen");
+        Assert.True(ui.ResultPanel.activeSelf);
     }
 }

@@ -191,6 +191,10 @@ public class ServicesTests : HostTest
         Assert.Equal((true, false, "杭州", "浙江", "中国"), (user.mailverified, user.mobileverifed, user.City, user.Region, user.Country));
         user.GetUserInfomation(Json("{\"guid\":\"u-1\",\"info\":{\"gender\":\"m\"," + info + "}}"));
         Assert.Equal("男", user.gender);
+        // no birthday: the birth year from the age
+        var child = new UserInfoClass();
+        child.GetUserInfomation(Json("{\"guid\":\"u-2\",\"info\":{\"gender\":\"m\"," + info.Replace("\"birthday\":\"2012\",\"age\":\"12\"", "\"birthday\":\"\",\"age\":\"9\"") + "}}"));
+        Assert.Equal((DateTime.Now.Year - 8, "9"), (child.birthday, child.age));
 
         user.GetUserProperty(Json("{\"level\":3,\"prop\":{\"focus\":100,\"speed\":50,\"psolving\":200,\"flexi\":0,\"calc\":300,\"memory\":20.5}}"));
         Assert.Equal((2, "黄金"), (user.gradenumber, user.grade));

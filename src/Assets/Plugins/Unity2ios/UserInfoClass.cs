@@ -46,6 +46,7 @@ public class UserInfoClass {
 			gender = data["info"]["gender"].ToString();
 		}
 
+		age = data["info"]["age"].ToString();
 		if(!string.IsNullOrEmpty(data["info"]["birthday"].ToString()))
 		{
 			birthday = System.Convert.ToInt32(data["info"]["birthday"].ToString());
@@ -55,7 +56,6 @@ public class UserInfoClass {
 			birthday = DateTime.Now.Year - System.Convert.ToInt32(age) + 1;
 		}
 
-		age = data["info"]["age"].ToString();
 		education = data["info"]["education"].ToString();
 		profession = data["info"]["profession"].ToString();
 		Language = data["info"]["language"].ToString();

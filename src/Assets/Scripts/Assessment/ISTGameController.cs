@@ -316,6 +316,7 @@ public class ISTGameController : AssessmentTest
 		}
 		choosed = -1;
 		reactiontime = 0f;
+		latencytime = 0f;
 		initialpoint = addscore;
 		data["initialpoint"] = initialpoint;
 		data["revealed"] = new JsonData();

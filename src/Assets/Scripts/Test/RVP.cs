@@ -157,6 +157,7 @@ public class RVPGameController : AssessmentTest
         while(!crsmt)
         {
             crsmt = true;
+            res = string.Empty;
             int lastn = lastnumber;
             for (int i = 0; i < length; i++)
             {
