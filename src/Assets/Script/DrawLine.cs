@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -25,8 +24,8 @@ public class DrawLine : MonoBehaviour
             rt.anchorMin = (a + b) / 2;
             rt.anchorMax = (a + b) / 2;
             rt.anchoredPosition = Vector2.zero;
-            rt.sizeDelta = new Vector2((float)Math.Sqrt(dx * dx + dy * dy) + linewidth, linewidth);
-            rt.eulerAngles = new Vector3(0, 0, (float)(Math.Atan2(dy, dx) * 180 / Math.PI));
+            rt.sizeDelta = new Vector2(Mathf.Sqrt(dx * dx + dy * dy) + linewidth, linewidth);
+            rt.eulerAngles = new Vector3(0, 0, Mathf.Atan2(dy, dx) * 180 / Mathf.PI);
             Image img = line.AddComponent<Image>();
             img.color = linecolor;
         }

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -35,7 +34,7 @@ public static class MyUtils
 
     static bool SamePoint(Vector2 p, Vector2 q)
     {
-        return Math.Abs(p.x - q.x) < 0.01f && Math.Abs(p.y - q.y) < 0.01f;
+        return Mathf.Abs(p.x - q.x) < 0.01f && Mathf.Abs(p.y - q.y) < 0.01f;
     }
 
     //外框和其中的矩形（各4条边）合成一个图形：同一直线上重叠或相接的线段合并为一条
@@ -73,7 +72,7 @@ public static class MyUtils
                         continue;
                     }
                     float a = Along(merged, all[j].startpoint), b = Along(merged, all[j].endpoint), length = Along(merged, merged.endpoint);
-                    if (Math.Max(a, b) < -0.01f || Math.Min(a, b) > length + 0.01f)
+                    if (Mathf.Max(a, b) < -0.01f || Mathf.Min(a, b) > length + 0.01f)
                     {
                         continue;
                     }
@@ -81,11 +80,11 @@ public static class MyUtils
                     grown = true;
                     Vector2 low = a < b ? all[j].startpoint : all[j].endpoint;
                     Vector2 high = a < b ? all[j].endpoint : all[j].startpoint;
-                    if (Math.Max(a, b) > length)
+                    if (Mathf.Max(a, b) > length)
                     {
                         merged.endpoint = high;
                     }
-                    if (Math.Min(a, b) < 0)
+                    if (Mathf.Min(a, b) < 0)
                     {
                         merged.startpoint = low;
                     }
@@ -99,7 +98,7 @@ public static class MyUtils
     //t的两端都在s所在直线上
     static bool Collinear(Segment s, Segment t)
     {
-        return Math.Abs(Cross(s, t.startpoint)) < 0.01f && Math.Abs(Cross(s, t.endpoint)) < 0.01f;
+        return Mathf.Abs(Cross(s, t.startpoint)) < 0.01f && Mathf.Abs(Cross(s, t.endpoint)) < 0.01f;
     }
 
     static float Cross(Segment s, Vector2 p)

@@ -1,4 +1,4 @@
-// The project's missing grade-change pop-up (gaps.md §1.3): message.ext {levelChange, lastLevel, currLevel} → title and the two grade icons.
+// The project's missing grade-change pop-up: message.ext {levelChange, lastLevel, currLevel} → title and the two grade icons.
 using UnityEngine;
 using UnityEngine.UI;
 

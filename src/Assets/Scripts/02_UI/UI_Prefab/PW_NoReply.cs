@@ -1,4 +1,4 @@
-// The project's missing message pop-up without buttons (gaps.md §1.3): shows {message}, closes itself after 2 s with result 0.
+// The project's missing message pop-up without buttons: shows {message}, closes itself after 2 s with result 0.
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,4 @@
-// The project's missing share pop-up (gaps.md §1.3): {message, sharestate}; buttons Choose(1..4) = WeChat, Moments, QQ, Weibo as ShareManager.ShareToPlantform expects, 0 = cancel.
+// The project's missing share pop-up: {message, sharestate}; buttons Choose(1..4) = WeChat, Moments, QQ, Weibo as ShareManager.ShareToPlantform expects, 0 = cancel.
 using UnityEngine;
 using UnityEngine.UI;
 

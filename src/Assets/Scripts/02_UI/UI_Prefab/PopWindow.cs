@@ -1,4 +1,4 @@
-// The project's missing pop-up window base (gaps.md §1.3): CPopupWindowNew shows its subclasses, PopupManager watches key/used.
+// The project's missing pop-up window base: CPopupWindowNew shows its subclasses, PopupManager watches key/used.
 using UnityEngine;
 using System.Collections;
 
