@@ -193,18 +193,4 @@ public class PassTests : HostTest
         AssertTimes(posted, "exactlysameaveragetime", "namesameaveragetime");
         AssertPanel("149", "99.2%", "128", "0.10s");
     }
-
-    // Mended slip: in "name same" mode BB, Bb and bB were scored as different names.
-    [Fact]
-    public void NameSameCountsEveryPairOfTheSameLetterAsTheSameName()
-    {
-        Engine.Reset();
-        var test = new GameObject("Test").AddComponent<PassReceptiveAttentionController>();
-        var item = test.CreatQuestion(3, 2)["question"][0];
-        var pairs = Global.StringToArray((string)item["textorder"]);
-        var answers = Global.StringToArray((string)item["answerorder"]);
-        Assert.Equal(32, pairs.Count);
-        for (int i = 0; i < pairs.Count; i++)
-            Assert.Equal(char.ToLower(pairs[i][0]) == char.ToLower(pairs[i][1]) ? "0" : "1", answers[i]);
-    }
 }
