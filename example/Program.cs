@@ -98,7 +98,7 @@ public static class Program
     static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
     // PointerDown, the move in five steps with a frame between each, then as in Unity PointerUp before EndDrag.
-    static void Drag(GameObject go, Vector2 delta)
+    public static void Drag(GameObject go, Vector2 delta)
     {
         Engine.PointerDown(go, center);
         for (int i = 0; i < 5; i++)

@@ -27,20 +27,6 @@ public class AssessmentFlowTests : HostTest
         Engine.Run(0.1f);
     }
 
-    // As a finger does it in Unity: down, five moves a frame apart, up, end of the drag.
-    static void Drag(string name, float dx, float dy)
-    {
-        var go = Shown(name);
-        Engine.PointerDown(go, new Vector2(540, 960));
-        for (int i = 0; i < 5; i++)
-        {
-            Engine.Drag(go, new Vector2(dx / 5, dy / 5));
-            Engine.Step();
-        }
-        Engine.PointerUp(go, new Vector2(540 + dx, 960 + dy));
-        Engine.EndDrag(go);
-    }
-
     static List<FreeItemUIForAssessment> Rows() =>
         Engine.AllObjects().Select(g => g.GetComponent<FreeItemUIForAssessment>()).Where(r => r != null).ToList();
 
@@ -60,7 +46,7 @@ public class AssessmentFlowTests : HostTest
         Assert.Equal(AllNames.Take(15), Names());
         Assert.Equal("asslistpal", Rows().Single(r => r.name1.text == "PAL").testicon.sprite.name);
 
-        Drag("List", 0, 600);
+        Program.Drag(Shown("List"), new Vector2(0, 600));
         Engine.Run(0.5f);
         Assert.Equal(15, Rows().Count);
         Assert.Equal(AllNames.Skip(3), Names());
@@ -90,7 +76,7 @@ public class AssessmentFlowTests : HostTest
         Start("AssessmentPageForTest");
         var spinner = Engine.Find("Refresh");
         Assert.False(spinner.activeSelf);
-        Drag("List", 0, -300);
+        Program.Drag(Shown("List"), new Vector2(0, -300));
         Engine.Run(0.2f);
         Assert.True(spinner.activeSelf);
         Assert.NotEqual(0f, spinner.transform.eulerAngles.z);
@@ -116,7 +102,7 @@ public class AssessmentFlowTests : HostTest
 
         Assert.Equal(1990, PlayerPrefs.GetInt("AssessTesterAges"));
         // 60 px a year: 290 px to the left is a little less than five years later
-        Drag("ListArea", -290, 0);
+        Program.Drag(Shown("ListArea"), new Vector2(-290, 0));
         Assert.Equal(1995, PlayerPrefs.GetInt("AssessTesterAges"));
         Assert.Equal(95 * 60f, UnityEngine.Object.FindObjectOfType<AgeSelecter>().slideoffset, 2);
 

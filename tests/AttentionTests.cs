@@ -8,34 +8,15 @@ using Xunit;
 
 public class AttentionTests : HostTest
 {
-    AssessmentUIController ui;
-
-    // "Main" (which builds APITool) pointed at a server stand-in, then the test's scene; its controller.
-    T Open<T>(string scene, int seed) where T : AssessmentTest
-    {
-        Reset();
-        UnityEngine.Random.InitState(seed);
-        StartServer();
-        LoadMain();
-        Engine.LoadSceneNow(scene);
-        ui = AssessmentUIController.GetInstance();
-        return UnityEngine.Object.FindObjectOfType<T>();
-    }
-
-    // The player looks at the screen every frame until the result panel shows; then the upload's answer fills the ring.
-    // The fields posted, with the answer list parsed.
+    // The player looks at the screen every frame until the result panel shows; then the upload, whose answer fills the ring.
     (Dictionary<string, string> fields, JsonData answers) Play(Action look)
     {
-        for (int i = 0; i < 30 * 600 && !ui.ResultPanel.activeSelf; i++)
+        for (int i = 0; i < 30 * 600 && !UI.ResultPanel.activeSelf; i++)
         {
             look();
             Engine.Step();
         }
-        RunUntil(() => server.Posted("uploadcognitivedata").Count > 0);
-        Engine.Run(1.5f);
-        Assert.DoesNotContain(output, l => l.StartsWith("exception"));
-        var fields = server.Posted("uploadcognitivedata").Single();
-        return (fields, JsonMapper.ToObject(fields["answerlist"]));
+        return Upload();
     }
 
     static bool On(Component c) => c.gameObject.activeInHierarchy;
@@ -47,7 +28,7 @@ public class AttentionTests : HostTest
     void AssertResult(string score, string avtime, string rate, string total)
     {
         Assert.Equal((score, avtime, rate, total, "100.0%"),
-            (ui.scoretext.text, ui.avtimetext.text, ui.correctratetext.text, ui.totalnumbertext.text, ui.percentagetext.text));
+            (UI.scoretext.text, UI.avtimetext.text, UI.correctratetext.text, UI.totalnumbertext.text, UI.percentagetext.text));
     }
 
     // ---- J25 AST: the arrow's direction ("方向") or side ("位置"); the first trial is left to time out ----
@@ -55,7 +36,7 @@ public class AttentionTests : HostTest
     [Fact]
     public void ASTPlayedByTheCueWithOneTimeout()
     {
-        var t = Open<ASTGameController>("ASTTest", 1);
+        var t = Start<ASTGameController>("ASTTest", 1);
         int trials = 0, frames = 0;
         var (fields, answers) = Play(() =>
         {
@@ -63,7 +44,7 @@ public class AttentionTests : HostTest
             if (arrow == null) { frames = 0; return; }
             if (frames++ == 0) trials++;
             if (trials == 1 || frames != 10) return;
-            bool right = ui.qtext.text == "方向" ? arrow.sprite.name == "abgrightarrow" : arrow == t.rightimg;
+            bool right = UI.qtext.text == "方向" ? arrow.sprite.name == "abgrightarrow" : arrow == t.rightimg;
             Assert.True(Engine.Click(right ? t.btn2 : t.btn1));
         });
         Assert.Equal(220, trials);
@@ -82,7 +63,7 @@ public class AttentionTests : HostTest
     [Fact]
     public void BLCPlayedByTheColourRule()
     {
-        var t = Open<BLCGameController>("BLCTest", 2);
+        var t = Start<BLCGameController>("BLCTest", 2);
         int frames = 0;
         var (fields, answers) = Play(() =>
         {
@@ -105,7 +86,7 @@ public class AttentionTests : HostTest
     [Fact]
     public void ISTPlayedByOpeningBoxesUntilTheMajorityIsSure()
     {
-        var t = Open<ISTGameController>("ISTTest", 3);
+        var t = Start<ISTGameController>("ISTTest", 3);
         var opened = new List<int>();
         int count0 = 0, count1 = 0;
         var (fields, answers) = Play(() =>
@@ -130,8 +111,8 @@ public class AttentionTests : HostTest
         Assert.Equal(new[] { "200", "1100", block3.ToString() }, Enumerable.Range(0, 3).Select(b => answers[b]["finalblockpoints"].ToString()));
         Assert.Equal(("1004", "1", (1100 + block3).ToString()), (fields["assessmentid"], fields["correctrate"], fields["score"]));
         Assert.Equal("总分：" + block3, t.totals.text);
-        Assert.Equal((1100 + block3).ToString(), ui.scoretext.text);
-        Assert.Equal(("100.0%", "21"), (ui.correctratetext.text, ui.totalnumbertext.text));
+        Assert.Equal((1100 + block3).ToString(), UI.scoretext.text);
+        Assert.Equal(("100.0%", "21"), (UI.correctratetext.text, UI.totalnumbertext.text));
     }
 
     // ---- J31 RTI: touch the lit target; hold the pad, release at the stimulus, then touch. The first trial times out,
@@ -140,7 +121,7 @@ public class AttentionTests : HostTest
     [Fact]
     public void RTIPlayedAtTheLitLocationWithATimeoutAndAnEarlyTouch()
     {
-        var t = Open<RTIGameController>("RTITest", 4);
+        var t = Start<RTIGameController>("RTITest", 4);
         var pad = t.holdonbtn.gameObject;
         var stimuli = t.imglist.Prepend(t.btn0img).ToList();
         bool holding = false, wrong = false, early = false;
@@ -170,7 +151,7 @@ public class AttentionTests : HostTest
             {
                 Engine.PointerUp(pad, Vector2.zero);
                 holding = false;
-                if (ui.qtext.text.EndsWith("松开按钮")) return;
+                if (UI.qtext.text.EndsWith("松开按钮")) return;
             }
             (touch, later) = (shown.transform.parent.gameObject, 4);
         });
@@ -190,7 +171,7 @@ public class AttentionTests : HostTest
     [Fact]
     public void RVPPlayedByPressingAtEachTargetSequence()
     {
-        var t = Open<RVPGameController>("RVPTest", 3);
+        var t = Start<RVPGameController>("RVPTest", 3);
         var press = Engine.Find("press");
         string seen = "";
         int frames = -1, presses = 0;

@@ -22,19 +22,10 @@ public class ControlsTests : HostTest
 
     static T Get<T>(string name) => Engine.Find(name).GetComponent<T>();
 
-    // As the host types it: press, the move in five steps with a frame between each, let go (PointerUp, then EndDrag as in
-    // Unity); then a second to settle.
+    // As the host types it (Program.Drag); then a second to settle.
     static void Drag(string name, float dx, float dy)
     {
-        var go = Engine.Find(name);
-        Engine.PointerDown(go, centre);
-        for (int i = 0; i < 5; i++)
-        {
-            Engine.Drag(go, new Vector2(dx / 5, dy / 5));
-            Engine.Step();
-        }
-        Engine.PointerUp(go, centre + new Vector2(dx, dy));
-        Engine.EndDrag(go);
+        Program.Drag(Engine.Find(name), new Vector2(dx, dy));
         Engine.Run(1);
     }
 
@@ -252,31 +243,11 @@ public class ControlsTests : HostTest
         Assert.Equal("1001", selecter.Text);
         Drag("Selecter", 400, 0);
         Assert.Equal("1016", selecter.Text);
-        var values = Enumerable.Range(0, 4).Select(i => Item(i).Value).Where(v => v > 0 && v < 1).OrderBy(v => v);
-        Assert.Equal(new[] { 1 / 6f, 0.5f, 5 / 6f }, values, new FloatNear());
-    }
-
-    class FloatNear : IEqualityComparer<float>
-    {
-        public bool Equals(float a, float b) => Math.Abs(a - b) < 1e-3;
-        public int GetHashCode(float f) => 0;
+        var values = Enumerable.Range(0, 4).Select(i => (double)Item(i).Value).Where(v => v > 0 && v < 1).OrderBy(v => v);
+        Assert.Equal(new[] { 1 / 6.0, 0.5, 5 / 6.0 }, values, new Near());
     }
 
     // ---- J23 frame animations ----
-
-    // The distinct values read frame by frame over that many seconds.
-    static List<string> Watch(Func<string> read, float seconds)
-    {
-        var seen = new List<string>();
-        int frames = (int)Math.Round(seconds * 60);
-        for (int i = 0; i < frames; i++)
-        {
-            Engine.Step();
-            string v = read();
-            if (seen.Count == 0 || seen[^1] != v) seen.Add(v);
-        }
-        return seen;
-    }
 
     static string SpriteOf(string name) => Get<Image>(name).sprite?.name;
 
@@ -285,8 +256,8 @@ public class ControlsTests : HostTest
     {
         Load("Animations");
         var frames = Watch(() => SpriteOf("SpriteAnimation") + "|" + SpriteOf("PingPong"), 0.95f);   // 0.4 s a pass
-        Assert.Equal(new[] { 0, 1, 2, 3, 0, 1, 2, 3, 0, 1 }.Select(i => "frame" + i), frames.Select(f => f.Split('|')[0]).Changes());
-        Assert.Equal(new[] { 0, 1, 2, 3, 2, 1, 0, 1 }.Select(i => "frame" + i), frames.Select(f => f.Split('|')[1]).Changes());
+        Assert.Equal(new[] { 0, 1, 2, 3, 0, 1, 2, 3, 0, 1 }.Select(i => "frame" + i), Changes(frames.Select(f => f.Split('|')[0])));
+        Assert.Equal(new[] { 0, 1, 2, 3, 2, 1, 0, 1 }.Select(i => "frame" + i), Changes(frames.Select(f => f.Split('|')[1])));
         // the rising one climbs from a height below over 2 x timer (1 s), then finishes
         Assert.True(Get<RectTransform>("Raising").anchoredPosition.y < 0);
         Assert.DoesNotContain(output, l => l.StartsWith("animation"));
@@ -304,9 +275,9 @@ public class ControlsTests : HostTest
         var wrap = Get<RawImage>("SpriteAnimationWrapTexture");
         var wave = Get<RawImage>("WaveAniation");
         var seen = Watch(() => FormattableString.Invariant($"{SpriteOf("SpriteAnimation")}|{wrap.uvRect.x}|{wave.uvRect.x}|{wave.uvRect.y}"), 0.85f);
-        Assert.Equal(new[] { "frame0", "frame1", "frame2", "frame3" }, seen.Select(s => s.Split('|')[0]).Changes());
-        Assert.Equal(new[] { "0", "0.25", "0.5", "0.75", "0.5", "0.25", "0" }, seen.Select(s => s.Split('|')[1]).Changes());
-        Assert.Equal(new[] { "0", "0.25", "0.5", "0.75", "0", "0.25", "0.5", "0.75", "0" }, seen.Select(s => s.Split('|')[2]).Changes());
+        Assert.Equal(new[] { "frame0", "frame1", "frame2", "frame3" }, Changes(seen.Select(s => s.Split('|')[0])));
+        Assert.Equal(new[] { "0", "0.25", "0.5", "0.75", "0.5", "0.25", "0" }, Changes(seen.Select(s => s.Split('|')[1])));
+        Assert.Equal(new[] { "0", "0.25", "0.5", "0.75", "0", "0.25", "0.5", "0.75", "0" }, Changes(seen.Select(s => s.Split('|')[2])));
         Assert.Equal((0.25f, 1f), (wrap.uvRect.width, wrap.uvRect.height));
         // each new wave frame is moved down by the rise so far: half a texture a second (timer 1)
         var ys = seen.Select(s => float.Parse(s.Split('|')[3], CultureInfo.InvariantCulture)).Distinct().Skip(1).ToList();
@@ -365,16 +336,5 @@ public class ControlsTests : HostTest
         Tap("Hearts6");
         Assert.All(Engine.Find("HeartContainer").GetComponentsInChildren<Image>(), i => Assert.Equal("iconfillheart", i.sprite.name));
         Assert.DoesNotContain(output, l => l.StartsWith("exception"));
-    }
-}
-
-static class SequenceExtensions
-{
-    // The values with consecutive repeats dropped.
-    public static List<string> Changes(this IEnumerable<string> values)
-    {
-        var list = new List<string>();
-        foreach (var v in values) if (list.Count == 0 || list[^1] != v) list.Add(v);
-        return list;
     }
 }

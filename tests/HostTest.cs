@@ -1,6 +1,7 @@
 // The setup the tests that drive the host's scenes share: a fresh engine and data folder, the output kept, a server stand-in.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using LitJson;
@@ -65,6 +66,38 @@ public abstract class HostTest : IDisposable
         Engine.LoadSceneNow(name);
     }
 
+    // StartWithServer, then the random numbers seeded and the test's scene loaded for the tester and run a frame; its controller.
+    protected T Start<T>(string scene, int seed = 0) where T : AssessmentTest
+    {
+        StartWithServer();
+        UnityEngine.Random.InitState(seed);
+        LoadForTester(scene);
+        Engine.Step();
+        return UnityEngine.Object.FindObjectOfType<T>();
+    }
+
+    protected static AssessmentUIController UI => AssessmentUIController.GetInstance();
+
+    // The upload the server received (after the real-time round trip) for the tester, the rank's answer let in; its answer list parsed.
+    protected (Dictionary<string, string> fields, JsonData answers) Upload()
+    {
+        RunUntil(() => server.Posted("uploadcognitivedata").Count > 0);
+        Engine.Run(1.5f);
+        Assert.DoesNotContain(output, l => l.StartsWith("exception"));
+        var fields = server.Posted("uploadcognitivedata").Single();
+        Assert.Equal(("female", "2012"), (fields["gender"], fields["age"]));
+        return (fields, Json(fields["answerlist"]));
+    }
+
+    protected static double Number(string s) => double.Parse(s, CultureInfo.InvariantCulture);
+
+    // Numbers as equal within 0.01.
+    protected class Near : IEqualityComparer<double>
+    {
+        public bool Equals(double a, double b) => Math.Abs(a - b) < 0.01;
+        public int GetHashCode(double a) => 0;
+    }
+
     public virtual void Dispose()
     {
         Engine.Output = Console.WriteLine;
@@ -79,6 +112,13 @@ public abstract class HostTest : IDisposable
         Engine.Run(0.1f);
     }
 
+    // A click, then a frame.
+    protected static void Tap(Component c)
+    {
+        Assert.True(Engine.Click(c.gameObject), c.name);
+        Engine.Step();
+    }
+
     // Frames until done (a request's answer comes in real time), at most 20 s of the clock.
     protected static void RunUntil(Func<bool> done)
     {
@@ -89,4 +129,24 @@ public abstract class HostTest : IDisposable
     protected static T Open<T>() where T : PopWindow => Engine.AllObjects().Select(g => g.GetComponent<T>()).SingleOrDefault(w => w != null && w.used);
 
     protected static JsonData Json(string text) => JsonMapper.ToObject(text);
+
+    // The values read frame by frame (60 a second) over that many seconds, repeats in a row dropped.
+    protected static List<string> Watch(Func<string> read, float seconds)
+    {
+        var values = new List<string>();
+        for (int i = 0; i < Math.Round(seconds * 60); i++)
+        {
+            Engine.Step();
+            values.Add(read());
+        }
+        return Changes(values);
+    }
+
+    // The values with repeats in a row dropped.
+    protected static List<string> Changes(IEnumerable<string> values)
+    {
+        var list = new List<string>();
+        foreach (var v in values) if (list.Count == 0 || list[^1] != v) list.Add(v);
+        return list;
+    }
 }

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -17,12 +16,6 @@ public class MatricesTests : HostTest
         return Enumerable.Range(0, t.childCount).Select(t.GetChild).ToList();
     }
 
-    class Near : IEqualityComparer<double>
-    {
-        public bool Equals(double a, double b) => Math.Abs(a - b) < 0.01;
-        public int GetHashCode(double a) => 0;
-    }
-
     static string Text(string name) => Shown(name).GetComponent<Text>().text;
 
     static string[] Choices() => Enumerable.Range(0, 6).Select(i => Text("ChoiceTexts[" + i + "]")).ToArray();
@@ -32,11 +25,9 @@ public class MatricesTests : HostTest
     [Fact]
     public void PassMatrixPlaysEveryItemOfItsFileAndUploadsTheAnswers()
     {
-        StartWithServer();
-        Engine.LoadSceneNow("PassMatrixTest");
+        Start<PassMatrixController>("PassMatrixTest");
         Engine.Run(0.1f);
-        var ui = AssessmentUIController.GetInstance();
-        Assert.Equal(("选出应填入问号处的图形或数字", "即将开始，时间：3s"), (ui.qtext.text, ui.Result.text));
+        Assert.Equal(("选出应填入问号处的图形或数字", "即将开始，时间：3s"), (UI.qtext.text, UI.Result.text));
         Engine.Run(3.5f);
 
         // 3×3: eight boxes get a shape each, the answer boxes the right one (slot 2) and the five others
@@ -74,23 +65,20 @@ public class MatricesTests : HostTest
         Assert.Equal("10", Choices()[2]);
         Tap("choice2");
 
-        RunUntil(() => server.Posted("uploadcognitivedata").Count == 1);
-        Engine.Run(1.5f);
-        Assert.True(ui.ResultPanel.activeSelf);
-        Assert.Equal(("PMT 测试结果", "129", "85.7%", "7"), (ui.assesst.text, ui.scoretext.text, ui.correctratetext.text, ui.totalnumbertext.text));
-        Assert.Equal("100.0%", ui.percentagetext.text);
+        var (posted, answerlist) = Upload();
+        Assert.True(UI.ResultPanel.activeSelf);
+        Assert.Equal(("PMT 测试结果", "129", "85.7%", "7"), (UI.assesst.text, UI.scoretext.text, UI.correctratetext.text, UI.totalnumbertext.text));
+        Assert.Equal("100.0%", UI.percentagetext.text);
         Assert.Equal("MatrixTest", SceneManager.GetInstance().curscenename);
 
-        var posted = server.Posted("uploadcognitivedata").Single();
         Assert.Equal(("1017", "PASS非言语矩阵"), (posted["assessmentid"], posted["Assessmentname"]));
-        Assert.Equal(150 * 6 / 7f, float.Parse(posted["score"]), 3);
-        var items = JsonMapper.ToObject(posted["answerlist"])[0]["question"];
+        Assert.Equal(150 * 6 / 7f, Number(posted["score"]), 3);
+        var items = answerlist[0]["question"];
         Assert.Equal(7, items.Count);
         var answers = Enumerable.Range(0, 7).Select(i => items[i]["operation"][0]["inspections"][0]).ToList();
         Assert.Equal(new[] { 2, 0, 3, 1, 0, 5, 2 }, answers.Select(a => (int)a["choiceindex"]));
         Assert.Equal(new[] { "correct", "incorrect", "correct", "correct", "correct", "correct", "correct" },
             answers.Select(a => a["operatecorrect"].ToString()));
-        Assert.DoesNotContain(output, l => l.StartsWith("exception"));
     }
 
     // ---- J41 the nonverbal-matrices item generator ----

@@ -9,19 +9,7 @@ using Xunit;
 
 public class MemoryATests : HostTest
 {
-    // "Main" (APITool) pointed at a server stand-in, the tester's details, then the test's scene; its controller.
-    T Start<T>(string scene) where T : AssessmentTest
-    {
-        Reset();
-        UnityEngine.Random.InitState(5);
-        StartServer();
-        LoadMain();
-        LoadForTester(scene);
-        Engine.Step();
-        return UnityEngine.Object.FindObjectOfType<T>();
-    }
-
-    static bool Ended => AssessmentUIController.GetInstance().ResultPanel.activeSelf;
+    static bool Ended => UI.ResultPanel.activeSelf;
 
     // Frames until done or the result panel shows, at most 90 s of the clock; false when the test has ended.
     static bool WaitFor(Func<bool> done)
@@ -31,24 +19,13 @@ public class MemoryATests : HostTest
         return !Ended;
     }
 
-    static void Tap(GameObject go)
-    {
-        Assert.True(Engine.Click(go), go.name);
-        Engine.Step();
-    }
-
-    // The fields uploaded (once the server has them) with the answer list parsed; the result panel's texts.
+    // The upload of test `id`; the result panel's texts.
     (Dictionary<string, string> fields, JsonData answers, (string, string, string) panel) Result(string id)
     {
-        RunUntil(() => server.Posted("uploadcognitivedata").Count > 0);
-        var fields = server.Posted("uploadcognitivedata").Single();
-        Assert.Equal((id, "female", "2012"), (fields["assessmentid"], fields["gender"], fields["age"]));
-        Assert.DoesNotContain(output, l => l.StartsWith("exception"));
-        var ui = AssessmentUIController.GetInstance();
-        return (fields, JsonMapper.ToObject(fields["answerlist"]), (ui.scoretext.text, ui.correctratetext.text, ui.totalnumbertext.text));
+        var (fields, answers) = Upload();
+        Assert.Equal(id, fields["assessmentid"]);
+        return (fields, answers, (UI.scoretext.text, UI.correctratetext.text, UI.totalnumbertext.text));
     }
-
-    static float Number(string s) => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
 
     // The box of problem `n` that holds the pattern qimg shows (from the controller's question).
     static int BoxOf(PALGameController pal, int n)
@@ -62,14 +39,14 @@ public class MemoryATests : HostTest
     [Fact]
     public void PalRepeatsTheProblemWithAWrongPlacementAndUploadsEveryChoice()
     {
-        var pal = Start<PALGameController>("PALTest");
+        var pal = Start<PALGameController>("PALTest", 5);
         var chosen = new List<int>();
         while (WaitFor(() => pal.qimg.gameObject.activeSelf && pal.choosed == -1))
         {
             int box = BoxOf(pal, pal.curquenumber);
             if (chosen.Count == 1) box = (box + 1) % 6;
             chosen.Add(box + 1);
-            Tap(pal.boxes_12[box]);
+            Tap(pal.boxes_12[box].transform);
         }
         var (fields, answers, panel) = Result("1005");
         var problems = answers[0]["question"];
@@ -91,14 +68,14 @@ public class MemoryATests : HostTest
     [Fact]
     public void PrmCountsTheOneWrongChoiceOfTwentyFour()
     {
-        var prm = Start<PRMGameController>("PRMTest");
+        var prm = Start<PRMGameController>("PRMTest", 5);
         int n = 0;
         while (WaitFor(() => prm.btnobj1.activeSelf && prm.choosed == 0))
         {
             var shown = new HashSet<string>();
             for (int i = 0; i < 12; i++) shown.Add("prm" + prm.CurrentQuestion["question"][i]["correctstimulus"]);
             bool left = shown.Contains(prm.btn1.sprite.name) != (n++ == 16);
-            Tap(left ? prm.btnobj1 : prm.btnobj2);
+            Tap((left ? prm.btnobj1 : prm.btnobj2).transform);
         }
         var (fields, answers, panel) = Result("1006");
         var correct = Enumerable.Range(0, 24).Select(i => answers[i / 12]["question"][i % 12]["correct"].ToString()).ToList();
@@ -115,7 +92,7 @@ public class MemoryATests : HostTest
     [Fact]
     public void DmsRetriesAfterAWrongBoxAndRatesTheAssessedChoices()
     {
-        var dms = Start<DMSGameController>("DMSTest");
+        var dms = Start<DMSGameController>("DMSTest", 5);
         var buttons = new[] { dms.btn1, dms.btn2, dms.btn3, dms.btn4 };
         var boxes = new[] { dms.box1imgs, dms.box2imgs, dms.box3imgs, dms.box4imgs };
         bool missed = false;
@@ -126,10 +103,10 @@ public class MemoryATests : HostTest
             if (dms.curquenumber == 9 && !missed)
             {
                 missed = true;
-                Tap(buttons[right % 4].gameObject);
+                Tap(buttons[right % 4]);
                 continue;
             }
-            Tap(buttons[right - 1].gameObject);
+            Tap(buttons[right - 1]);
             Engine.Run(0.1f);
             Assert.Equal("dmsright", dms.correctpanel.gameObject.activeSelf ? dms.correctpanel.sprite.name : "hidden");
         }
@@ -147,18 +124,18 @@ public class MemoryATests : HostTest
     [Fact]
     public void FourWrongTriesEndADmsTrialAndAPalProblem()
     {
-        var dms = Start<DMSGameController>("DMSTest");
+        var dms = Start<DMSGameController>("DMSTest", 5);
         for (int i = 0; i < 4; i++)
         {
             WaitFor(() => dms.box1imgs[0].gameObject.activeSelf && dms.choosed == 0);
-            Tap(new[] { dms.btn1, dms.btn2, dms.btn3, dms.btn4 }[(int)dms.CurrentQuestion["question"][0]["correctbox"] % 4].gameObject);
+            Tap(new[] { dms.btn1, dms.btn2, dms.btn3, dms.btn4 }[(int)dms.CurrentQuestion["question"][0]["correctbox"] % 4]);
         }
         Engine.Run(0.1f);
         Assert.Equal((1, 4, "", 0), (dms.operatejson.Count, dms.operatejson[0]["choices"].Count, dms.operatejson[0]["anychoicecorrect"].ToString(), dms.assessquenumber));
 
-        var pal = Start<PALGameController>("PALTest");
+        var pal = Start<PALGameController>("PALTest", 5);
         while (pal.curquenumber == 0 && WaitFor(() => pal.qimg.gameObject.activeSelf && pal.choosed == -1 || pal.curquenumber > 0))
-            if (pal.curquenumber == 0) Tap(pal.boxes_12[(BoxOf(pal, 0) + 1) % 6]);
+            if (pal.curquenumber == 0) Tap(pal.boxes_12[(BoxOf(pal, 0) + 1) % 6].transform);
         Assert.Equal(4, pal.CurrentQuestion["question"][0]["attempt"].Count);
         Assert.Equal((12, 0), (pal.assessquenumber, pal.correctnumber));
     }

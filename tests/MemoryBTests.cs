@@ -2,27 +2,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 public class MemoryBTests : HostTest
 {
-    AssessmentUIController ui;
-
-    // "Main" (APITool, pointed at a server stand-in), then the test scene, as the list's dialog loads it.
-    T Play<T>(string scene) where T : AssessmentTest
-    {
-        Reset();
-        StartServer();
-        LoadMain();
-        LoadForTester(scene);
-        Engine.Step();
-        ui = AssessmentUIController.GetInstance();
-        return UnityEngine.Object.FindObjectOfType<T>();
-    }
-
     // Frames until done, at most 10 minutes of the clock.
     static void Until(Func<bool> done)
     {
@@ -30,27 +15,10 @@ public class MemoryBTests : HostTest
         Assert.True(done());
     }
 
-    static void Tap(Component c)
-    {
-        Assert.True(Engine.Click(c.gameObject), c.name);
-        Engine.Step();
-    }
-
-    // The upload the server received (after the real-time round trip), its answer list parsed.
-    (Dictionary<string, string> fields, JsonData answers) Upload()
-    {
-        RunUntil(() => server.Posted("uploadcognitivedata").Count > 0);
-        var fields = server.Posted("uploadcognitivedata").Single();
-        Assert.Equal(("female", "2012"), (fields["gender"], fields["age"]));
-        return (fields, JsonMapper.ToObject(fields["answerlist"]));
-    }
-
-    static double Number(string s) => double.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
-
     void AssertPanel(string title, string score, string rate, string total)
     {
-        Assert.True(ui.ResultPanel.activeSelf);
-        Assert.Equal((title, score, rate, total), (ui.assesst.text, ui.scoretext.text, ui.correctratetext.text, ui.totalnumbertext.text));
+        Assert.True(UI.ResultPanel.activeSelf);
+        Assert.Equal((title, score, rate, total), (UI.assesst.text, UI.scoretext.text, UI.correctratetext.text, UI.totalnumbertext.text));
     }
 
     // ---- J33 SRM: four blocks of five flag pairs; btnp stands on the place shown before ----
@@ -58,7 +26,7 @@ public class MemoryBTests : HostTest
     [Fact]
     public void SrmPlayedWithOneWrongPairUploadsNineteenOfTwenty()
     {
-        var test = Play<SRMGameController>("SRMTest");
+        var test = Start<SRMGameController>("SRMTest");
         var size = test.Tran.rect;
         for (int item = 0; item < 20; item++)
         {
@@ -67,7 +35,7 @@ public class MemoryBTests : HostTest
             Assert.Equal(new Vector2((place % 5 - 2) * size.width / 5, (4.5f - place / 5) * size.height / 10), test.btnp.anchoredPosition);
             Tap(item == 7 ? test.btnn : test.btnp);
         }
-        Until(() => ui.ResultPanel.activeSelf);
+        Until(() => UI.ResultPanel.activeSelf);
 
         var (fields, answers) = Upload();
         Assert.Equal(("1009", "142.5"), (fields["assessmentid"], fields["score"]));
@@ -94,7 +62,7 @@ public class MemoryBTests : HostTest
                 foreach (var box in answer(++attempt, lit.Count, lit)) Tap(box);
                 lit.Clear();
             }
-            return ui.ResultPanel.activeSelf;
+            return UI.ResultPanel.activeSelf;
         });
     }
 
@@ -104,7 +72,7 @@ public class MemoryBTests : HostTest
     [Fact]
     public void SspPlayedToSpanTwelveWithOneWrongBoxUploadsSeventySevenOfSeventyEight()
     {
-        var test = Play<SSPGameController>("SSPTest");
+        var test = Start<SSPGameController>("SSPTest");
         // attempt 3 (the first at span 3) starts with a box that was not lit; its retry is right
         PlaySsp(test, (attempt, span, lit) => attempt == 3 ? lit.Skip(1).Prepend(Other(test, lit)).ToList() : lit.ToList());
 
@@ -120,14 +88,14 @@ public class MemoryBTests : HostTest
         Assert.Equal(77 / 78.0, Number(fields["correctrate"]), 5);
         Assert.Equal(150 * 77 / 78.0, Number(fields["score"]), 3);
         AssertPanel("SSP 测试结果", "148", "98.7%", "13");
-        Assert.Equal("0.03s", ui.avtimetext.text);
+        Assert.Equal("0.03s", UI.avtimetext.text);
     }
 
     // Three failed attempts at a span end the test there; the score counts that span.
     [Fact]
     public void SspStopsAfterThreeFailedAttemptsAtASpan()
     {
-        var test = Play<SSPGameController>("SSPTest");
+        var test = Start<SSPGameController>("SSPTest");
         PlaySsp(test, (attempt, span, lit) => span == 4 ? lit.Take(span - 1).Append(Other(test, lit)).ToList() : lit.ToList());
 
         var (fields, answers) = Upload();
@@ -167,7 +135,7 @@ public class MemoryBTests : HostTest
     [Fact]
     public void SwmPlayedWithOneBetweenErrorUploadsEightySixOfEightySeven()
     {
-        var test = Play<SWMGameController>("SWMTest");
+        var test = Start<SWMGameController>("SWMTest");
         for (int problem = 1; problem <= 12; problem++)
         {
             WaitForProblem(test, problem);
@@ -182,7 +150,7 @@ public class MemoryBTests : HostTest
                 Assert.Equal((k + 1f) / boxes.Count, test.water.fillAmount, 4);
             }
         }
-        Until(() => ui.ResultPanel.activeSelf);
+        Until(() => UI.ResultPanel.activeSelf);
 
         var (fields, answers) = Upload();
         Assert.Equal(12, answers.Count);
@@ -200,7 +168,7 @@ public class MemoryBTests : HostTest
     [Fact]
     public void SwmTellsRetouchWithinAndBetweenErrors()
     {
-        var test = Play<SWMGameController>("SWMTest");
+        var test = Start<SWMGameController>("SWMTest");
         WaitForProblem(test, 1);
         var boxes = Boxes(test);
         foreach (int box in new[] { boxes[1], boxes[1], boxes[2], boxes[1], boxes[0] }) Open(test, box);

@@ -2,7 +2,6 @@
 // expressive attention, number detection, receptive attention; and the two mended slips.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using LitJson;
 using UnityEngine;
@@ -11,19 +10,6 @@ using Xunit;
 
 public class PassTests : HostTest
 {
-    // "Main" (APITool, pointed at a server stand-in of its own), the tester's details, then the test scene past its countdown.
-    T Start<T>(string scene) where T : AssessmentTest
-    {
-        StartServer();
-        Reset();
-        LoadMain();
-        LoadForTester(scene);
-        Engine.Run(3.2f);
-        return UnityEngine.Object.FindObjectOfType<T>();
-    }
-
-    static AssessmentUIController UI => AssessmentUIController.GetInstance();
-
     // Taps answer(n) for item n while the game panel shows one (null: none shown yet), until the result panel shows; then
     // the posted payload, once the server's rank has come back.
     Dictionary<string, string> Play(AssessmentTest test, Func<int, string> answer)
@@ -39,28 +25,23 @@ public class PassTests : HostTest
                 Tap(button);
             }
         }
-        RunUntil(() => server.Posted("uploadcognitivedata").Count > 0);
-        Engine.Run(1.5f);
-        Assert.DoesNotContain(output, l => l.StartsWith("exception"));
-        var posted = server.Posted("uploadcognitivedata").Single();
-        Assert.Equal(("female", "2012", PlayerPrefs.GetString("GUID")), (posted["gender"], posted["age"], posted["guid"]));
+        var (posted, _) = Upload();
+        Assert.Equal(PlayerPrefs.GetString("GUID"), posted["guid"]);
         // the only score the server has: rank 1 of 1
         Assert.Equal("100.0%", UI.percentagetext.text);
         return posted;
     }
 
-    static double D(string value) => double.Parse(value, CultureInfo.InvariantCulture);
-
     // The posted numbers, to 5 decimals.
     static void AssertNumbers(Dictionary<string, string> posted, params (string key, double value)[] expected)
     {
-        foreach (var (key, value) in expected) Assert.True(Math.Abs(D(posted[key]) - value) < 1e-5, key + "=" + posted[key]);
+        foreach (var (key, value) in expected) Assert.True(Math.Abs(Number(posted[key]) - value) < 1e-5, key + "=" + posted[key]);
     }
 
     // Each answer came 0.1 s after its item showed (the first of a block sooner): the average times, in ms, near 100.
     static void AssertTimes(Dictionary<string, string> posted, params string[] keys)
     {
-        Assert.InRange(D(posted["averagetime"]), 0.095, 0.105);
+        Assert.InRange(Number(posted["averagetime"]), 0.095, 0.105);
         foreach (var key in keys) Assert.InRange(int.Parse(posted[key]), 95, 105);
     }
 
@@ -97,7 +78,7 @@ public class PassTests : HostTest
         Assert.Equal(40, row);
         Assert.Equal(("1013", "PASS数字匹配任务"), (posted["assessmentid"], posted["Assessmentname"]));
         AssertNumbers(posted, ("correctrate", 0.975), ("score", 146.25));
-        Assert.InRange(D(posted["averagetime"]), 0.15, 0.25);   // two taps 0.1 s apart
+        Assert.InRange(Number(posted["averagetime"]), 0.15, 0.25);   // two taps 0.1 s apart
         var blocks = JsonMapper.ToObject(posted["answerlist"]);
         Assert.Equal(5, blocks.Count);
         Assert.Equal(("no", "yes", 8), ((string)blocks[0]["assessed"], (string)blocks[1]["assessed"], blocks[4]["operation"].Count));
@@ -105,7 +86,7 @@ public class PassTests : HostTest
         Assert.Equal(new[] { "select", "deselect", "select", "select" }, Enumerable.Range(0, 4).Select(i => (string)first["operation"][i]["inspections"][0]["selecttype"]));
         Assert.Equal(("correct", "incorrect"), ((string)first["correct"], (string)blocks[0]["operation"][1]["correct"]));
         Assert.Equal(5, ((string)blocks[4]["operation"][0]["answer"]).Length);
-        AssertPanel("146", "97.5%", "40", D(posted["averagetime"]).ToString("F2") + "s");
+        AssertPanel("146", "97.5%", "40", Number(posted["averagetime"]).ToString("F2") + "s");
     }
 
     // Mended slip: deselecting one copy of a selected pair (several taps in one frame) took both off the choice list.
@@ -113,6 +94,7 @@ public class PassTests : HostTest
     public void DeselectingOneCopyOfTheSelectedPairKeepsTheOther()
     {
         var test = Start<PassNumberMatchController>("PassNumberMatchTest");
+        Engine.Run(3.2f);   // the countdown
         var pair = Pair(test);
         var (a, b) = (test.btnlist[pair[0]].gameObject, test.btnlist[pair[1]].gameObject);
         Engine.Click(a);
