@@ -90,8 +90,8 @@ public static partial class Scenes
         var a = Add<AgeSelecter>(Node("AgeSelecter", box));
         a.BGArea = a.gameObject;
         a.ListArea = (RectTransform)Node("ListArea", a.transform).transform;
-        WireEvent(a.ListArea.gameObject, EventTriggerType.Drag, a, "Slide");
-        WireEvent(a.ListArea.gameObject, EventTriggerType.EndDrag, a, "SlideEnd");
+        On(a.ListArea.gameObject, EventTriggerType.Drag, a, "Slide");
+        On(a.ListArea.gameObject, EventTriggerType.EndDrag, a, "SlideEnd");
         a.choices = new List<Text>();
         a.choicelist = new List<RectTransform>();
         a.gradeationlist = new List<RectTransform>();
@@ -103,15 +103,6 @@ public static partial class Scenes
             a.gradeationlist.Add(Img("tick" + i, a.ListArea).rectTransform);
         }
         return a;
-    }
-
-    // An EventTrigger entry wired in the inspector.
-    static void WireEvent(GameObject go, EventTriggerType type, Object target, string method)
-    {
-        var trigger = go.GetComponent<EventTrigger>() ?? Add<EventTrigger>(go);
-        var entry = new EventTrigger.Entry { eventID = type };
-        entry.callback.AddPersistentListener(target, method);
-        trigger.triggers.Add(entry);
     }
 
     // ---- J4 the older dialogs (nothing in the scripts shows them: Open calls Show("ASTTest") as a wired button would) ----

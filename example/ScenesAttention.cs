@@ -18,13 +18,8 @@ public static partial class Scenes
     static Image Pressable(GameObject go, Object target)
     {
         var image = go.GetComponent<Image>() ?? Add<Image>(go);
-        var trigger = Add<EventTrigger>(go);
-        foreach (var (type, method) in new[] { (EventTriggerType.PointerDown, "PointDown"), (EventTriggerType.PointerUp, "PointUp") })
-        {
-            var entry = new EventTrigger.Entry { eventID = type };
-            entry.callback.AddPersistentListener(target, method, image);
-            trigger.triggers.Add(entry);
-        }
+        On(go, EventTriggerType.PointerDown, target, "PointDown", image);
+        On(go, EventTriggerType.PointerUp, target, "PointUp", image);
         return image;
     }
 

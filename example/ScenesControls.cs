@@ -21,12 +21,12 @@ public static partial class Scenes
 
     // ---- helpers ----
 
-    // An EventTrigger entry wired in the inspector: the event calls target.method(BaseEventData).
-    static void On(GameObject go, EventTriggerType type, Object target, string method)
+    // An EventTrigger entry wired in the inspector: the event calls target.method(args), or target.method(BaseEventData).
+    static void On(GameObject go, EventTriggerType type, Object target, string method, params object[] args)
     {
         var trigger = go.GetComponent<EventTrigger>() ?? Add<EventTrigger>(go);
         var entry = new EventTrigger.Entry { eventID = type };
-        entry.callback.AddPersistentListener(target, method);
+        entry.callback.AddPersistentListener(target, method, args);
         trigger.triggers.Add(entry);
     }
 

@@ -76,26 +76,26 @@ public static partial class Scenes
         var b = new MatrixBoard();
         b.halfheightobj = Node("halfheight", parent);
         var half = b.halfheightobj.transform;
-        b.nineboxobj = Cell("ninebox", half, 0.1f, 0.4f, 0.9f, 0.95f);
+        b.nineboxobj = Box("ninebox", half, 0.1f, 0.4f, 0.9f, 0.95f);
         b.NineBoxes = Grid("NineBoxes", b.nineboxobj.transform, 3, 3, null);
-        b.fourboxobj = Cell("fourbox", half, 0.2f, 0.45f, 0.8f, 0.9f);
+        b.fourboxobj = Box("fourbox", half, 0.2f, 0.45f, 0.8f, 0.9f);
         b.FourBoxes = Grid("FourBoxes", b.fourboxobj.transform, 2, 2, null);
-        b.sixboxobj = Cell("sixbox", half, 0.05f, 0.05f, 0.95f, 0.35f);
+        b.sixboxobj = Box("sixbox", half, 0.05f, 0.05f, 0.95f, 0.35f);
         b.AnswerBoxes = Grid("answer", b.sixboxobj.transform, 3, 2, test);
 
         b.fullheightobj = Node("fullheight", parent, false);
         var full = b.fullheightobj.transform;
-        b.threeholderobj = Cell("threeholder", full, 0.1f, 0.45f, 0.9f, 0.95f);
+        b.threeholderobj = Box("threeholder", full, 0.1f, 0.45f, 0.9f, 0.95f);
         b.ThreeHolderTexts = Texts("ThreeHolderTexts", b.threeholderobj.transform, 9);
-        b.fourholderobj = Cell("fourholder", full, 0.1f, 0.45f, 0.9f, 0.95f);
+        b.fourholderobj = Box("fourholder", full, 0.1f, 0.45f, 0.9f, 0.95f);
         b.FourHolderTexts = Texts("FourHolderTexts", b.fourholderobj.transform, 12);
-        b.fiveholderobj = Cell("fiveholder", full, 0.1f, 0.45f, 0.9f, 0.95f);
+        b.fiveholderobj = Box("fiveholder", full, 0.1f, 0.45f, 0.9f, 0.95f);
         b.FiveHolderTexts = Texts("FiveHolderTexts", b.fiveholderobj.transform, 15);
-        b.singlequestion = Add<Text>(Cell("singlequestion", full, 0.1f, 0.6f, 0.9f, 0.8f)).gameObject;
-        b.calculaterect = Cell("calculaterect", full, 0.1f, 0.45f, 0.9f, 0.95f);
+        b.singlequestion = Add<Text>(Box("singlequestion", full, 0.1f, 0.6f, 0.9f, 0.8f)).gameObject;
+        b.calculaterect = Box("calculaterect", full, 0.1f, 0.45f, 0.9f, 0.95f);
         b.RectSymbolTexts = Texts("RectSymbolTexts", b.calculaterect.transform, 16);
         b.RectSumTexts = Texts("RectSumTexts", b.calculaterect.transform, 8);
-        var choices = Grid("choice", Cell("choices", full, 0.05f, 0.05f, 0.95f, 0.35f).transform, 3, 2, test);
+        var choices = Grid("choice", Box("choices", full, 0.05f, 0.05f, 0.95f, 0.35f).transform, 3, 2, test);
         b.ChoiceTexts = new Text[6];
         for (int i = 0; i < 6; i++) b.ChoiceTexts[i] = Txt("ChoiceTexts[" + i + "]", choices[i]);
 
@@ -113,16 +113,6 @@ public static partial class Scenes
         return b;
     }
 
-    // A UI object over the part (x0,y0)-(x1,y1) of its parent.
-    static GameObject Cell(string name, Transform parent, float x0, float y0, float x1, float y1)
-    {
-        var go = Node(name, parent);
-        var rect = (RectTransform)go.transform;
-        rect.anchorMin = new Vector2(x0, y0);
-        rect.anchorMax = new Vector2(x1, y1);
-        return go;
-    }
-
     // cols×rows cells filled row by row from the top, named NAME0, NAME1, …; buttons calling test.Choose(i) when a test is given.
     static RectTransform[] Grid(string name, Transform parent, int cols, int rows, AssessmentTest test)
     {
@@ -130,7 +120,7 @@ public static partial class Scenes
         for (int i = 0; i < cells.Length; i++)
         {
             float x = i % cols, y = rows - 1 - i / cols;
-            var cell = Cell(name + i, parent, x / cols, y / rows, (x + 1) / cols, (y + 1) / rows);
+            var cell = Box(name + i, parent, x / cols, y / rows, (x + 1) / cols, (y + 1) / rows);
             if (test != null)
             {
                 Add<Image>(cell);

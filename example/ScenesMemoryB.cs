@@ -45,10 +45,10 @@ public static partial class Scenes
             var box = Add<Image>(SlotBox(i, test.GamePanel.transform, 0.1f, "boxeslist2[" + i + "]"));
             var icon = Img("imgeslist2[" + i + "]", box.transform);
             Add<Button>(box.gameObject).onClick.AddPersistentListener(test, "Choose", box.rectTransform);
-            TriggerWith(box.gameObject, EventTriggerType.PointerDown, test, "Press2", box);
-            TriggerWith(box.gameObject, EventTriggerType.PointerDown, test, "Press", icon);
-            TriggerWith(box.gameObject, EventTriggerType.PointerUp, test, "Release2", box);
-            TriggerWith(box.gameObject, EventTriggerType.PointerUp, test, "Release", icon);
+            On(box.gameObject, EventTriggerType.PointerDown, test, "Press2", box);
+            On(box.gameObject, EventTriggerType.PointerDown, test, "Press", icon);
+            On(box.gameObject, EventTriggerType.PointerUp, test, "Release2", box);
+            On(box.gameObject, EventTriggerType.PointerUp, test, "Release", icon);
             test.boxeslist2.Add(box.rectTransform);
             test.imgeslist2.Add(icon);
         }
@@ -66,12 +66,12 @@ public static partial class Scenes
             var box = Add<Image>(SlotBox(i, game, 0.3f, "boxeslist2[" + i + "]"));
             var drop = Img("imglist[" + i + "]", box.transform);
             drop.gameObject.SetActive(false);
-            TriggerWith(box.gameObject, EventTriggerType.PointerDown, test, "Press", drop);
-            TriggerWith(box.gameObject, EventTriggerType.PointerDown, test, "Press2", box);
-            TriggerWith(box.gameObject, EventTriggerType.PointerUp, test, "Release", drop);
-            TriggerWith(box.gameObject, EventTriggerType.PointerUp, test, "Release2", box);
-            TriggerWith(drop.gameObject, EventTriggerType.Drag, test, "DragDrop");
-            TriggerWith(drop.gameObject, EventTriggerType.EndDrag, test, "DragEnd");
+            On(box.gameObject, EventTriggerType.PointerDown, test, "Press", drop);
+            On(box.gameObject, EventTriggerType.PointerDown, test, "Press2", box);
+            On(box.gameObject, EventTriggerType.PointerUp, test, "Release", drop);
+            On(box.gameObject, EventTriggerType.PointerUp, test, "Release2", box);
+            On(drop.gameObject, EventTriggerType.Drag, test, "DragDrop");
+            On(drop.gameObject, EventTriggerType.EndDrag, test, "DragEnd");
             test.boxeslist2.Add(box.rectTransform);
             test.imglist.Add(drop);
         }
@@ -85,14 +85,5 @@ public static partial class Scenes
         float x = i % 3, y = 4 - i / 3, h = (0.95f - bottom) / 5;
         var slot = Box("slot" + i, parent, x / 3, bottom + y * h, (x + 1) / 3, bottom + (y + 1) * h);
         return Box(name, slot.transform, 0.2f, 0.2f, 0.8f, 0.8f);
-    }
-
-    // An EventTrigger entry wired in the inspector: the event calls target.method(args), or target.method(BaseEventData).
-    static void TriggerWith(GameObject go, EventTriggerType type, Object target, string method, params object[] args)
-    {
-        var trigger = go.GetComponent<EventTrigger>() ?? Add<EventTrigger>(go);
-        var entry = new EventTrigger.Entry { eventID = type };
-        entry.callback.AddPersistentListener(target, method, args);
-        trigger.triggers.Add(entry);
     }
 }
