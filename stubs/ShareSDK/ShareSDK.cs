@@ -7,30 +7,26 @@ namespace cn.sharesdk.unity3d
 {
     public enum PlatformType { SinaWeibo = 1, QZone = 6, WeChat = 22, WeChatMoments = 23, QQ = 24 }
 
-    public enum ResponseState { Begin = 0, Success = 1, Fail = 2, Cancel = 3 }
+    public enum ResponseState { Success = 1, Fail = 2, Cancel = 3 }
 
     public class ContentType
     {
-        public const int Auto = 0;
-        public const int Text = 1;
         public const int Image = 2;
-        public const int Webpage = 4;
     }
 
     public class ShareContent
     {
-        internal string text, url, imagePath, title, titleUrl, site, siteUrl, comment;
-        internal int shareType;
+        internal string text, url, imagePath, title;
 
         public void SetText(string value) { text = value; }
         public void SetUrl(string value) { url = value; }
         public void SetImagePath(string value) { imagePath = value; }
         public void SetTitle(string value) { title = value; }
-        public void SetTitleUrl(string value) { titleUrl = value; }
-        public void SetSite(string value) { site = value; }
-        public void SetSiteUrl(string value) { siteUrl = value; }
-        public void SetComment(string value) { comment = value; }
-        public void SetShareType(int value) { shareType = value; }
+        public void SetTitleUrl(string value) { }
+        public void SetSite(string value) { }
+        public void SetSiteUrl(string value) { }
+        public void SetComment(string value) { }
+        public void SetShareType(int value) { }
     }
 
     public class ShareSDK : MonoBehaviour

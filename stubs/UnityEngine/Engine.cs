@@ -413,10 +413,9 @@ namespace UnityEngine
         public static float time => (float)Engine.time;
         public static float realtimeSinceStartup => (float)Engine.realtime;
         public static float timeScale { get; set; } = 1;
-        public static int frameCount => Engine.frameCount;
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
+    public enum KeyCode { Escape = 27 }
 
     public static class Input
     {

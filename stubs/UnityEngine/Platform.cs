@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public static class Application
     {
-        static string persistent, data, streaming;
+        static string persistent, data;
 
         // Default: a fresh folder under the system temp dir.
         public static string persistentDataPath
@@ -24,17 +24,9 @@ namespace UnityEngine
         }
 
         // Default: <repo>/src/Assets, the repo found by walking up from the current or the program's directory.
-        public static string dataPath
-        {
-            get => data ??= FindDataPath();
-            set => data = value;
-        }
+        public static string dataPath => data ??= FindDataPath();
 
-        public static string streamingAssetsPath
-        {
-            get => streaming ?? Path.Combine(dataPath, "StreamingAssets");
-            set => streaming = value;
-        }
+        public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
 
         public static int targetFrameRate { get; set; } = -1;
 
@@ -56,7 +48,7 @@ namespace UnityEngine
         }
     }
 
-    // Typed values (int, float, string) kept in <persistentDataPath>/PlayerPrefs.json, written on every change.
+    // Typed values (int, string) kept in <persistentDataPath>/PlayerPrefs.json, written on every change.
     public static class PlayerPrefs
     {
         static Dictionary<string, object> values;
@@ -79,7 +71,6 @@ namespace UnityEngine
                 {
                     var root = JsonNode.Parse(File.ReadAllText(file)).AsObject();
                     foreach (var p in root["int"]?.AsObject() ?? new JsonObject()) values[p.Key] = p.Value.GetValue<int>();
-                    foreach (var p in root["float"]?.AsObject() ?? new JsonObject()) values[p.Key] = p.Value.GetValue<float>();
                     foreach (var p in root["string"]?.AsObject() ?? new JsonObject()) values[p.Key] = p.Value.GetValue<string>();
                 }
                 return values;
@@ -88,11 +79,10 @@ namespace UnityEngine
 
         public static void Save()
         {
-            var root = new JsonObject { ["int"] = new JsonObject(), ["float"] = new JsonObject(), ["string"] = new JsonObject() };
+            var root = new JsonObject { ["int"] = new JsonObject(), ["string"] = new JsonObject() };
             foreach (var p in Values)
             {
                 if (p.Value is int i) root["int"][p.Key] = i;
-                else if (p.Value is float f) root["float"][p.Key] = f;
                 else root["string"][p.Key] = (string)p.Value;
             }
             File.WriteAllText(FilePath, root.ToJsonString(new System.Text.Json.JsonSerializerOptions { WriteIndented = true }));
@@ -101,29 +91,18 @@ namespace UnityEngine
         static void Set(string key, object value) { Values[key] = value; Save(); }
 
         public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
 
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value ?? "");
 
-        public static int GetInt(string key) => GetInt(key, 0);
-        public static float GetFloat(string key) => GetFloat(key, 0f);
-        public static string GetString(string key) => GetString(key, "");
-
         // A string of digits reads back as that number, as on the iOS player.
-        public static int GetInt(string key, int defaultValue) =>
-            !Values.TryGetValue(key, out var v) ? defaultValue
+        public static int GetInt(string key) =>
+            !Values.TryGetValue(key, out var v) ? 0
             : v is int i ? i
             : v is string s && int.TryParse(s, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out i) ? i
-            : defaultValue;
+            : 0;
 
-        public static float GetFloat(string key, float defaultValue) =>
-            Values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
-
-        public static string GetString(string key, string defaultValue) =>
-            Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
+        public static string GetString(string key) => Values.TryGetValue(key, out var v) && v is string s ? s : "";
     }
 
     public static class Screen

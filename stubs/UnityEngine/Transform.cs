@@ -8,7 +8,6 @@ namespace UnityEngine
         internal Transform parentT;
         internal List<Transform> children = new List<Transform>();
 
-        public Vector3 localPosition { get; set; }
         public Vector3 localScale { get; set; } = new Vector3(1, 1, 1);
         public Vector3 eulerAngles { get; set; }
 
@@ -36,7 +35,6 @@ namespace UnityEngine
 
         internal virtual void CopyTo(Transform t)
         {
-            t.localPosition = localPosition;
             t.localScale = localScale;
             t.eulerAngles = eulerAngles;
         }

@@ -13,7 +13,7 @@ namespace UnityEngine.UI
 
     public class Image : Graphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
+        public enum Type { Simple, Sliced, Filled }
         public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 
         float fill = 1;
@@ -49,13 +49,11 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour
     {
-        Image targetImage;
-
         public bool interactable { get; set; } = true;
         public SpriteState spriteState { get; set; }
 
-        // Unset: the Image on the same object, as the editor wires a new Button.
-        public Image image { get => targetImage != null ? targetImage : GetComponent<Image>(); set => targetImage = value; }
+        // The Image on the same object, as the editor wires a new Button.
+        public Image image => GetComponent<Image>();
     }
 
     public class Button : Selectable
