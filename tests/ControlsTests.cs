@@ -13,13 +13,6 @@ public class ControlsTests : HostTest
 {
     static readonly Vector2 centre = new Vector2(540, 960);
 
-    // A fresh engine and data folder, the host's scenes, scene `name` built (no frame run yet).
-    void Load(string name)
-    {
-        Reset();
-        Engine.LoadSceneNow(name);
-    }
-
     static T Get<T>(string name) => Engine.Find(name).GetComponent<T>();
 
     // As the host types it (Program.Drag); then a second to settle.

@@ -25,11 +25,17 @@ public abstract class HostTest : IDisposable
         Scenes.Register();
     }
 
-    // Reset, then scene `name` loaded and run for a few frames.
-    protected void Start(string name, string data = null)
+    // Reset, then scene `name` built (no frame run yet).
+    protected void Load(string name, string data = null)
     {
         Reset(data);
         Engine.LoadSceneNow(name);
+    }
+
+    // Load, then a few frames run.
+    protected void Start(string name, string data = null)
+    {
+        Load(name, data);
         Engine.Run(0.1f);
     }
 
