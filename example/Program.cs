@@ -61,12 +61,18 @@ public static class Program
         }
         if (words[0] == "key") Engine.PressKey(Enum.Parse<KeyCode>(rest));
         else if (words[0] == "scene") Engine.LoadSceneNow(rest);
-        else if (words[0] == "drag" || words[0] == "type")
+        else if (words[0] == "drag" || words[0] == "type" || words[0] == "send")
         {
-            var parts = rest.Split(' ', words[0] == "drag" ? 3 : 2);
+            var parts = rest.Split(' ', words[0] == "type" ? 2 : 3);
             var go = Find(parts[0]);
             if (go == null) return;
             if (words[0] == "type") Engine.EndEdit(go, parts.Length > 1 ? parts[1] : "");
+            else if (words[0] == "send")
+            {
+                // NAME METHOD TEXT: the native side's UnitySendMessage; as in Unity, an exception of the method is logged
+                try { go.SendMessage(parts[1], parts[2]); }
+                catch (System.Reflection.TargetInvocationException e) { Console.WriteLine("> exception: " + e.InnerException); }
+            }
             else Drag(go, new Vector2(Number(parts[1]), Number(parts[2])));
         }
         else if (words[0] == "tap" || words[0] == "down" || words[0] == "up")

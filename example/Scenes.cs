@@ -92,11 +92,17 @@ public static partial class Scenes
         PopupButtons(canvas, pm);
     }
 
-    // The pop-up manager of every screen, with a button for each of its forms (no screen of the app shows most of them).
+    // The pop-up manager of every screen, with a button for each of its forms (no screen of the app shows most of them),
+    // and ShareManager with its ShareSDK and a button for each of its sign-in calls for WeChat (nothing in the scripts calls them).
     static void BuildPopupManager()
     {
         var canvas = Managers("Popups");
         PopupButtons(canvas, canvas.GetComponentInChildren<PopupManager>());
+        var share = new GameObject("ShareManager");
+        Add<cn.sharesdk.unity3d.ShareSDK>(share);
+        var sm = Add<ShareManager>(share);
+        foreach (string method in new[] { "Authorize", "GetUserInfo", "GetCredential" })
+            Btn(method, canvas, sm, method, cn.sharesdk.unity3d.PlatformType.WeChat);
     }
 
     static void PopupButtons(Transform canvas, Object manager)
