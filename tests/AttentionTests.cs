@@ -209,9 +209,9 @@ public class AttentionTests : HostTest
     [Fact]
     public void RVPBlocksStartWhenAFillerTryHeldATarget()
     {
-        Open<RVPGameController>("RVPTest", 8);
+        Start<RVPGameController>("RVPTest", 8);
         var run = System.Threading.Tasks.Task.Run(() => Engine.Run(400f));
         Assert.True(run.Wait(TimeSpan.FromSeconds(20)), "frozen");
-        Assert.True(ui.ResultPanel.activeSelf);
+        Assert.True(UI.ResultPanel.activeSelf);
     }
 }

@@ -7,6 +7,7 @@ using System.Runtime.ExceptionServices;
 
 namespace UnityEngine.Events
 {
+    public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
     public abstract class UnityEventBase
@@ -77,7 +78,13 @@ namespace UnityEngine.Events
 
     public class UnityEvent : UnityEventBase
     {
-        public void Invoke() => InvokePersistent(null, null);
+        public void AddListener(UnityAction call) => listeners.Add(call);
+
+        public void Invoke()
+        {
+            InvokePersistent(null, null);
+            foreach (UnityAction a in listeners.ToList()) a();
+        }
     }
 
     public class UnityEvent<T0> : UnityEventBase
