@@ -108,7 +108,7 @@ public static partial class Scenes
     static void PopupButtons(Transform canvas, Object manager)
     {
         Btn("PopupNoReply", canvas, manager, "PopupMessage", "NoReply", "已保存");
-        Btn("PopupNotification", canvas, manager, "PopupMessage", "Notification", "好友请求", System.DateTime.Now.Ticks - 3000000000L);
+        Btn("PopupNotification", canvas, manager, "PopupMessage", "Notification", "好友请求", 3000000000L); // its age in ticks: 5 minutes
         Btn("PopupSingle", canvas, manager, "PopupMessage", "Single", "版本已更新", "知道了");
         Btn("PopupChoice", canvas, manager, "PopupMessage", "Choice", "确定删除？", "删除", "取消");
         Btn("PopupFriend", canvas, manager, "PopupFriendMessage", "Friend", LitJson.JsonMapper.ToObject(

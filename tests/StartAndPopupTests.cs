@@ -23,8 +23,6 @@ public class StartAndPopupTests : HostTest
         Engine.Run(0.1f);
     }
 
-    static long MinutesAgo(int minutes) => DateTime.Now.Ticks - minutes * TimeSpan.TicksPerMinute;
-
     // ---- J1 start and privacy gate, J9 links ----
 
     [Fact]
@@ -162,7 +160,7 @@ public class StartAndPopupTests : HostTest
         Listen("first", "second");
         var pm = PopupManager.GetInstance();
         pm.PopupMessage("first", "saved");
-        pm.PopupMessage("second", "a friend wrote", MinutesAgo(5));
+        pm.PopupMessage("second", "a friend wrote", 5 * TimeSpan.TicksPerMinute);
         Engine.Run(0.1f);
         Assert.Equal("saved", Open<PW_NoReply>().messagetext.text);
         Assert.DoesNotContain(Engine.AllObjects(), g => g.GetComponent<PW_Notification>() != null);
@@ -194,13 +192,17 @@ public class StartAndPopupTests : HostTest
     }
 
     [Fact]
-    public void HideAsksTheWindowsToClose()
+    public void HideClosesEveryOpenWindow()
     {
         Start("AssessmentPageForTest");
-        var sent = new List<string>();
-        BroadcastManager.GetInstance().register("test", "HidePopWin", d => sent.Add("HidePopWin"));
+        Listen("ask", "HodeOn");
+        PopupManager.GetInstance().PopupMessage("ask", "sure?", "Yes", "No");
+        PopupManager.GetInstance().PopupHodeOnPage("wait");
+        Engine.Run(0.1f);
+        var windows = new[] { Open<PW_Choice>().Container, Open<PW_Hodeon>().Container };
         PopupManager.GetInstance().Hide();
-        Assert.Equal(new[] { "HidePopWin" }, sent);
+        Assert.All(windows, w => Assert.False(w.activeSelf));
+        Assert.Equal(new[] { "ask=0", "HodeOn=0" }, heard);
     }
 
     [Fact]
@@ -247,6 +249,10 @@ public class StartAndPopupTests : HostTest
         cpw.SetShow("new message", 3 * TimeSpan.TicksPerHour);
         Assert.True(cpw.MessageWin.activeSelf);
         Assert.Equal(("new message", "3小时前"), (cpw.msgtext.text, cpw.timetext.text));
+
+        cpw.SetShow("sure?", "Y", "N");
+        Tap("leftbutton2");
+        Assert.False(cpw.windows[2].activeSelf || cpw.BgPanel.activeSelf);
     }
 
     [Fact]

@@ -1,7 +1,6 @@
-// The project's missing notification pop-up: {message, spacetime in .NET ticks} with "N分钟前"-style age, closes after 2 s with result 0.
+// The project's missing notification pop-up: {message, spacetime: its age in .NET ticks} with "N分钟前"-style age, closes after 2 s with result 0.
 using UnityEngine;
 using UnityEngine.UI;
-using System;
 
 using LitJson;
 
@@ -15,7 +14,7 @@ public class PW_Notification : PopWindow
 		Show (data, callback);
 		messagetext.text = data ["message"].ToString ();
 
-		long tlong = (DateTime.Now.Ticks - (long)data ["spacetime"]) / 10000000;
+		long tlong = (long)data ["spacetime"] / 10000000;
 		string time = string.Empty;
 		if (tlong < 10) {
 			time = "刚刚";

@@ -17,13 +17,16 @@ public abstract class PopWindow : MonoBehaviour
 
 	private PopCallback popcallback;
 
+	// every window's SetShow hands on its callback: from then until it closes, "HidePopWin" (PopupManager.Hide) closes it with result 0
 	public void SetPopCallback(PopCallback callback)
 	{
 		popcallback = callback;
+		BroadcastManager.GetInstance ().register ("PopWindow" + GetHashCode (), "HidePopWin", data => Choose (0));
 	}
 
 	public void onPop(JsonData data)
 	{
+		BroadcastManager.GetInstance ().unregister ("PopWindow" + GetHashCode (), "HidePopWin");
 		popcallback (data);
 	}
 

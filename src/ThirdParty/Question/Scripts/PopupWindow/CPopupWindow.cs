@@ -294,10 +294,12 @@ public class CPopupWindow : MonoBehaviour
 
     public void Choose(int val)
     {
+        SetHide();
     }
 
     public void ShareChoose(int val)
     {
+        SetHide();
     }
 
     public void SetShow(string message)
