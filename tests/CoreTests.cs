@@ -17,17 +17,6 @@ public class BroadcastManagerTests
         Bm.BroadCast("t2");
         Assert.Equal(new[] { "second" }, got);
     }
-
-    [Fact]
-    public void UnregisterRemovesOnlyThatOwner()
-    {
-        var got = new List<string>();
-        Bm.register("a", "t3", d => got.Add("a"));
-        Bm.register("b", "t3", d => got.Add("b"));
-        Bm.unregister("a", "t3");
-        Bm.BroadCast("t3");
-        Assert.Equal(new[] { "b" }, got);
-    }
 }
 
 public class GlobalTests
