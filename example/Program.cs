@@ -67,12 +67,8 @@ public static class Program
             var go = Find(parts[0]);
             if (go == null) return;
             if (words[0] == "type") Engine.EndEdit(go, parts.Length > 1 ? parts[1] : "");
-            else if (words[0] == "send")
-            {
-                // NAME METHOD TEXT: the native side's UnitySendMessage; as in Unity, an exception of the method is logged
-                try { go.SendMessage(parts[1], parts[2]); }
-                catch (System.Reflection.TargetInvocationException e) { Console.WriteLine("> exception: " + e.InnerException); }
-            }
+            // NAME METHOD TEXT: the native side's UnitySendMessage
+            else if (words[0] == "send") Engine.Guard(() => go.SendMessage(parts[1], parts[2]));
             else Drag(go, new Vector2(Number(parts[1]), Number(parts[2])));
         }
         else if (words[0] == "tap" || words[0] == "down" || words[0] == "up")

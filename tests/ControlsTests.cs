@@ -237,7 +237,7 @@ public class ControlsTests : HostTest
         Drag("Selecter", 400, 0);
         Assert.Equal("1016", selecter.Text);
         var values = Enumerable.Range(0, 4).Select(i => (double)Item(i).Value).Where(v => v > 0 && v < 1).OrderBy(v => v);
-        Assert.Equal(new[] { 1 / 6.0, 0.5, 5 / 6.0 }, values, new Near());
+        Assert.Equal(new[] { 1 / 6.0, 0.5, 5 / 6.0 }, values, new Near(1e-3));
     }
 
     // ---- J23 frame animations ----

@@ -97,10 +97,10 @@ public abstract class HostTest : IDisposable
 
     protected static double Number(string s) => double.Parse(s, CultureInfo.InvariantCulture);
 
-    // Numbers as equal within 0.01.
-    protected class Near : IEqualityComparer<double>
+    // Numbers as equal within `within`.
+    protected class Near(double within = 0.01) : IEqualityComparer<double>
     {
-        public bool Equals(double a, double b) => Math.Abs(a - b) < 0.01;
+        public bool Equals(double a, double b) => Math.Abs(a - b) < within;
         public int GetHashCode(double a) => 0;
     }
 

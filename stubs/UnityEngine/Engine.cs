@@ -261,7 +261,8 @@ namespace UnityEngine
             }
         }
 
-        static void Guard(Action action)
+        // A handler's exception printed, as Unity logs it, and play goes on.
+        public static void Guard(Action action)
         {
             try { action(); }
             catch (Exception e) { Print("exception: " + (e is TargetInvocationException t ? t.InnerException : e)); }
