@@ -186,6 +186,7 @@ public class ControlsTests : HostTest
         var choice = TextChoice.GetInstance();
         Assert.True(choice.BGArea.activeSelf);
         Assert.Equal(new[] { "17", "18", "19" }, choice.choices.Select(t => t.text));
+        Assert.Equal("18", choice.choosedtext);   // closed now, the caller reads the one shown
 
         Drag("ListArea", 0, 25);   // five moves of 5 px: 7.5 numbers on
         Assert.Equal("23", choice.choosedtext);
@@ -198,6 +199,18 @@ public class ControlsTests : HostTest
 
         Tap("Close");
         Assert.False(choice.BGArea.activeSelf);
+    }
+
+    [Fact]
+    public void AHorizontalWheelWidensEvenlyOnBothSides()
+    {
+        Load("RollingUI");
+        Get<SetSizeAndPos>("group2").horizontal = true;
+        Engine.Run(0.1f);
+        var rect = Get<RectTransform>("group2");
+        float side = 540 / 18f * 41;   // the viewport is half the screen wide
+        Assert.Equal((-side, side), (rect.offsetMin.x, rect.offsetMax.x));
+        Assert.Equal((0f, 0f), (rect.offsetMin.y, rect.offsetMax.y));
     }
 
     // ---- J22 game carousel ----
@@ -260,6 +273,30 @@ public class ControlsTests : HostTest
     }
 
     [Fact]
+    public void AutoRunAnimationsStartAgainWhenShownAgain()
+    {
+        Start("Animations");
+        var canvas = Engine.Find("Canvas");
+        var wrap = Get<RawImage>("SpriteAnimationWrapTexture");
+        var wave = Get<RawImage>("WaveAniation");
+        canvas.SetActive(false);
+        Engine.Run(0.1f);
+        canvas.SetActive(true);
+        var seen = Watch(() => FormattableString.Invariant($"{SpriteOf("SpriteAnimation")}|{wrap.uvRect.x}|{wave.uvRect.x}"), 0.5f);
+        Assert.Equal(new[] { 0, 1, 2, 3, 0 }.Select(i => "frame" + i), Changes(seen.Select(s => s.Split('|')[0])));
+        Assert.Equal(new[] { "0", "0.25", "0.5", "0.75", "0" }, Changes(seen.Select(s => s.Split('|')[1])));
+        Assert.Equal(new[] { "0", "0.25", "0.5", "0.75", "0" }, Changes(seen.Select(s => s.Split('|')[2])));
+        // the rise cut short starts again from below and finishes; once finished, showing it again leaves it up
+        Engine.Run(0.6f);
+        Assert.Equal(new[] { "animation finished: Raising" }, output.Where(l => l.StartsWith("animation")));
+        canvas.SetActive(false);
+        canvas.SetActive(true);
+        Engine.Run(1.2f);
+        Assert.Single(output, l => l.StartsWith("animation"));
+        Assert.InRange(Get<RectTransform>("Raising").anchoredPosition.y, 0, 1);
+    }
+
+    [Fact]
     public void OnceStopsOnTheLastFrameAndTheStripsMoveTheirUv()
     {
         Load("Animations");
@@ -298,6 +335,9 @@ public class ControlsTests : HostTest
         Engine.Run(1);
         Assert.Equal(Image.Type.Sliced, image.type);
         Assert.Equal(3, output.Count(l => l == "animation finished: FillSpriteAnimation"));
+
+        fill.Play(0.5f, 1, 4);   // four steps up to half
+        Assert.Equal(new[] { "0.00", "0.13", "0.25", "0.38", "0.50" }, Watch(() => image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture), 1.2f));
     }
 
     // ---- J24 small controls ----

@@ -177,7 +177,7 @@ public class FillSpriteAnimation : MonoBehaviour
 					curval = (float)((int)(curval * (float)steps));
 					if (curval <= (float)steps)
 					{
-						this.target.fillAmount = curval / (float)steps;
+						this.target.fillAmount = curval / (float)steps * val;
 					}
 					else
 					{

@@ -67,6 +67,11 @@ public class SpriteAnimation : MonoBehaviour
 			throw new NullReferenceException("Animation target is NULL");
 		}
 		this.recttrans = (RectTransform)base.transform;
+		if (this.isRunning)
+		{
+			this.Reset();
+			this.isPlaying = false;
+		}
 	}
 
 	public void LateUpdate()
@@ -163,6 +168,10 @@ public class SpriteAnimation : MonoBehaviour
 					switch (this.loopType)
 					{
 					case SpriteAnimation.LoopType.Once:
+						if (this.IsRaising)
+						{
+							break;
+						}
 						this.isRunning = false;
 						yield break;
 					case SpriteAnimation.LoopType.Loop:
@@ -187,6 +196,7 @@ public class SpriteAnimation : MonoBehaviour
 				}
 			}
 		}
+		this.isRunning = false;
 		if (this.IsRaising)
 		{
 			this.DoAnimationFinished();

@@ -60,6 +60,11 @@ public class SpriteAnimationWrapTexture : MonoBehaviour
 		{
 			((RectTransform)this.target.transform).localScale = Vector3.one * Global.dp2px(1f) * 0.5f;
 		}
+		if (this.isRunning)
+		{
+			this.Reset();
+			this.isPlaying = false;
+		}
 	}
 
 	public void LateUpdate()

@@ -55,6 +55,7 @@ public class TextChoice : MonoBehaviour
 		this.curindex = num;
 		this.curindex = Mathf.Clamp(this.curindex, 1, this.textstore.Count - 2);
 		this.oldindex = this.curindex;
+		this.choosedtext = this.textstore[this.curindex];
 		this.slideoffset = (float)this.curindex * 1f / 3f * this.ListArea.rect.height;
 		for (int j = 0; j < this.choices.Count; j++)
 		{
@@ -77,6 +78,7 @@ public class TextChoice : MonoBehaviour
 		this.curindex = num;
 		this.curindex = Mathf.Clamp(this.curindex, 1, this.textstore.Count - 2);
 		this.oldindex = this.curindex;
+		this.choosedtext = this.textstore[this.curindex];
 		this.slideoffset = (float)this.curindex * 1f / 3f * this.ListArea.rect.height;
 		for (int i = 0; i < this.choices.Count; i++)
 		{

@@ -58,6 +58,11 @@ public class WaveAniation : MonoBehaviour
 		{
 			throw new NullReferenceException("Animation target is NULL");
 		}
+		if (this.isRunning)
+		{
+			this.Reset();
+			this.isPlaying = false;
+		}
 	}
 
 	public void LateUpdate()

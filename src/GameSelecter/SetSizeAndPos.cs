@@ -33,7 +33,7 @@ public class SetSizeAndPos : MonoBehaviour
         trans = GetComponent<RectTransform>();
         if (horizontal)
         {
-            trans.offsetMin = new Vector2(parenttrans.rect.width / 18f * 41, 0);
+            trans.offsetMin = new Vector2(-parenttrans.rect.width / 18f * 41, 0);
             trans.offsetMax = new Vector2(parenttrans.rect.width / 18f * 41, 0);
         }
         else
