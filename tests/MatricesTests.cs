@@ -114,12 +114,36 @@ public class MatricesTests : HostTest
         }
     }
 
+    // Mode 9 (three coloured frames a tile): seeds with which a distractor once came out as the answer.
+    [Theory]
+    [InlineData(4)]
+    [InlineData(17)]
+    public void NonverbalMatricesMode9DrawsNoDistractorLikeTheAnswer(int seed)
+    {
+        UnityEngine.Random.InitState(seed);
+        Start("NonverbalMatrices9");
+        var options = Enumerable.Range(0, 6).Select(i => string.Join(";", Tiles("answer" + i)
+            .Select(t => t.GetComponent<Image>().sprite.name + t.GetComponent<Image>().color)));
+        Assert.Equal(6, options.Distinct().Count());
+    }
+
     // ---- the frame rules (the four-box items keep only distractors whose merged outline differs) ----
 
     static Segment Seg(float x1, float y1, float x2, float y2) => new Segment { startpoint = new Vector2(x1, y1), endpoint = new Vector2(x2, y2) };
 
     static List<Segment> Square(float x0, float y0, float x1, float y1) =>
         new List<Segment> { Seg(x0, y0, x0, y1), Seg(x0, y0, x1, y0), Seg(x1, y0, x1, y1), Seg(x1, y1, x0, y1) };
+
+    // Mode 22 (frames): no two answer options have the same merged outline (a seed with which two once had).
+    [Fact]
+    public void NonverbalMatricesMode22DrawsSixDifferentFrames()
+    {
+        UnityEngine.Random.InitState(376);
+        Start("NonverbalMatrices22");
+        var frames = Enumerable.Range(0, 6).Select(i => MyUtils.CalculateFrame2(Tiles("answer" + i).Cast<RectTransform>()
+            .Select(r => Square(r.anchorMin.x * 100, r.anchorMin.y * 100, r.anchorMax.x * 100, r.anchorMax.y * 100)).ToList())).ToList();
+        Assert.All(Enumerable.Range(0, 6), a => Assert.All(Enumerable.Range(a + 1, 5 - a), b => Assert.False(MyUtils.IsFrameSame(frames[a], frames[b]))));
+    }
 
     [Fact]
     public void FramesAreTheSameWhateverTheOrderAndDirectionOfTheirSegments()

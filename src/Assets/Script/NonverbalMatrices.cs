@@ -1506,6 +1506,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                     }
 
 
+                    correctresult = correctresult.Remove(correctresult.Length - 1);
                     resultequal.Add(correctresult);//防止生成时和正确答案相等的情况
 
                     #region 备选项生成
@@ -4402,7 +4403,12 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                             if(!flag2)
                             {
+                                seg2.Add(finalseg);
                                 flag1++;
+                            }
+                            else
+                            {
+                                continue;
                             }
 
                         }
@@ -4445,7 +4451,7 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                         if(i == 1 || i == 3){
                             temprectile1.offsetMin = new Vector2(-2,-2);
-                            temprectile1.offsetMin = new Vector2(-2,-2);
+                            temprectile1.offsetMax = new Vector2(2,2);
 
                         }
 
@@ -4498,7 +4504,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 temptp2.SetShow(tempelement2);
 
                                 temprectile2.offsetMin = new Vector2(-2,-2);
-                                temprectile2.offsetMin = new Vector2(-2,-2);
+                                temprectile2.offsetMax = new Vector2(2,2);
                             }
 
                         }
@@ -4548,7 +4554,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 tempelement2.scale = Vector3.one;
                                 temptp2.SetShow(tempelement2);
                                 temprectile2.offsetMin = new Vector2(-2,-2);
-                                temprectile2.offsetMin = new Vector2(-2,-2);
+                                temprectile2.offsetMax = new Vector2(2,2);
                             }
 
                         }
@@ -4578,7 +4584,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                             temptp2.SetShow(tempelement2);
 
                             temprectile2.offsetMin = new Vector2(-2,-2);
-                            temprectile2.offsetMin = new Vector2(-2,-2);
+                            temprectile2.offsetMax = new Vector2(2,2);
 
 
                             int tempstart = 1;
@@ -4604,7 +4610,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 tempelement1.scale = Vector3.one;
                                 temptp1.SetShow(tempelement1);
                                 temprectile1.offsetMin = new Vector2(-2,-2);
-                                temprectile1.offsetMin = new Vector2(-2,-2);
+                                temprectile1.offsetMax = new Vector2(2,2);
                             }
 
                         }

@@ -118,7 +118,7 @@ public partial class PassMatrixController : AssessmentTest
 		durationtime = testendtime - teststarttime;
 		correctrate = correctnumber / (float)totalquenumber;//测试准确率
 		score = 150 * correctrate;//测试得分
-		averagetime = (correcttime / 1000f) / correctnumber;//平均用时
+		averagetime = correctnumber > 0 ? (correcttime / 1000f) / correctnumber : 0;//平均用时
 
 		JsonData payloaddata = new JsonData();
 		payloaddata["assessmentid"] = AssessmentID;
@@ -535,7 +535,7 @@ public partial class PassMatrixController : AssessmentTest
 
 							// 设定一下宽高值，与九宫格不一样，四宫格的宽高已经根据预设设定，四宫格之间的白色缝隙一致，不需要人为修改
 							rt.offsetMin = new Vector2(-2, -2);
-							rt.offsetMin = new Vector2(-2, -2);
+							rt.offsetMax = new Vector2(2, 2);
 
 							// 读取位置原文
 							string tempposition = data["queitemlist"][i]["itemobj"][j]["position"].ToString();
@@ -691,7 +691,7 @@ public partial class PassMatrixController : AssessmentTest
 
 								// 设定一下宽高值，与九宫格不一样，四宫格的宽高已经根据预设设定，四宫格之间的白色缝隙一致，不需要人为修改
 								rt.offsetMin = new Vector2(-2, -2);
-								rt.offsetMin = new Vector2(-2, -2);
+								rt.offsetMax = new Vector2(2, 2);
 
 								// 读取位置原文
 								string tempposition = data["ansitemlist"][index]["itemobj"][j]["position"].ToString();
