@@ -62,7 +62,7 @@ public class ScreenShot : MonoBehaviour
         }
         else
         {
-            oldFilePath = Application.persistentDataPath + @"/截屏" + System.DateTime.Now.ToString("s");
+            oldFilePath = Application.persistentDataPath + @"/截屏" + System.DateTime.Now.ToString("s").Replace(':', '-');
         }
         File.WriteAllBytes(oldFilePath, bytes);
         

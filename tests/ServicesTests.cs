@@ -98,6 +98,13 @@ public class ServicesTests : HostTest
         RunUntil(() => got.Count == 3);
         Assert.Equal(2, requests);
         Assert.True(Global.ComTime() - (long)Json(PlayerPrefs.GetString("expiredata"))[got[0].name] < 60000);
+
+        // a cached file whose time was not kept: downloaded again and its time kept
+        PlayerPrefs.SetString("expiredata", "{}");
+        loader.requireImage(url, true, got.Add);
+        RunUntil(() => got.Count == 4);
+        Assert.Equal((4, 3), (got.Count, requests));
+        Assert.True(Json(PlayerPrefs.GetString("expiredata")).Keys.Contains(got[0].name));
     }
 
     [Fact]
@@ -195,6 +202,10 @@ public class ServicesTests : HostTest
         var child = new UserInfoClass();
         child.GetUserInfomation(Json("{\"guid\":\"u-2\",\"info\":{\"gender\":\"m\"," + info.Replace("\"birthday\":\"2012\",\"age\":\"12\"", "\"birthday\":\"\",\"age\":\"9\"") + "}}"));
         Assert.Equal((DateTime.Now.Year - 8, "9"), (child.birthday, child.age));
+        // neither birthday nor age: the rest is still read
+        var unknown = new UserInfoClass();
+        unknown.GetUserInfomation(Json("{\"guid\":\"u-3\",\"info\":{\"gender\":\"m\"," + info.Replace("\"birthday\":\"2012\",\"age\":\"12\"", "\"birthday\":\"\",\"age\":\"\"") + "}}"));
+        Assert.Equal((0, "", "杭州"), (unknown.birthday, unknown.age, unknown.City));
 
         user.GetUserProperty(Json("{\"level\":3,\"prop\":{\"focus\":100,\"speed\":50,\"psolving\":200,\"flexi\":0,\"calc\":300,\"memory\":20.5}}"));
         Assert.Equal((2, "黄金"), (user.gradenumber, user.grade));

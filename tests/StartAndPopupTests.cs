@@ -253,6 +253,27 @@ public class StartAndPopupTests : HostTest
         cpw.SetShow("sure?", "Y", "N");
         Tap("leftbutton2");
         Assert.False(cpw.windows[2].activeSelf || cpw.BgPanel.activeSelf);
+
+        // the share window gives each button its pressed and grey pictures, also to a button that had none
+        cpw.sharebuttons[1].spriteState = new UnityEngine.UI.SpriteState();
+        cpw.SetShowShareWindow("share");
+        var state = cpw.sharebuttons[1].spriteState;
+        Assert.Equal(("logowechatq", "logowechatq", "logowechatqg"), (state.highlightedSprite?.name, state.pressedSprite?.name, state.disabledSprite?.name));
+    }
+
+    // The hold-on page's timer closes only the hold-on page: an error shown meanwhile still goes after its two seconds.
+    [Fact]
+    public void CPopupWindowHoldOnTimerLeavesTheOtherWindowsTimers()
+    {
+        Start("CPopupWindow");
+        var cpw = UnityEngine.Object.FindObjectOfType<CPopupWindow>();
+        cpw.ShowHodeOnPage("wait");
+        Engine.Run(9f);
+        cpw.SetShow("no network");
+        Engine.Run(1.5f);
+        Assert.False(cpw.HodeOnWin.activeSelf);
+        Engine.Run(1f);
+        Assert.False(cpw.ErrorWin.activeSelf);
     }
 
     [Fact]

@@ -64,6 +64,8 @@ public class ResourceLoad : MonoBehaviour
 						}
 					} else {
 						Utils.print (LogLevel.DEBUG, "Key {0} not exist", imageName);
+						DownloadFromNetwork (url, callback);
+						expireData [imageName] = Global.ComTime ();
 					}
 				} else {//time==-1 永不过期则本地文件存在直接加载
 					Utils.print (LogLevel.DEBUG, "File exist at {0}", filePath);
@@ -125,6 +127,7 @@ public class ResourceLoad : MonoBehaviour
 
 		if (dirs == null || !dirs.Exists) {
 			Utils.print (LogLevel.DEBUG, "Directory Doesn't Exist");
+			callback ();
 			return;
 		}
 		FileInfo[] fileInfos = dirs.GetFiles ();	

@@ -136,7 +136,11 @@ public class AssessmentWindowNew : MonoBehaviour
 	//编辑年龄
 	public void EditAges(string a)
 	{
-		int n=int.Parse(a);
+		int n;
+		if(!int.TryParse(a,out n))
+		{
+			return;
+		}
 		PlayerPrefs.SetInt("AssessTesterAges",n);
 		if(PlayerPrefs.HasKey("SubjectID")&&PlayerPrefs.HasKey("AssessTesterGender")&&PlayerPrefs.HasKey("AssessTesterAges"))
 		{

@@ -14,7 +14,9 @@ public static class SqliteWrapper
 		connection = new SqliteConnection ("Data Source=" + uri);
 		connection.Open ();
 		//读一次文件头: 不是数据库的文件在这里抛出
-		new SqliteCommand ("PRAGMA schema_version", connection).ExecuteScalar ();
+		using (SqliteCommand command = new SqliteCommand ("PRAGMA schema_version", connection)) {
+			command.ExecuteScalar ();
+		}
 	}
 }
 

@@ -51,7 +51,7 @@ public class UserInfoClass {
 		{
 			birthday = System.Convert.ToInt32(data["info"]["birthday"].ToString());
 		}
-		if(birthday.Equals(0))
+		if(birthday.Equals(0) && !string.IsNullOrEmpty(age))
 		{
 			birthday = DateTime.Now.Year - System.Convert.ToInt32(age) + 1;
 		}

@@ -72,7 +72,7 @@ public class SaveAssessmentResult : MonoBehaviour {
 
 		try 
 		{
-			StreamWriter sw = new StreamWriter (new FileStream(path, FileMode.Create), Encoding.UTF8);
+			using StreamWriter sw = new StreamWriter (new FileStream(path, FileMode.Create), Encoding.UTF8);
 			List<string> columnlist = gettablecolumn(data);
 			for (int l = 0; l < columnlist.Count; l++)
 			{

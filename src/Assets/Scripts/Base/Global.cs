@@ -26,7 +26,9 @@ public static class Global
 
     public static BuildTarget Target = BuildTarget.Debug;
 
-    public static SysType SystemType = OperatingSystem.IsWindows() ? SysType.OS_WINDOWS
+    public static SysType SystemType = OperatingSystem.IsAndroid() ? SysType.OS_ANDROID
+        : OperatingSystem.IsIOS() ? SysType.OS_IOS
+        : OperatingSystem.IsWindows() ? SysType.OS_WINDOWS
         : OperatingSystem.IsMacOS() ? SysType.OS_MACOSX
         : SysType.OS_LINUX;
 

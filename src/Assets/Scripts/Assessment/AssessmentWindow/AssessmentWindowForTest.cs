@@ -120,7 +120,10 @@ public class AssessmentWindowForTest : MonoBehaviour {
     private void SetOrignalShowGender()
     {
         GenderImg.sprite = male;
-        PlayerPrefs.SetString("AssessTesterGender", "male");
+        if (!PlayerPrefs.HasKey("AssessTesterGender"))
+        {
+            PlayerPrefs.SetString("AssessTesterGender", "male");
+        }
     }
     private void SetOrignalShowAges()
     {

@@ -59,6 +59,7 @@ public class CPopupWindow : MonoBehaviour
 
     public GameObject HodeOnWin;
     public Text hodemsgtext;
+    IEnumerator autoclose;
 
     public void PopupMessage(JsonData data, PopCallback callback)
     {
@@ -436,15 +437,9 @@ public class CPopupWindow : MonoBehaviour
         sharebuttons[1].image.sprite = Global.LoadSprite("Textures/logowechatq");
         sharebuttons[2].image.sprite = Global.LoadSprite("Textures/logotengxunc");
         sharebuttons[3].image.sprite = Global.LoadSprite("Textures/logoweiboc");
-        sharebuttons[0].spriteState.highlightedSprite.name = sharebuttons[0].image.sprite.name;
-        sharebuttons[0].spriteState.pressedSprite.name = sharebuttons[0].image.sprite.name;
-        sharebuttons[0].spriteState.disabledSprite.name = Global.LoadSprite("Textures/logowechatg").name;
-        sharebuttons[1].spriteState.highlightedSprite.name = sharebuttons[1].image.sprite.name;
-        sharebuttons[1].spriteState.pressedSprite.name = sharebuttons[1].image.sprite.name;
-        sharebuttons[1].spriteState.disabledSprite.name = Global.LoadSprite("Textures/logowechatqg").name;
-        sharebuttons[2].spriteState.highlightedSprite.name = sharebuttons[2].image.sprite.name;
-        sharebuttons[2].spriteState.pressedSprite.name = sharebuttons[2].image.sprite.name;
-        sharebuttons[2].spriteState.disabledSprite.name = Global.LoadSprite("Textures/logotengxung").name;
+        sharebuttons[0].spriteState = new SpriteState { highlightedSprite = sharebuttons[0].image.sprite, pressedSprite = sharebuttons[0].image.sprite, disabledSprite = Global.LoadSprite("Textures/logowechatg") };
+        sharebuttons[1].spriteState = new SpriteState { highlightedSprite = sharebuttons[1].image.sprite, pressedSprite = sharebuttons[1].image.sprite, disabledSprite = Global.LoadSprite("Textures/logowechatqg") };
+        sharebuttons[2].spriteState = new SpriteState { highlightedSprite = sharebuttons[2].image.sprite, pressedSprite = sharebuttons[2].image.sprite, disabledSprite = Global.LoadSprite("Textures/logotengxung") };
 
         if (sharemessage != null && sharemessage.isActiveAndEnabled)
         {
@@ -510,12 +505,20 @@ public class CPopupWindow : MonoBehaviour
     {
         HodeOnWin.SetActive(true);
         hodemsgtext.text = message;
-        StartCoroutine(AutoClose(10));
+        if (autoclose != null)
+        {
+            StopCoroutine(autoclose);
+        }
+        autoclose = AutoClose(10);
+        StartCoroutine(autoclose);
     }
     public void HideHodeOnPage()
     {
         HodeOnWin.SetActive(false);
-        StopAllCoroutines();
+        if (autoclose != null)
+        {
+            StopCoroutine(autoclose);
+        }
     }
     IEnumerator AutoClose(float t)
     {
