@@ -206,6 +206,7 @@ public class AttentionTests : HostTest
     }
 
     // Each try at a block's filler digits starts afresh: a try that held a target froze the app at the block's start.
+    // Nothing pressed: no hit and no press, so a score, rate and average time of 0, not a division by zero.
     [Fact]
     public void RVPBlocksStartWhenAFillerTryHeldATarget()
     {
@@ -213,5 +214,7 @@ public class AttentionTests : HostTest
         var run = System.Threading.Tasks.Task.Run(() => Engine.Run(400f));
         Assert.True(run.Wait(TimeSpan.FromSeconds(20)), "frozen");
         Assert.True(UI.ResultPanel.activeSelf);
+        Assert.Equal("0", Upload().fields["score"]);
+        AssertResult("0", "0.00s", "0.0%", "300");
     }
 }

@@ -23,16 +23,24 @@ public class MemoryBTests : HostTest
 
     // ---- J33 SRM: four blocks of five flag pairs; btnp stands on the place shown before ----
 
+    // Where a flag at `place` (0-49, 5 a row) stands.
+    static Vector2 PlaceOf(SRMGameController test, int place) =>
+        new Vector2((place % 5 - 2) * test.Tran.rect.width / 5, (4.5f - place / 5) * test.Tran.rect.height / 10);
+
     [Fact]
     public void SrmPlayedWithOneWrongPairUploadsNineteenOfTwenty()
     {
         var test = Start<SRMGameController>("SRMTest");
-        var size = test.Tran.rect;
+        var shown = new List<Vector2>();   // where the flags of the presentations stood, one by one
         for (int item = 0; item < 20; item++)
         {
-            Until(() => test.btnn.gameObject.activeInHierarchy);
-            int place = (int)test.CurrentQuestion["question"][item % 5]["correctlocation"];
-            Assert.Equal(new Vector2((place % 5 - 2) * size.width / 5, (4.5f - place / 5) * size.height / 10), test.btnp.anchoredPosition);
+            Until(() =>
+            {
+                bool presenting = test.btnp.gameObject.activeInHierarchy && !test.btnn.gameObject.activeInHierarchy;
+                if (presenting && (shown.Count == 0 || !shown[^1].Equals(test.btnp.anchoredPosition))) shown.Add(test.btnp.anchoredPosition);
+                return test.btnn.gameObject.activeInHierarchy;
+            });
+            Assert.Equal(PlaceOf(test, (int)test.CurrentQuestion["question"][item % 5]["correctlocation"]), test.btnp.anchoredPosition);
             Tap(item == 7 ? test.btnn : test.btnp);
         }
         Until(() => UI.ResultPanel.activeSelf);
@@ -42,6 +50,15 @@ public class MemoryBTests : HostTest
         Assert.Equal(new[] { 1, 2, 3, 4 }, Enumerable.Range(0, 4).Select(b => (int)answers[b]["problem"]));
         var marks = Enumerable.Range(0, 20).Select(i => (string)answers[i / 5]["question"][i % 5]["correct"]).ToList();
         Assert.Equal(Enumerable.Range(0, 20).Select(i => i == 7 ? "no" : "yes"), marks);
+        // block 3 is shown in a random order: each flag's presentation order is when it was shown, and the time since
+        // its presentation grows from one flag to the next by the choice, the 2.1 s wait, less 3 s a step shown later
+        var block3 = answers[2]["question"];
+        var steps = Enumerable.Range(0, 5).Select(i => shown.Skip(10).Take(5).ToList().IndexOf(PlaceOf(test, (int)block3[i]["correctlocation"]))).ToList();
+        Assert.NotEqual(new[] { 0, 1, 2, 3, 4 }, steps);
+        Assert.Equal(steps.Select(s => s + 1), Enumerable.Range(0, 5).Select(i => (int)block3[i]["presentationorder"]));
+        for (int i = 1; i < 5; i++)
+            Assert.Equal((int)block3[i]["choiceduration"] + 2100 - 3000 * (steps[i] - steps[i - 1]),
+                (int)block3[i]["timesincepresentation"] - (int)block3[i - 1]["timesincepresentation"]);
         AssertPanel("SRM 测试结果", "142", "95.0%", "20");
     }
 

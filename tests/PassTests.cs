@@ -159,20 +159,35 @@ public class PassTests : HostTest
 
     // ---- J39 receptive attention ----
 
-    [Fact]
-    public void ReceptiveAttentionPlayedThroughWithOneWrongAnswer()
+    // Plays receptive attention through, item n answered wrongly where wrong(n).
+    Dictionary<string, string> PlayReceptive(Func<int, bool> wrong)
     {
         var test = Start<PassReceptiveAttentionController>("PassReceptiveAttentionTest");
-        var posted = Play(test, n =>
+        return Play(test, n =>
         {
             string pair = test.queText.text;
             if (pair == "") return null;
             bool same = UI.qtext.text.Contains("完全相同") ? pair[0] == pair[1] : char.ToLower(pair[0]) == char.ToLower(pair[1]);
-            return "btnimg[" + test.btntext.FindIndex(b => b.text == (same != (n == 1) ? "是" : "否")) + "]";
+            return "btnimg[" + test.btntext.FindIndex(b => b.text == (same != wrong(n) ? "是" : "否")) + "]";
         });
+    }
+
+    [Fact]
+    public void ReceptiveAttentionPlayedThroughWithOneWrongAnswer()
+    {
+        var posted = PlayReceptive(n => n == 1);
         Assert.Equal("1016", posted["assessmentid"]);
         AssertNumbers(posted, ("correctrate", 127 / 128.0), ("score", 150 * 127 / 128.0), ("exactlysamecorrectrate", 63 / 64.0), ("namesamecorrectrate", 1));
         AssertTimes(posted, "exactlysameaveragetime", "namesameaveragetime");
         AssertPanel("149", "99.2%", "128", "0.10s");
+    }
+
+    // Every answer wrong: no correct answer to average, so an average time of 0, not a division by zero.
+    [Fact]
+    public void ReceptiveAttentionWithEveryAnswerWrongHasNoAverageTime()
+    {
+        var posted = PlayReceptive(n => true);
+        AssertNumbers(posted, ("correctrate", 0), ("score", 0), ("averagetime", 0));
+        AssertPanel("0", "0.0%", "128", "0.00s");
     }
 }

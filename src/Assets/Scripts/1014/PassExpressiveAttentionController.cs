@@ -183,7 +183,7 @@ public class PassExpressiveAttentionController : AssessmentTest
         durationtime = testendtime - teststarttime;
         correctrate = (float)correctnumber / (float)assessquenumber;
         score = 150 * correctrate;
-        averagetime = (float)correcttime / 1000 / (float)correctnumber;
+        averagetime = correctnumber > 0 ? (float)correcttime / 1000 / (float)correctnumber : 0;
         textcorrectrate = (float)textcorrectcount / (float)quenumber;
         colorcorrectrate = (float)colorcorrectcount / (float)quenumber;
         mixturecorrectrate = (float)mixturecorrectcount / (float)quenumber;

@@ -291,9 +291,9 @@ public class RVPGameController : AssessmentTest
         durationtime = testendtime - teststarttime;
 
         float hitrate = correctnumber * 1.0f / 28;
-        correctrate = correctnumber * 1.0f / operatenumber;
+        correctrate = operatenumber > 0 ? correctnumber * 1.0f / operatenumber : 0;
         score = 150f * correctrate* hitrate;
-        averagetime = correcttime * 1.0f / 1000f / correctnumber;
+        averagetime = correctnumber > 0 ? correcttime * 1.0f / 1000f / correctnumber : 0;
 
         JsonData payloaddata = new JsonData();
         payloaddata["assessmentid"] = AssessmentID;

@@ -89,7 +89,7 @@ public class SRMGameController : AssessmentTest
             }
             else if (presentationmode=="random")
             {
-                tjson["presentationorder"] = presentationorder[i] + 1;
+                tjson["presentationorder"] = presentationorder.IndexOf(i) + 1;
             }
 
             correctlocation = locationslist[i*2];
@@ -191,7 +191,7 @@ public class SRMGameController : AssessmentTest
 
         correctrate = correctnumber * 1.0f / assessquenumber;
         score = 150f * correctrate;
-        averagetime = correcttime * 1.0f / 1000 / correctnumber;
+        averagetime = correctnumber > 0 ? correcttime * 1.0f / 1000 / correctnumber : 0;
 
         JsonData payloaddata = new JsonData();
         payloaddata["assessmentid"] = AssessmentID;
@@ -291,7 +291,7 @@ public class SRMGameController : AssessmentTest
         {
             yield return new WaitForSeconds(2.1f);
 
-            diff = (data["order"].Count - (int)data["order"][trailindex] + 1) * displayduration + trailindex * durationquestionshow;
+            diff = (data["order"].Count - ((int)data["question"][trailindex]["presentationorder"] - 1) + 1) * displayduration + trailindex * durationquestionshow;
             yield return StartCoroutine(ShowSingleQuestion(data["question"][trailindex]));
 
             trailindex++;

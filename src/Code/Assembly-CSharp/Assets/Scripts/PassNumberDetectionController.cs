@@ -206,7 +206,7 @@ public class PassNumberDetectionController : AssessmentTest
 
         correctrate = correctnumber / (float)totalquenumber;//测试准确率
         score = 150 * correctrate;//测试得分
-        averagetime = (correcttime / 1000f) / correctnumber;//总平均用时
+        averagetime = correctnumber > 0 ? (correcttime / 1000f) / correctnumber : 0;//总平均用时
 
         singlecorrectrate = singlecorrectcount / (float)quenumber / 3;//单种数字准确率
         multiplecorrectrate = multiplecorrectcount / (float)quenumber;//多种数字准确率

@@ -255,7 +255,7 @@ public class PassNumberMatchController : AssessmentTest {
 
         correctrate = correctnumber / (float)totalquenumber;//测试准确率
         score = 150 * correctrate;//测试得分
-        averagetime = (correcttime / 1000f) / correctnumber;//平均用时
+        averagetime = correctnumber > 0 ? (correcttime / 1000f) / correctnumber : 0;//平均用时
 
         JsonData payloaddata = new JsonData();
         payloaddata["assessmentid"] = AssessmentID;
