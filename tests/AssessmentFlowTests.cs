@@ -173,6 +173,30 @@ public class AssessmentFlowTests : HostTest
         Assert.Equal("AssessmentPage", SceneManager.GetInstance().curscenename);
     }
 
+    // A test of two blocks through the base ShowQuestion: each block's answer holds its own operations.
+    class TwoBlockTest : AssessmentTest
+    {
+        public override void SpecialSceneInit() => questionlist = new List<int> { 1, 2 };
+        public override JsonData CreatQuestion(int index, int mode) => Json("{\"question\":[{\"block\":" + index + "}]}");
+        public override System.Collections.IEnumerator ShowSingleQuestion(JsonData data)
+        {
+            RecordOperate(data);
+            yield return null;
+        }
+    }
+
+    [Fact]
+    public void EachBlockThroughTheBaseFlowKeepsItsOwnAnswer()
+    {
+        Start("Main");
+        Engine.RegisterScene("TwoBlockTest", () => Scenes.TestScene<TwoBlockTest>("TwoBlockTest"));
+        Engine.LoadSceneNow("TwoBlockTest");
+        Engine.Run(1f);
+        var test = UnityEngine.Object.FindObjectOfType<TwoBlockTest>();
+        Assert.True(AssessmentUIController.GetInstance().ResultPanel.activeSelf);
+        Assert.Equal(new[] { "[{\"block\":1}]", "[{\"block\":2}]" }, test.AnswerList.Select(a => a["question"].ToJson()));
+    }
+
     // ---- J6 the upload ----
 
     static JsonData Payload(int score)

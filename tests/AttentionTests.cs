@@ -118,6 +118,30 @@ public class AttentionTests : HostTest
         Assert.Equal(("100.0%", "21"), (UI.correctratetext.text, UI.totalnumbertext.text));
     }
 
+    // Every guess the colour with fewer balls: no correct trial, so the average time is 0.
+    [Fact]
+    public void ISTWithEveryGuessWrongAveragesZero()
+    {
+        var t = Start<ISTGameController>("ISTTest", 3);
+        int count0 = 0, count1 = 0;
+        var (fields, answers) = Play(() =>
+        {
+            if (Math.Max(count0, count1) >= 13)
+            {
+                Assert.True(Engine.Click(count1 >= 13 ? t.btn1 : t.btn2));
+                count0 = count1 = 0;
+                return;
+            }
+            int box = t.btnlist.FindIndex(b => b.interactable);
+            if (box < 0 || !On(t.GamePanel.transform)) return;
+            Assert.True(Engine.Click(t.btnlist[box].gameObject));
+            if (t.imglist[box].sprite.name == "abgbegg") count1++; else count0++;
+        });
+        Assert.All(Each(answers, "passed").SelectMany(b => b), p => Assert.Equal("no", p));
+        Assert.Equal(("0", "0"), (fields["correctrate"], fields["averagetime"]));
+        Assert.Equal(("0.00s", "0.0%"), (UI.avtimetext.text, UI.correctratetext.text));
+    }
+
     // ---- J31 RTI: touch the lit target; hold the pad, release at the stimulus, then touch. The first trial times out,
     // the second is touched before its stimulus (premature: the stimulus is cancelled) ----
 
@@ -166,6 +190,33 @@ public class AttentionTests : HostTest
         Assert.Equal("133", Each(answers, "movementduration")[6][0]);
         Assert.Equal(("1007", "1", "150"), (fields["assessmentid"], fields["correctrate"], fields["score"]));
         AssertResult("150", "0.13s", "100.0%", "110");
+    }
+
+    // Touching nothing and holding the pad, pressed afresh as it shows and as each trial ends: each trial runs out, "none"
+    // without the pad, else "mature".
+    [Fact]
+    public void RTIWithThePadHeldThroughEveryTrialTimesOutAndAveragesZero()
+    {
+        var t = Start<RTIGameController>("RTITest", 4);
+        var pad = t.holdonbtn.gameObject;
+        int pressedat = -1;
+        bool shown = false;
+        for (int i = 0; i < 60 * 900 && !UI.ResultPanel.activeSelf; i++)
+        {
+            if (pad.activeInHierarchy && (!shown || pressedat != t.curquenumber))
+            {
+                Engine.PointerUp(pad, Vector2.zero);
+                Engine.PointerDown(pad, Vector2.zero);
+                pressedat = t.curquenumber;
+            }
+            shown = pad.activeInHierarchy;
+            Engine.Step();
+        }
+        var (fields, answers) = Upload();
+        var types = Each(answers, "responsetype");
+        Assert.Equal(new[] { "none", "none", "mature", "mature", "mature", "mature", "mature" }, types.Select(b => string.Join(",", b.Distinct())));
+        Assert.Equal(("0", "0"), (fields["correctrate"], fields["averagetime"]));
+        AssertResult("0", "0.00s", "0.0%", "110");
     }
 
     // ---- J32 RVP: a press when the last three digits shown are a target sequence; two presses too many: one at the

@@ -109,7 +109,7 @@ public class PRMGameController : AssessmentTest
         durationtime = testendtime - teststarttime;
         correctrate = (float)correctnumber / (float)assessquenumber;
         score = 150 * correctrate;
-        averagetime = (float)correcttime / 1000 / (float)correctnumber;
+        averagetime = correctnumber > 0 ? (float)correcttime / 1000 / (float)correctnumber : 0;
 
         JsonData payloaddata = new JsonData();
         payloaddata["assessmentid"] = AssessmentID;

@@ -201,7 +201,7 @@ public class ISTGameController : AssessmentTest
 		}
 		testendtime = Global.ComTime();
 		durationtime = testendtime - teststarttime;
-		averagetime = (float)correcttime * 1f / 1000f / (float)correctnumber;
+		averagetime = correctnumber > 0 ? (float)correcttime * 1f / 1000f / (float)correctnumber : 0;
 		correctrate = (float)correctnumber * 1f / (float)assessquenumber;
 		JsonData jsonData = new JsonData();
 		jsonData["assessmentid"] = AssessmentID;

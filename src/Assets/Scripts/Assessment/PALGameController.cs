@@ -190,7 +190,7 @@ public class PALGameController : AssessmentTest
 		durationtime = testendtime - teststarttime;
 		correctrate = (float)correctnumber * 1f / (float)assessquenumber;
 		score = 150f * correctrate;
-		averagetime = (float)correcttime * 1f / 1000f / (float)correctnumber;
+		averagetime = correctnumber > 0 ? (float)correcttime * 1f / 1000f / (float)correctnumber : 0;
 		JsonData jsonData = new JsonData();
 		jsonData["assessmentid"] = AssessmentID;
 		jsonData["answerlist"] = new JsonData();

@@ -266,7 +266,7 @@ public class RTIGameController : AssessmentTest {
         durationtime = testendtime - teststarttime;
         correctrate = 1.0f * correctnumber / assessquenumber;
         score = 150 * correctrate;
-        averagetime = 1.0f * correcttime / 1000 / correctnumber;
+        averagetime = correctnumber > 0 ? 1.0f * correcttime / 1000 / correctnumber : 0;
 
         JsonData payloaddata = new JsonData();
         payloaddata["assessmentid"] = AssessmentID;
@@ -478,7 +478,7 @@ public class RTIGameController : AssessmentTest {
                             }
                         }
                     }
-                } else {
+                } else if (choosed != -1) {
                     responsetype = "invalidrelease";
                     reactionduration = -1;
                     movementduration = -1;

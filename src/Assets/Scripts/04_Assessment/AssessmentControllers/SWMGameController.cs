@@ -456,6 +456,7 @@ public class SWMGameController : AssessmentTest
 
 				// 等待具体某一个号码的盒子被点击
 				choosed = -1;
+				reactiontime = 0;
 				while (choosed == -1)
 				{
 					reactiontime += Time.deltaTime * 1000;

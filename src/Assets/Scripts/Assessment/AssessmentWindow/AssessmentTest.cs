@@ -234,6 +234,7 @@ public class AssessmentTest:MonoBehaviour
     /// <returns></returns>
     public virtual IEnumerator ShowQuestion(JsonData data)
     {
+        operatejson = new JsonData();
         bool finished = false;
         int idx = 0;
         while (!finished)
@@ -248,6 +249,7 @@ public class AssessmentTest:MonoBehaviour
             uicontroller.ProcessImg.fillAmount = curquenumber * 1f / totalquenumber;
             yield return null;
         }
+        CurrentAnswer = new JsonData();
         CurrentAnswer["question"] = new JsonData();
         for (int idx1 = 0; idx1 < operatejson.Count; idx1++)
         {

@@ -185,10 +185,10 @@ public class BLCGameController : AssessmentTest
 		durationtime=testendtime-teststarttime;
 		correctrate=correctnumber*1.0f/assessquenumber;
 		score=150*correctrate;
-		averagetime=(correcttime*1.0f/1000)/correctnumber;
+		averagetime=correctnumber>0?(correcttime*1.0f/1000)/correctnumber:0;
 		int singletaskavtime=singletaskcount==0?-1:singletasktime/singletaskcount;
 		int multipletaskavtime=multipletaskcount==0?-1:multipletasktime/multipletaskcount;
-		int ConversionQuantity=multipletaskavtime-singletaskavtime;
+		int ConversionQuantity=(singletaskcount==0||multipletaskcount==0)?-1:multipletaskavtime-singletaskavtime;
 		JsonData payloaddata=new JsonData();
 		payloaddata["assessmentid"]=AssessmentID;
 
