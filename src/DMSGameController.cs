@@ -245,7 +245,7 @@ public class DMSGameController : AssessmentTest
 		
 		correctrate=(float)correctnumber/(float)assessquenumber;
 		score=150f*correctrate;
-		averagetime=((float)correcttime/(float)1000)/(float)correctnumber;
+		averagetime=correctnumber>0?((float)correcttime/(float)1000)/(float)correctnumber:0;
 		
 		//records
 		JsonData payloaddata=new JsonData ();

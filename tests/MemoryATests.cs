@@ -139,4 +139,16 @@ public class MemoryATests : HostTest
         Assert.Equal(4, pal.CurrentQuestion["question"][0]["attempt"].Count);
         Assert.Equal((12, 0), (pal.assessquenumber, pal.correctnumber));
     }
+
+    // DMS with only wrong boxes: no correct choice, so the average time is 0.
+    [Fact]
+    public void DmsWithEveryBoxWrongAveragesZero()
+    {
+        var dms = Start<DMSGameController>("DMSTest", 5);
+        while (WaitFor(() => dms.box1imgs[0].gameObject.activeSelf && dms.choosed == 0))
+            Tap(new[] { dms.btn1, dms.btn2, dms.btn3, dms.btn4 }[(int)dms.CurrentQuestion["question"][dms.curquenumber]["correctbox"] % 4]);
+        var (fields, _, panel) = Result("1003");
+        Assert.Equal(("0", "0"), (fields["correctrate"], fields["averagetime"]));
+        Assert.Equal(("0.00s", "0.0%"), (UI.avtimetext.text, panel.Item2));
+    }
 }
