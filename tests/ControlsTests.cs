@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using LitJson;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -129,6 +130,19 @@ public class ControlsTests : HostTest
         Assert.Equal(new[] { "G2", "G5", "K" }, Heard("GradeLevelUpdate").Select(l => l.Split('"')[3]));
     }
 
+    [Fact]
+    public void FewerGradesThanTilesRepeatAndGoRound()
+    {
+        Start("GradeSelecter");
+        BroadcastManager.GetInstance().BroadCast("LevelData", JsonMapper.ToObject("{\"levels\":[{\"name\":\"K\"},{\"name\":\"G1\"}]}"));
+        BroadcastManager.GetInstance().BroadCast("PropertyData", JsonMapper.ToObject("{\"level\":0}"));
+        Assert.Equal(new[] { "g01", "g00", "g01", "g00", "g01", "g00", "g01" }, Grades().Select(g => g.GetComponent<Image>().sprite.name));
+        Drag("GradeSelecter", 650, 0);   // 2.5 grades to the right
+        Assert.Equal((1, "g01"), (Centred().Index, Centred().GetComponent<Image>().sprite.name));
+        Assert.Equal(new[] { "G1" }, Heard("GradeLevelUpdate").Select(l => l.Split('"')[3]));
+        Assert.DoesNotContain(output, l => l.StartsWith("exception"));
+    }
+
     // ---- J21 value wheels ----
 
     // The item at the centre of the drum shows the chosen text.
@@ -176,6 +190,35 @@ public class ControlsTests : HostTest
         AssertShows("group2", "1");
         Fling("group2", 0, 60);               // 3600 px/s: three values on
         AssertShows("group2", "4");
+    }
+
+    [Fact]
+    public void AWheelOpenedNearItsEndShowsBlanksPastIt()
+    {
+        Start("RollingUI");
+        var group = Get<RollingUIGroup>("group1");
+        group.Init(Enumerable.Range(1, 100).Select(i => i.ToString()).ToList(), 98, false);
+        Assert.Equal(new[] { "95", "96", "97", "98", "99", "100", "", "", "" }, group.rolluis.Select(r => r.GetComponent<Text>().text));
+        AssertShows("group1", "99");
+        TapAt("group1", 540, 1920 * 0.35f);   // the item below: the last one
+        AssertShows("group1", "100");
+        Drag("group1", 0, -1000);             // three back: the blanks past the end come round as the values before
+        AssertShows("group1", "97");
+        Assert.Equal(new[] { "", "93", "94", "95", "96", "97", "98", "99", "100" }, group.rolluis.Select(r => r.GetComponent<Text>().text).OrderBy(t => t.Length).ThenBy(t => t));
+    }
+
+    [Fact]
+    public void TappingAWheelPlacedHigherStepsByWhereItIsTapped()
+    {
+        Load("RollingUI");
+        // the viewport over 55%-64% of the screen: the drum spans y 662.4-1622.4
+        var wheel = Get<RectTransform>("wheel1");
+        (wheel.anchorMin, wheel.anchorMax) = (new Vector2(0, 0.55f), new Vector2(0.5f, 0.64f));
+        Engine.Run(0.1f);
+        TapAt("group1", 540, 662.4f + 960 * 0.35f);   // the item below the centre
+        AssertShows("group1", "2");
+        TapAt("group1", 540, 662.4f + 960 * 0.65f);   // the item above
+        AssertShows("group1", "1");
     }
 
     [Fact]
@@ -238,6 +281,19 @@ public class ControlsTests : HostTest
         Assert.Equal("1016", selecter.Text);
         var values = Enumerable.Range(0, 4).Select(i => (double)Item(i).Value).Where(v => v > 0 && v < 1).OrderBy(v => v);
         Assert.Equal(new[] { 1 / 6.0, 0.5, 5 / 6.0 }, values, new Near(1e-3));
+    }
+
+    [Fact]
+    public void TappingAGameCarouselOnTheRightHalfStepsByWhereItIsTapped()
+    {
+        Load("Selecter");
+        Get<RectTransform>("Selecter").anchorMin = new Vector2(0.5f, 0.4f);
+        Engine.Run(0.1f);
+        var selecter = Get<Selecter>("Selecter");
+        TapAt("Selecter", 1080 * 0.6f, 960);   // the left quarter of it: the game before
+        Assert.Equal("1016", selecter.Text);
+        TapAt("Selecter", 1080 * 0.95f, 960);  // the right quarter: the next one
+        Assert.Equal("1001", selecter.Text);
     }
 
     // ---- J23 frame animations ----

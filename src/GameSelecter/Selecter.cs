@@ -360,11 +360,12 @@ public class Selecter : MonoBehaviour
         StopAllCoroutines();
         float value = 0;
         Vector2 mpos = ((PointerEventData)data).position;
-        Vector2 value2 = mpos;
+        Vector2 value2;
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(trans, mpos, ((PointerEventData)data).pressEventCamera, out value2);
         if (horizontal)
-            value = value2.x / trans.rect.width;
+            value = (value2.x - trans.rect.x) / trans.rect.width;
         else
-            value = value2.y / trans.rect.height;
+            value = (value2.y - trans.rect.y) / trans.rect.height;
         int offset = 0;
         if (value > 3f / 4)
         {

@@ -1,4 +1,4 @@
-// Part of the stand-in for the Unity engine: Transform hierarchy and RectTransform layout math.
+// Part of the stand-in for the Unity engine: Transform hierarchy, RectTransform layout math and RectTransformUtility.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -93,6 +93,17 @@ namespace UnityEngine
             }
         }
 
+        // A screen point (pixels from the bottom left) in the local space of this rect, around its pivot; no rotation.
+        internal Vector2 ScreenToLocal(Vector2 point)
+        {
+            if (parentT is not RectTransform p) return new Vector2(point.x - pivot.x * Screen.width, point.y - pivot.y * Screen.height);
+            var inParent = p.ScreenToLocal(point);
+            var pr = p.rect;
+            float x = pr.x + pr.width * (anchorMin.x + (anchorMax.x - anchorMin.x) * pivot.x) + anchoredPosition.x;
+            float y = pr.y + pr.height * (anchorMin.y + (anchorMax.y - anchorMin.y) * pivot.y) + anchoredPosition.y;
+            return new Vector2((inParent.x - x) / localScale.x, (inParent.y - y) / localScale.y);
+        }
+
         // A RectTransform without a RectTransform parent acts as the canvas: it covers the screen.
         Vector2 Size()
         {
@@ -110,6 +121,19 @@ namespace UnityEngine
             r.anchoredPosition = anchoredPosition;
             r.sizeDelta = sizeDelta;
             r.pivot = pivot;
+        }
+    }
+
+    // No cameras here (nothing is drawn): only what a pointer event names.
+    public class Camera : Behaviour { }
+
+    public static class RectTransformUtility
+    {
+        // The canvas covers the screen (as with no camera): each rect placed in its parent by its anchors, pivot and scale.
+        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+        {
+            localPoint = rect.ScreenToLocal(screenPoint);
+            return true;
         }
     }
 }

@@ -107,7 +107,7 @@ public class GradeSelecter : MonoBehaviour {
             {
                 gradeuis[i].GetComponent<RectTransform>().anchoredPosition = new Vector2((i - 3) * space, 0);
                 SetUISize(gradeuis[i].GetComponent<RectTransform>());
-                gradeuis[i].SetShow(DataList[(i - 3 + index + DataList.Count) % DataList.Count], (i - 3 + index + DataList.Count) % DataList.Count);
+                gradeuis[i].SetShow(DataList[((i - 3 + index) % DataList.Count + DataList.Count) % DataList.Count], ((i - 3 + index) % DataList.Count + DataList.Count) % DataList.Count);
             }
         }
         selectedindex = index;
@@ -153,7 +153,7 @@ public class GradeSelecter : MonoBehaviour {
             else if (tr.anchoredPosition.x > space * 4)
             {
                 tr.anchoredPosition = tr.anchoredPosition + new Vector2(-space * 7, 0);
-                int index = (gradeuis[i].Index - 7 + DataList.Count) % DataList.Count;
+                int index = ((gradeuis[i].Index - 7) % DataList.Count + DataList.Count) % DataList.Count;
                 gradeuis[i].SetShow(DataList[index], index);
             }
             SetUISize(tr);

@@ -56,9 +56,9 @@ public class RollingUIGroup : MonoBehaviour
             for (int i = 0; i < rolluis.Length; i++)
             {
                 rolluis[i].SetText(UIList[(i - 4 + UIList.Count + index) % UIList.Count], (i - 4 + UIList.Count + index) % UIList.Count);
-                if (!bCycle && (i + index) % UIList.Count < 4)
+                if (!bCycle && (i + index < 4 || i + index - 4 > UIList.Count - 1))
                 {
-                    rolluis[i].SetText(string.Empty, (i - 4 + index) % UIList.Count);
+                    rolluis[i].SetText(string.Empty, i - 4 + index);
                 }
             }
         }
@@ -131,14 +131,15 @@ public class RollingUIGroup : MonoBehaviour
 
         Vector2 vtemp = ((PointerEventData)data).position;
 
-        Vector2 startposition = vtemp;
+        Vector2 startposition;
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(tran, vtemp, ((PointerEventData)data).pressEventCamera, out startposition);
         if (bHorizontalOperation)
         {
-            value = (float)startposition.x / tran.rect.width;
+            value = (float)(startposition.x - tran.rect.x) / tran.rect.width;
         }
         else
         {
-            value = (float)startposition.y / tran.rect.height;
+            value = (float)(startposition.y - tran.rect.y) / tran.rect.height;
         }
 
         int targetindex = selectedindex;
