@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using LitJson;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -85,6 +86,94 @@ public class AssessmentFlowTests : HostTest
         // back at the top; the spare row now waits empty above it
         Assert.Equal(AllNames.Take(14), Names());
         Assert.Null(Shown("BGPanel"));
+    }
+
+    static SlidePanelForFreeList List() => Shown("List").GetComponent<SlidePanelForFreeList>();
+
+    [Fact]
+    public void PressingTheGlidingListStopsItAndTheNextTapOpensARow()
+    {
+        Start("AssessmentPageForTest");
+        var list = Shown("List");
+        Engine.PointerDown(list, new Vector2(540, 960));
+        for (int i = 0; i < 5; i++)
+        {
+            Engine.Drag(list, new Vector2(0, 20));
+            Engine.Step();
+        }
+        Engine.PointerUp(list, new Vector2(540, 1060));
+        // let go while moving 20 px a frame: the list glides on, until pressed
+        foreach (var entry in list.GetComponent<EventTrigger>().triggers.Where(e => e.eventID == EventTriggerType.EndDrag))
+            entry.callback.Invoke(new PointerEventData(null) { position = new Vector2(540, 1060), delta = new Vector2(0, 20) });
+        Engine.Run(0.1f);
+        TapRow(3);
+        var rows = Rows().Select(r => ((RectTransform)r.transform).anchoredPosition.y).ToList();
+        Engine.Run(1);
+        Assert.Equal(rows, Rows().Select(r => ((RectTransform)r.transform).anchoredPosition.y));
+        Assert.Null(Shown("BGPanel"));
+
+        TapRow(3);
+        Assert.NotNull(Shown("BGPanel"));
+    }
+
+    [Fact]
+    public void AShorterListWithoutALoadSpinnerComesBackFromPastItsEnd()
+    {
+        Start("AssessmentPageForTest");
+        Program.Drag(Shown("List"), new Vector2(0, 600));
+        Engine.Run(0.5f);
+        List().loadObj = null;
+        List().RefreshInfo(AllNames.Take(16).Select(n => Json("{\"icon\":\"asslistast\",\"name1\":\"" + n + "\",\"name2\":\"\"}")).ToList());
+        List().CheckOverState();
+        Engine.Run(1);
+        Assert.DoesNotContain(output, l => l.StartsWith("exception"));
+        // the sixteenth row back at the bottom, and the list answers a tap there
+        var last = Rows().Where(r => r.datapanel.activeSelf).OrderBy(r => ((RectTransform)r.transform).anchoredPosition.y).First();
+        Assert.Equal(("PFN", -1776.0), (last.name1.text, System.Math.Round(((RectTransform)last.transform).anchoredPosition.y)));
+        Engine.PointerDown(Shown("List"), new Vector2(540, 72));
+        Engine.PointerUp(Shown("List"), new Vector2(540, 72));
+        Engine.Run(0.1f);
+        Assert.NotNull(Shown("BGPanel"));
+    }
+
+    [Fact]
+    public void AListAboveABottomBarTintsAndOpensTheRowPressed()
+    {
+        Load("AssessmentPageForTest");
+        ((RectTransform)Engine.Find("List").transform).anchorMin = new Vector2(0, 0.1f);   // a 192 px bar below it
+        Engine.Run(0.1f);
+        var pal = Rows().Single(r => r.name1.text == "PAL");
+        Engine.PointerDown(Shown("List"), new Vector2(540, RowY(4)));
+        Assert.Equal(new Color32(44, 227, 229, 255), (Color32)pal.name1.color);
+        Engine.PointerUp(Shown("List"), new Vector2(540, RowY(4)));
+        Engine.Run(0.1f);
+        Engine.RegisterScene("PALTest", () => new GameObject("PAL"));
+        Tap("Enter");
+        Assert.Equal("PALTest", Engine.CurrentScene);
+    }
+
+    // The same rows side by side (144 px wide): pushed up, a row's swipe layer follows the finger and stays open past half its width.
+    [Fact]
+    public void ARowOfASideBySideListSwipedUpStaysOpen()
+    {
+        Load("AssessmentPageForTest");
+        List().isHorizontal = true;
+        Engine.Run(0.1f);
+        var list = Shown("List");
+        Engine.PointerDown(list, new Vector2(560, 960));   // the right part of the fourth row (432-576)
+        for (int i = 0; i < 5; i++)
+        {
+            Engine.Drag(list, new Vector2(0, 30));
+            Engine.Step();
+        }
+        var slide = Rows().ToDictionary(r => r.name1.text, r => (RectTransform)r.slidepanel.transform);
+        Assert.Equal(90f, slide["IST"].anchoredPosition.y);
+        Engine.PointerUp(list, new Vector2(560, 1110));
+        foreach (var entry in list.GetComponent<EventTrigger>().triggers.Where(e => e.eventID == EventTriggerType.EndDrag))
+            entry.callback.Invoke(new PointerEventData(null) { position = new Vector2(560, 1110), delta = new Vector2(0, 30) });
+        Engine.Run(1);
+        Assert.Equal(new[] { "IST" }, slide.Where(s => s.Value.anchoredPosition.y != 0).Select(s => s.Key));
+        Assert.Equal(144f, slide["IST"].anchoredPosition.y);
     }
 
     // ---- J3 the tester dialog ----

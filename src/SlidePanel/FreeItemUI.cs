@@ -265,7 +265,7 @@ public class FreeItemUI : MonoBehaviour
     {
         float offset = Global.dp2px(20);
         if(ishorizontal)
-            slidetran.anchoredPosition = new Vector2(slidetran.anchoredPosition.x, Mathf.Clamp(tran.anchoredPosition.y + offset, -offset, slidetran.rect.width * 1));
+            slidetran.anchoredPosition = new Vector2(slidetran.anchoredPosition.x, Mathf.Clamp(slidetran.anchoredPosition.y, -offset, slidetran.rect.width * 1));
         else
             slidetran.anchoredPosition = new Vector2(Mathf.Clamp(slidetran.anchoredPosition.x, -tran.rect.height * 1 - offset, offset), slidetran.anchoredPosition.y);
     }

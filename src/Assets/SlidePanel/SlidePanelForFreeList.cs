@@ -335,8 +335,9 @@ public class SlidePanelForFreeList : MonoBehaviour
         {
             return;
         }
-        pressedpos = (data as PointerEventData).position;
-        pressedpos = new Vector2(pressedpos.x, tran.rect.height - pressedpos.y - uiheight / 2);
+        judged = false;
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(tran, (data as PointerEventData).position, (data as PointerEventData).pressEventCamera, out pressedpos);
+        pressedpos = new Vector2(pressedpos.x - tran.rect.x, tran.rect.y + tran.rect.height - pressedpos.y - uiheight / 2);
         selectedindex = FindSelectUIIndex(pressedpos);
         pressedindex = selectedindex;
         if (sideslide)
@@ -363,6 +364,7 @@ public class SlidePanelForFreeList : MonoBehaviour
         if (adjusting)
         {
             StopAllCoroutines();
+            adjusting = false;
             judged = true;
             doHorizontal = isHorizontal;
         }
@@ -771,8 +773,8 @@ public class SlidePanelForFreeList : MonoBehaviour
             Vector2 rtapos = slideuis[i].GetComponent<RectTransform>().anchoredPosition;
             if (isHorizontal)
             {
-                if (rtapos.x > pos.x - uiwidth * 0.5f &&
-                    rtapos.x < pos.x + uiwidth * 0.5f)
+                if (rtapos.x > pos.x - uiwidth &&
+                    rtapos.x <= pos.x)
                 {
                     result = i;
                     break;
@@ -961,9 +963,12 @@ public class SlidePanelForFreeList : MonoBehaviour
             {
                 offset = value - myvalue;
             }
-            RectTransform rtb = loadObj.GetComponent<RectTransform>();
-            float height = Mathf.Min(0, curvalue - value - rtb.rect.height);
-            rtb.anchoredPosition = new Vector2(0, height);
+            if (loadObj != null)
+            {
+                RectTransform rtb = loadObj.GetComponent<RectTransform>();
+                float height = Mathf.Min(0, curvalue - value - rtb.rect.height);
+                rtb.anchoredPosition = new Vector2(0, height);
+            }
             myvalue += offset;
             Sliding(offset);
         }
