@@ -83,17 +83,16 @@ public class AttentionTests : HostTest
 
     // ---- J28 IST: boxes opened until one colour has 13 of the 25, then that colour chosen ----
 
-    [Fact]
-    public void ISTPlayedByOpeningBoxesUntilTheMajorityIsSure()
+    // IST played by opening boxes until one colour has 13, then guessing that colour (`right`) or the other; the boxes
+    // opened before each guess go to `opened`.
+    (Dictionary<string, string> fields, JsonData answers) PlayIST(ISTGameController t, bool right, List<int> opened)
     {
-        var t = Start<ISTGameController>("ISTTest", 3);
-        var opened = new List<int>();
         int count0 = 0, count1 = 0;
-        var (fields, answers) = Play(() =>
+        return Play(() =>
         {
             if (Math.Max(count0, count1) >= 13)
             {
-                Assert.True(Engine.Click(count1 >= 13 ? t.btn2 : t.btn1));
+                Assert.True(Engine.Click(count1 >= 13 == right ? t.btn2 : t.btn1));
                 opened.Add(count0 + count1);
                 count0 = count1 = 0;
                 return;
@@ -103,6 +102,14 @@ public class AttentionTests : HostTest
             Assert.True(Engine.Click(t.btnlist[box].gameObject));
             if (t.imglist[box].sprite.name == "abgbegg") count1++; else count0++;
         });
+    }
+
+    [Fact]
+    public void ISTPlayedByOpeningBoxesUntilTheMajorityIsSure()
+    {
+        var t = Start<ISTGameController>("ISTTest", 3);
+        var opened = new List<int>();
+        var (fields, answers) = PlayIST(t, true, opened);
         Assert.Equal(21, opened.Count);
         // a box opened each frame: each latency is one frame, the first of a trial too
         Assert.All(Each(answers, "revealed").SelectMany(b => b).Select(JsonMapper.ToObject),
@@ -122,21 +129,7 @@ public class AttentionTests : HostTest
     [Fact]
     public void ISTWithEveryGuessWrongAveragesZero()
     {
-        var t = Start<ISTGameController>("ISTTest", 3);
-        int count0 = 0, count1 = 0;
-        var (fields, answers) = Play(() =>
-        {
-            if (Math.Max(count0, count1) >= 13)
-            {
-                Assert.True(Engine.Click(count1 >= 13 ? t.btn1 : t.btn2));
-                count0 = count1 = 0;
-                return;
-            }
-            int box = t.btnlist.FindIndex(b => b.interactable);
-            if (box < 0 || !On(t.GamePanel.transform)) return;
-            Assert.True(Engine.Click(t.btnlist[box].gameObject));
-            if (t.imglist[box].sprite.name == "abgbegg") count1++; else count0++;
-        });
+        var (fields, answers) = PlayIST(Start<ISTGameController>("ISTTest", 3), false, new List<int>());
         Assert.All(Each(answers, "passed").SelectMany(b => b), p => Assert.Equal("no", p));
         Assert.Equal(("0", "0"), (fields["correctrate"], fields["averagetime"]));
         Assert.Equal(("0.00s", "0.0%"), (UI.avtimetext.text, UI.correctratetext.text));
