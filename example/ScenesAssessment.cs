@@ -1,4 +1,4 @@
-// The host's scenes for the assessments (jobs J2-J6): the list with the tester dialog, the two older dialogs, and TestScene,
+// The host's scenes for the assessments: the list with the tester dialog, the two older dialogs, and TestScene,
 // the scene every test runs in.
 using System.Collections.Generic;
 using UnityEngine;
@@ -13,7 +13,7 @@ public static partial class Scenes
         Engine.RegisterScene("AssessmentWindowForTest", BuildAssessmentWindowForTest);
     }
 
-    // ---- J2, J3 the list and the tester dialog ----
+    // ---- the list and the tester dialog ----
 
     // "AssessmentPageForTest": the list (AssessmentInfoController, SlidePanelForFreeList and its EventTrigger on one object
     // over the whole screen, rows 72dp high, spinners at both ends) and AssessmentWindowNew.
@@ -105,7 +105,7 @@ public static partial class Scenes
         return a;
     }
 
-    // ---- J4 the older dialogs (nothing in the scripts shows them: Open calls Show("ASTTest") as a wired button would) ----
+    // ---- the older dialogs (nothing in the scripts shows them: Open calls Show("ASTTest") as a wired button would) ----
 
     // AssessmentWindow: gender pictures and six birth-decade buttons.
     static void BuildAssessmentWindow()
@@ -158,7 +158,7 @@ public static partial class Scenes
         return field;
     }
 
-    // ---- J5, J6 the test scene ----
+    // ---- the test scene ----
 
     // The scene every test runs in: Managers(curscenename), the hidden GamePanel, the HUD with the hidden result panel
     // (AssessmentUIController with all its fields; Back and the result's BackButton call Exit), and the test controller T on
@@ -214,7 +214,7 @@ public static partial class Scenes
         return test;
     }
 
-    // J12: the result panel's Share button (AssessmentShare), ScreenShot, ShotSharePicture, ShareManager with its ShareSDK, and
+    // The result panel's Share button (AssessmentShare), ScreenShot, ShotSharePicture, ShareManager with its ShareSDK, and
     // the hidden share sheet (AssessmentShareController) whose buttons call Select(1 WeChat, 2 Moments, 4 Weibo, 0 cancel).
     static void ShareSheet(Transform canvas, Transform panel, AssessmentUIController ui)
     {

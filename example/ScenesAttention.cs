@@ -1,4 +1,4 @@
-// The host's scenes for the attention and reaction tests (jobs J25, J26, J28, J31, J32): "ASTTest" (registered in Register()),
+// The host's scenes for the attention and reaction tests: "ASTTest" (registered in Register()),
 // "BLCTest", "ISTTest", "RTITest" and "RVPTest", each the shared test scene with its controller's objects under GamePanel.
 using UnityEngine;
 using UnityEngine.EventSystems;

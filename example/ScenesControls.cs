@@ -1,4 +1,4 @@
-// The host's scenes for the UI controls (jobs J19-J24), each control wired as the inspector would, and HostProbe,
+// The host's scenes for the UI controls, each control wired as the inspector would, and HostProbe,
 // the app side around a control (what its missing callers do, the broadcasts heard, the values it reports).
 using System.Collections.Generic;
 using System.Linq;
@@ -52,7 +52,7 @@ public static partial class Scenes
 
     static string F(float v) => (System.Math.Abs(v) < 0.005f ? 0 : v).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture);
 
-    // ---- J19 page carousel ----
+    // ---- page carousel ----
 
     // Three pages (prefabs with a PageEvent) in DynamicPageContainers, the dots below; dragging moves the pages.
     static void BuildSlidePanel()
@@ -96,7 +96,7 @@ public static partial class Scenes
         return page;
     }
 
-    // ---- J20 grade carousel ----
+    // ---- grade carousel ----
 
     // The strip of grade icons; the app's data (missing) is sent at start: seven levels, then the user's level 2.
     static void BuildGradeSelecter()
@@ -121,7 +121,7 @@ public static partial class Scenes
 
     public const string LevelData = "{\"levels\":[{\"name\":\"K\"},{\"name\":\"G1\"},{\"name\":\"G2\"},{\"name\":\"G3\"},{\"name\":\"G4\"},{\"name\":\"G5\"},{\"name\":\"G6\"}]}";
 
-    // ---- J21 value wheels ----
+    // ---- value wheels ----
 
     // Two drums over the whole screen height (a viewport of 18% of it, SetSizeAndPos adds 41/18 of that above and below),
     // group1 not cycling, group2 cycling; and the TextChoice number picker opened from the "field" button.
@@ -174,7 +174,7 @@ public static partial class Scenes
 
     static List<string> Numbers() => Enumerable.Range(1, 100).Select(i => i.ToString()).ToList();
 
-    // ---- J22 game carousel ----
+    // ---- game carousel ----
 
     // Four items over Global.GameList, three in view; the screen showing it calls Init(0) at start.
     static void BuildSelecter()
@@ -202,7 +202,7 @@ public static partial class Scenes
         Watch(probe, "Selecter", () => selecter.Text + " " + Global.getGameName(selecter.Text ?? ""));
     }
 
-    // ---- J23 frame animations ----
+    // ---- frame animations ----
 
     // Sprite frames in a loop, a ping-pong and a rising one-shot; a 4-frame strip texture; the wave; a fill played by a button.
     static void BuildAnimations()
@@ -255,7 +255,7 @@ public static partial class Scenes
 
     static string Uv(RawImage image) => F(image.uvRect.x) + "," + F(image.uvRect.y) + " " + F(image.uvRect.width) + "x" + F(image.uvRect.height);
 
-    // ---- J24 small controls ----
+    // ---- small controls ----
 
     // The toggle (tap it, or set it with TurnOn/TurnOff), three items brought to the front when pressed, the stamina hearts.
     static void BuildSmallControls()

@@ -1,4 +1,4 @@
-// The host's scenes for the matrices (jobs J40, J41): "PassMatrixTest" and "NonverbalMatrices1".."NonverbalMatrices27"
+// The host's scenes for the matrices: "PassMatrixTest" and "NonverbalMatrices1".."NonverbalMatrices27"
 // (the item generator drawing one item of that mode), both on the same board of boxes, texts and tile prefabs.
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-// The host's scenes for three memory assessments (jobs J27, J29, J30): "DMSTest", "PALTest" and "PRMTest".
+// The host's scenes for three memory assessments: "DMSTest", "PALTest" and "PRMTest".
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-// The host's scenes for the memory tests SRM, SSP and SWM (jobs J33-J35), each on the shared test scene.
+// The host's scenes for the memory tests SRM, SSP and SWM, each on the shared test scene.
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

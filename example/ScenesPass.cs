@@ -1,4 +1,4 @@
-// The host's scenes for the PASS assessments (jobs J36-J39): the test scene with each controller's objects under GamePanel.
+// The host's scenes for the PASS assessments: the test scene with each controller's objects under GamePanel.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
