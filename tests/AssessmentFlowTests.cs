@@ -1,4 +1,4 @@
-// Jobs J2-J7 run through the host's scenes: the list, the tester dialogs, the test scene, the upload, the API client.
+// The list, the tester dialogs, the test scene, the upload and the API client, run through the host's scenes.
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -37,7 +37,7 @@ public class AssessmentFlowTests : HostTest
 
     static readonly string[] AllNames = { "AST", "B/LC", "DMS", "IST", "PAL", "PRM", "RTI", "RVP", "SRM", "SSP", "SWM", "PVS", "PPC", "PNC", "PEA", "PFN", "PRA", "PMT" };
 
-    // ---- J2 the list ----
+    // ---- the list ----
 
     [Fact]
     public void TheListShowsTheEighteenTestsReusingItsRowsWhenDragged()
@@ -176,7 +176,7 @@ public class AssessmentFlowTests : HostTest
         Assert.Equal(144f, slide["IST"].anchoredPosition.y);
     }
 
-    // ---- J3 the tester dialog ----
+    // ---- the tester dialog ----
 
     [Fact]
     public void TheDialogStoresGenderAndTheSnappedYearAndEnterLoadsTheTest()
@@ -199,7 +199,7 @@ public class AssessmentFlowTests : HostTest
         Assert.Equal("ASTTest", Engine.CurrentScene);
     }
 
-    // ---- J4 the older dialogs ----
+    // ---- the older dialogs ----
 
     [Fact]
     public void TheOlderDialogsStoreTheirValuesAndLoadTheScene()
@@ -240,7 +240,7 @@ public class AssessmentFlowTests : HostTest
         Assert.Equal("ASTTest", Engine.CurrentScene);
     }
 
-    // ---- J5 the test scene ----
+    // ---- the test scene ----
 
     [Fact]
     public void TheBaseFlowEndsOnTheResultPanelAndExitGoesBackToTheList()
@@ -286,7 +286,7 @@ public class AssessmentFlowTests : HostTest
         Assert.Equal(new[] { "[{\"block\":1}]", "[{\"block\":2}]" }, test.AnswerList.Select(a => a["question"].ToJson()));
     }
 
-    // ---- J6 the upload ----
+    // ---- the upload ----
 
     static JsonData Payload(int score)
     {
@@ -327,7 +327,7 @@ public class AssessmentFlowTests : HostTest
         Assert.Equal("1.0.0", last["version"]);
     }
 
-    // ---- J7 the API client ----
+    // ---- the API client ----
 
     [Fact]
     public void LoginKeepsTheTokenAndSendsItWithTheNextCall()

@@ -1,4 +1,4 @@
-// Jobs J25, J26, J28, J31, J32: each attention test played whole through the host's scene, answering from what it shows.
+// Each attention test played whole through the host's scene, answering from what it shows.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,7 +31,7 @@ public class AttentionTests : HostTest
             (UI.scoretext.text, UI.avtimetext.text, UI.correctratetext.text, UI.totalnumbertext.text, UI.percentagetext.text));
     }
 
-    // ---- J25 AST: the arrow's direction ("方向") or side ("位置"); the first trial is left to time out ----
+    // ---- AST: the arrow's direction ("方向") or side ("位置"); the first trial is left to time out ----
 
     [Fact]
     public void ASTPlayedByTheCueWithOneTimeout()
@@ -58,7 +58,7 @@ public class AttentionTests : HostTest
         AssertResult("150", "0.33s", "100.0%", "220");
     }
 
-    // ---- J26 BLC: cyan asks for the small hexagon, green for the big one ----
+    // ---- BLC: cyan asks for the small hexagon, green for the big one ----
 
     [Fact]
     public void BLCPlayedByTheColourRule()
@@ -81,7 +81,7 @@ public class AttentionTests : HostTest
         AssertResult("150", "0.27s", "100.0%", "80");
     }
 
-    // ---- J28 IST: boxes opened until one colour has 13 of the 25, then that colour chosen ----
+    // ---- IST: boxes opened until one colour has 13 of the 25, then that colour chosen ----
 
     // IST played by opening boxes until one colour has 13, then guessing that colour (`right`) or the other; the boxes
     // opened before each guess go to `opened`.
@@ -135,7 +135,7 @@ public class AttentionTests : HostTest
         Assert.Equal(("0.00s", "0.0%"), (UI.avtimetext.text, UI.correctratetext.text));
     }
 
-    // ---- J31 RTI: touch the lit target; hold the pad, release at the stimulus, then touch. The first trial times out,
+    // ---- RTI: touch the lit target; hold the pad, release at the stimulus, then touch. The first trial times out,
     // the second is touched before its stimulus (premature: the stimulus is cancelled) ----
 
     [Fact]
@@ -212,7 +212,7 @@ public class AttentionTests : HostTest
         AssertResult("0", "0.00s", "0.0%", "110");
     }
 
-    // ---- J32 RVP: a press when the last three digits shown are a target sequence; two presses too many: one at the
+    // ---- RVP: a press when the last three digits shown are a target sequence; two presses too many: one at the
     // first digit (a false alarm), a second one at the last target ----
 
     [Fact]

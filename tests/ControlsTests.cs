@@ -1,5 +1,5 @@
-// Jobs J19-J24 run through the host's control scenes: page carousel, grade carousel, value wheels, game carousel,
-// frame animations, small controls.
+// Tests run through the host's control scenes: page carousel, grade carousel, value wheels, game carousel, frame animations,
+// small controls.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -52,7 +52,7 @@ public class ControlsTests : HostTest
 
     List<string> Heard(string key) => output.Where(l => l.StartsWith("broadcast " + key)).ToList();
 
-    // ---- J19 page carousel ----
+    // ---- page carousel ----
 
     static float PageX(int i) => (float)Math.Round(Get<RectTransform>("pagetrans[" + i + "]").anchoredPosition.x, 2);
 
@@ -94,7 +94,7 @@ public class ControlsTests : HostTest
         Assert.Equal((2, 0f, 1080f, 2), (Get<SlidePanel>("SlidePanel").selectindex, PageX(2), PageX(0), LitDot()));
     }
 
-    // ---- J20 grade carousel ----
+    // ---- grade carousel ----
 
     static List<GradeUI> Grades() => Engine.Find("GradeSelecter").GetComponentsInChildren<GradeUI>().ToList();
 
@@ -143,7 +143,7 @@ public class ControlsTests : HostTest
         Assert.DoesNotContain(output, l => l.StartsWith("exception"));
     }
 
-    // ---- J21 value wheels ----
+    // ---- value wheels ----
 
     // The item at the centre of the drum shows the chosen text.
     static void AssertShows(string group, string text)
@@ -256,7 +256,7 @@ public class ControlsTests : HostTest
         Assert.Equal((0f, 0f), (rect.offsetMin.y, rect.offsetMax.y));
     }
 
-    // ---- J22 game carousel ----
+    // ---- game carousel ----
 
     static ItemForSelecter Item(int i) => Get<ItemForSelecter>("itemuis[" + i + "]");
 
@@ -309,7 +309,7 @@ public class ControlsTests : HostTest
         Assert.Equal("1001", selecter.Text);
     }
 
-    // ---- J23 frame animations ----
+    // ---- frame animations ----
 
     static string SpriteOf(string name) => Get<Image>(name).sprite?.name;
 
@@ -396,7 +396,7 @@ public class ControlsTests : HostTest
         Assert.Equal(new[] { "0.00", "0.13", "0.25", "0.38", "0.50" }, Watch(() => image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture), 1.2f));
     }
 
-    // ---- J24 small controls ----
+    // ---- small controls ----
 
     [Fact]
     public void TheToggleAnimatesToItsStateAndTheHeartsShowTheValue()

@@ -1,4 +1,4 @@
-// Jobs J40 and J41 run through the host's scenes: the PASS matrices test and the nonverbal-matrices item generator,
+// The PASS matrices test and the nonverbal-matrices item generator run through the host's scenes,
 // and the frame rules the generator's four-box items rest on.
 using System;
 using System.Collections.Generic;
@@ -20,7 +20,7 @@ public class MatricesTests : HostTest
 
     static string[] Choices() => Enumerable.Range(0, 6).Select(i => Text("ChoiceTexts[" + i + "]")).ToArray();
 
-    // ---- J40 the PASS matrices test ----
+    // ---- the PASS matrices test ----
 
     [Fact]
     public void PassMatrixPlaysEveryItemOfItsFileAndUploadsTheAnswers()
@@ -81,7 +81,7 @@ public class MatricesTests : HostTest
             answers.Select(a => a["operatecorrect"].ToString()));
     }
 
-    // ---- J41 the nonverbal-matrices item generator ----
+    // ---- the nonverbal-matrices item generator ----
 
     [Fact]
     public void NonverbalMatricesDrawsAnItemOfEachMode()

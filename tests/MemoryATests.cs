@@ -1,4 +1,4 @@
-// Jobs J27 (DMS), J29 (PAL) and J30 (PRM) played through the host's scenes, each with one wrong answer among right ones.
+// DMS, PAL and PRM played through the host's scenes, each with one wrong answer among right ones.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Jobs J33-J35 played through the host's scenes: SRM, SSP and SWM from the first frame to the upload and the result panel.
+// SRM, SSP and SWM played through the host's scenes from the first frame to the upload and the result panel.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,7 +21,7 @@ public class MemoryBTests : HostTest
         Assert.Equal((title, score, rate, total), (UI.assesst.text, UI.scoretext.text, UI.correctratetext.text, UI.totalnumbertext.text));
     }
 
-    // ---- J33 SRM: four blocks of five flag pairs; btnp stands on the place shown before ----
+    // ---- SRM: four blocks of five flag pairs; btnp stands on the place shown before ----
 
     // Where a flag at `place` (0-49, 5 a row) stands.
     static Vector2 PlaceOf(SRMGameController test, int place) =>
@@ -62,7 +62,7 @@ public class MemoryBTests : HostTest
         AssertPanel("SRM 测试结果", "142", "95.0%", "20");
     }
 
-    // ---- J34 SSP: spans 2, 2 (practice), then 3…12; the boxes lit are tapped back in order ----
+    // ---- SSP: spans 2, 2 (practice), then 3…12; the boxes lit are tapped back in order ----
 
     // Plays until the result panel; `answer` turns the boxes lit into the boxes tapped (attempt number, span, lit).
     void PlaySsp(SSPGameController test, Func<int, int, List<RectTransform>, List<RectTransform>> answer)
@@ -123,7 +123,7 @@ public class MemoryBTests : HostTest
         AssertPanel("SSP 测试结果", "40", "80.0%", "4");
     }
 
-    // ---- J35 SWM: 12 problems of 3…12 boxes; search k's drop is in box boxidnumbers[k], dragged into the bottle ----
+    // ---- SWM: 12 problems of 3…12 boxes; search k's drop is in box boxidnumbers[k], dragged into the bottle ----
 
     static List<int> Boxes(SWMGameController test) => ((string)test.CurrentQuestion["boxidnumbers"]).Split(',').Select(int.Parse).ToList();
 

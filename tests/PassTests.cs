@@ -1,5 +1,5 @@
-// Jobs J36-J39, the PASS assessments, played through the host's scenes answering from what is shown: number matching,
-// expressive attention, number detection, receptive attention; and the two mended slips.
+// The PASS assessments played through the host's scenes answering from what is shown: number matching, expressive
+// attention, number detection, receptive attention; and two edge cases: one copy of a pair deselected, every answer wrong.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -49,7 +49,7 @@ public class PassTests : HostTest
     static void AssertPanel(string score, string rate, string total, string time) =>
         Assert.Equal((score, rate, total, time), (UI.scoretext.text, UI.correctratetext.text, UI.totalnumbertext.text, UI.avtimetext.text));
 
-    // ---- J36 number matching ----
+    // ---- number matching ----
 
     // The indexes of the two equal numbers of the row shown, or null while no row is shown.
     static int[] Pair(PassNumberMatchController test)
@@ -89,7 +89,7 @@ public class PassTests : HostTest
         AssertPanel("146", "97.5%", "40", Number(posted["averagetime"]).ToString("F2") + "s");
     }
 
-    // Mended slip: deselecting one copy of a selected pair (several taps in one frame) took both off the choice list.
+    // Deselecting one copy of a selected pair (several taps in one frame) takes only that copy off the choice list.
     [Fact]
     public void DeselectingOneCopyOfTheSelectedPairKeepsTheOther()
     {
@@ -108,7 +108,7 @@ public class PassTests : HostTest
         Assert.Equal(1, test.correctnumber);
     }
 
-    // ---- J37 expressive attention ----
+    // ---- expressive attention ----
 
     [Fact]
     public void ExpressiveAttentionPlayedThroughWithThreeWrongAnswers()
@@ -136,7 +136,7 @@ public class PassTests : HostTest
         AssertPanel("146", "97.5%", "120", "0.10s");
     }
 
-    // ---- J38 number detection ----
+    // ---- number detection ----
 
     [Fact]
     public void NumberDetectionPlayedThroughWithOneWrongAnswerInTheLastBlock()
@@ -157,7 +157,7 @@ public class PassTests : HostTest
         AssertPanel("149", "99.5%", "192", "0.10s");
     }
 
-    // ---- J39 receptive attention ----
+    // ---- receptive attention ----
 
     // Plays receptive attention through, item n answered wrongly where wrong(n).
     Dictionary<string, string> PlayReceptive(Func<int, bool> wrong)

@@ -1,4 +1,4 @@
-// Jobs J15-J18 through the host's scenes or their calls: cached remote pictures, the local database, the user profile, sounds.
+// Services tested through the host's scenes or their calls: cached remote pictures, the local database, the user profile, sounds.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -36,7 +36,7 @@ public class ServicesTests : HostTest
         Engine.Run(0.1f);
     }
 
-    // ---- J15 remote pictures with a cache ----
+    // ---- remote pictures with a cache ----
 
     static readonly byte[] png = new Texture2D(6, 3).EncodeToPNG();
 
@@ -148,7 +148,7 @@ public class ServicesTests : HostTest
         Assert.Single(Directory.GetFiles(Path.Combine(Application.persistentDataPath, "imagecache")));
     }
 
-    // ---- J16 local database ----
+    // ---- local database ----
 
     [Fact]
     public void AMissingDatabaseIsCopiedFromStreamingAssetsAndAnExistingOneKept()
@@ -182,7 +182,7 @@ public class ServicesTests : HostTest
         Assert.Contains("failed to open db", output);
     }
 
-    // ---- J17 user profile ----
+    // ---- user profile ----
 
     [Fact]
     public void ServerJsonFillsTheProfile()
@@ -216,7 +216,7 @@ public class ServicesTests : HostTest
         Assert.True(Global.ComTime() - long.Parse(user.recovertime) < 60000);
     }
 
-    // ---- J18 sounds, music setting, vibration ----
+    // ---- sounds, music setting, vibration ----
 
     static readonly string[] effects = { "Click", "Select", "Ticks", "GameClickR", "GameClickW", "DelayDropSoundPlay", "Vibration" };
 

@@ -1,4 +1,4 @@
-// Jobs J12-J14: share a result from the test scene's result panel, sign-in and installed apps, save a result to files.
+// Share a result from the test scene's result panel, sign-in and installed apps, save a result to files.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -13,7 +13,7 @@ public class SharingTests : HostTest
 
     static string[] Lines(string file) => File.ReadAllLines(Path.Combine(Application.persistentDataPath, file));
 
-    // ---- J12 share a result ----
+    // ---- share a result ----
 
     [Fact]
     public void TheShareButtonShotsTheScreenAndWeChatOrWeiboShareIt()
@@ -51,7 +51,7 @@ public class SharingTests : HostTest
         Assert.DoesNotContain(output, l => l.StartsWith("exception"));
     }
 
-    // ---- J13 sign-in and installed apps ----
+    // ---- sign-in and installed apps ----
 
     [Fact]
     public void SignInFailsIntoItsHandlersAndAnAppMessageTurnsWeChatOff()
@@ -82,7 +82,7 @@ public class SharingTests : HostTest
         Assert.Equal((false, false, true), (w.wechat.interactable, w.moments.interactable, w.qq.interactable));
     }
 
-    // ---- J14 save a result to files ----
+    // ---- save a result to files ----
 
     [Fact]
     public void SaveDataWritesTheJsonAndATableOfItsLeafKeys()

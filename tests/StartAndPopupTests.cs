@@ -1,4 +1,4 @@
-// Jobs J1 and J8-J11 run through the host's scenes: start and privacy gate, back key, links, pop-up windows.
+// Start and privacy gate, back key, links and pop-up windows, run through the host's scenes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,7 +23,7 @@ public class StartAndPopupTests : HostTest
         Engine.Run(0.1f);
     }
 
-    // ---- J1 start and privacy gate, J9 links ----
+    // ---- start and privacy gate, links ----
 
     [Fact]
     public void FirstStartShowsTheAgreementAndAgreeingGoesToTheList()
@@ -69,7 +69,7 @@ public class StartAndPopupTests : HostTest
         }, output.Where(l => l.StartsWith("open url")));
     }
 
-    // ---- J8 back key ----
+    // ---- back key ----
 
     [Fact]
     public void EscapeOnTheListAsksToQuitAndOneQuits()
@@ -104,7 +104,7 @@ public class StartAndPopupTests : HostTest
         Assert.Equal("AssessmentPageForTest", Engine.CurrentScene);
     }
 
-    // ---- J10 PopupManager ----
+    // ---- PopupManager ----
 
     [Fact]
     public void MessageFormsShowTheirTexts()
@@ -225,7 +225,7 @@ public class StartAndPopupTests : HostTest
         Assert.Equal(new[] { "HodeOn=0", "HodeOn=0" }, heard);
     }
 
-    // ---- J11 CPopupWindow and PopupManagerForSave ----
+    // ---- CPopupWindow and PopupManagerForSave ----
 
     [Fact]
     public void CPopupWindowRoutesToTheSameWindowsAndShowsItsOwn()
