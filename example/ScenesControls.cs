@@ -50,7 +50,7 @@ public static partial class Scenes
     static void Watch(HostProbe probe, string label, System.Func<string> value) =>
         probe.watch.Add(new KeyValuePair<string, System.Func<string>>(label, value));
 
-    static string F(float v) => (System.Math.Abs(v) < 0.005f ? 0 : v).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture);
+    static string Format(float v) => (System.Math.Abs(v) < 0.005f ? 0 : v).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture);
 
     // ---- page carousel ----
 
@@ -253,7 +253,7 @@ public static partial class Scenes
         return anim;
     }
 
-    static string Uv(RawImage image) => F(image.uvRect.x) + "," + F(image.uvRect.y) + " " + F(image.uvRect.width) + "x" + F(image.uvRect.height);
+    static string Uv(RawImage image) => Format(image.uvRect.x) + "," + Format(image.uvRect.y) + " " + Format(image.uvRect.width) + "x" + Format(image.uvRect.height);
 
     // ---- small controls ----
 
@@ -285,8 +285,8 @@ public static partial class Scenes
         Watch(probe, "SlideButton", () =>
         {
             Color32 c = slide.backcapsule.color;
-            return (slide.state ? "on" : "off") + " circle x=" + F(slide.circleicon.anchoredPosition.x)
-                + " midcapsule scale=" + F(slide.midcapsule.transform.localScale.x) + " colour=" + c.r + "," + c.g + "," + c.b;
+            return (slide.state ? "on" : "off") + " circle x=" + Format(slide.circleicon.anchoredPosition.x)
+                + " midcapsule scale=" + Format(slide.midcapsule.transform.localScale.x) + " colour=" + c.r + "," + c.g + "," + c.b;
         });
         Watch(probe, "items", () => string.Join(",", Enumerable.Range(0, items.transform.childCount).Select(i => items.transform.GetChild(i).name)));
     }
