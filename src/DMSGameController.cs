@@ -40,8 +40,8 @@ public class DMSGameController : AssessmentTest
 			JsonData temp=new JsonData();
 			temp["trialnumber"]=i+1;
 			temp["assessed"]=(i<3)?"no":"yes";
-			temp["numchoiceboxes"]=4;
-			temp["numchoiceboxeswithstimuli"]=4;
+			temp["numchoiceboxes"]=numchoiceboxes;
+			temp["numchoiceboxeswithstimuli"]=numchoiceboxeswithstimuli;
 			int correctbox=Random.Range(0,4);//正确的框
 			int adv=Random.Range(0,picturelist.Count);//题目的干扰物位置
 			int adv2=Random.Range(0,colorlist.Count);//题目的干扰色块位置
@@ -448,7 +448,7 @@ public class DMSGameController : AssessmentTest
 		bool sloved=false;
 		int op=0;
 		data["choices"]=new JsonData();
-		while(!sloved&&op<4)
+		while(!sloved&&op<numchoiceallowed)
 		{
 			reactiontime+=Time.deltaTime*1000;
 			

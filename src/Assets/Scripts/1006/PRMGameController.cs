@@ -24,7 +24,7 @@ public class PRMGameController : AssessmentTest
     public Image btn1, btn2;
     public GameObject btnobj1, btnobj2;
     public Image correctpanel;
-    int totalquenumber = 12*2;
+    int totalquenumber = choicenumber*2;
     float sincereactiontime = 0;
     List<int> questionlist = new List<int>() { 1, 1 };
 

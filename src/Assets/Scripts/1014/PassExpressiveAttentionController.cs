@@ -65,7 +65,7 @@ public class PassExpressiveAttentionController : AssessmentTest
                 textlist = CreatRandomList(quenumber, quenumber);
                 for (int i = 0; i < textlist.Count; i++)
                 {
-                    textlist[i] = textlist[i] % 4;
+                    textlist[i] = textlist[i] % choicenumber;
 
                 }
                 textorder = Global.ArrayToString(textlist);
@@ -79,7 +79,7 @@ public class PassExpressiveAttentionController : AssessmentTest
                 colorlist = CreatRandomList(quenumber, quenumber);
                 for (int i = 0; i < colorlist.Count; i++)
                 {
-                    colorlist[i] = colorlist[i] % 4;
+                    colorlist[i] = colorlist[i] % choicenumber;
                 }
                 colororder = Global.ArrayToString(colorlist);
                 answerorder = colororder;
@@ -90,7 +90,7 @@ public class PassExpressiveAttentionController : AssessmentTest
                 textlist.Clear();
                 for (int i = 0; i < colorlist.Count; i++)
                 {
-                    colorlist[i] = colorlist[i] % 4;
+                    colorlist[i] = colorlist[i] % choicenumber;
                     int a = Random.Range(0, 3);
                     if (a >= colorlist[i])
                     {
@@ -270,7 +270,7 @@ public class PassExpressiveAttentionController : AssessmentTest
             
             if (assessmode== "text")
             {
-                int bb = int.Parse(tslist[op]) % 4;
+                int bb = int.Parse(tslist[op]) % choicenumber;
                 queText.text = textstore[bb];
                 queText.color = new Color32(50, 86, 91, 255);
                 queImage.color = new Color32(255, 255, 255, 0);
@@ -279,7 +279,7 @@ public class PassExpressiveAttentionController : AssessmentTest
             }
             else if (assessmode== "color")
             {
-                int cc = int.Parse(cslist[op]) % 4;
+                int cc = int.Parse(cslist[op]) % choicenumber;
                 queText.text = string.Empty;
                 queImage.color = colorstore[cc];
                 questiontext = "none";
@@ -287,8 +287,8 @@ public class PassExpressiveAttentionController : AssessmentTest
             }
             else if (assessmode== "mixture")
             {
-                int bb = int.Parse(tslist[op]) % 4;
-                int cc = int.Parse(cslist[op]) % 4;
+                int bb = int.Parse(tslist[op]) % choicenumber;
+                int cc = int.Parse(cslist[op]) % choicenumber;
                 queText.text = textstore[bb];
                 queText.color = colorstore[cc];
                 queImage.color = new Color32(255, 255, 255, 0);

@@ -104,7 +104,7 @@ public class ISTGameController : AssessmentTest
 				jsonData["wincondition"] = "decreasing";
 			}
 		}
-		jsonData["initialbolckpoints"] = 100;
+		jsonData["initialbolckpoints"] = initialblockpoints;
 		jsonData["question"] = new JsonData();
 		for (int i = 0; i < num; i++)
 		{
@@ -236,16 +236,16 @@ public class ISTGameController : AssessmentTest
 		if ((string)data["wincondition"] == "fixed")
 		{
 			isfixed = true;
-			delscore = 100;
+			delscore = fixedscore;
 		}
 		else
 		{
 			isfixed = false;
-			delscore = 250;
+			delscore = decreasingscore;
 		}
 		CurrentAnswer["initialbolckpoints"] = data["initialbolckpoints"];
 		CurrentAnswer["question"] = data["question"];
-		addscore = 100;
+		addscore = initialblockpoints;
 		totals.text = "总分：" + addscore;
 		adds.text = "得分：" + delscore;
 		dels.text = "扣分：" + 100;
@@ -280,11 +280,11 @@ public class ISTGameController : AssessmentTest
 		openedbox = 0;
 		if (isfixed)
 		{
-			delscore = 100;
+			delscore = fixedscore;
 		}
 		else
 		{
-			delscore = 250;
+			delscore = decreasingscore;
 		}
 		trialnumber = (int)data["trialnumber"];
 		majoritycolor = (int)data["majoritycolor"];

@@ -300,7 +300,7 @@ public class PALGameController : AssessmentTest
 		bool ispassed = false;
 		int apt = 0;
 		data["attempt"] = new JsonData();
-		while (!ispassed && apt < 4)
+		while (!ispassed && apt < maximumattempts)
 		{
 			JsonData attempts = new JsonData();
 			ispassed = true;
@@ -308,11 +308,11 @@ public class PALGameController : AssessmentTest
 			List<int> randomshowlist = CreatRandomList(numberoflocation, numberoflocation);
 			if (apt == 1)
 			{
-				displayduration = 3200;
+				displayduration = fdisplayduration;
 			}
 			else
 			{
-				displayduration = 2200;
+				displayduration = sdisplayduration;
 			}
 			attempts["attemptnumber"] = apt;
 			string pl = string.Empty;

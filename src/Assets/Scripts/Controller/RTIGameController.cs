@@ -447,7 +447,7 @@ public class RTIGameController : AssessmentTest {
                         reactiontime = 0;
                         while (choosed == 999) {
                             reactiontime += Time.deltaTime * 1000;
-                            if (reactiontime >= 5100) {
+                            if (reactiontime >= responsedurationallowed) {
                                 choosed = -1;
                             }
                             yield return null;

@@ -336,7 +336,7 @@ public class RVPGameController : AssessmentTest
         {
             if (curcontextindex == 3 || curcontextindex == -1)
             {
-                if (reactiontime < 100)
+                if (reactiontime < preemptdelay)
                 {
                     presstype = "miss";
                     bonus /= 2f;

@@ -392,7 +392,7 @@ public class SSPGameController : AssessmentTest
 			}
 			choice = n + 1;
 			operate["choice"] = choice;
-			operate["displayduration"] = 3000;
+			operate["displayduration"] = displayduration;
 			if (presentationmode == "order")
 			{
 				presentationorder = n + 1;

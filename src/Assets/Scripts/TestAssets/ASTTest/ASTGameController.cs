@@ -499,7 +499,7 @@ public class ASTGameController : AssessmentTest
 		while(choosed == 0)
 		{
 			reactiontime += Time.deltaTime * 1000;
-			if(reactiontime >= 2100)
+			if(reactiontime >= responsedurationallowed)
 			{
 				choosed = -1;
 			}
@@ -521,10 +521,10 @@ public class ASTGameController : AssessmentTest
 		
 		//trialoutcome
 		
-		if(reactiontime < 100 || reactiontime > 2100)
+		if(reactiontime < preemptdelay || reactiontime > responsedurationallowed)
 		{
 			trialoutcome = "commissionerror";
-			if(reactiontime < 100)
+			if(reactiontime < preemptdelay)
 				preemptreactiontime = (int)reactiontime;
 		}
 		else if(buttonpressed == correctchoice)

@@ -11,7 +11,7 @@ public class PassNumberDetectionController : AssessmentTest
     private const int spacetime = 0;//每题间隔时间
     private const int quenumber = 48;
     private const int halfnumber = 23;
-    private const int singlelistnum = 48 / 8;
+    private const int singlelistnum = quenumber / 8;
     private const int halflistnum = 2;
     private const int choicenumber = 2;
 
@@ -263,7 +263,7 @@ public class PassNumberDetectionController : AssessmentTest
             yield return StartCoroutine(ShowSingleQuestion(data["question"][singlequeindex]));
 
 
-            yield return new WaitForSeconds(0);
+            yield return new WaitForSeconds(spacetime);
 
             singlequeindex++;
 

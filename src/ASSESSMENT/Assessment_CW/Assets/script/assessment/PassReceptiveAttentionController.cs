@@ -220,8 +220,8 @@ public class PassReceptiveAttentionController : AssessmentTest
         averagetime = correctnumber > 0 ? ((float)correcttime / 1000) / (float)correctnumber : 0;
 
 
-        escorrectrate = escorrectcount / 32f / halflistnum;
-        nscorrectrate = nscorrectcount / 32f / halflistnum;
+        escorrectrate = escorrectcount / (float)quenumber / halflistnum;
+        nscorrectrate = nscorrectcount / (float)quenumber / halflistnum;
 
         esaveragetime = escorrectcount > 0 ? escorrecttime / escorrectcount : 0;
         nsaveragetime = nscorrectcount > 0 ? nscorrecttime / nscorrectcount : 0;
