@@ -245,7 +245,7 @@ public class DMSGameController : AssessmentTest
 		
 		correctrate=(float)correctnumber/(float)assessquenumber;
 		score=150f*correctrate;
-		averagetime=correctnumber>0?((float)correcttime/(float)1000)/(float)correctnumber:0;
+		averagetime=correctnumber>0?(correcttime/1000f)/correctnumber:0;
 		
 		//records
 		JsonData payloaddata=new JsonData ();
@@ -261,9 +261,9 @@ public class DMSGameController : AssessmentTest
 		payloaddata["gender"]=PlayerPrefs.GetString("AssessTesterGender");
 		payloaddata["age"]=PlayerPrefs.GetInt("AssessTesterAges");
 		payloaddata["Assessmentname"]=Assessmentname;
-		payloaddata["correctrate"]=(double)correctrate;
-		payloaddata["averagetime"]=(double)averagetime;
-		payloaddata["score"]=(double)score;
+		payloaddata["correctrate"]=correctrate;
+		payloaddata["averagetime"]=averagetime;
+		payloaddata["score"]=score;
 		
 		UploadAssessmentData(payloaddata);
 		
@@ -296,7 +296,7 @@ public class DMSGameController : AssessmentTest
 			}
 			curquenumber++;
 			uicontroller.ProcessImg.fillAmount=(float)curquenumber/(float)totalquenumber;
-			yield return new WaitForSeconds(stimulusdisplayduration/(float)1000);
+			yield return new WaitForSeconds(stimulusdisplayduration/1000f);
 		}
 		
 		//打包
@@ -364,7 +364,7 @@ public class DMSGameController : AssessmentTest
 		qimgs[2].color=colorlist[int.Parse(qs[5])];
 		qimgs[3].color=colorlist[int.Parse(qs[7])];
 		
-		yield return new WaitForSeconds(stimulusdisplayduration/(float)1000);
+		yield return new WaitForSeconds(stimulusdisplayduration/1000f);
 		
 		prechoicesdelay=(int)data["prechoicesdelay"];
 		if(prechoicesdelay!=-1)
@@ -373,7 +373,7 @@ public class DMSGameController : AssessmentTest
 			qimgs[1].gameObject.SetActive(false);
 			qimgs[2].gameObject.SetActive(false);
 			qimgs[3].gameObject.SetActive(false);
-			yield return new WaitForSeconds(prechoicesdelay/(float)1000);
+			yield return new WaitForSeconds(prechoicesdelay/1000f);
 		}
 		
 		

@@ -109,7 +109,7 @@ public class PRMGameController : AssessmentTest
         durationtime = testendtime - teststarttime;
         correctrate = (float)correctnumber / (float)assessquenumber;
         score = 150 * correctrate;
-        averagetime = correctnumber > 0 ? (float)correcttime / 1000 / (float)correctnumber : 0;
+        averagetime = correctnumber > 0 ? correcttime / 1000 / correctnumber : 0;
 
         JsonData payloaddata = new JsonData();
         payloaddata["assessmentid"] = AssessmentID;
@@ -124,9 +124,9 @@ public class PRMGameController : AssessmentTest
         payloaddata["gender"] = PlayerPrefs.GetString("AssessTesterGender");
         payloaddata["age"] = PlayerPrefs.GetInt("AssessTesterAges");
         payloaddata["Assessmentname"] = Assessmentname;
-        payloaddata["correctrate"] =(double) correctrate;
-        payloaddata["averagetime"] =(double) averagetime;
-        payloaddata["score"] = (double)score;
+        payloaddata["correctrate"] = correctrate;
+        payloaddata["averagetime"] = averagetime;
+        payloaddata["score"] = score;
         UploadAssessmentData(payloaddata);
 
         uicontroller.ResultShow(score, averagetime, correctrate, totalquenumber);
@@ -166,7 +166,7 @@ public class PRMGameController : AssessmentTest
                 finished = true;
             }
             curquenumber++;
-            uicontroller.ProcessImg.fillAmount = curquenumber * 1.0f / (float)totalquenumber;
+            uicontroller.ProcessImg.fillAmount = curquenumber * 1.0f / totalquenumber;
             yield return null;
         }
         for (int i = 0; i < operatejson.Count; i++)

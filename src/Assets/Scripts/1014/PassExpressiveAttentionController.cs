@@ -183,7 +183,7 @@ public class PassExpressiveAttentionController : AssessmentTest
         durationtime = testendtime - teststarttime;
         correctrate = (float)correctnumber / (float)assessquenumber;
         score = 150 * correctrate;
-        averagetime = correctnumber > 0 ? (float)correcttime / 1000 / (float)correctnumber : 0;
+        averagetime = correctnumber > 0 ? correcttime / 1000 / correctnumber : 0;
         textcorrectrate = (float)textcorrectcount / (float)quenumber;
         colorcorrectrate = (float)colorcorrectcount / (float)quenumber;
         mixturecorrectrate = (float)mixturecorrectcount / (float)quenumber;
@@ -204,14 +204,14 @@ public class PassExpressiveAttentionController : AssessmentTest
         payloaddata["gender"] = PlayerPrefs.GetString("AssessTesterGender");
         payloaddata["age"] = PlayerPrefs.GetInt("AssessTesterAges");
         payloaddata["Assessmentname"] = Assessmentname;
-        payloaddata["correctrate"] = (double)correctrate;
-        payloaddata["averagetime"] = (double)averagetime;
-        payloaddata["score"] = (double)score;
-        payloaddata["textcorrectrate"] = (double)textcorrectrate;
+        payloaddata["correctrate"] = correctrate;
+        payloaddata["averagetime"] = averagetime;
+        payloaddata["score"] = score;
+        payloaddata["textcorrectrate"] = textcorrectrate;
         payloaddata["textaveragetime"] = textaveragetime;
-        payloaddata["colorcorrectrate"] = (double)colorcorrectrate;
+        payloaddata["colorcorrectrate"] = colorcorrectrate;
         payloaddata["coloraveragetime"] = coloraveragetime;
-        payloaddata["mixturecorrectrate"] = (double)mixturecorrectrate;
+        payloaddata["mixturecorrectrate"] = mixturecorrectrate;
         payloaddata["mixtureaveragetime"] = mixtureaveragetime;
         UploadAssessmentData(payloaddata);
 
@@ -359,7 +359,7 @@ public class PassExpressiveAttentionController : AssessmentTest
 
 
             curquenumber++;
-            uicontroller.ProcessImg.fillAmount = curquenumber * 1.0f / (float)totalquenumber;
+            uicontroller.ProcessImg.fillAmount = curquenumber * 1.0f / totalquenumber;
         }
         RecordOperate(data);
         yield return null;

@@ -201,8 +201,8 @@ public class ISTGameController : AssessmentTest
 		}
 		testendtime = Global.ComTime();
 		durationtime = testendtime - teststarttime;
-		averagetime = correctnumber > 0 ? (float)correcttime * 1f / 1000f / (float)correctnumber : 0;
-		correctrate = (float)correctnumber * 1f / (float)assessquenumber;
+		averagetime = correctnumber > 0 ? correcttime * 1f / 1000f / correctnumber : 0;
+		correctrate = correctnumber * 1f / assessquenumber;
 		JsonData jsonData = new JsonData();
 		jsonData["assessmentid"] = AssessmentID;
 		jsonData["answerlist"] = new JsonData();
@@ -261,7 +261,7 @@ public class ISTGameController : AssessmentTest
 				finished = true;
 			}
 			curquenumber++;
-			uicontroller.ProcessImg.fillAmount = (float)curquenumber * 1f / (float)totalquenumber;
+			uicontroller.ProcessImg.fillAmount = curquenumber * 1f / totalquenumber;
 			yield return null;
 		}
 		finalblockpoints = finalpoint;

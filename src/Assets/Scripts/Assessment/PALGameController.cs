@@ -188,9 +188,9 @@ public class PALGameController : AssessmentTest
 		}
 		testendtime = Global.ComTime();
 		durationtime = testendtime - teststarttime;
-		correctrate = (float)correctnumber * 1f / (float)assessquenumber;
+		correctrate = correctnumber * 1f / assessquenumber;
 		score = 150f * correctrate;
-		averagetime = correctnumber > 0 ? (float)correcttime * 1f / 1000f / (float)correctnumber : 0;
+		averagetime = correctnumber > 0 ? correcttime * 1f / 1000f / correctnumber : 0;
 		JsonData jsonData = new JsonData();
 		jsonData["assessmentid"] = AssessmentID;
 		jsonData["answerlist"] = new JsonData();
@@ -233,7 +233,7 @@ public class PALGameController : AssessmentTest
 				finished = true;
 			}
 			curquenumber++;
-			uicontroller.ProcessImg.fillAmount = (float)curquenumber * 1f / (float)totalquenumber;
+			uicontroller.ProcessImg.fillAmount = curquenumber * 1f / totalquenumber;
 			yield return null;
 		}
 		for (int i = 0; i < operatejson.Count; i++)
@@ -327,7 +327,7 @@ public class PALGameController : AssessmentTest
 				curboxlist[randomshowlist[l]].GetComponent<Image>().sprite = Global.LoadSprite("Assessment/background");
 				curboxlist[randomshowlist[l]].GetComponent<Image>().color = bgcolor;
 				curimglist[randomshowlist[l]].gameObject.SetActive(true);
-				yield return new WaitForSeconds((float)displayduration / 1000f);
+				yield return new WaitForSeconds(displayduration / 1000f);
 				curboxlist[randomshowlist[l]].GetComponent<Image>().sprite = Global.LoadSprite("Assessment/bgbox");
 				curboxlist[randomshowlist[l]].GetComponent<Image>().color = Color.white;
 				curimglist[randomshowlist[l]].gameObject.SetActive(false);

@@ -308,7 +308,7 @@ public class RVPGameController : AssessmentTest
         payloaddata["gender"] = PlayerPrefs.GetString("AssessTesterGender");
         payloaddata["age"] = PlayerPrefs.GetInt("AssessTesterAges");
         payloaddata["Assessmentname"] = Assessmentname;
-        payloaddata["score"] = (double)score;
+        payloaddata["score"] = score;
         payloaddata["hitrate"] = hitrate.ToString("F3");
         UploadAssessmentData(payloaddata);
 

@@ -206,7 +206,7 @@ public class SRMGameController : AssessmentTest
         payloaddata["gender"] = PlayerPrefs.GetString("AssessTesterGender");
         payloaddata["age"] = PlayerPrefs.GetInt("AssessTesterAges");
         payloaddata["Assessmentname"] = Assessmentname;
-        payloaddata["score"] = (double)score;
+        payloaddata["score"] = score;
         UploadAssessmentData(payloaddata);
 
         uicontroller.ResultShow(score, averagetime, correctrate, totalquenumber);

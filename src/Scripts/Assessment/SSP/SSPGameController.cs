@@ -196,9 +196,9 @@ public class SSPGameController : AssessmentTest
 		}
 		testendtime = Global.ComTime();
 		durationtime = testendtime - teststarttime;
-		correctrate = (float)correctnumber * 1f / (float)assessquenumber;
-		score = 150f * correctrate * (float)spannumber / 12f;
-		averagetime = correctnumber > 0 ? (float)correcttime * 1f / 1000f / (float)correctnumber : 0;
+		correctrate = correctnumber * 1f / assessquenumber;
+		score = 150f * correctrate * spannumber / 12f;
+		averagetime = correctnumber > 0 ? correcttime * 1f / 1000f / correctnumber : 0;
 		JsonData jsonData = new JsonData();
 		jsonData["assessmentid"] = AssessmentID;
 		jsonData["answerlist"] = new JsonData();
@@ -299,7 +299,7 @@ public class SSPGameController : AssessmentTest
 						totalquenumber++;
 					}
 					finished = true;
-					score += (float)span * itemscore * (4f - (float)n) / 3f;
+					score += span * itemscore * (4f - n) / 3f;
 				}
 			}
 			else
@@ -310,7 +310,7 @@ public class SSPGameController : AssessmentTest
 			yield return null;
 		}
 		curquenumber++;
-		uicontroller.ProcessImg.fillAmount = (float)curquenumber * 1f / (float)totalquenumber;
+		uicontroller.ProcessImg.fillAmount = curquenumber * 1f / totalquenumber;
 		spanpassed = (passed ? "yes" : "no");
 		CurrentAnswer["spanpassed"] = spanpassed;
 		for (int i = 0; i < operatejson.Count; i++)
@@ -369,7 +369,7 @@ public class SSPGameController : AssessmentTest
 		{
 			uicontroller.qtext.text = "该按相反的顺序点了~";
 		}
-		yield return new WaitForSeconds((float)memorydelay / 1000f);
+		yield return new WaitForSeconds(memorydelay / 1000f);
 		uicontroller.qtext.gameObject.SetActive(value: false);
 		for (int m = 0; m < boxeslist2.Count; m++)
 		{

@@ -217,7 +217,7 @@ public class PassReceptiveAttentionController : AssessmentTest
         correctrate = (float)correctnumber / (float)assessquenumber;
         score = correctrate * 150;
 
-        averagetime = correctnumber > 0 ? ((float)correcttime / 1000) / (float)correctnumber : 0;
+        averagetime = correctnumber > 0 ? (correcttime / 1000) / correctnumber : 0;
 
 
         escorrectrate = escorrectcount / (float)quenumber / halflistnum;
