@@ -349,8 +349,7 @@ public class DMSGameController : AssessmentTest
 		
 		//展示问题
 		char[] separator=new char[]{','};
-		string q=data["questionbox"].ToString();
-		string[] qs=q.Split(separator);
+		string[] qs=data["questionbox"].ToString().Split(separator);
 		qimgs[0].gameObject.SetActive(true);
 		qimgs[1].gameObject.SetActive(true);
 		qimgs[2].gameObject.SetActive(true);
@@ -383,8 +382,7 @@ public class DMSGameController : AssessmentTest
 		box1imgs[1].gameObject.SetActive(true);
 		box1imgs[2].gameObject.SetActive(true);
 		box1imgs[3].gameObject.SetActive(true);
-		string b1=data["answerbox1"].ToString();
-		string[] b1s=b1.Split(separator);
+		string[] b1s=data["answerbox1"].ToString().Split(separator);
 		box1imgs[0].sprite=Global.LoadSprite(picturelist[int.Parse(b1s[0])]);
 		box1imgs[1].sprite=Global.LoadSprite(picturelist[int.Parse(b1s[2])]);
 		box1imgs[2].sprite=Global.LoadSprite(picturelist[int.Parse(b1s[4])]);
@@ -399,8 +397,7 @@ public class DMSGameController : AssessmentTest
 		box2imgs[1].gameObject.SetActive(true);
 		box2imgs[2].gameObject.SetActive(true);
 		box2imgs[3].gameObject.SetActive(true);
-		string b2=data["answerbox2"].ToString();
-		string[] b2s=b2.Split(separator);
+		string[] b2s=data["answerbox2"].ToString().Split(separator);
 		box2imgs[0].sprite=Global.LoadSprite(picturelist[int.Parse(b2s[0])]);
 		box2imgs[1].sprite=Global.LoadSprite(picturelist[int.Parse(b2s[2])]);
 		box2imgs[2].sprite=Global.LoadSprite(picturelist[int.Parse(b2s[4])]);
@@ -415,8 +412,7 @@ public class DMSGameController : AssessmentTest
 		box3imgs[1].gameObject.SetActive(true);
 		box3imgs[2].gameObject.SetActive(true);
 		box3imgs[3].gameObject.SetActive(true);
-		string b3=data["answerbox3"].ToString();
-		string[] b3s=b3.Split(separator);
+		string[] b3s=data["answerbox3"].ToString().Split(separator);
 		box3imgs[0].sprite=Global.LoadSprite(picturelist[int.Parse(b3s[0])]);
 		box3imgs[1].sprite=Global.LoadSprite(picturelist[int.Parse(b3s[2])]);
 		box3imgs[2].sprite=Global.LoadSprite(picturelist[int.Parse(b3s[4])]);
@@ -431,8 +427,7 @@ public class DMSGameController : AssessmentTest
 		box4imgs[1].gameObject.SetActive(true);
 		box4imgs[2].gameObject.SetActive(true);
 		box4imgs[3].gameObject.SetActive(true);
-		string b4=data["answerbox4"].ToString();
-		string[] b4s=b4.Split(separator);
+		string[] b4s=data["answerbox4"].ToString().Split(separator);
 		box4imgs[0].sprite=Global.LoadSprite(picturelist[int.Parse(b4s[0])]);
 		box4imgs[1].sprite=Global.LoadSprite(picturelist[int.Parse(b4s[2])]);
 		box4imgs[2].sprite=Global.LoadSprite(picturelist[int.Parse(b4s[4])]);

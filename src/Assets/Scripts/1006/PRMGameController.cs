@@ -46,8 +46,7 @@ public class PRMGameController : AssessmentTest
             int tpdis = tpcorrect == 1 ? 2 : 1;
             choice_Data["distractorstimulus"] = pictures[i] * 2 + tpdis;
             int loc= Random.Range(1, 3);
-            string correct_location = loc == 1 ? "left" : "right";
-            choice_Data["correctlocation"] = correct_location;
+            choice_Data["correctlocation"] = loc == 1 ? "left" : "right";
             pagedata["question"].Add(choice_Data);
         }
         return pagedata;

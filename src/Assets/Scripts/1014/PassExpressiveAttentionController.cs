@@ -296,9 +296,7 @@ public class PassExpressiveAttentionController : AssessmentTest
                 questioncolor = textstore[cc];
             }
             JsonData operate = new JsonData();
-            int searchnumber = 0;
-            searchnumber = op + 1;
-            operate["searchnumber"] = searchnumber;
+            operate["searchnumber"] = op + 1;
             operate["inspections"] = new JsonData();
             
             reactiontime = 0;

@@ -289,8 +289,7 @@ public class ISTGameController : AssessmentTest
 		trialnumber = (int)data["trialnumber"];
 		majoritycolor = (int)data["majoritycolor"];
 		char[] separator = new char[1] { ',' };
-		string q = data["sequence"].ToString();
-		string[] qs = q.Split(separator);
+		string[] qs = data["sequence"].ToString().Split(separator);
 		map.Clear();
 		for (int i = 0; i < qs.Length; i++)
 		{

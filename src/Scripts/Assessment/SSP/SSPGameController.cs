@@ -322,8 +322,7 @@ public class SSPGameController : AssessmentTest
 
 	public override IEnumerator ShowSingleQuestion(JsonData data)
 	{
-		List<int> stimulusorder = new List<int>();
-		stimulusorder = ((span > 9) ? CreatRandomList(span, span) : CreatRandomList(9, span));
+		List<int> stimulusorder = ((span > 9) ? CreatRandomList(span, span) : CreatRandomList(9, span));
 		for (int i = 0; i < boxeslist2.Count; i++)
 		{
 			boxeslist2[i].GetComponent<Button>().interactable = false;

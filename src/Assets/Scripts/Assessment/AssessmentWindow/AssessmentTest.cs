@@ -73,8 +73,7 @@ public class AssessmentTest:MonoBehaviour
     /// <returns></returns>
     public virtual JsonData CreatQuestion(int index,int mode)
     {
-        JsonData result = new JsonData();
-        return result;
+        return new JsonData();
     }
     /// <summary>
     /// 生成不等于val的随机数，并在pos位置放入val，生成的数量是count

@@ -318,9 +318,7 @@ public class PassNumberDetectionController : AssessmentTest
             questiontext = bb + "";
             JsonData operate = new JsonData();
 
-            int searchnumber = 0; searchnumber = op + 1;
-
-            operate["searchnumber"] = searchnumber;
+            operate["searchnumber"] = op + 1;
 
             operate["inspections"] = new JsonData();
 

@@ -59,8 +59,7 @@ public class BLCGameController : AssessmentTest
 			JsonData tempquestion=new JsonData();
 			tempquestion["choice"]=i+1; //第几次
 			string tempBoxSide=string.Empty;
-			int rn=0;
-			rn=Random.Range(0,2);
+			int rn=Random.Range(0,2);
 			if(rn==0)
 			{
 				tempBoxSide="left";

@@ -314,9 +314,7 @@ public class PassReceptiveAttentionController : AssessmentTest
             questiontext = tslist[op];
 
             JsonData operate = new JsonData();
-            int searchnumber = 0;
-            searchnumber = op + 1;
-            operate["searchnumber"] = searchnumber;
+            operate["searchnumber"] = op + 1;
 
             operate["inspections"] = new JsonData();
 
