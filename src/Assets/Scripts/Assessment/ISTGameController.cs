@@ -64,9 +64,9 @@ public class ISTGameController : AssessmentTest
 
 	public Text dels;
 
-	private int delscore;
+	private int winpoints;
 
-	private int addscore;
+	private int points;
 
 	private bool isfixed;
 
@@ -74,67 +74,67 @@ public class ISTGameController : AssessmentTest
 
 	private int totalchoosed;
 
-	private Sprite sa;
+	private Sprite egg0;
 
-	private Sprite sb;
+	private Sprite egg1;
 
 	private int totalscore;
 
 	public override JsonData CreatQuestion(int index, int mode)
 	{
-		JsonData jsonData = new JsonData();
-		jsonData["blocknumber"] = index;
-		int num = 0;
+		JsonData data = new JsonData();
+		data["blocknumber"] = index;
+		int trialcount = 0;
 		if (mode == 1)
 		{
-			jsonData["assessed"] = "no";
-			jsonData["wincondition"] = "fixed";
-			num = 1;
+			data["assessed"] = "no";
+			data["wincondition"] = "fixed";
+			trialcount = 1;
 		}
 		else if (mode > 1)
 		{
-			jsonData["assessed"] = "yes";
-			num = 10;
+			data["assessed"] = "yes";
+			trialcount = 10;
 			if (mode == 2)
 			{
-				jsonData["wincondition"] = "fixed";
+				data["wincondition"] = "fixed";
 			}
 			else if (index == 3)
 			{
-				jsonData["wincondition"] = "decreasing";
+				data["wincondition"] = "decreasing";
 			}
 		}
-		jsonData["initialbolckpoints"] = initialblockpoints;
-		jsonData["question"] = new JsonData();
-		for (int i = 0; i < num; i++)
+		data["initialbolckpoints"] = initialblockpoints;
+		data["question"] = new JsonData();
+		for (int i = 0; i < trialcount; i++)
 		{
-			JsonData jsonData2 = new JsonData();
-			jsonData2["trialnumber"] = i + 1;
-			string text = string.Empty;
-			int num2 = 0;
-			int num3 = 0;
+			JsonData trial = new JsonData();
+			trial["trialnumber"] = i + 1;
+			string sequencetext = string.Empty;
+			int color = 0;
+			int color1count = 0;
 			for (int j = 0; j < 25; j++)
 			{
-				num2 = Random.Range(0, 2);
-				num3 += num2;
-				text += num2;
+				color = Random.Range(0, 2);
+				color1count += color;
+				sequencetext += color;
 				if (j < 24)
 				{
-					text += ",";
+					sequencetext += ",";
 				}
 			}
-			jsonData2["sequence"] = text;
-			if (num3 > 12)
+			trial["sequence"] = sequencetext;
+			if (color1count > 12)
 			{
-				jsonData2["majoritycolor"] = 1;
+				trial["majoritycolor"] = 1;
 			}
 			else
 			{
-				jsonData2["majoritycolor"] = 0;
+				trial["majoritycolor"] = 0;
 			}
-			jsonData["question"].Add(jsonData2);
+			data["question"].Add(trial);
 		}
-		return jsonData;
+		return data;
 	}
 
 	public override void SpecialSceneInit()
@@ -144,13 +144,13 @@ public class ISTGameController : AssessmentTest
 		Assessmentname = "IST信息采集任务";
 		questionlist = new List<int> { 1, 2, 3 };
 		totalquenumber = 21;
-		sa = Global.LoadSprite("Assessment/abgoegg");
-		sb = Global.LoadSprite("Assessment/abgbegg");
+		egg0 = Global.LoadSprite("Assessment/abgoegg");
+		egg1 = Global.LoadSprite("Assessment/abgbegg");
 		totals.fontSize = (int)Global.dp2px(18f);
 		adds.fontSize = (int)Global.dp2px(18f);
 		dels.fontSize = (int)Global.dp2px(18f);
-		btn1.GetComponent<Image>().sprite = sa;
-		btn2.GetComponent<Image>().sprite = sb;
+		btn1.GetComponent<Image>().sprite = egg0;
+		btn2.GetComponent<Image>().sprite = egg1;
 	}
 
 	public override IEnumerator StartTest()
@@ -203,24 +203,24 @@ public class ISTGameController : AssessmentTest
 		durationtime = testendtime - teststarttime;
 		averagetime = correctnumber > 0 ? correcttime * 1f / 1000f / correctnumber : 0;
 		correctrate = correctnumber * 1f / assessquenumber;
-		JsonData jsonData = new JsonData();
-		jsonData["assessmentid"] = AssessmentID;
-		jsonData["answerlist"] = new JsonData();
-		score += addscore;
+		JsonData payloaddata = new JsonData();
+		payloaddata["assessmentid"] = AssessmentID;
+		payloaddata["answerlist"] = new JsonData();
+		score += points;
 		for (int j = 0; j < AnswerList.Count; j++)
 		{
-			jsonData["answerlist"].Add(AnswerList[j]);
+			payloaddata["answerlist"].Add(AnswerList[j]);
 		}
-		jsonData["teststarttime"] = teststarttime;
-		jsonData["testendtime"] = testendtime;
-		jsonData["durationtime"] = durationtime;
-		jsonData["gender"] = PlayerPrefs.GetString("AssessTesterGender");
-		jsonData["age"] = PlayerPrefs.GetInt("AssessTesterAges");
-		jsonData["Assessmentname"] = Assessmentname;
-		jsonData["correctrate"] = correctrate;
-		jsonData["averagetime"] = averagetime;
-		jsonData["score"] = totalscore;
-		UploadAssessmentData(jsonData);
+		payloaddata["teststarttime"] = teststarttime;
+		payloaddata["testendtime"] = testendtime;
+		payloaddata["durationtime"] = durationtime;
+		payloaddata["gender"] = PlayerPrefs.GetString("AssessTesterGender");
+		payloaddata["age"] = PlayerPrefs.GetInt("AssessTesterAges");
+		payloaddata["Assessmentname"] = Assessmentname;
+		payloaddata["correctrate"] = correctrate;
+		payloaddata["averagetime"] = averagetime;
+		payloaddata["score"] = totalscore;
+		UploadAssessmentData(payloaddata);
 		uicontroller.ResultShow(totalscore, averagetime, correctrate, totalquenumber);
 		yield return null;
 	}
@@ -236,18 +236,18 @@ public class ISTGameController : AssessmentTest
 		if ((string)data["wincondition"] == "fixed")
 		{
 			isfixed = true;
-			delscore = fixedscore;
+			winpoints = fixedscore;
 		}
 		else
 		{
 			isfixed = false;
-			delscore = decreasingscore;
+			winpoints = decreasingscore;
 		}
 		CurrentAnswer["initialbolckpoints"] = data["initialbolckpoints"];
 		CurrentAnswer["question"] = data["question"];
-		addscore = initialblockpoints;
-		totals.text = "总分：" + addscore;
-		adds.text = "得分：" + delscore;
+		points = initialblockpoints;
+		totals.text = "总分：" + points;
+		adds.text = "得分：" + winpoints;
 		dels.text = "扣分：" + 100;
 		operatejson = new JsonData();
 		bool finished = false;
@@ -280,20 +280,20 @@ public class ISTGameController : AssessmentTest
 		openedbox = 0;
 		if (isfixed)
 		{
-			delscore = fixedscore;
+			winpoints = fixedscore;
 		}
 		else
 		{
-			delscore = decreasingscore;
+			winpoints = decreasingscore;
 		}
 		trialnumber = (int)data["trialnumber"];
 		majoritycolor = (int)data["majoritycolor"];
 		char[] separator = new char[1] { ',' };
-		string[] qs = data["sequence"].ToString().Split(separator);
+		string[] boxcolors = data["sequence"].ToString().Split(separator);
 		map.Clear();
-		for (int i = 0; i < qs.Length; i++)
+		for (int i = 0; i < boxcolors.Length; i++)
 		{
-			map.Add(int.Parse(qs[i]));
+			map.Add(int.Parse(boxcolors[i]));
 		}
 		btn1.GetComponent<Button>().interactable = false;
 		btn2.GetComponent<Button>().interactable = false;
@@ -305,18 +305,18 @@ public class ISTGameController : AssessmentTest
 		{
 			if (map[m] == 0)
 			{
-				imglist[m].sprite = sa;
+				imglist[m].sprite = egg0;
 			}
 			else
 			{
-				imglist[m].sprite = sb;
+				imglist[m].sprite = egg1;
 			}
 			imglist[m].gameObject.SetActive(false);
 		}
 		choosed = -1;
 		reactiontime = 0f;
 		latencytime = 0f;
-		initialpoint = addscore;
+		initialpoint = points;
 		data["initialpoint"] = initialpoint;
 		data["revealed"] = new JsonData();
 		while (choosed == -1)
@@ -325,8 +325,8 @@ public class ISTGameController : AssessmentTest
 			latencytime += Time.deltaTime * 1000f;
 			yield return null;
 		}
-		int num = ((totalchoosed > revealedlist.Count / 2) ? 1 : 0);
-		if (choosed == num)
+		int majorityrevealedcolor = ((totalchoosed > revealedlist.Count / 2) ? 1 : 0);
+		if (choosed == majorityrevealedcolor)
 		{
 			majorityrevealedcolorchosen = "yes";
 		}
@@ -337,18 +337,18 @@ public class ISTGameController : AssessmentTest
 		if (choosed == majoritycolor)
 		{
 			passed = "yes";
-			addscore += delscore;
+			points += winpoints;
 			if (assessed == "yes")
 			{
 				correctnumber++;
 				correcttime += reactiontime;
 			}
-			totals.text = "赢了 " + delscore + "分";
+			totals.text = "赢了 " + winpoints + "分";
 		}
 		else
 		{
 			passed = "no";
-			addscore -= 100;
+			points -= 100;
 			totals.text = "输了 " + 100 + "分";
 		}
 		if (assessed == "yes")
@@ -361,7 +361,7 @@ public class ISTGameController : AssessmentTest
 		data["decisionlatecy"] = decisionlatecy;
 		data["colorchosen"] = colorchosen;
 		data["passed"] = passed;
-		finalpoint = addscore;
+		finalpoint = points;
 		data["finalpoint"] = finalpoint;
 		for (int l = 0; l < revealedlist.Count; l++)
 		{
@@ -379,10 +379,10 @@ public class ISTGameController : AssessmentTest
 			img.gameObject.SetActive(true);
 		}
 		yield return new WaitForSeconds(3f);
-		totals.text = "总分：" + addscore;
-		foreach (Image img2 in imglist)
+		totals.text = "总分：" + points;
+		foreach (Image img in imglist)
 		{
-			img2.gameObject.SetActive(false);
+			img.gameObject.SetActive(false);
 		}
 		yield return null;
 	}
@@ -395,19 +395,19 @@ public class ISTGameController : AssessmentTest
 		imglist[index].gameObject.SetActive(true);
 		box = index;
 		openedbox++;
-		JsonData jsonData = new JsonData();
-		jsonData["openedbox"] = openedbox;
-		jsonData["box"] = box;
+		JsonData revealed = new JsonData();
+		revealed["openedbox"] = openedbox;
+		revealed["box"] = box;
 		latency = (int)latencytime;
-		jsonData["latency"] = latency;
-		jsonData["colorrevealed"] = map[index];
-		revealedlist.Add(jsonData);
+		revealed["latency"] = latency;
+		revealed["colorrevealed"] = map[index];
+		revealedlist.Add(revealed);
 		latencytime = 0f;
 		totalchoosed += map[index];
 		if (!isfixed)
 		{
-			delscore -= 10;
-			adds.text = "得分：" + delscore;
+			winpoints -= 10;
+			adds.text = "得分：" + winpoints;
 		}
 	}
 

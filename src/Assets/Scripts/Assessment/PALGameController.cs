@@ -72,13 +72,13 @@ public class PALGameController : AssessmentTest
 
 	private JsonData CreatQuestion(List<int> indexlist)
 	{
-		JsonData jsonData = new JsonData();
-		jsonData["question"] = new JsonData();
+		JsonData data = new JsonData();
+		data["question"] = new JsonData();
 		for (int i = 0; i < indexlist.Count; i++)
 		{
-			JsonData jsonData2 = new JsonData();
-			jsonData2["assessed"] = "yes";
-			jsonData2["problemnumber"] = i + 1;
+			JsonData problem = new JsonData();
+			problem["assessed"] = "yes";
+			problem["problemnumber"] = i + 1;
 			if (indexlist[i] == 1)
 			{
 				numberofstimuli = 1;
@@ -114,25 +114,25 @@ public class PALGameController : AssessmentTest
 				numberofstimuli = 12;
 				numberoflocation = 12;
 			}
-			jsonData2["numberofstimuli"] = numberofstimuli;
-			jsonData2["numberoflocation"] = numberoflocation;
+			problem["numberofstimuli"] = numberofstimuli;
+			problem["numberoflocation"] = numberoflocation;
 			numberofstimuli = ((numberofstimuli > 12) ? 12 : numberofstimuli);
-			List<int> list = CreatRandomList(15, numberofstimuli);
-			List<int> list2 = CreatRandomList(numberoflocation, numberofstimuli);
+			List<int> textures = CreatRandomList(15, numberofstimuli);
+			List<int> boxes = CreatRandomList(numberoflocation, numberofstimuli);
 			texturelist = string.Empty;
 			boxlist = string.Empty;
 			for (int j = 0; j < numberofstimuli; j++)
 			{
-				texturelist = texturelist + list[j] + ",";
-				boxlist = boxlist + list2[j] + ",";
+				texturelist = texturelist + textures[j] + ",";
+				boxlist = boxlist + boxes[j] + ",";
 			}
 			texturelist = texturelist.Remove(texturelist.Length - 1);
 			boxlist = boxlist.Remove(boxlist.Length - 1);
-			jsonData2["texturelist"] = texturelist;
-			jsonData2["boxlist"] = boxlist;
-			jsonData["question"].Add(jsonData2);
+			problem["texturelist"] = texturelist;
+			problem["boxlist"] = boxlist;
+			data["question"].Add(problem);
 		}
-		return jsonData;
+		return data;
 	}
 
 	public override void SpecialSceneInit()
@@ -191,30 +191,30 @@ public class PALGameController : AssessmentTest
 		correctrate = correctnumber * 1f / assessquenumber;
 		score = 150f * correctrate;
 		averagetime = correctnumber > 0 ? correcttime * 1f / 1000f / correctnumber : 0;
-		JsonData jsonData = new JsonData();
-		jsonData["assessmentid"] = AssessmentID;
-		jsonData["answerlist"] = new JsonData();
+		JsonData payloaddata = new JsonData();
+		payloaddata["assessmentid"] = AssessmentID;
+		payloaddata["answerlist"] = new JsonData();
 		for (int j = 0; j < AnswerList.Count; j++)
 		{
-			jsonData["answerlist"].Add(AnswerList[j]);
+			payloaddata["answerlist"].Add(AnswerList[j]);
 		}
-		jsonData["teststarttime"] = teststarttime;
-		jsonData["testendtime"] = testendtime;
-		jsonData["durationtime"] = durationtime;
-		jsonData["gender"] = PlayerPrefs.GetString("AssessTesterGender");
-		jsonData["age"] = PlayerPrefs.GetInt("AssessTesterAges");
-		jsonData["Assessmentname"] = Assessmentname;
-		jsonData["correctrate"] = correctrate;
-		jsonData["averagetime"] = averagetime;
-		jsonData["score"] = score;
-		UploadAssessmentData(jsonData);
+		payloaddata["teststarttime"] = teststarttime;
+		payloaddata["testendtime"] = testendtime;
+		payloaddata["durationtime"] = durationtime;
+		payloaddata["gender"] = PlayerPrefs.GetString("AssessTesterGender");
+		payloaddata["age"] = PlayerPrefs.GetInt("AssessTesterAges");
+		payloaddata["Assessmentname"] = Assessmentname;
+		payloaddata["correctrate"] = correctrate;
+		payloaddata["averagetime"] = averagetime;
+		payloaddata["score"] = score;
+		UploadAssessmentData(payloaddata);
 		uicontroller.ResultShow(score, averagetime, correctrate, totalquenumber);
 		yield return null;
 	}
 
-	public void Choose(GameObject obj)
+	public void Choose(GameObject box)
 	{
-		choosed = curboxlist.IndexOf(obj);
+		choosed = curboxlist.IndexOf(box);
 	}
 
 	public override IEnumerator ShowQuestion(JsonData data)
@@ -249,15 +249,15 @@ public class PALGameController : AssessmentTest
 		assessed = data["assessed"].ToString();
 		numberofstimuli = (int)data["numberofstimuli"];
 		numberoflocation = (int)data["numberoflocation"];
-		List<int> tlist = new List<int>();
-		List<int> blist = new List<int>();
+		List<int> textures = new List<int>();
+		List<int> boxes = new List<int>();
 		char[] sp = new char[1] { ',' };
 		string[] ts = data["texturelist"].ToString().Split(sp);
 		string[] bs = data["boxlist"].ToString().Split(sp);
 		for (int k = 0; k < ts.Length; k++)
 		{
-			tlist.Add(int.Parse(ts[k]));
-			blist.Add(int.Parse(bs[k]));
+			textures.Add(int.Parse(ts[k]));
+			boxes.Add(int.Parse(bs[k]));
 		}
 		if (numberoflocation == 6)
 		{
@@ -280,11 +280,11 @@ public class PALGameController : AssessmentTest
 			curimglist = imges_12;
 		}
 		score += numberofstimuli * itemscore;
-		for (int num = 0; num < boxes_12.Count; num++)
+		for (int i = 0; i < boxes_12.Count; i++)
 		{
-			boxes_12[num].SetActive(false);
-			imges_12[num].gameObject.SetActive(false);
-			imges_12[num].color = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, 0);
+			boxes_12[i].SetActive(false);
+			imges_12[i].gameObject.SetActive(false);
+			imges_12[i].color = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, 0);
 		}
 		for (int m = 0; m < curboxlist.Count; m++)
 		{
@@ -292,21 +292,21 @@ public class PALGameController : AssessmentTest
 			curboxlist[m].GetComponent<Image>().sprite = Global.LoadSprite("Assessment/bgbox");
 			curboxlist[m].GetComponent<Image>().color = Color.white;
 		}
-		for (int i = 0; i < blist.Count; i++)
+		for (int i = 0; i < boxes.Count; i++)
 		{
-			curimglist[blist[i]].sprite = Global.LoadSprite("Assessment/pal" + tlist[i]);
-			curimglist[blist[i]].color = Color.white;
+			curimglist[boxes[i]].sprite = Global.LoadSprite("Assessment/pal" + textures[i]);
+			curimglist[boxes[i]].color = Color.white;
 		}
 		bool ispassed = false;
-		int apt = 0;
+		int attempt = 0;
 		data["attempt"] = new JsonData();
-		while (!ispassed && apt < maximumattempts)
+		while (!ispassed && attempt < maximumattempts)
 		{
 			JsonData attempts = new JsonData();
 			ispassed = true;
-			apt++;
+			attempt++;
 			List<int> randomshowlist = CreatRandomList(numberoflocation, numberoflocation);
-			if (apt == 1)
+			if (attempt == 1)
 			{
 				displayduration = fdisplayduration;
 			}
@@ -314,13 +314,13 @@ public class PALGameController : AssessmentTest
 			{
 				displayduration = sdisplayduration;
 			}
-			attempts["attemptnumber"] = apt;
-			string pl = string.Empty;
+			attempts["attemptnumber"] = attempt;
+			string presentationlist = string.Empty;
 			for (int j = 0; j < numberoflocation; j++)
 			{
-				pl = pl + randomshowlist[j] + ",";
+				presentationlist = presentationlist + randomshowlist[j] + ",";
 			}
-			attempts["presentationlist"] = pl;
+			attempts["presentationlist"] = presentationlist;
 			for (int l = 0; l < numberoflocation; l++)
 			{
 				yield return new WaitForSeconds(1f);
@@ -337,12 +337,12 @@ public class PALGameController : AssessmentTest
 			List<int> tshowlist = CreatRandomList(numberofstimuli, numberofstimuli);
 			for (int i = 0; i < numberofstimuli; i++)
 			{
-				JsonData sl = new JsonData();
+				JsonData operation = new JsonData();
 				qimg.gameObject.SetActive(true);
-				stimulusshown = tlist[tshowlist[i]];
+				stimulusshown = textures[tshowlist[i]];
 				for (int n = 0; n < randomshowlist.Count; n++)
 				{
-					if (randomshowlist[n] == blist[tshowlist[i]])
+					if (randomshowlist[n] == boxes[tshowlist[i]])
 					{
 						presentationorder = n;
 						break;
@@ -358,11 +358,11 @@ public class PALGameController : AssessmentTest
 				}
 				qimg.gameObject.SetActive(false);
 				timetaken = (int)reactiontime;
-				correctlocation = blist[tshowlist[i]] + 1;
+				correctlocation = boxes[tshowlist[i]] + 1;
 				locationchosen = choosed + 1;
-				if (blist.Contains(locationchosen - 1))
+				if (boxes.Contains(locationchosen - 1))
 				{
-					stimulusatchosenlocation = tlist[blist.IndexOf(locationchosen - 1)];
+					stimulusatchosenlocation = textures[boxes.IndexOf(locationchosen - 1)];
 				}
 				else
 				{
@@ -380,34 +380,34 @@ public class PALGameController : AssessmentTest
 					correcttime += reactiontime;
 				}
 				assessquenumber++;
-				sl["displayduration"] = displayduration;
-				sl["presentationorder"] = presentationorder;
-				sl["stimulusshown"] = stimulusshown;
-				sl["correctlocation"] = correctlocation;
-				sl["timetaken"] = timetaken;
-				sl["locationchosen"] = locationchosen;
-				sl["stimulusatchosenlocation"] = stimulusatchosenlocation;
-				sl["correct"] = correct;
-				attempts["operation"].Add(sl);
+				operation["displayduration"] = displayduration;
+				operation["presentationorder"] = presentationorder;
+				operation["stimulusshown"] = stimulusshown;
+				operation["correctlocation"] = correctlocation;
+				operation["timetaken"] = timetaken;
+				operation["locationchosen"] = locationchosen;
+				operation["stimulusatchosenlocation"] = stimulusatchosenlocation;
+				operation["correct"] = correct;
+				attempts["operation"].Add(operation);
 			}
 			passed = (ispassed ? "yes" : "no");
 			attempts["passed"] = passed;
 			data["attempt"].Add(attempts);
 		}
-		apt--;
-		apt = Mathf.Clamp(apt, 0, numberofstimuli);
-		score -= apt * itemscore;
+		attempt--;
+		attempt = Mathf.Clamp(attempt, 0, numberofstimuli);
+		score -= attempt * itemscore;
 		yield return new WaitForSeconds(2f);
 		RecordOperate(data);
 		qimg.gameObject.SetActive(false);
-		for (int num2 = 0; num2 < boxes_12.Count; num2++)
+		for (int i = 0; i < boxes_12.Count; i++)
 		{
-			boxes_12[num2].SetActive(false);
-			imges_12[num2].gameObject.SetActive(false);
+			boxes_12[i].SetActive(false);
+			imges_12[i].gameObject.SetActive(false);
 		}
-		for (int j = 0; j < blist.Count; j++)
+		for (int j = 0; j < boxes.Count; j++)
 		{
-			curimglist[blist[j]].color = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, 0);
+			curimglist[boxes[j]].color = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, 0);
 		}
 		yield return null;
 	}

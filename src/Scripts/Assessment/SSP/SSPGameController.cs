@@ -57,8 +57,8 @@ public class SSPGameController : AssessmentTest
 
 	public override JsonData CreatQuestion(int index, int mode)
 	{
-		JsonData jsonData = new JsonData();
-		jsonData["question"] = new JsonData();
+		JsonData data = new JsonData();
+		data["question"] = new JsonData();
 		switch (mode)
 		{
 		case 1:
@@ -79,10 +79,10 @@ public class SSPGameController : AssessmentTest
 			break;
 		}
 		span = index;
-		jsonData["span"] = span;
-		jsonData["presentationmode"] = presentationmode;
-		jsonData["memorydelay"] = memorydelay;
-		return jsonData;
+		data["span"] = span;
+		data["presentationmode"] = presentationmode;
+		data["memorydelay"] = memorydelay;
+		return data;
 	}
 
 	public override void SpecialSceneInit()
@@ -172,21 +172,21 @@ public class SSPGameController : AssessmentTest
 			GamePanel.SetActive(value: true);
 			for (int i = 0; i < locationorders.Count; i++)
 			{
-				int index2 = locationorders[i];
+				int box = locationorders[i];
 				if (i < 9)
 				{
-					boxeslist2[index2].gameObject.SetActive(value: true);
-					boxeslist2[index2].anchoredPosition = offsets[index2];
+					boxeslist2[box].gameObject.SetActive(value: true);
+					boxeslist2[box].anchoredPosition = offsets[box];
 				}
 				else if (i < spannumber)
 				{
-					boxeslist2[index2].gameObject.SetActive(value: true);
-					boxeslist2[index2].anchoredPosition = offsets[index2];
+					boxeslist2[box].gameObject.SetActive(value: true);
+					boxeslist2[box].anchoredPosition = offsets[box];
 				}
 				else
 				{
-					boxeslist2[index2].gameObject.SetActive(value: false);
-					boxeslist2[index2].anchoredPosition = offsets[index2];
+					boxeslist2[box].gameObject.SetActive(value: false);
+					boxeslist2[box].anchoredPosition = offsets[box];
 				}
 			}
 			CurrentQuestion = CreatQuestion(spannumber, questionlist[1]);
@@ -199,34 +199,34 @@ public class SSPGameController : AssessmentTest
 		correctrate = correctnumber * 1f / assessquenumber;
 		score = 150f * correctrate * spannumber / 12f;
 		averagetime = correctnumber > 0 ? correcttime * 1f / 1000f / correctnumber : 0;
-		JsonData jsonData = new JsonData();
-		jsonData["assessmentid"] = AssessmentID;
-		jsonData["answerlist"] = new JsonData();
+		JsonData payloaddata = new JsonData();
+		payloaddata["assessmentid"] = AssessmentID;
+		payloaddata["answerlist"] = new JsonData();
 		for (int j = 0; j < AnswerList.Count; j++)
 		{
-			jsonData["answerlist"].Add(AnswerList[j]);
+			payloaddata["answerlist"].Add(AnswerList[j]);
 		}
-		jsonData["teststarttime"] = teststarttime;
-		jsonData["testendtime"] = testendtime;
-		jsonData["durationtime"] = durationtime;
-		jsonData["gender"] = PlayerPrefs.GetString("AssessTesterGender");
-		jsonData["age"] = PlayerPrefs.GetInt("AssessTesterAges");
-		jsonData["Assessmentname"] = Assessmentname;
-		jsonData["correctrate"] = correctrate;
-		jsonData["averagetime"] = averagetime;
-		jsonData["score"] = score;
-		UploadAssessmentData(jsonData);
+		payloaddata["teststarttime"] = teststarttime;
+		payloaddata["testendtime"] = testendtime;
+		payloaddata["durationtime"] = durationtime;
+		payloaddata["gender"] = PlayerPrefs.GetString("AssessTesterGender");
+		payloaddata["age"] = PlayerPrefs.GetInt("AssessTesterAges");
+		payloaddata["Assessmentname"] = Assessmentname;
+		payloaddata["correctrate"] = correctrate;
+		payloaddata["averagetime"] = averagetime;
+		payloaddata["score"] = score;
+		UploadAssessmentData(payloaddata);
 		uicontroller.ResultShow(score, averagetime, correctrate, totalquenumber);
 		yield return null;
 	}
 
-	public void Choose(RectTransform obj)
+	public void Choose(RectTransform box)
 	{
-		if (!btninteractable || !obj.GetComponentInParent<Button>().interactable)
+		if (!btninteractable || !box.GetComponentInParent<Button>().interactable)
 		{
 			return;
 		}
-		choosed = boxeslist2.IndexOf(obj);
+		choosed = boxeslist2.IndexOf(box);
 		for (int i = 0; i < boxeslist2.Count; i++)
 		{
 			boxeslist2[i].GetComponent<Button>().interactable = true;
@@ -282,9 +282,9 @@ public class SSPGameController : AssessmentTest
 		while (!finished)
 		{
 			passed = false;
-			JsonData js = new JsonData();
+			JsonData attempt = new JsonData();
 			yield return new WaitForSeconds(1f);
-			yield return StartCoroutine(ShowSingleQuestion(js));
+			yield return StartCoroutine(ShowSingleQuestion(attempt));
 			n++;
 			if (assessed == "yes")
 			{
@@ -337,26 +337,26 @@ public class SSPGameController : AssessmentTest
 		{
 			for (int k = 0; k < stimulusorder.Count; k++)
 			{
-				int value = locationorders[stimulusorder[k]];
-				selectedboxes.Add(value);
-				boxeslist2[value].GetComponent<Image>().sprite = imgrecover;
-				imgeslist2[value].color = new Color(255f, 255f, 255f, 255f);
+				int box = locationorders[stimulusorder[k]];
+				selectedboxes.Add(box);
+				boxeslist2[box].GetComponent<Image>().sprite = imgrecover;
+				imgeslist2[box].color = new Color(255f, 255f, 255f, 255f);
 				yield return new WaitForSeconds(3f);
-				imgeslist2[value].color = new Color(255f, 255f, 255f, 0f);
-				boxeslist2[value].GetComponent<Image>().sprite = imgcover;
+				imgeslist2[box].color = new Color(255f, 255f, 255f, 0f);
+				boxeslist2[box].GetComponent<Image>().sprite = imgcover;
 			}
 		}
 		else if (presentationmode == "reverse")
 		{
 			for (int l = stimulusorder.Count - 1; l >= 0; l--)
 			{
-				int value2 = locationorders[stimulusorder[l]];
-				selectedboxes.Add(value2);
-				boxeslist2[value2].GetComponent<Image>().sprite = imgrecover;
-				imgeslist2[value2].color = new Color(255f, 255f, 255f, 255f);
+				int box = locationorders[stimulusorder[l]];
+				selectedboxes.Add(box);
+				boxeslist2[box].GetComponent<Image>().sprite = imgrecover;
+				imgeslist2[box].color = new Color(255f, 255f, 255f, 255f);
 				yield return new WaitForSeconds(3f);
-				imgeslist2[value2].color = new Color(255f, 255f, 255f, 0f);
-				boxeslist2[value2].GetComponent<Image>().sprite = imgcover;
+				imgeslist2[box].color = new Color(255f, 255f, 255f, 0f);
+				boxeslist2[box].GetComponent<Image>().sprite = imgcover;
 			}
 		}
 		uicontroller.qtext.gameObject.SetActive(value: true);
@@ -432,13 +432,13 @@ public class SSPGameController : AssessmentTest
 			n++;
 		}
 		RecordOperate(data);
-		for (int num = 0; num < imgeslist2.Count; num++)
+		for (int i = 0; i < imgeslist2.Count; i++)
 		{
-			imgeslist2[num].color = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, 0);
+			imgeslist2[i].color = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, 0);
 		}
-		for (int num2 = 0; num2 < boxeslist2.Count; num2++)
+		for (int i = 0; i < boxeslist2.Count; i++)
 		{
-			boxeslist2[num2].GetComponent<Image>().sprite = imgcover;
+			boxeslist2[i].GetComponent<Image>().sprite = imgcover;
 		}
 		yield return null;
 	}
