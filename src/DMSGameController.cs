@@ -37,11 +37,11 @@ public class DMSGameController : AssessmentTest
 		
 		for(int i=0;i<23;i++)
 		{
-			JsonData temp=new JsonData();
-			temp["trialnumber"]=i+1;
-			temp["assessed"]=(i<3)?"no":"yes";
-			temp["numchoiceboxes"]=numchoiceboxes;
-			temp["numchoiceboxeswithstimuli"]=numchoiceboxeswithstimuli;
+			JsonData trial=new JsonData();
+			trial["trialnumber"]=i+1;
+			trial["assessed"]=(i<3)?"no":"yes";
+			trial["numchoiceboxes"]=numchoiceboxes;
+			trial["numchoiceboxeswithstimuli"]=numchoiceboxeswithstimuli;
 			int correctbox=Random.Range(0,4);//正确的框
 			int adv=Random.Range(0,picturelist.Count);//题目的干扰物位置
 			int adv2=Random.Range(0,colorlist.Count);//题目的干扰色块位置
@@ -54,7 +54,7 @@ public class DMSGameController : AssessmentTest
 			
 			
 			
-			List<string> str=new List<string>();
+			List<string> boxstrings=new List<string>();
 			string temp1=string.Empty,temp2=string.Empty,temp3=string.Empty,temp4=string.Empty;
 			for(int j=0;j<4;j++)
 			{
@@ -82,26 +82,26 @@ public class DMSGameController : AssessmentTest
 			temp2.Remove(temp2.Length-2);
 			temp3.Remove(temp3.Length-2);
 			temp4.Remove(temp4.Length-2);
-			str.Add(temp1);
-			str.Add(temp2);
-			str.Add(temp3);
-			str.Add(temp4);
+			boxstrings.Add(temp1);
+			boxstrings.Add(temp2);
+			boxstrings.Add(temp3);
+			boxstrings.Add(temp4);
 			
-			temp["questionbox"]=temp1;
-			temp["answerbox1"]=str[answerpos[0]];
-			temp["answerbox2"]=str[answerpos[1]];
-			temp["answerbox3"]=str[answerpos[2]];
-			temp["answerbox4"]=str[answerpos[3]];
+			trial["questionbox"]=temp1;
+			trial["answerbox1"]=boxstrings[answerpos[0]];
+			trial["answerbox2"]=boxstrings[answerpos[1]];
+			trial["answerbox3"]=boxstrings[answerpos[2]];
+			trial["answerbox4"]=boxstrings[answerpos[3]];
 			
 			List<string> difstr=new List<string>();
 			difstr.Add("100% ss 100%");
 			difstr.Add("100% ss 0% sc");
 			difstr.Add("0% ss 100% sc");
 			difstr.Add("0% ss 0% sc");
-			temp["Box1"]=difstr[answerpos[0]];
-			temp["Box2"]=difstr[answerpos[1]];
-			temp["Box3"]=difstr[answerpos[2]];
-			temp["Box4"]=difstr[answerpos[3]];
+			trial["Box1"]=difstr[answerpos[0]];
+			trial["Box2"]=difstr[answerpos[1]];
+			trial["Box3"]=difstr[answerpos[2]];
+			trial["Box4"]=difstr[answerpos[3]];
 			
 			int rightindex=-1;
 			for(int j=0;j<4;j++)
@@ -113,7 +113,7 @@ public class DMSGameController : AssessmentTest
 				}
 			}
 			
-			temp["correctbox"]=rightindex+1;
+			trial["correctbox"]=rightindex+1;
 			
 			switch(i)
 			{
@@ -123,7 +123,7 @@ public class DMSGameController : AssessmentTest
 			case 11:
 			case 15:
 			case 20:
-				temp["prechoicesdelay"]=-1;
+				trial["prechoicesdelay"]=-1;
 				break;
 			case 1:
 			case 5:
@@ -131,7 +131,7 @@ public class DMSGameController : AssessmentTest
 			case 12:
 			case 13:
 			case 17:
-				temp["prechoicesdelay"]=0;
+				trial["prechoicesdelay"]=0;
 				break;
 			case 2:
 			case 7:
@@ -139,21 +139,21 @@ public class DMSGameController : AssessmentTest
 			case 16:
 			case 21:
 			case 22:
-				temp["prechoicesdelay"]=12000;
+				trial["prechoicesdelay"]=12000;
 				break;	
 			case 3:
 			case 6:
 			case 8:
 			case 18:
 			case 19:
-				temp["prechoicesdelay"]=4000;
+				trial["prechoicesdelay"]=4000;
 				break;	
 			}
 			
 			
-			temp["stimulusdisplayduration"]=stimulusdisplayduration;
-			temp["numchoiceallowed"]=numchoiceallowed;
-			json["question"].Add(temp);
+			trial["stimulusdisplayduration"]=stimulusdisplayduration;
+			trial["numchoiceallowed"]=numchoiceallowed;
+			json["question"].Add(trial);
 		}
 		
 		return json;
@@ -440,10 +440,10 @@ public class DMSGameController : AssessmentTest
 		choosed=0;
 		reactiontime=0;
 		
-		bool sloved=false;
+		bool solved=false;
 		int op=0;
 		data["choices"]=new JsonData();
-		while(!sloved&&op<numchoiceallowed)
+		while(!solved&&op<numchoiceallowed)
 		{
 			reactiontime+=Time.deltaTime*1000;
 			
@@ -453,12 +453,12 @@ public class DMSGameController : AssessmentTest
 				{
 					firstchoicecorrect="yes";
 				}
-				JsonData js=new JsonData();
-				js["choicenumber"]=op+1;
-				js["correct"]="yes";
-				js["boxchosen"]=choosed;
-				js["choicelatency"]=(int)reactiontime;
-				data["choices"].Add(js);
+				JsonData choice=new JsonData();
+				choice["choicenumber"]=op+1;
+				choice["correct"]="yes";
+				choice["boxchosen"]=choosed;
+				choice["choicelatency"]=(int)reactiontime;
+				data["choices"].Add(choice);
 				if(assessed=="yes")
 				{
 					correctnumber++;
@@ -468,19 +468,19 @@ public class DMSGameController : AssessmentTest
 				anychoicecorrect="yes";
 				StartCoroutine(ShowRightOrWrong(true));
 				//---------------------正确反馈-------------------
-				sloved=true;
+				solved=true;
 			}else if(choosed!=0)
 			{
 				if(op==0)
 				{
 					firstchoicecorrect="no";
 				}
-				JsonData js=new JsonData();
-				js["choicenumber"]=op+1;
-				js["correct"]="no";
-				js["boxchosen"]=choosed;
-				js["choicelatency"]=(int)reactiontime;
-				data["choices"].Add(js);
+				JsonData choice=new JsonData();
+				choice["choicenumber"]=op+1;
+				choice["correct"]="no";
+				choice["boxchosen"]=choosed;
+				choice["choicelatency"]=(int)reactiontime;
+				data["choices"].Add(choice);
 				op++;
 				choosed=0;
 				StartCoroutine(ShowRightOrWrong(false));
@@ -533,10 +533,10 @@ public class DMSGameController : AssessmentTest
 		yield return null;
 	}
 	
-	IEnumerator ShowRightOrWrong(bool val)
+	IEnumerator ShowRightOrWrong(bool right)
 	{
 		correctpanel.gameObject.SetActive(true);
-		if(val)
+		if(right)
 		{
 			correctpanel.sprite=rightimg;
 		}else{

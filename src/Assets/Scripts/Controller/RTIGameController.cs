@@ -50,7 +50,7 @@ public class RTIGameController : AssessmentTest {
     public Image btn0img;
     public RectTransform btncontainer;
 
-    bool needoperarte = true;
+    bool needoperate = true;
     bool pressed;
     IEnumerator coroutine;
 
@@ -327,10 +327,10 @@ public class RTIGameController : AssessmentTest {
         int n = 0;
 
         if (prestimulusdelaystart == "automatic") {
-            needoperarte = false;
+            needoperate = false;
             holdonbtn.gameObject.SetActive(false);
         } else if (prestimulusdelaystart == "padpress") {
-            needoperarte = true;
+            needoperate = true;
             pressed = false;
             holdonbtn.gameObject.SetActive(true);
         }
@@ -346,7 +346,7 @@ public class RTIGameController : AssessmentTest {
 
         while (!finished) {
 
-            while (needoperarte && !pressed) {
+            while (needoperate && !pressed) {
                 yield return null;
             }
 
@@ -381,7 +381,7 @@ public class RTIGameController : AssessmentTest {
         coroutine = DelayShowStimulus(prestimulusdelay, stimuluslocation);
         StartCoroutine(coroutine);
 
-        if (needoperarte) {
+        if (needoperate) {
             if (movementstartaction == "N/A") {
                 while (pressed) {
                     reactiontime += Time.deltaTime * 1000;
@@ -555,8 +555,8 @@ public class RTIGameController : AssessmentTest {
 
     }
 
-    IEnumerator DelayShowStimulus(int ts, int loc) {
-        yield return new WaitForSeconds(1.0f * ts / 1000);
+    IEnumerator DelayShowStimulus(int delay, int loc) {
+        yield return new WaitForSeconds(1.0f * delay / 1000);
         if (loc == 0) {
             btn0img.gameObject.SetActive(true);
             yield return new WaitForSeconds(0.25f);
@@ -571,9 +571,9 @@ public class RTIGameController : AssessmentTest {
     }
 
 
-    IEnumerator ShowRightOrWrong(bool val) {
+    IEnumerator ShowRightOrWrong(bool right) {
         correctpanel.gameObject.SetActive(true);
-        if (val) {
+        if (right) {
             correctpanel.sprite = rightimg;
         } else {
             correctpanel.sprite = wrongimg;

@@ -41,7 +41,7 @@ public class RVPGameController : AssessmentTest
 
     bool done;
 
-    JsonData operatejson2 = new JsonData();
+    JsonData pressjson = new JsonData();
 
     public override JsonData CreatQuestion(int index, int mode)
     {
@@ -89,11 +89,11 @@ public class RVPGameController : AssessmentTest
         targetlist.Clear();
         for (int i=0;i<targetnumber;)
         {
-            List<int> targetlist0 = CreatRandomList(10, 3);
+            List<int> digits = CreatRandomList(10, 3);
             stimuli = string.Empty;
-            for (int k = 0; k < targetlist0.Count; k++)
+            for (int k = 0; k < digits.Count; k++)
             {
-                stimuli += targetlist0[k];
+                stimuli += digits[k];
             }
 
             if (!targetlist.Contains(stimuli))
@@ -111,11 +111,11 @@ public class RVPGameController : AssessmentTest
         question["question"] = new JsonData();
         for (int i=0;i<trialnumber;i++)
         {
-            JsonData tjson = new JsonData();
+            JsonData trial = new JsonData();
 
             if (i % 2 == 0)
             {
-                tjson["targetorgaps"] = "gaps";
+                trial["targetorgaps"] = "gaps";
                 int len = 0;
                 if (i==0)
                 {
@@ -130,20 +130,20 @@ public class RVPGameController : AssessmentTest
                     len = 2 + numberofstimuli - 5*numberoftargets - locationlist[locationlist.Count - 1];
                 }
                 string gapstimuli = CreatRepeatRandomList(len, targetlist);
-                tjson["stimuli"] = gapstimuli;
+                trial["stimuli"] = gapstimuli;
             }
             else
             {
-                tjson["targetorgaps"] = "target";
-                int rand = 0;
+                trial["targetorgaps"] = "target";
+                int targetindex = 0;
                 if (targetlist.Count > 1)
                 {
-                    rand = UnityEngine.Random.Range(0, targetlist.Count);
+                    targetindex = UnityEngine.Random.Range(0, targetlist.Count);
                 }
-                tjson["stimuli"] = targetlist[rand];
-                lastnumber = int.Parse(targetlist[rand][targetlist[rand].Length - 1].ToString());
+                trial["stimuli"] = targetlist[targetindex];
+                lastnumber = int.Parse(targetlist[targetindex][targetlist[targetindex].Length - 1].ToString());
             }
-            question["question"].Add(tjson);
+            question["question"].Add(trial);
         }
 
         return question;
@@ -153,10 +153,10 @@ public class RVPGameController : AssessmentTest
     {
         string res = string.Empty;
         int value;
-        bool crsmt = false;
-        while(!crsmt)
+        bool notarget = false;
+        while(!notarget)
         {
-            crsmt = true;
+            notarget = true;
             res = string.Empty;
             int lastn = lastnumber;
             for (int i = 0; i < length; i++)
@@ -205,7 +205,7 @@ public class RVPGameController : AssessmentTest
             {
                 if (res.Contains(target[i]))
                 {
-                    crsmt = false;
+                    notarget = false;
                     break;
                 }
             }
@@ -322,7 +322,7 @@ public class RVPGameController : AssessmentTest
         done = true;
         img.sprite = lightbtn;
 
-        JsonData operatejson = new JsonData();
+        JsonData press = new JsonData();
         if (hit)
         {
             presstype = "multi";
@@ -364,19 +364,19 @@ public class RVPGameController : AssessmentTest
             operatenumber++;
         }
 
-        operatejson["presstype"] = presstype;
+        press["presstype"] = presstype;
 
         presscontext = curcontext;
-        operatejson["presscontext"] = presscontext;
+        press["presscontext"] = presscontext;
 
         presscontextindex = curcontextindex;
         if (trialindex!=1 && presscontextindex<3 && targetorgaps=="gaps")
         {
             presscontextindex = -1;
         }
-        operatejson["presscontextindex"] = presscontextindex;
+        press["presscontextindex"] = presscontextindex;
 
-        RecordOperate2(operatejson);
+        RecordPress(press);
     }
 
     public void PointUp(Image img)
@@ -384,13 +384,13 @@ public class RVPGameController : AssessmentTest
         img.sprite = normalbtn;
     }
 
-    private void RecordOperate2(JsonData data)
+    private void RecordPress(JsonData data)
     {
-        if ((int)operatejson2[0]["presscontext"]==-1)
+        if ((int)pressjson[0]["presscontext"]==-1)
         {
-            operatejson2.Clear();
+            pressjson.Clear();
         }
-        operatejson2.Add(data);
+        pressjson.Add(data);
     }
 
     public override IEnumerator ShowQuestion(JsonData data)
@@ -402,9 +402,9 @@ public class RVPGameController : AssessmentTest
         numberofstimuli = (int)data["numberofstimuli"];
         numberoftargets = (int)data["numberoftargets"];
 
-        int targetncount = data["targetlist"].Count;
+        int targetcount = data["targetlist"].Count;
         targetlist.Clear();
-        for (int i=0;i<targetncount;i++)
+        for (int i=0;i<targetcount;i++)
         {
             targetlist.Add(data["targetlist"][i].ToString());
             if (i==0)
@@ -444,14 +444,14 @@ public class RVPGameController : AssessmentTest
         StartCoroutine(ShowRVP(data));
         
         bool finished = false;
-        int trailindex = 0;
+        int questionindex = 0;
         while (!finished)
         {
-            trialindex = trailindex + 1;
-            yield return StartCoroutine(ShowSingleQuestion(data["question"][trailindex]));
+            trialindex = questionindex + 1;
+            yield return StartCoroutine(ShowSingleQuestion(data["question"][questionindex]));
 
-            trailindex++;
-            if (trailindex >= data["question"].Count)
+            questionindex++;
+            if (questionindex >= data["question"].Count)
             {
                 finished = true;
             }
@@ -491,12 +491,12 @@ public class RVPGameController : AssessmentTest
         else if (targetorgaps == "gaps") targettime = spacetime * (stimuli.Length - 2);
         else if (targetorgaps == "target") targettime = spacetime * (stimuli.Length + 2);
 
-        operatejson2 = new JsonData();
-        JsonData operatearry = new JsonData();
-        operatearry["presstype"] = presstype;
-        operatearry["presscontextindex"] = -1;
-        operatearry["presscontext"] = -1;
-        operatejson2.Add(operatearry);
+        pressjson = new JsonData();
+        JsonData nopress = new JsonData();
+        nopress["presstype"] = presstype;
+        nopress["presscontextindex"] = -1;
+        nopress["presscontext"] = -1;
+        pressjson.Add(nopress);
 
         hit = false;
 
@@ -527,9 +527,9 @@ public class RVPGameController : AssessmentTest
             data["fastestresponse"] = -1;
         }
 
-        for (int i=0;i< operatejson2.Count;i++)
+        for (int i=0;i< pressjson.Count;i++)
         {
-            data["operate"].Add(operatejson2[i]);
+            data["operate"].Add(pressjson[i]);
         }
 
         RecordOperate(data);
@@ -541,17 +541,17 @@ public class RVPGameController : AssessmentTest
     public IEnumerator ShowRVP(JsonData data)
     {
         bool finished = false;
-        int trailindex = 0;
+        int questionindex = 0;
         while (!finished)
         {
-            trialindex = trailindex + 1;
-            string stimuli = data["question"][trailindex]["stimuli"].ToString();
+            trialindex = questionindex + 1;
+            string stimuli = data["question"][questionindex]["stimuli"].ToString();
 
             for (int i = 0; i < stimuli.Length; i++)
             {
                 curcontext = int.Parse(stimuli[i].ToString());
 
-                if (data["question"][trailindex]["targetorgaps"].ToString() == "target")
+                if (data["question"][questionindex]["targetorgaps"].ToString() == "target")
                 {
                     reactiontime = 0;
 
@@ -577,8 +577,8 @@ public class RVPGameController : AssessmentTest
                 uicontroller.ProcessImg.fillAmount = curquenumber * 1.0f / totalquenumber;
             }
 
-            trailindex++;
-            if (trailindex >= data["question"].Count)
+            questionindex++;
+            if (questionindex >= data["question"].Count)
             {
                 finished = true;
             }

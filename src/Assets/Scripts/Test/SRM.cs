@@ -58,46 +58,46 @@ public class SRMGameController : AssessmentTest
 
         int clength = choicenumber * 2+3;
         question["stimulus"] = new JsonData();
-        List<int> newloclist = new List<int>() { 0, 4, 45, 49 };
-        List<int> locationslist = CreatRandomList(50, clength, newloclist);
+        List<int> corners = new List<int>() { 0, 4, 45, 49 };
+        List<int> locationslist = CreatRandomList(50, clength, corners);
         for (int i = 0; i < locationslist.Count;i++)
         {
             question["stimulus"].Add(locationslist[i]);
         }
 
-        List<int> presentationorder = CreatRandomList(choicenumber, choicenumber);
+        List<int> randomorder = CreatRandomList(choicenumber, choicenumber);
         question["order"] = new JsonData();
-        for (int i = 0; i < presentationorder.Count; i++)
+        for (int i = 0; i < randomorder.Count; i++)
         {
-            question["order"].Add(presentationorder[i]);
+            question["order"].Add(randomorder[i]);
         }
         
         question["question"] = new JsonData();
         for (int i=0;i < choicenumber; i++)
         {
-            JsonData tjson = new JsonData();
-            tjson["choice"] = i + 1;
+            JsonData choicedata = new JsonData();
+            choicedata["choice"] = i + 1;
 
-            tjson["displayduration"] = displayduration;
+            choicedata["displayduration"] = displayduration;
             if (presentationmode=="order")
             {
-                tjson["presentationorder"] = i + 1;
+                choicedata["presentationorder"] = i + 1;
             }
             else if (presentationmode=="reverse")
             {
-                tjson["presentationorder"] = choicenumber - i;
+                choicedata["presentationorder"] = choicenumber - i;
             }
             else if (presentationmode=="random")
             {
-                tjson["presentationorder"] = presentationorder.IndexOf(i) + 1;
+                choicedata["presentationorder"] = randomorder.IndexOf(i) + 1;
             }
 
             correctlocation = locationslist[i*2];
-            tjson["correctlocation"] = correctlocation;
+            choicedata["correctlocation"] = correctlocation;
             distractorlocation = locationslist[i*2+1];
-            tjson["distractorlocation"] = distractorlocation;
+            choicedata["distractorlocation"] = distractorlocation;
 
-            question["question"].Add(tjson);
+            question["question"].Add(choicedata);
         }
 
         return question;
@@ -285,17 +285,17 @@ public class SRMGameController : AssessmentTest
         }
 
         bool finished = false;
-        int trailindex = 0;
+        int questionindex = 0;
         diff = 0;
         while (!finished)
         {
             yield return new WaitForSeconds(2.1f);
 
-            diff = (data["order"].Count - ((int)data["question"][trailindex]["presentationorder"] - 1) + 1) * displayduration + trailindex * durationquestionshow;
-            yield return StartCoroutine(ShowSingleQuestion(data["question"][trailindex]));
+            diff = (data["order"].Count - ((int)data["question"][questionindex]["presentationorder"] - 1) + 1) * displayduration + questionindex * durationquestionshow;
+            yield return StartCoroutine(ShowSingleQuestion(data["question"][questionindex]));
 
-            trailindex++;
-            if (trailindex >= data["question"].Count)
+            questionindex++;
+            if (questionindex >= data["question"].Count)
             {
                 finished = true;
             }
