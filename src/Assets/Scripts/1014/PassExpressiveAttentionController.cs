@@ -91,12 +91,12 @@ public class PassExpressiveAttentionController : AssessmentTest
                 for (int i = 0; i < colorlist.Count; i++)
                 {
                     colorlist[i] = colorlist[i] % choicenumber;
-                    int a = Random.Range(0, 3);
-                    if (a >= colorlist[i])
+                    int textindex = Random.Range(0, 3);
+                    if (textindex >= colorlist[i])
                     {
-                        a++;
+                        textindex++;
                     }
-                    textlist.Add(a);
+                    textlist.Add(textindex);
                 }
                 textorder = Global.ArrayToString(textlist);
                 colororder = Global.ArrayToString(colorlist);
@@ -270,30 +270,30 @@ public class PassExpressiveAttentionController : AssessmentTest
             
             if (assessmode== "text")
             {
-                int bb = int.Parse(tslist[op]) % choicenumber;
-                queText.text = textstore[bb];
+                int textindex = int.Parse(tslist[op]) % choicenumber;
+                queText.text = textstore[textindex];
                 queText.color = new Color32(50, 86, 91, 255);
                 queImage.color = new Color32(255, 255, 255, 0);
-                questiontext = textstore[bb];
+                questiontext = textstore[textindex];
                 questioncolor = "none";
             }
             else if (assessmode== "color")
             {
-                int cc = int.Parse(cslist[op]) % choicenumber;
+                int colorindex = int.Parse(cslist[op]) % choicenumber;
                 queText.text = string.Empty;
-                queImage.color = colorstore[cc];
+                queImage.color = colorstore[colorindex];
                 questiontext = "none";
-                questioncolor = textstore[cc];
+                questioncolor = textstore[colorindex];
             }
             else if (assessmode== "mixture")
             {
-                int bb = int.Parse(tslist[op]) % choicenumber;
-                int cc = int.Parse(cslist[op]) % choicenumber;
-                queText.text = textstore[bb];
-                queText.color = colorstore[cc];
+                int textindex = int.Parse(tslist[op]) % choicenumber;
+                int colorindex = int.Parse(cslist[op]) % choicenumber;
+                queText.text = textstore[textindex];
+                queText.color = colorstore[colorindex];
                 queImage.color = new Color32(255, 255, 255, 0);
-                questiontext = textstore[bb];
-                questioncolor = textstore[cc];
+                questiontext = textstore[textindex];
+                questioncolor = textstore[colorindex];
             }
             JsonData operate = new JsonData();
             operate["searchnumber"] = op + 1;

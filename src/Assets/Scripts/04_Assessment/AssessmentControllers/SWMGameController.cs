@@ -299,10 +299,10 @@ public class SWMGameController : AssessmentTest
 	#region 游戏控制相关	
 	//the Script is about Interactive system
 
-	public void Choose(RectTransform obj)
+	public void Choose(RectTransform box)
 	{
 		if (!findtoken) {
-			choosed = boxeslist2.IndexOf (obj);
+			choosed = boxeslist2.IndexOf (box);
 		}
 	}
 		

@@ -101,9 +101,9 @@ public class AssessmentTest:MonoBehaviour
                 returns.Add(val);
                 continue;
             }
-            int tmp = UnityEngine.Random.Range(0, total.Count);
-            returns.Add(total[tmp]);
-            total.Remove(total[tmp]);
+            int pick = UnityEngine.Random.Range(0, total.Count);
+            returns.Add(total[pick]);
+            total.Remove(total[pick]);
         }
         return returns;
     }
@@ -118,9 +118,9 @@ public class AssessmentTest:MonoBehaviour
         count = count > length ? length : count;
         for (int idx = 0; idx < count; idx++)
         {
-            int tmp = UnityEngine.Random.Range(0, total.Count);
-            returns.Add(total[tmp]);
-            total.Remove(total[tmp]);
+            int pick = UnityEngine.Random.Range(0, total.Count);
+            returns.Add(total[pick]);
+            total.Remove(total[pick]);
         }
         return returns;
     }
@@ -147,9 +147,9 @@ public class AssessmentTest:MonoBehaviour
         count = count > length ? length : count;
         for (int idx = 0; idx < count; idx++)
         {
-            int tmp = UnityEngine.Random.Range(0, total.Count);
-            returns.Add(total[tmp]);
-            total.Remove(total[tmp]);
+            int pick = UnityEngine.Random.Range(0, total.Count);
+            returns.Add(total[pick]);
+            total.Remove(total[pick]);
         }
         return returns;
     }

@@ -63,10 +63,10 @@ public class ASTGameController : AssessmentTest
 				tempquestiondata["trialtype"] = "direction";
 				tempquestiondata["trialswitch"] = "no";
 				tempquestiondata["stimuluslocation"] = "center";
-				int q = Random.Range(1,3);
-				tempquestiondata["stimulusdisplayed"] = q == 1 ? "leftarrow":"rightarrow";
+				int arrow = Random.Range(1,3);
+				tempquestiondata["stimulusdisplayed"] = arrow == 1 ? "leftarrow":"rightarrow";
 				tempquestiondata["prestimulusdelay"] = prestimulusdelay;
-				tempquestiondata["correctchoice"] = q == 1 ? "left" : "right";
+				tempquestiondata["correctchoice"] = arrow == 1 ? "left" : "right";
 				tempquestiondata["stimuluscondition"] = "neutral";
 				tempdata["question"].Add(tempquestiondata);
 			}
@@ -83,13 +83,13 @@ public class ASTGameController : AssessmentTest
 				tempquestiondata["trialnumber"] = i + 1;
 				tempquestiondata["trialtype"] = "direction";
 				tempquestiondata["trialswitch"] = "no";
-				int q = Random.Range(1,3);
-				tempquestiondata["stimuluslocation"] = q == 1 ? "left":"right";
-				int w = Random.Range(1,3);
-				tempquestiondata["stimulusdisplayed"] = w == 1 ? "leftarrow":"rightarrow";
+				int location = Random.Range(1,3);
+				tempquestiondata["stimuluslocation"] = location == 1 ? "left":"right";
+				int arrow = Random.Range(1,3);
+				tempquestiondata["stimulusdisplayed"] = arrow == 1 ? "leftarrow":"rightarrow";
 				tempquestiondata["prestimulusdelay"] = prestimulusdelay;
-				tempquestiondata["correctchoice"] = w == 1 ? "left" : "right";
-				tempquestiondata["stimuluscondition"] = w == q ? "consistent":"inconsistent";
+				tempquestiondata["correctchoice"] = arrow == 1 ? "left" : "right";
+				tempquestiondata["stimuluscondition"] = arrow == location ? "consistent":"inconsistent";
 				
 				tempdata["question"].Add(tempquestiondata);
 			}
@@ -106,13 +106,13 @@ public class ASTGameController : AssessmentTest
 				tempquestiondata["trialnumber"] = i + 1;
 				tempquestiondata["trialtype"] = "direction";
 				tempquestiondata["trialswitch"] = "no";
-				int q = Random.Range(1,4);
-				tempquestiondata["stimuluslocation"] = q == 1 ? "left" : q == 2 ? "right" : "center";
-				int w = Random.Range(1,3);
-				tempquestiondata["stimulusdisplayed"] = w == 1 ? "leftarrow":"rightarrow";
+				int location = Random.Range(1,4);
+				tempquestiondata["stimuluslocation"] = location == 1 ? "left" : location == 2 ? "right" : "center";
+				int arrow = Random.Range(1,3);
+				tempquestiondata["stimulusdisplayed"] = arrow == 1 ? "leftarrow":"rightarrow";
 				tempquestiondata["prestimulusdelay"] = prestimulusdelay;
-				tempquestiondata["correctchoice"] = w == 1 ? "left" : "right";
-				tempquestiondata["stimuluscondition"] = q == 3 ? "neutral" : w == q ? "consistent" : "inconsistent";
+				tempquestiondata["correctchoice"] = arrow == 1 ? "left" : "right";
+				tempquestiondata["stimuluscondition"] = location == 3 ? "neutral" : arrow == location ? "consistent" : "inconsistent";
 				
 				tempdata["question"].Add(tempquestiondata);
 			}
@@ -129,13 +129,13 @@ public class ASTGameController : AssessmentTest
 				tempquestiondata["trialnumber"] = i + 1;
 				tempquestiondata["trialtype"] = "side";
 				tempquestiondata["trialswitch"] = "no";
-				int q = Random.Range(1,3);
-				tempquestiondata["stimuluslocation"] = q == 1 ? "left":"right";
-				int w = Random.Range(1,3);
-				tempquestiondata["stimulusdisplayed"] = w == 1 ? "leftarrow":"rightarrow";
+				int location = Random.Range(1,3);
+				tempquestiondata["stimuluslocation"] = location == 1 ? "left":"right";
+				int arrow = Random.Range(1,3);
+				tempquestiondata["stimulusdisplayed"] = arrow == 1 ? "leftarrow":"rightarrow";
 				tempquestiondata["prestimulusdelay"] = prestimulusdelay;
-				tempquestiondata["correctchoice"] = q == 1 ? "left" : "right";
-				tempquestiondata["stimuluscondition"] = w == q ? "consistent":"inconsistent";
+				tempquestiondata["correctchoice"] = location == 1 ? "left" : "right";
+				tempquestiondata["stimuluscondition"] = arrow == location ? "consistent":"inconsistent";
 				
 				tempdata["question"].Add(tempquestiondata);
 			}
@@ -152,13 +152,13 @@ public class ASTGameController : AssessmentTest
 				tempquestiondata["trialnumber"] = i + 1;
 				tempquestiondata["trialtype"] = "side";
 				tempquestiondata["trialswitch"] = "no";
-				int q = Random.Range(1,3);
-				tempquestiondata["stimuluslocation"] = q == 1 ? "left":"right";
-				int w = Random.Range(1,3);
-				tempquestiondata["stimulusdisplayed"] = w == 1 ? "leftarrow":"rightarrow";
+				int location = Random.Range(1,3);
+				tempquestiondata["stimuluslocation"] = location == 1 ? "left":"right";
+				int arrow = Random.Range(1,3);
+				tempquestiondata["stimulusdisplayed"] = arrow == 1 ? "leftarrow":"rightarrow";
 				tempquestiondata["prestimulusdelay"] = prestimulusdelay;
-				tempquestiondata["correctchoice"] = q == 1 ? "left" : "right";
-				tempquestiondata["stimuluscondition"] = w == q ? "consistent":"inconsistent";
+				tempquestiondata["correctchoice"] = location == 1 ? "left" : "right";
+				tempquestiondata["stimuluscondition"] = arrow == location ? "consistent":"inconsistent";
 				tempdata["question"].Add(tempquestiondata);
 			}
 		}
@@ -173,12 +173,12 @@ public class ASTGameController : AssessmentTest
 				JsonData tempquestiondata = new JsonData();
 				//实验
 				tempquestiondata["trialnumber"] = i + 1;
-				int t = Random.Range(1,3);
-				tempquestiondata["trialtype"] = t == 1 ? "direction": "side";
+				int type = Random.Range(1,3);
+				tempquestiondata["trialtype"] = type == 1 ? "direction": "side";
 				
 				if(i > 0)
 				{
-					if(lasttype != t)
+					if(lasttype != type)
 						tempquestiondata["trialswitch"] = "yes";
 					else
 						tempquestiondata["trialswitch"] = "no";
@@ -188,14 +188,14 @@ public class ASTGameController : AssessmentTest
 					tempquestiondata["trialswitch"] = "no";
 				}
 				
-				lasttype = t;
-				int q = Random.Range(1,3);
-				tempquestiondata["stimuluslocation"] = q == 1 ? "left":"right";
-				int w = Random.Range(1,3);
-				tempquestiondata["stimulusdisplayed"] = w == 1 ? "leftarrow":"rightarrow";
+				lasttype = type;
+				int location = Random.Range(1,3);
+				tempquestiondata["stimuluslocation"] = location == 1 ? "left":"right";
+				int arrow = Random.Range(1,3);
+				tempquestiondata["stimulusdisplayed"] = arrow == 1 ? "leftarrow":"rightarrow";
 				tempquestiondata["prestimulusdelay"] = prestimulusdelay;
-				tempquestiondata["correctchoice"] = t == 1 ? (w == 1 ? "left" : "right") : (q == 1 ? "left" : "right");
-				tempquestiondata["stimuluscondition"] = w == q ? "consistent":"inconsistent";
+				tempquestiondata["correctchoice"] = type == 1 ? (arrow == 1 ? "left" : "right") : (location == 1 ? "left" : "right");
+				tempquestiondata["stimuluscondition"] = arrow == location ? "consistent":"inconsistent";
 				
 				tempdata["question"].Add(tempquestiondata);
 			}
@@ -211,9 +211,9 @@ public class ASTGameController : AssessmentTest
 				JsonData tempquestiondata = new JsonData();
 				//实验
 				tempquestiondata["trialnumber"] = i + 1;
-				int t = Random.Range(1,3);
-				tempquestiondata["trialtype"] = t == 1 ? "direction": "side";
-				if(i > 0 && lasttype != t)
+				int type = Random.Range(1,3);
+				tempquestiondata["trialtype"] = type == 1 ? "direction": "side";
+				if(i > 0 && lasttype != type)
 				{
 					tempquestiondata["trialswitch"] = "yes";
 				}
@@ -222,14 +222,14 @@ public class ASTGameController : AssessmentTest
 					tempquestiondata["trialswitch"] = "no";
 				}
 				
-				lasttype = t;
-				int q = Random.Range(1,3);
-				tempquestiondata["stimuluslocation"] = q == 1 ? "left":"right";
-				int w = Random.Range(1,3);
-				tempquestiondata["stimulusdisplayed"] = w == 1 ? "leftarrow":"rightarrow";
+				lasttype = type;
+				int location = Random.Range(1,3);
+				tempquestiondata["stimuluslocation"] = location == 1 ? "left":"right";
+				int arrow = Random.Range(1,3);
+				tempquestiondata["stimulusdisplayed"] = arrow == 1 ? "leftarrow":"rightarrow";
 				tempquestiondata["prestimulusdelay"] = prestimulusdelay;
-				tempquestiondata["correctchoice"] = t == 1 ? (w == 1 ? "left" : "right") : (q == 1 ? "left" : "right");
-				tempquestiondata["stimuluscondition"] = w == q ?"consistent":"inconsistent";
+				tempquestiondata["correctchoice"] = type == 1 ? (arrow == 1 ? "left" : "right") : (location == 1 ? "left" : "right");
+				tempquestiondata["stimuluscondition"] = arrow == location ?"consistent":"inconsistent";
 				tempdata["question"].Add(tempquestiondata);
 			}
 		}

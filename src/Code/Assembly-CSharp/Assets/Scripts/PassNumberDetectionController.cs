@@ -303,9 +303,9 @@ public class PassNumberDetectionController : AssessmentTest
         
         while (!finished)
         {
-            int aa = int.Parse(tslist[op]);
-            int bb = aa % 6 + 1;
-            if (aa > halfnumber)
+            int number = int.Parse(tslist[op]);
+            int digit = number % 6 + 1;
+            if (number > halfnumber)
             {
                 queText.font = fontbold;
             }
@@ -313,9 +313,9 @@ public class PassNumberDetectionController : AssessmentTest
             {
                 queText.font = fontnormal;
             }
-            queText.text = bb + "";
+            queText.text = digit + "";
 
-            questiontext = bb + "";
+            questiontext = digit + "";
             JsonData operate = new JsonData();
 
             operate["searchnumber"] = op + 1;

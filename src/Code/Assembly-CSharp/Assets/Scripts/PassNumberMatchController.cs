@@ -72,9 +72,9 @@ public class PassNumberMatchController : AssessmentTest {
             numberofnumber = numberofnumberlist[i];
             singlequestion["numberofnumber"] = numberofnumber;
             randomnumberlist = CreatNumberMatchQuestion(numberofnumber);
-            int index2=UnityEngine.Random.Range(0,5);
+            int answerindex=UnityEngine.Random.Range(0,5);
             int insertindex = UnityEngine.Random.Range(0, 5);
-            answer = randomnumberlist[index2];
+            answer = randomnumberlist[answerindex];
             randomnumberlist.Insert(insertindex,answer);
             singlequestion["answer"] = answer;
             questring = Global.ArrayToString(randomnumberlist);
@@ -133,17 +133,17 @@ public class PassNumberMatchController : AssessmentTest {
 
         alllist.AddRange(FindPermutations(digits));
 
-        List<string> temp = new List<string>();
+        List<string> leadingzero = new List<string>();
         for(int i=0;i<alllist.Count;i++)
         {
             if (alllist[i].StartsWith("0"))
             {
-                temp.Add(alllist[i]);
+                leadingzero.Add(alllist[i]);
             }
         }
-        for(int i=0;i<temp.Count;i++)
+        for(int i=0;i<leadingzero.Count;i++)
         {
-            alllist.Remove(temp[i]);
+            alllist.Remove(leadingzero[i]);
         }
 
         if (alllist.Count < 5)

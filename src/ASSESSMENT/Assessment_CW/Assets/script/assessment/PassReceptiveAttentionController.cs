@@ -32,8 +32,8 @@ public class PassReceptiveAttentionController : AssessmentTest
     public Image queImage;
     public Text queText;
 
-    char[] store1 = { 'H', 'N', 'V', 'K' };
-    char[] store2 = { 'A', 'a', 'B', 'b' };
+    char[] exactlysamestore = { 'H', 'N', 'V', 'K' };
+    char[] namesamestore = { 'A', 'a', 'B', 'b' };
 
     private string[] textstore = {"是","否"};
 
@@ -55,10 +55,10 @@ public class PassReceptiveAttentionController : AssessmentTest
     private int nsaveragetime = 0;
     public override JsonData CreatQuestion(int index, int mode)
     {
-        JsonData jd = new JsonData();
-        jd["problemnumber"] = index;
+        JsonData que = new JsonData();
+        que["problemnumber"] = index;
         assessed = "yes";
-        jd["assessed"] = assessed;
+        que["assessed"] = assessed;
         textlist.Clear();
         answerlist.Clear();
         questringlist.Clear();
@@ -83,7 +83,7 @@ public class PassReceptiveAttentionController : AssessmentTest
                     {
                         answerlist.Add(1);
                     }
-                    questringlist.Add(store1[textlist[i] / singlelistnum].ToString() + store1[textlist[i] % singlelistnum].ToString());
+                    questringlist.Add(exactlysamestore[textlist[i] / singlelistnum].ToString() + exactlysamestore[textlist[i] % singlelistnum].ToString());
                 }
                 textorder = Global.ArrayToString(questringlist);
                 answerorder = Global.ArrayToString(answerlist);
@@ -106,7 +106,7 @@ public class PassReceptiveAttentionController : AssessmentTest
                     {
                         answerlist.Add(1);
                     }
-                    questringlist.Add(store2[textlist[i] / singlelistnum].ToString() + store2[textlist[i] % singlelistnum].ToString());
+                    questringlist.Add(namesamestore[textlist[i] / singlelistnum].ToString() + namesamestore[textlist[i] % singlelistnum].ToString());
                 }
                 textorder = Global.ArrayToString(questringlist);
                 answerorder = Global.ArrayToString(answerlist);
@@ -116,12 +116,12 @@ public class PassReceptiveAttentionController : AssessmentTest
         question["textorder"] = textorder;
         question["answerorder"] = answerorder;
 
-        jd["assessmode"] = assessmode;
-        jd["quenumber"] = quenumber;
-        jd["choicenumber"] = choicenumber;
-        jd["question"] = new JsonData();
-        jd["question"].Add(question);
-        return jd;
+        que["assessmode"] = assessmode;
+        que["quenumber"] = quenumber;
+        que["choicenumber"] = choicenumber;
+        que["question"] = new JsonData();
+        que["question"].Add(question);
+        return que;
     }
 
 
@@ -285,9 +285,9 @@ public class PassReceptiveAttentionController : AssessmentTest
 
         durationtolastresponse = (int)tolastresponse;
         CurrentAnswer["durationtolastresponse"] = durationtolastresponse;
-        for (int n_n = 0; n_n < operatejson.Count; n_n++)
+        for (int i = 0; i < operatejson.Count; i++)
         {
-            CurrentAnswer["operation"].Add(operatejson[n_n]);
+            CurrentAnswer["operation"].Add(operatejson[i]);
         }
 
         AnswerList.Add(CurrentAnswer);
