@@ -37,11 +37,11 @@ public class DMSGameController : AssessmentTest
 		
 		for(int i=0;i<23;i++)
 		{
-			JsonData temp=new JsonData();
-			temp["trialnumber"]=i+1;
-			temp["assessed"]=(i<3)?"no":"yes";
-			temp["numchoiceboxes"]=4;
-			temp["numchoiceboxeswithstimuli"]=4;
+			JsonData trial=new JsonData();
+			trial["trialnumber"]=i+1;
+			trial["assessed"]=(i<3)?"no":"yes";
+			trial["numchoiceboxes"]=numchoiceboxes;
+			trial["numchoiceboxeswithstimuli"]=numchoiceboxeswithstimuli;
 			int correctbox=Random.Range(0,4);//正确的框
 			int adv=Random.Range(0,picturelist.Count);//题目的干扰物位置
 			int adv2=Random.Range(0,colorlist.Count);//题目的干扰色块位置
@@ -54,7 +54,7 @@ public class DMSGameController : AssessmentTest
 			
 			
 			
-			List<string> str=new List<string>();
+			List<string> boxstrings=new List<string>();
 			string temp1=string.Empty,temp2=string.Empty,temp3=string.Empty,temp4=string.Empty;
 			for(int j=0;j<4;j++)
 			{
@@ -82,26 +82,26 @@ public class DMSGameController : AssessmentTest
 			temp2.Remove(temp2.Length-2);
 			temp3.Remove(temp3.Length-2);
 			temp4.Remove(temp4.Length-2);
-			str.Add(temp1);
-			str.Add(temp2);
-			str.Add(temp3);
-			str.Add(temp4);
+			boxstrings.Add(temp1);
+			boxstrings.Add(temp2);
+			boxstrings.Add(temp3);
+			boxstrings.Add(temp4);
 			
-			temp["questionbox"]=temp1;
-			temp["answerbox1"]=str[answerpos[0]];
-			temp["answerbox2"]=str[answerpos[1]];
-			temp["answerbox3"]=str[answerpos[2]];
-			temp["answerbox4"]=str[answerpos[3]];
+			trial["questionbox"]=temp1;
+			trial["answerbox1"]=boxstrings[answerpos[0]];
+			trial["answerbox2"]=boxstrings[answerpos[1]];
+			trial["answerbox3"]=boxstrings[answerpos[2]];
+			trial["answerbox4"]=boxstrings[answerpos[3]];
 			
 			List<string> difstr=new List<string>();
 			difstr.Add("100% ss 100%");
 			difstr.Add("100% ss 0% sc");
 			difstr.Add("0% ss 100% sc");
 			difstr.Add("0% ss 0% sc");
-			temp["Box1"]=difstr[answerpos[0]];
-			temp["Box2"]=difstr[answerpos[1]];
-			temp["Box3"]=difstr[answerpos[2]];
-			temp["Box4"]=difstr[answerpos[3]];
+			trial["Box1"]=difstr[answerpos[0]];
+			trial["Box2"]=difstr[answerpos[1]];
+			trial["Box3"]=difstr[answerpos[2]];
+			trial["Box4"]=difstr[answerpos[3]];
 			
 			int rightindex=-1;
 			for(int j=0;j<4;j++)
@@ -113,7 +113,7 @@ public class DMSGameController : AssessmentTest
 				}
 			}
 			
-			temp["correctbox"]=rightindex+1;
+			trial["correctbox"]=rightindex+1;
 			
 			switch(i)
 			{
@@ -123,7 +123,7 @@ public class DMSGameController : AssessmentTest
 			case 11:
 			case 15:
 			case 20:
-				temp["prechoicesdelay"]=-1;
+				trial["prechoicesdelay"]=-1;
 				break;
 			case 1:
 			case 5:
@@ -131,7 +131,7 @@ public class DMSGameController : AssessmentTest
 			case 12:
 			case 13:
 			case 17:
-				temp["prechoicesdelay"]=0;
+				trial["prechoicesdelay"]=0;
 				break;
 			case 2:
 			case 7:
@@ -139,21 +139,21 @@ public class DMSGameController : AssessmentTest
 			case 16:
 			case 21:
 			case 22:
-				temp["prechoicesdelay"]=12000;
+				trial["prechoicesdelay"]=12000;
 				break;	
 			case 3:
 			case 6:
 			case 8:
 			case 18:
 			case 19:
-				temp["prechoicesdelay"]=4000;
+				trial["prechoicesdelay"]=4000;
 				break;	
 			}
 			
 			
-			temp["stimulusdisplayduration"]=stimulusdisplayduration;
-			temp["numchoiceallowed"]=numchoiceallowed;
-			json["question"].Add(temp);
+			trial["stimulusdisplayduration"]=stimulusdisplayduration;
+			trial["numchoiceallowed"]=numchoiceallowed;
+			json["question"].Add(trial);
 		}
 		
 		return json;
@@ -245,7 +245,7 @@ public class DMSGameController : AssessmentTest
 		
 		correctrate=(float)correctnumber/(float)assessquenumber;
 		score=150f*correctrate;
-		averagetime=correctnumber>0?((float)correcttime/(float)1000)/(float)correctnumber:0;
+		averagetime=correctnumber>0?(correcttime/1000f)/correctnumber:0;
 		
 		//records
 		JsonData payloaddata=new JsonData ();
@@ -261,9 +261,9 @@ public class DMSGameController : AssessmentTest
 		payloaddata["gender"]=PlayerPrefs.GetString("AssessTesterGender");
 		payloaddata["age"]=PlayerPrefs.GetInt("AssessTesterAges");
 		payloaddata["Assessmentname"]=Assessmentname;
-		payloaddata["correctrate"]=(double)correctrate;
-		payloaddata["averagetime"]=(double)averagetime;
-		payloaddata["score"]=(double)score;
+		payloaddata["correctrate"]=correctrate;
+		payloaddata["averagetime"]=averagetime;
+		payloaddata["score"]=score;
 		
 		UploadAssessmentData(payloaddata);
 		
@@ -296,7 +296,7 @@ public class DMSGameController : AssessmentTest
 			}
 			curquenumber++;
 			uicontroller.ProcessImg.fillAmount=(float)curquenumber/(float)totalquenumber;
-			yield return new WaitForSeconds(stimulusdisplayduration/(float)1000);
+			yield return new WaitForSeconds(stimulusdisplayduration/1000f);
 		}
 		
 		//打包
@@ -349,8 +349,7 @@ public class DMSGameController : AssessmentTest
 		
 		//展示问题
 		char[] separator=new char[]{','};
-		string q=data["questionbox"].ToString();
-		string[] qs=q.Split(separator);
+		string[] qs=data["questionbox"].ToString().Split(separator);
 		qimgs[0].gameObject.SetActive(true);
 		qimgs[1].gameObject.SetActive(true);
 		qimgs[2].gameObject.SetActive(true);
@@ -364,7 +363,7 @@ public class DMSGameController : AssessmentTest
 		qimgs[2].color=colorlist[int.Parse(qs[5])];
 		qimgs[3].color=colorlist[int.Parse(qs[7])];
 		
-		yield return new WaitForSeconds(stimulusdisplayduration/(float)1000);
+		yield return new WaitForSeconds(stimulusdisplayduration/1000f);
 		
 		prechoicesdelay=(int)data["prechoicesdelay"];
 		if(prechoicesdelay!=-1)
@@ -373,7 +372,7 @@ public class DMSGameController : AssessmentTest
 			qimgs[1].gameObject.SetActive(false);
 			qimgs[2].gameObject.SetActive(false);
 			qimgs[3].gameObject.SetActive(false);
-			yield return new WaitForSeconds(prechoicesdelay/(float)1000);
+			yield return new WaitForSeconds(prechoicesdelay/1000f);
 		}
 		
 		
@@ -383,8 +382,7 @@ public class DMSGameController : AssessmentTest
 		box1imgs[1].gameObject.SetActive(true);
 		box1imgs[2].gameObject.SetActive(true);
 		box1imgs[3].gameObject.SetActive(true);
-		string b1=data["answerbox1"].ToString();
-		string[] b1s=b1.Split(separator);
+		string[] b1s=data["answerbox1"].ToString().Split(separator);
 		box1imgs[0].sprite=Global.LoadSprite(picturelist[int.Parse(b1s[0])]);
 		box1imgs[1].sprite=Global.LoadSprite(picturelist[int.Parse(b1s[2])]);
 		box1imgs[2].sprite=Global.LoadSprite(picturelist[int.Parse(b1s[4])]);
@@ -399,8 +397,7 @@ public class DMSGameController : AssessmentTest
 		box2imgs[1].gameObject.SetActive(true);
 		box2imgs[2].gameObject.SetActive(true);
 		box2imgs[3].gameObject.SetActive(true);
-		string b2=data["answerbox2"].ToString();
-		string[] b2s=b2.Split(separator);
+		string[] b2s=data["answerbox2"].ToString().Split(separator);
 		box2imgs[0].sprite=Global.LoadSprite(picturelist[int.Parse(b2s[0])]);
 		box2imgs[1].sprite=Global.LoadSprite(picturelist[int.Parse(b2s[2])]);
 		box2imgs[2].sprite=Global.LoadSprite(picturelist[int.Parse(b2s[4])]);
@@ -415,8 +412,7 @@ public class DMSGameController : AssessmentTest
 		box3imgs[1].gameObject.SetActive(true);
 		box3imgs[2].gameObject.SetActive(true);
 		box3imgs[3].gameObject.SetActive(true);
-		string b3=data["answerbox3"].ToString();
-		string[] b3s=b3.Split(separator);
+		string[] b3s=data["answerbox3"].ToString().Split(separator);
 		box3imgs[0].sprite=Global.LoadSprite(picturelist[int.Parse(b3s[0])]);
 		box3imgs[1].sprite=Global.LoadSprite(picturelist[int.Parse(b3s[2])]);
 		box3imgs[2].sprite=Global.LoadSprite(picturelist[int.Parse(b3s[4])]);
@@ -431,8 +427,7 @@ public class DMSGameController : AssessmentTest
 		box4imgs[1].gameObject.SetActive(true);
 		box4imgs[2].gameObject.SetActive(true);
 		box4imgs[3].gameObject.SetActive(true);
-		string b4=data["answerbox4"].ToString();
-		string[] b4s=b4.Split(separator);
+		string[] b4s=data["answerbox4"].ToString().Split(separator);
 		box4imgs[0].sprite=Global.LoadSprite(picturelist[int.Parse(b4s[0])]);
 		box4imgs[1].sprite=Global.LoadSprite(picturelist[int.Parse(b4s[2])]);
 		box4imgs[2].sprite=Global.LoadSprite(picturelist[int.Parse(b4s[4])]);
@@ -445,10 +440,10 @@ public class DMSGameController : AssessmentTest
 		choosed=0;
 		reactiontime=0;
 		
-		bool sloved=false;
+		bool solved=false;
 		int op=0;
 		data["choices"]=new JsonData();
-		while(!sloved&&op<4)
+		while(!solved&&op<numchoiceallowed)
 		{
 			reactiontime+=Time.deltaTime*1000;
 			
@@ -458,12 +453,12 @@ public class DMSGameController : AssessmentTest
 				{
 					firstchoicecorrect="yes";
 				}
-				JsonData js=new JsonData();
-				js["choicenumber"]=op+1;
-				js["correct"]="yes";
-				js["boxchosen"]=choosed;
-				js["choicelatency"]=(int)reactiontime;
-				data["choices"].Add(js);
+				JsonData choice=new JsonData();
+				choice["choicenumber"]=op+1;
+				choice["correct"]="yes";
+				choice["boxchosen"]=choosed;
+				choice["choicelatency"]=(int)reactiontime;
+				data["choices"].Add(choice);
 				if(assessed=="yes")
 				{
 					correctnumber++;
@@ -473,19 +468,19 @@ public class DMSGameController : AssessmentTest
 				anychoicecorrect="yes";
 				StartCoroutine(ShowRightOrWrong(true));
 				//---------------------正确反馈-------------------
-				sloved=true;
+				solved=true;
 			}else if(choosed!=0)
 			{
 				if(op==0)
 				{
 					firstchoicecorrect="no";
 				}
-				JsonData js=new JsonData();
-				js["choicenumber"]=op+1;
-				js["correct"]="no";
-				js["boxchosen"]=choosed;
-				js["choicelatency"]=(int)reactiontime;
-				data["choices"].Add(js);
+				JsonData choice=new JsonData();
+				choice["choicenumber"]=op+1;
+				choice["correct"]="no";
+				choice["boxchosen"]=choosed;
+				choice["choicelatency"]=(int)reactiontime;
+				data["choices"].Add(choice);
 				op++;
 				choosed=0;
 				StartCoroutine(ShowRightOrWrong(false));
@@ -538,10 +533,10 @@ public class DMSGameController : AssessmentTest
 		yield return null;
 	}
 	
-	IEnumerator ShowRightOrWrong(bool val)
+	IEnumerator ShowRightOrWrong(bool right)
 	{
 		correctpanel.gameObject.SetActive(true);
-		if(val)
+		if(right)
 		{
 			correctpanel.sprite=rightimg;
 		}else{

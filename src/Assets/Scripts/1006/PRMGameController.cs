@@ -24,7 +24,7 @@ public class PRMGameController : AssessmentTest
     public Image btn1, btn2;
     public GameObject btnobj1, btnobj2;
     public Image correctpanel;
-    int totalquenumber = 12*2;
+    int totalquenumber = choicenumber*2;
     float sincereactiontime = 0;
     List<int> questionlist = new List<int>() { 1, 1 };
 
@@ -46,8 +46,7 @@ public class PRMGameController : AssessmentTest
             int tpdis = tpcorrect == 1 ? 2 : 1;
             choice_Data["distractorstimulus"] = pictures[i] * 2 + tpdis;
             int loc= Random.Range(1, 3);
-            string correct_location = loc == 1 ? "left" : "right";
-            choice_Data["correctlocation"] = correct_location;
+            choice_Data["correctlocation"] = loc == 1 ? "left" : "right";
             pagedata["question"].Add(choice_Data);
         }
         return pagedata;
@@ -109,7 +108,7 @@ public class PRMGameController : AssessmentTest
         durationtime = testendtime - teststarttime;
         correctrate = (float)correctnumber / (float)assessquenumber;
         score = 150 * correctrate;
-        averagetime = correctnumber > 0 ? (float)correcttime / 1000 / (float)correctnumber : 0;
+        averagetime = correctnumber > 0 ? correcttime / 1000 / correctnumber : 0;
 
         JsonData payloaddata = new JsonData();
         payloaddata["assessmentid"] = AssessmentID;
@@ -124,9 +123,9 @@ public class PRMGameController : AssessmentTest
         payloaddata["gender"] = PlayerPrefs.GetString("AssessTesterGender");
         payloaddata["age"] = PlayerPrefs.GetInt("AssessTesterAges");
         payloaddata["Assessmentname"] = Assessmentname;
-        payloaddata["correctrate"] =(double) correctrate;
-        payloaddata["averagetime"] =(double) averagetime;
-        payloaddata["score"] = (double)score;
+        payloaddata["correctrate"] = correctrate;
+        payloaddata["averagetime"] = averagetime;
+        payloaddata["score"] = score;
         UploadAssessmentData(payloaddata);
 
         uicontroller.ResultShow(score, averagetime, correctrate, totalquenumber);
@@ -166,7 +165,7 @@ public class PRMGameController : AssessmentTest
                 finished = true;
             }
             curquenumber++;
-            uicontroller.ProcessImg.fillAmount = curquenumber * 1.0f / (float)totalquenumber;
+            uicontroller.ProcessImg.fillAmount = curquenumber * 1.0f / totalquenumber;
             yield return null;
         }
         for (int i = 0; i < operatejson.Count; i++)

@@ -65,7 +65,7 @@ public class PassExpressiveAttentionController : AssessmentTest
                 textlist = CreatRandomList(quenumber, quenumber);
                 for (int i = 0; i < textlist.Count; i++)
                 {
-                    textlist[i] = textlist[i] % 4;
+                    textlist[i] = textlist[i] % choicenumber;
 
                 }
                 textorder = Global.ArrayToString(textlist);
@@ -79,7 +79,7 @@ public class PassExpressiveAttentionController : AssessmentTest
                 colorlist = CreatRandomList(quenumber, quenumber);
                 for (int i = 0; i < colorlist.Count; i++)
                 {
-                    colorlist[i] = colorlist[i] % 4;
+                    colorlist[i] = colorlist[i] % choicenumber;
                 }
                 colororder = Global.ArrayToString(colorlist);
                 answerorder = colororder;
@@ -90,13 +90,13 @@ public class PassExpressiveAttentionController : AssessmentTest
                 textlist.Clear();
                 for (int i = 0; i < colorlist.Count; i++)
                 {
-                    colorlist[i] = colorlist[i] % 4;
-                    int a = Random.Range(0, 3);
-                    if (a >= colorlist[i])
+                    colorlist[i] = colorlist[i] % choicenumber;
+                    int textindex = Random.Range(0, 3);
+                    if (textindex >= colorlist[i])
                     {
-                        a++;
+                        textindex++;
                     }
-                    textlist.Add(a);
+                    textlist.Add(textindex);
                 }
                 textorder = Global.ArrayToString(textlist);
                 colororder = Global.ArrayToString(colorlist);
@@ -183,7 +183,7 @@ public class PassExpressiveAttentionController : AssessmentTest
         durationtime = testendtime - teststarttime;
         correctrate = (float)correctnumber / (float)assessquenumber;
         score = 150 * correctrate;
-        averagetime = correctnumber > 0 ? (float)correcttime / 1000 / (float)correctnumber : 0;
+        averagetime = correctnumber > 0 ? correcttime / 1000 / correctnumber : 0;
         textcorrectrate = (float)textcorrectcount / (float)quenumber;
         colorcorrectrate = (float)colorcorrectcount / (float)quenumber;
         mixturecorrectrate = (float)mixturecorrectcount / (float)quenumber;
@@ -204,14 +204,14 @@ public class PassExpressiveAttentionController : AssessmentTest
         payloaddata["gender"] = PlayerPrefs.GetString("AssessTesterGender");
         payloaddata["age"] = PlayerPrefs.GetInt("AssessTesterAges");
         payloaddata["Assessmentname"] = Assessmentname;
-        payloaddata["correctrate"] = (double)correctrate;
-        payloaddata["averagetime"] = (double)averagetime;
-        payloaddata["score"] = (double)score;
-        payloaddata["textcorrectrate"] = (double)textcorrectrate;
+        payloaddata["correctrate"] = correctrate;
+        payloaddata["averagetime"] = averagetime;
+        payloaddata["score"] = score;
+        payloaddata["textcorrectrate"] = textcorrectrate;
         payloaddata["textaveragetime"] = textaveragetime;
-        payloaddata["colorcorrectrate"] = (double)colorcorrectrate;
+        payloaddata["colorcorrectrate"] = colorcorrectrate;
         payloaddata["coloraveragetime"] = coloraveragetime;
-        payloaddata["mixturecorrectrate"] = (double)mixturecorrectrate;
+        payloaddata["mixturecorrectrate"] = mixturecorrectrate;
         payloaddata["mixtureaveragetime"] = mixtureaveragetime;
         UploadAssessmentData(payloaddata);
 
@@ -270,35 +270,33 @@ public class PassExpressiveAttentionController : AssessmentTest
             
             if (assessmode== "text")
             {
-                int bb = int.Parse(tslist[op]) % 4;
-                queText.text = textstore[bb];
+                int textindex = int.Parse(tslist[op]) % choicenumber;
+                queText.text = textstore[textindex];
                 queText.color = new Color32(50, 86, 91, 255);
                 queImage.color = new Color32(255, 255, 255, 0);
-                questiontext = textstore[bb];
+                questiontext = textstore[textindex];
                 questioncolor = "none";
             }
             else if (assessmode== "color")
             {
-                int cc = int.Parse(cslist[op]) % 4;
+                int colorindex = int.Parse(cslist[op]) % choicenumber;
                 queText.text = string.Empty;
-                queImage.color = colorstore[cc];
+                queImage.color = colorstore[colorindex];
                 questiontext = "none";
-                questioncolor = textstore[cc];
+                questioncolor = textstore[colorindex];
             }
             else if (assessmode== "mixture")
             {
-                int bb = int.Parse(tslist[op]) % 4;
-                int cc = int.Parse(cslist[op]) % 4;
-                queText.text = textstore[bb];
-                queText.color = colorstore[cc];
+                int textindex = int.Parse(tslist[op]) % choicenumber;
+                int colorindex = int.Parse(cslist[op]) % choicenumber;
+                queText.text = textstore[textindex];
+                queText.color = colorstore[colorindex];
                 queImage.color = new Color32(255, 255, 255, 0);
-                questiontext = textstore[bb];
-                questioncolor = textstore[cc];
+                questiontext = textstore[textindex];
+                questioncolor = textstore[colorindex];
             }
             JsonData operate = new JsonData();
-            int searchnumber = 0;
-            searchnumber = op + 1;
-            operate["searchnumber"] = searchnumber;
+            operate["searchnumber"] = op + 1;
             operate["inspections"] = new JsonData();
             
             reactiontime = 0;
@@ -359,7 +357,7 @@ public class PassExpressiveAttentionController : AssessmentTest
 
 
             curquenumber++;
-            uicontroller.ProcessImg.fillAmount = curquenumber * 1.0f / (float)totalquenumber;
+            uicontroller.ProcessImg.fillAmount = curquenumber * 1.0f / totalquenumber;
         }
         RecordOperate(data);
         yield return null;

@@ -73,8 +73,7 @@ public class AssessmentTest:MonoBehaviour
     /// <returns></returns>
     public virtual JsonData CreatQuestion(int index,int mode)
     {
-        JsonData result = new JsonData();
-        return result;
+        return new JsonData();
     }
     /// <summary>
     /// 生成不等于val的随机数，并在pos位置放入val，生成的数量是count
@@ -102,9 +101,9 @@ public class AssessmentTest:MonoBehaviour
                 returns.Add(val);
                 continue;
             }
-            int tmp = UnityEngine.Random.Range(0, total.Count);
-            returns.Add(total[tmp]);
-            total.Remove(total[tmp]);
+            int pick = UnityEngine.Random.Range(0, total.Count);
+            returns.Add(total[pick]);
+            total.Remove(total[pick]);
         }
         return returns;
     }
@@ -119,9 +118,9 @@ public class AssessmentTest:MonoBehaviour
         count = count > length ? length : count;
         for (int idx = 0; idx < count; idx++)
         {
-            int tmp = UnityEngine.Random.Range(0, total.Count);
-            returns.Add(total[tmp]);
-            total.Remove(total[tmp]);
+            int pick = UnityEngine.Random.Range(0, total.Count);
+            returns.Add(total[pick]);
+            total.Remove(total[pick]);
         }
         return returns;
     }
@@ -148,9 +147,9 @@ public class AssessmentTest:MonoBehaviour
         count = count > length ? length : count;
         for (int idx = 0; idx < count; idx++)
         {
-            int tmp = UnityEngine.Random.Range(0, total.Count);
-            returns.Add(total[tmp]);
-            total.Remove(total[tmp]);
+            int pick = UnityEngine.Random.Range(0, total.Count);
+            returns.Add(total[pick]);
+            total.Remove(total[pick]);
         }
         return returns;
     }

@@ -11,7 +11,7 @@ public class PassNumberDetectionController : AssessmentTest
     private const int spacetime = 0;//每题间隔时间
     private const int quenumber = 48;
     private const int halfnumber = 23;
-    private const int singlelistnum = 48 / 8;
+    private const int singlelistnum = quenumber / 8;
     private const int halflistnum = 2;
     private const int choicenumber = 2;
 
@@ -263,7 +263,7 @@ public class PassNumberDetectionController : AssessmentTest
             yield return StartCoroutine(ShowSingleQuestion(data["question"][singlequeindex]));
 
 
-            yield return new WaitForSeconds(0);
+            yield return new WaitForSeconds(spacetime);
 
             singlequeindex++;
 
@@ -303,9 +303,9 @@ public class PassNumberDetectionController : AssessmentTest
         
         while (!finished)
         {
-            int aa = int.Parse(tslist[op]);
-            int bb = aa % 6 + 1;
-            if (aa > halfnumber)
+            int number = int.Parse(tslist[op]);
+            int digit = number % 6 + 1;
+            if (number > halfnumber)
             {
                 queText.font = fontbold;
             }
@@ -313,14 +313,12 @@ public class PassNumberDetectionController : AssessmentTest
             {
                 queText.font = fontnormal;
             }
-            queText.text = bb + "";
+            queText.text = digit + "";
 
-            questiontext = bb + "";
+            questiontext = digit + "";
             JsonData operate = new JsonData();
 
-            int searchnumber = 0; searchnumber = op + 1;
-
-            operate["searchnumber"] = searchnumber;
+            operate["searchnumber"] = op + 1;
 
             operate["inspections"] = new JsonData();
 
