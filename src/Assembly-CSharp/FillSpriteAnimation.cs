@@ -155,8 +155,7 @@ public class FillSpriteAnimation : MonoBehaviour
 			yield return null;
 			if (!this.isPaused)
 			{
-				float timeNow = Time.realtimeSinceStartup;
-				elapsed = timeNow - startTime;
+				elapsed = Time.realtimeSinceStartup - startTime;
 				if (steps == 0)
 				{
 					float curval = elapsed / length;
@@ -174,10 +173,10 @@ public class FillSpriteAnimation : MonoBehaviour
 				{
 					steps = Mathf.Abs(steps);
 					float curval = elapsed / length;
-					curval = (float)((int)(curval * (float)steps));
-					if (curval <= (float)steps)
+					curval = (int)(curval * steps);
+					if (curval <= steps)
 					{
-						this.target.fillAmount = curval / (float)steps * val;
+						this.target.fillAmount = curval / steps * val;
 					}
 					else
 					{

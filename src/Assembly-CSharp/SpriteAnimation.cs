@@ -120,10 +120,10 @@ public class SpriteAnimation : MonoBehaviour
 		{
 			return;
 		}
-		List<Sprite> list = (!(this.clip != null)) ? null : this.clip.Sprites;
-		if (this.skipToEndOnStop && list != null)
+		List<Sprite> sprites = (!(this.clip != null)) ? null : this.clip.Sprites;
+		if (this.skipToEndOnStop && sprites != null)
 		{
-			this.setFrame(Mathf.Max(list.Count - 1, 0));
+			this.setFrame(Mathf.Max(sprites.Count - 1, 0));
 		}
 		base.StopAllCoroutines();
 		this.isRunning = false;
@@ -158,11 +158,10 @@ public class SpriteAnimation : MonoBehaviour
 					this.raise += 0.5f / this.timer * this.recttrans.rect.height * Time.deltaTime;
 					this.recttrans.anchoredPosition = new Vector2(this.recttrans.anchoredPosition.x, this.recttrans.anchoredPosition.y + 0.5f / this.timer * this.recttrans.rect.height * Time.deltaTime);
 				}
-				List<Sprite> sprites = this.clip.Sprites;
-				int maxFrameIndex = sprites.Count - 1;
+				int maxFrameIndex = this.clip.Sprites.Count - 1;
 				float timeNow = Time.realtimeSinceStartup;
 				float elapsed = timeNow - startTime;
-				int frameIndex = Mathf.RoundToInt(Mathf.Clamp01(elapsed / this.length) * (float)maxFrameIndex);
+				int frameIndex = Mathf.RoundToInt(Mathf.Clamp01(elapsed / this.length) * maxFrameIndex);
 				if (elapsed >= this.length)
 				{
 					switch (this.loopType)

@@ -48,10 +48,10 @@ public class WaveAniation : MonoBehaviour
 	private void OnEnable()
 	{
 		this.clipoffset.Clear();
-		int num = this.texture.width / this.texture.height;
-		for (int i = 0; i < num; i++)
+		int frameCount = this.texture.width / this.texture.height;
+		for (int i = 0; i < frameCount; i++)
 		{
-			this.clipoffset.Add(new Vector2((float)i * 1f / (float)num, 0f));
+			this.clipoffset.Add(new Vector2(i * 1f / frameCount, 0f));
 		}
 		this.target = base.GetComponent<RawImage>();
 		if (this.target == null)
@@ -111,8 +111,7 @@ public class WaveAniation : MonoBehaviour
 		{
 			return;
 		}
-		Texture x = (!(this.texture != null)) ? null : this.texture;
-		if (this.skipToEndOnStop && x != null)
+		if (this.skipToEndOnStop && this.texture != null)
 		{
 			this.setFrame(Mathf.Max(this.clipoffset.Count - 1, 0), 0.5f);
 		}
@@ -141,11 +140,10 @@ public class WaveAniation : MonoBehaviour
 			if (!this.isPaused)
 			{
 				this.raise += 0.5f / this.timer * Time.deltaTime;
-				List<Vector2> offsets = this.clipoffset;
-				int maxFrameIndex = offsets.Count - 1;
+				int maxFrameIndex = this.clipoffset.Count - 1;
 				float timeNow = Time.realtimeSinceStartup;
 				float elapsed = timeNow - startTime;
-				int frameIndex = Mathf.RoundToInt(Mathf.Clamp01(elapsed / this.length) * (float)maxFrameIndex);
+				int frameIndex = Mathf.RoundToInt(Mathf.Clamp01(elapsed / this.length) * maxFrameIndex);
 				if (elapsed >= this.length)
 				{
 					switch (this.loopType)
@@ -179,16 +177,16 @@ public class WaveAniation : MonoBehaviour
 
 	private void setFrame(int frameIndex, float raiseHeight)
 	{
-		List<Vector2> list = this.clipoffset;
-		if (list.Count == 0)
+		List<Vector2> offsets = this.clipoffset;
+		if (offsets.Count == 0)
 		{
 			return;
 		}
-		frameIndex = Mathf.Max(0, Mathf.Min(frameIndex, list.Count - 1));
+		frameIndex = Mathf.Max(0, Mathf.Min(frameIndex, offsets.Count - 1));
 		if (this.target != null)
 		{
 			this.target.texture = this.texture;
-			this.target.uvRect = new Rect(list[frameIndex].x, list[frameIndex].y - raiseHeight, 1f / (float)list.Count, 1f);
+			this.target.uvRect = new Rect(offsets[frameIndex].x, offsets[frameIndex].y - raiseHeight, 1f / offsets.Count, 1f);
 		}
 	}
 }
