@@ -10,19 +10,19 @@ public class PointContainer : MonoBehaviour
 	public RectTransform tran;
 	public RectTransform parenttran;
 
-	public void Init(int num)
+	public void Init(int count)
 	{
-		float per = Global.dp2px(6) / parenttran.rect.height;
-		float per2 = ((float)num * Global.dp2px(11) + Global.dp2px(6)) / parenttran.rect.width;
-		tran.anchorMax = new Vector2(0.5f + per2 / 2, per * 2);
-		tran.anchorMin = new Vector2(0.5f - per2 / 2, per);
-		points = new Image[num];
-		for (int i = 0; i < num; i++)
+		float heightrate = Global.dp2px(6) / parenttran.rect.height;
+		float widthrate = (count * Global.dp2px(11) + Global.dp2px(6)) / parenttran.rect.width;
+		tran.anchorMax = new Vector2(0.5f + widthrate / 2, heightrate * 2);
+		tran.anchorMin = new Vector2(0.5f - widthrate / 2, heightrate);
+		points = new Image[count];
+		for (int i = 0; i < count; i++)
 		{
 			points[i] = UnityEngine.Object.Instantiate(prefab);
 			points[i].transform.SetParent(tran);
-			points[i].rectTransform.anchorMin = new Vector2(i * 1f / (float)num, 0);
-			points[i].rectTransform.anchorMax = new Vector2((i + 1f) / (float)num, 1);
+			points[i].rectTransform.anchorMin = new Vector2(i * 1f / count, 0);
+			points[i].rectTransform.anchorMax = new Vector2((i + 1f) / count, 1);
 			points[i].preserveAspect = true;
 			points[i].rectTransform.offsetMax = Vector2.zero;
 			points[i].rectTransform.offsetMin = Vector2.zero;

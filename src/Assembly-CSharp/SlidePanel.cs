@@ -40,9 +40,8 @@ public class SlidePanel : MonoBehaviour
 		{
 			return;
 		}
-		var tmpdata = (PointerEventData)data;
-		Vector2 tmpvalue = tmpdata.delta;
-		Vector2 value = new Vector2(tmpvalue.x, 0);
+		var pointerdata = (PointerEventData)data;
+		Vector2 value = new Vector2(pointerdata.delta.x, 0);
 		StopAllCoroutines();
 		for (int i = 0; i < pagetrans.Length; i++)
 		{
@@ -52,9 +51,8 @@ public class SlidePanel : MonoBehaviour
 
 	public void enddrag(BaseEventData data)
 	{
-		var tmpdata = (PointerEventData)data;
-		Vector2 tmpvalue = tmpdata.delta;
-		Adjust(tmpvalue.x / Time.deltaTime);
+		var pointerdata = (PointerEventData)data;
+		Adjust(pointerdata.delta.x / Time.deltaTime);
 	}
 
 	private void Move(Vector2 value, RectTransform rt, int index)
@@ -70,17 +68,17 @@ public class SlidePanel : MonoBehaviour
 		}
 	}
 
-	private void Adjust(float lspeed)
+	private void Adjust(float speed)
 	{
 		Vector2 cur = pagetrans[selectindex].anchoredPosition;
 		Vector2 aim = Vector2.zero;
 		Vector2 targetpos = Vector2.zero;
 
-		if (lspeed > minspeed)
+		if (speed > minspeed)
 		{
 			targetpos = new Vector2(tran.rect.width, 0);
 		}
-		else if (lspeed < -minspeed)
+		else if (speed < -minspeed)
 		{
 			targetpos = -new Vector2(tran.rect.width, 0);
 		}
@@ -94,11 +92,11 @@ public class SlidePanel : MonoBehaviour
 		}
 
 		aim = targetpos - cur;
-		lspeed = Mathf.Max(Mathf.Abs(lspeed), backspeed);
-		StartCoroutine(ExecuteDistance(aim, lspeed));
+		speed = Mathf.Max(Mathf.Abs(speed), backspeed);
+		StartCoroutine(ExecuteDistance(aim, speed));
 	}
 
-	private IEnumerator ExecuteDistance(Vector2 value, float sp)
+	private IEnumerator ExecuteDistance(Vector2 value, float speed)
 	{
 		Vector2 myvalue = Vector2.zero;
 		Vector2 offset = Vector2.zero;
@@ -106,7 +104,7 @@ public class SlidePanel : MonoBehaviour
 		while (Vector2.Distance(myvalue, value) > 0)
 		{
 			yield return null;
-			curvalue = Vector2.MoveTowards(myvalue, value, sp * Time.deltaTime);
+			curvalue = Vector2.MoveTowards(myvalue, value, speed * Time.deltaTime);
 			offset = curvalue - myvalue;
 			for (int i = 0; i < pagetrans.Length; i++)
 			{

@@ -47,16 +47,16 @@ public class TextChoice : MonoBehaviour
 			this.textstore.Add(i + string.Empty);
 		}
 		this.textstore.Add(string.Empty);
-		int num = 0;
+		int index = 0;
 		if (!string.IsNullOrEmpty(t.text) && this.textstore.Contains(t.text))
 		{
-			num = this.textstore.IndexOf(t.text);
+			index = this.textstore.IndexOf(t.text);
 		}
-		this.curindex = num;
+		this.curindex = index;
 		this.curindex = Mathf.Clamp(this.curindex, 1, this.textstore.Count - 2);
 		this.oldindex = this.curindex;
 		this.choosedtext = this.textstore[this.curindex];
-		this.slideoffset = (float)this.curindex * 1f / 3f * this.ListArea.rect.height;
+		this.slideoffset = this.curindex * 1f / 3f * this.ListArea.rect.height;
 		for (int j = 0; j < this.choices.Count; j++)
 		{
 			this.choices[j].text = this.textstore[this.curindex + j - 1];
@@ -66,20 +66,20 @@ public class TextChoice : MonoBehaviour
 
 	public void SetShow(List<string> textlist, string val)
 	{
-		int num = 0;
+		int index = 0;
 		this.textstore = new List<string>();
 		this.textstore.Add(string.Empty);
 		this.textstore.AddRange(textlist);
 		this.textstore.Add(string.Empty);
 		if (!string.IsNullOrEmpty(val) && this.textstore.Contains(val))
 		{
-			num = this.textstore.IndexOf(val);
+			index = this.textstore.IndexOf(val);
 		}
-		this.curindex = num;
+		this.curindex = index;
 		this.curindex = Mathf.Clamp(this.curindex, 1, this.textstore.Count - 2);
 		this.oldindex = this.curindex;
 		this.choosedtext = this.textstore[this.curindex];
-		this.slideoffset = (float)this.curindex * 1f / 3f * this.ListArea.rect.height;
+		this.slideoffset = this.curindex * 1f / 3f * this.ListArea.rect.height;
 		for (int i = 0; i < this.choices.Count; i++)
 		{
 			this.choices[i].text = this.textstore[this.curindex + i - 1];
@@ -99,7 +99,7 @@ public class TextChoice : MonoBehaviour
 		this.slideoffset += Mathf.Abs(this.slidespeed / 10f) * this.slidespeed * Time.deltaTime;
 		this.curindex = (int)(this.slideoffset / this.ListArea.rect.height * 3f);
 		this.curindex = Mathf.Clamp(this.curindex, 1, this.textstore.Count - 2);
-		this.slideoffset = Mathf.Clamp(this.slideoffset, 1f / 3f * this.ListArea.rect.height, (float)(this.textstore.Count - 2) / 3f * this.ListArea.rect.height);
+		this.slideoffset = Mathf.Clamp(this.slideoffset, 1f / 3f * this.ListArea.rect.height, (this.textstore.Count - 2) / 3f * this.ListArea.rect.height);
 		if (this.curindex != this.oldindex)
 		{
 			for (int i = 0; i < this.choices.Count; i++)

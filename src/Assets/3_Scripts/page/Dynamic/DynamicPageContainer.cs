@@ -15,9 +15,9 @@ public class DynamicPageContainer : MonoBehaviour
         }
     }
 
-    public void SetNewPage(GameObject obj)
+    public void SetNewPage(GameObject prefab)
     {
-        mypage = (GameObject)Instantiate(obj);
+        mypage = Instantiate(prefab);
         mypage.transform.SetParent(this.transform, false);
     }
 }
