@@ -152,8 +152,8 @@ public class ControlsTests : HostTest
         Assert.Equal(text, g.Text);
         var centre = g.rolluis.Single(r => r.Index == 4);
         Assert.Equal(text, centre.GetComponent<Text>().text);
-        float off = centre.Angel % 20;
-        Assert.True(Math.Min(off, 20 - off) < 0.01f, "between two items: " + centre.Angel);
+        float off = centre.Angle % 20;
+        Assert.True(Math.Min(off, 20 - off) < 0.01f, "between two items: " + centre.Angle);
         Assert.True(g.Stop);
     }
 

@@ -281,13 +281,11 @@ public class Selecter : MonoBehaviour
 
     public void ApplySpeed(float value)
     {
-        float finalspeed = 0f;
         if (Mathf.Abs(value) <= minspeed)
         {
             value = Mathf.Sign(value) * minspeed;
         }
-        finalspeed = value; 
-        StartCoroutine(ExecuteSpeed(finalspeed));
+        StartCoroutine(ExecuteSpeed(value));
     }
 
     private IEnumerator ExecuteSpeed(float speed)
@@ -308,25 +306,25 @@ public class Selecter : MonoBehaviour
         }
         speed = sign * minspeed;
 
-        float targeoffset = 0f;
+        float targetoffset = 0f;
         for (int i = 0; i < itemuis.Length; i++)
         {
             if(itemuis[i].Value > 0 && itemuis[i].Value < 1)
             {
                 float startvalue = itemuis[i].Value;
                 float endvalue = (int)(startvalue * 3) * 1f / 3f + 1f / 6f;
-                targeoffset = endvalue - startvalue;
-                targeoffset *= fulllength;
+                targetoffset = endvalue - startvalue;
+                targetoffset *= fulllength;
                 break;
             }
         }
-        if (!targeoffset.Equals(0))
+        if (!targetoffset.Equals(0))
         {
-            if (!Mathf.Sign(targeoffset).Equals(sign))
+            if (!Mathf.Sign(targetoffset).Equals(sign))
             {
                 if (largespeed)
                 {
-                    targeoffset = (1 / 3f * fulllength - Mathf.Abs(targeoffset)) * sign;
+                    targetoffset = (1 / 3f * fulllength - Mathf.Abs(targetoffset)) * sign;
                 }
                 else
                 {
@@ -335,16 +333,16 @@ public class Selecter : MonoBehaviour
             }
         }
 
-        float currenoffset = 0;
-        while (Mathf.Abs(currenoffset) < Mathf.Abs(targeoffset))
+        float currentoffset = 0;
+        while (Mathf.Abs(currentoffset) < Mathf.Abs(targetoffset))
         {
             yield return null;
             float offset = speed * Time.deltaTime ;
-            if(Mathf.Abs(offset + currenoffset)> Mathf.Abs(targeoffset))
+            if(Mathf.Abs(offset + currentoffset)> Mathf.Abs(targetoffset))
             {
-                offset = targeoffset - currenoffset;
+                offset = targetoffset - currentoffset;
             }
-            currenoffset += offset;
+            currentoffset += offset;
             Sliding(offset);
         }
 
@@ -360,12 +358,12 @@ public class Selecter : MonoBehaviour
         StopAllCoroutines();
         float value = 0;
         Vector2 mpos = ((PointerEventData)data).position;
-        Vector2 value2;
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(trans, mpos, ((PointerEventData)data).pressEventCamera, out value2);
+        Vector2 localpos;
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(trans, mpos, ((PointerEventData)data).pressEventCamera, out localpos);
         if (horizontal)
-            value = (value2.x - trans.rect.x) / trans.rect.width;
+            value = (localpos.x - trans.rect.x) / trans.rect.width;
         else
-            value = (value2.y - trans.rect.y) / trans.rect.height;
+            value = (localpos.y - trans.rect.y) / trans.rect.height;
         int offset = 0;
         if (value > 3f / 4)
         {

@@ -94,11 +94,11 @@ public class GradeSelecter : MonoBehaviour {
         if (DataList.Count < 1)
         {
             string localdata = PlayerPrefs.GetString("LevelData");
-            JsonData jd = JsonMapper.ToObject(localdata);
+            JsonData leveldata = JsonMapper.ToObject(localdata);
 
-            for (int i = 0; i < jd["levels"].Count; i++)
+            for (int i = 0; i < leveldata["levels"].Count; i++)
             {
-                DataList.Add(jd["levels"][i]);
+                DataList.Add(leveldata["levels"][i]);
             }
         }
         for (int i = 0; i < gradeuis.Length; i++)
@@ -133,11 +133,11 @@ public class GradeSelecter : MonoBehaviour {
         {
             Utils.print(LogLevel.DEBUG, DataList.Count + " 需要重新获取等级信息");
             string localdata = PlayerPrefs.GetString("LevelData");
-            JsonData jd = JsonMapper.ToObject(localdata);
+            JsonData leveldata = JsonMapper.ToObject(localdata);
             DataList.Clear();
-            for (int i = 0; i < jd["levels"].Count; i++)
+            for (int i = 0; i < leveldata["levels"].Count; i++)
             {
-                DataList.Add(jd["levels"][i]);
+                DataList.Add(leveldata["levels"][i]);
             }
         }
         for (int i = 0; i < gradeuis.Length; i++)
@@ -190,7 +190,7 @@ public class GradeSelecter : MonoBehaviour {
                 speed = Mathf.Lerp(speed, 0, 0.2f);
             }
             speed = sign * minspeed;
-            float targeoffset = 0;
+            float targetoffset = 0;
             for (int i = 0; i < gradeuis.Length; i++)
             {
                 if (gradeuis[i].GetComponent<RectTransform>().anchoredPosition.x >= 0)
@@ -199,19 +199,19 @@ public class GradeSelecter : MonoBehaviour {
                     {
                         float startvalue = gradeuis[i].GetComponent<RectTransform>().anchoredPosition.x;
                         float endvalue = (int)((startvalue + space / 2) / space) * space;
-                        targeoffset = endvalue - startvalue;
+                        targetoffset = endvalue - startvalue;
                         break;
                     }
                 }
             }
 
-            if (!targeoffset.Equals(0))
+            if (!targetoffset.Equals(0))
             {
-                if (!Mathf.Sign(targeoffset).Equals(sign))
+                if (!Mathf.Sign(targetoffset).Equals(sign))
                 {
                     if (largespeed)
                     {
-                        targeoffset = (space - Mathf.Abs(targeoffset)) * sign;
+                        targetoffset = (space - Mathf.Abs(targetoffset)) * sign;
                     }
                     else
                     {
@@ -220,16 +220,16 @@ public class GradeSelecter : MonoBehaviour {
                 }
             }
 
-            float currenoffset = 0;
-            while (Mathf.Abs(currenoffset) < Mathf.Abs(targeoffset))
+            float currentoffset = 0;
+            while (Mathf.Abs(currentoffset) < Mathf.Abs(targetoffset))
             {
                 yield return null;
                 float offset = speed * Time.deltaTime;
-                if (Mathf.Abs(offset + currenoffset) > Mathf.Abs(targeoffset))
+                if (Mathf.Abs(offset + currentoffset) > Mathf.Abs(targetoffset))
                 {
-                    offset = targeoffset - currenoffset;
+                    offset = targetoffset - currentoffset;
                 }
-                currenoffset = currenoffset + offset;
+                currentoffset = currentoffset + offset;
                 DoSliding(offset);
             }
             isflying = false;

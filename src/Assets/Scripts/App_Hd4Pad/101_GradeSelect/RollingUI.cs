@@ -12,7 +12,7 @@ public class RollingUI : MonoBehaviour
     /// </summary>
     private int textindex;
 
-    public float Angel
+    public float Angle
     {
         get { return myangle; }
         set { myangle = value; }
@@ -101,30 +101,30 @@ public class RollingUI : MonoBehaviour
                 }
             }
         }
-        int pz;
-        float jd;
+        int side;
+        float offangle;
         if (myangle > 0 && myangle < 90)
         {
-            pz = 1;
-            jd = myangle;
+            side = 1;
+            offangle = myangle;
         }
         else
         {
-            pz = -1;
-            jd = 360 - myangle;
+            side = -1;
+            offangle = 360 - myangle;
         }
-        jd = jd * Mathf.PI / 180;
+        offangle = offangle * Mathf.PI / 180;
         tran = tran == null ? (RectTransform)transform : tran;
         parenttran = parenttran == null ? (RectTransform)transform.parent : parenttran;
 
         if (bHorizontalLayout)
         {
-            tran.anchoredPosition = new Vector2(parenttran.rect.width * (pz * Mathf.Sin(jd)) * filledrate, 0);
+            tran.anchoredPosition = new Vector2(parenttran.rect.width * (side * Mathf.Sin(offangle)) * filledrate, 0);
             tran.eulerAngles = new Vector3(0, myangle, 0);
         }
         else
         {
-            tran.anchoredPosition = new Vector2(0, parenttran.rect.height * (pz * Mathf.Sin(jd)) * filledrate);
+            tran.anchoredPosition = new Vector2(0, parenttran.rect.height * (side * Mathf.Sin(offangle)) * filledrate);
             tran.eulerAngles = new Vector3(myangle, 0, 0);
         }
         if (myangle <= 90 && myangle >= 0)
@@ -140,7 +140,6 @@ public class RollingUI : MonoBehaviour
         {
             group.SetIndex(textindex);
         }
-        Color tempcolor = new Color(mytext.color.r, mytext.color.g, mytext.color.b, (255f - Mathf.Abs(4 - myindex) * 50) / 255);
-        mytext.color = tempcolor;
+        mytext.color = new Color(mytext.color.r, mytext.color.g, mytext.color.b, (255f - Mathf.Abs(4 - myindex) * 50) / 255);
     }
 }

@@ -80,7 +80,7 @@ public class RollingUIGroup : MonoBehaviour
         }
         for (int i = 0; i < rolluis.Length; i++)
         {
-            rolluis[i].Angel = 80 - i * 20;
+            rolluis[i].Angle = 80 - i * 20;
             rolluis[i].Group = this;
             rolluis[i].Operation = bHorizontalOperation;
             rolluis[i].Layout = bHorizontalLayout;
@@ -129,17 +129,17 @@ public class RollingUIGroup : MonoBehaviour
 
         float value = 0;
 
-        Vector2 vtemp = ((PointerEventData)data).position;
+        Vector2 screenpos = ((PointerEventData)data).position;
 
-        Vector2 startposition;
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(tran, vtemp, ((PointerEventData)data).pressEventCamera, out startposition);
+        Vector2 localpos;
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(tran, screenpos, ((PointerEventData)data).pressEventCamera, out localpos);
         if (bHorizontalOperation)
         {
-            value = (float)(startposition.x - tran.rect.x) / tran.rect.width;
+            value = (localpos.x - tran.rect.x) / tran.rect.width;
         }
         else
         {
-            value = (float)(startposition.y - tran.rect.y) / tran.rect.height;
+            value = (localpos.y - tran.rect.y) / tran.rect.height;
         }
 
         int targetindex = selectedindex;
@@ -225,11 +225,9 @@ public class RollingUIGroup : MonoBehaviour
 
     public void ApplySpeed(float value)
     {
-        float speed = 0;
         if (Mathf.Abs(value) <= minspeed)
             value = Mathf.Sign(value) * minspeed;
-        speed = value;
-        StartCoroutine(ExecuteSpeed(speed));
+        StartCoroutine(ExecuteSpeed(value));
     }
 
     /// <summary>
@@ -257,9 +255,9 @@ public class RollingUIGroup : MonoBehaviour
         {
             if (rolluis[i].Index != 4)
             {
-                float startvalue = rolluis[i].Angel;
+                float startvalue = rolluis[i].Angle;
                 float endvalue = (int)((startvalue + 10) / 20) * 20;
-                targetangle = (float)(endvalue - startvalue);
+                targetangle = endvalue - startvalue;
                 break;
             }
         }
@@ -362,9 +360,9 @@ public class RollingUIGroup : MonoBehaviour
             {
                 if (rolluis[i].Index != 4)
                 {
-                    float startvalue = rolluis[i].Angel;
+                    float startvalue = rolluis[i].Angle;
                     float endvalue = (int)((startvalue + 10) / 20) * 20;
-                    offset = (float)(endvalue - startvalue);
+                    offset = endvalue - startvalue;
                     break;
                 }
             }
@@ -380,9 +378,9 @@ public class RollingUIGroup : MonoBehaviour
             {
                 if (rolluis[i].Index != 4)
                 {
-                    float startvalue = rolluis[i].Angel;
+                    float startvalue = rolluis[i].Angle;
                     float endvalue = (int)((startvalue + 10) / 20) * 20;
-                    offset = (float)(endvalue - startvalue);
+                    offset = endvalue - startvalue;
                     break;
                 }
             }
