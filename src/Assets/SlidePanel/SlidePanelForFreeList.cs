@@ -198,10 +198,10 @@ public class SlidePanelForFreeList : MonoBehaviour
 
     private void InitTriggers()
     {
-        EventTrigger.Entry mouse5Event = new EventTrigger.Entry();
-        mouse5Event.eventID = EventTriggerType.Drag;
-        mouse5Event.callback.AddListener(Sliding);
-        ev.triggers.Add(mouse5Event);
+        EventTrigger.Entry dragEvent = new EventTrigger.Entry();
+        dragEvent.eventID = EventTriggerType.Drag;
+        dragEvent.callback.AddListener(Sliding);
+        ev.triggers.Add(dragEvent);
 
         EventTrigger.Entry endEvent = new EventTrigger.Entry();
         endEvent.eventID = EventTriggerType.EndDrag;
@@ -544,11 +544,11 @@ public class SlidePanelForFreeList : MonoBehaviour
         int bottomnumber = 0;
         for (int i = 0; i < slideuis.Length; i++)
         {
-            Vector2 rtart = slideuis[i].GetComponent<RectTransform>().anchoredPosition;
-            if ((isHorizontal && rtart.x <= uiwidth * 0.5f && rtart.x >= -uiwidth * 0.5f) ||
-                    (!isHorizontal && rtart.y <= uiheight * 0.5f && rtart.y >= -uiheight * 0.5f))
+            Vector2 uipos = slideuis[i].GetComponent<RectTransform>().anchoredPosition;
+            if ((isHorizontal && uipos.x <= uiwidth * 0.5f && uipos.x >= -uiwidth * 0.5f) ||
+                    (!isHorizontal && uipos.y <= uiheight * 0.5f && uipos.y >= -uiheight * 0.5f))
             {
-                firstuipos = isHorizontal ? rtart.x : rtart.y;
+                firstuipos = isHorizontal ? uipos.x : uipos.y;
                 topnumber = slideuis[i].ListIndex;
                 bottomnumber = topnumber + listNumber;
                 break;
@@ -581,56 +581,56 @@ public class SlidePanelForFreeList : MonoBehaviour
         }
         foreach (var ui in slideuis)
         {
-            Vector2 rtbrt = ui.GetComponent<RectTransform>().anchoredPosition;
-            if (isHorizontal && rtbrt.x <= -0.5 * uiwidth)
+            Vector2 uipos = ui.GetComponent<RectTransform>().anchoredPosition;
+            if (isHorizontal && uipos.x <= -0.5 * uiwidth)
             {
                 filllastpos = false;
             }
-            else if (!isHorizontal && rtbrt.y >= 0.5 * uiheight)
+            else if (!isHorizontal && uipos.y >= 0.5 * uiheight)
             {
                 filllastpos = false;
             }
             if (isHorizontal)
             {
-                toppoint = toppoint < rtbrt.x ? toppoint : rtbrt.x;
-                bottompoint = bottompoint > rtbrt.x ? bottompoint : rtbrt.x;
+                toppoint = toppoint < uipos.x ? toppoint : uipos.x;
+                bottompoint = bottompoint > uipos.x ? bottompoint : uipos.x;
             }
             else
             {
-                toppoint = toppoint > rtbrt.y ? toppoint : rtbrt.y;
-                bottompoint = bottompoint < rtbrt.y ? bottompoint : rtbrt.y;
+                toppoint = toppoint > uipos.y ? toppoint : uipos.y;
+                bottompoint = bottompoint < uipos.y ? bottompoint : uipos.y;
             }
         }
         RectTransform rt = slideuis[index].GetComponent<RectTransform>();
-        Vector2 rtrt = rt.anchoredPosition;
+        Vector2 deletedpos = rt.anchoredPosition;
         List<int> movelist = new List<int>();
         for (int i = 0; i < slideuis.Length; i++)
         {
-            Vector2 rtcrt = slideuis[i].GetComponent<RectTransform>().anchoredPosition;
+            Vector2 uipos = slideuis[i].GetComponent<RectTransform>().anchoredPosition;
             if (moveup && isHorizontal)
             {
-                if (rtcrt.x > rtrt.x)
+                if (uipos.x > deletedpos.x)
                 {
                     movelist.Add(i);
                 }
             }
             else if (moveup && !isHorizontal)
             {
-                if (rtcrt.y < rtrt.y)
+                if (uipos.y < deletedpos.y)
                 {
                     movelist.Add(i);
                 }
             }
             else if (!moveup && isHorizontal)
             {
-                if (rtcrt.x < rtrt.x)
+                if (uipos.x < deletedpos.x)
                 {
                     movelist.Add(i);
                 }
             }
             else if (!moveup && !isHorizontal)
             {
-                if (rtcrt.y > rtrt.y)
+                if (uipos.y > deletedpos.y)
                 {
                     movelist.Add(i);
                 }
@@ -770,11 +770,11 @@ public class SlidePanelForFreeList : MonoBehaviour
         int result = 0;
         for (int i = 0; i < slideuis.Length; i++)
         {
-            Vector2 rtapos = slideuis[i].GetComponent<RectTransform>().anchoredPosition;
+            Vector2 uipos = slideuis[i].GetComponent<RectTransform>().anchoredPosition;
             if (isHorizontal)
             {
-                if (rtapos.x > pos.x - uiwidth &&
-                    rtapos.x <= pos.x)
+                if (uipos.x > pos.x - uiwidth &&
+                    uipos.x <= pos.x)
                 {
                     result = i;
                     break;
@@ -782,8 +782,8 @@ public class SlidePanelForFreeList : MonoBehaviour
             }
             else
             {
-                if (rtapos.y > -pos.y - 0.5f * uiheight &&
-                    rtapos.y < -pos.y + 0.5f * uiheight)
+                if (uipos.y > -pos.y - 0.5f * uiheight &&
+                    uipos.y < -pos.y + 0.5f * uiheight)
                 {
                     result = i;
                     break;
@@ -904,15 +904,15 @@ public class SlidePanelForFreeList : MonoBehaviour
             }
             if (followslideT)
             {
-                RectTransform rta = refreshObj.GetComponent<RectTransform>();
-                float height = Mathf.Max(0, rta.rect.height - value + curvalue);
-                rta.anchoredPosition = new Vector2(0, height);
+                RectTransform refreshtran = refreshObj.GetComponent<RectTransform>();
+                float height = Mathf.Max(0, refreshtran.rect.height - value + curvalue);
+                refreshtran.anchoredPosition = new Vector2(0, height);
             }
             if (followslideB)
             {
-                RectTransform rtb = loadObj.GetComponent<RectTransform>();
-                float height = Mathf.Min(0, curvalue - value - rtb.rect.height);
-                rtb.anchoredPosition = new Vector2(0, height);
+                RectTransform loadtran = loadObj.GetComponent<RectTransform>();
+                float height = Mathf.Min(0, curvalue - value - loadtran.rect.height);
+                loadtran.anchoredPosition = new Vector2(0, height);
             }
             myvalue += offset;
             if (!loading)
@@ -943,12 +943,12 @@ public class SlidePanelForFreeList : MonoBehaviour
             float back = CheckListIndex();
             if (back < 0)
             {
-                StartCoroutine(ExecuteOffset2(back));
+                StartCoroutine(ExecuteOverStateOffset(back));
             }
         }
     }
 
-    IEnumerator ExecuteOffset2(float value)
+    IEnumerator ExecuteOverStateOffset(float value)
     {
         backing = true;
         float myvalue = 0;
@@ -965,9 +965,9 @@ public class SlidePanelForFreeList : MonoBehaviour
             }
             if (loadObj != null)
             {
-                RectTransform rtb = loadObj.GetComponent<RectTransform>();
-                float height = Mathf.Min(0, curvalue - value - rtb.rect.height);
-                rtb.anchoredPosition = new Vector2(0, height);
+                RectTransform loadtran = loadObj.GetComponent<RectTransform>();
+                float height = Mathf.Min(0, curvalue - value - loadtran.rect.height);
+                loadtran.anchoredPosition = new Vector2(0, height);
             }
             myvalue += offset;
             Sliding(offset);
@@ -983,12 +983,12 @@ public class SlidePanelForFreeList : MonoBehaviour
         int bottomnumber = 0;
         for (int i = 0; i < slideuis.Length; i++)
         {
-            Vector2 rtart = slideuis[i].GetComponent<RectTransform>().anchoredPosition;
+            Vector2 uipos = slideuis[i].GetComponent<RectTransform>().anchoredPosition;
             if (isHorizontal)
             {
-                if (rtart.x <= uiwidth * 0.5f && rtart.x >= -uiwidth * 0.5f)
+                if (uipos.x <= uiwidth * 0.5f && uipos.x >= -uiwidth * 0.5f)
                 {
-                    back = rtart.x;
+                    back = uipos.x;
                     topnumber = slideuis[i].ListIndex;
                     bottomnumber = topnumber + listNumber;
                     break;
@@ -996,9 +996,9 @@ public class SlidePanelForFreeList : MonoBehaviour
             }
             else
             {
-                if (rtart.y <= uiheight * 0.5f && rtart.y >= -uiheight * 0.5f)
+                if (uipos.y <= uiheight * 0.5f && uipos.y >= -uiheight * 0.5f)
                 {
-                    back = rtart.y;
+                    back = uipos.y;
                     topnumber = slideuis[i].ListIndex;
                     bottomnumber = topnumber + listNumber;
                     break;
@@ -1062,18 +1062,18 @@ public class SlidePanelForFreeList : MonoBehaviour
         {
             if (refreshObj != null)
             {
-                RectTransform rta = refreshObj.GetComponent<RectTransform>();
-                float height = Mathf.Max(0, (rta.rect.height - vallast));
-                rta.anchoredPosition = new Vector2(0, height);
+                RectTransform refreshtran = refreshObj.GetComponent<RectTransform>();
+                float height = Mathf.Max(0, (refreshtran.rect.height - vallast));
+                refreshtran.anchoredPosition = new Vector2(0, height);
             }
         }
         else if (vallast < 0 && loadable)
         {
             if (loadObj != null)
             {
-                RectTransform rtb = loadObj.GetComponent<RectTransform>();
-                float height = Mathf.Min(0, (-vallast - rtb.rect.height));
-                rtb.anchoredPosition = new Vector2(0, height);
+                RectTransform loadtran = loadObj.GetComponent<RectTransform>();
+                float height = Mathf.Min(0, (-vallast - loadtran.rect.height));
+                loadtran.anchoredPosition = new Vector2(0, height);
             }
         }
         return vallast;
