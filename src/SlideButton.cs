@@ -91,15 +91,15 @@ public class SlideButton : MonoBehaviour
         StopAllCoroutines();
         if (state)
         {
-            StartCoroutine(TurnOff());
+            StartCoroutine(TurnOn());
         }
         else
         {
-            StartCoroutine(TurnOn());
+            StartCoroutine(TurnOff());
         }
     }
 
-    private IEnumerator TurnOff()
+    private IEnumerator TurnOn()
     {
         StartCoroutine(Scale(Vector3.one * scale_on));
         yield return new WaitForSeconds(time / 3);
@@ -107,7 +107,7 @@ public class SlideButton : MonoBehaviour
         StartCoroutine(ChangeColor(color_on));
     }
 
-    private IEnumerator TurnOn()
+    private IEnumerator TurnOff()
     {
         StartCoroutine(Move(pos_off));
         StartCoroutine(ChangeColor(color_off));
