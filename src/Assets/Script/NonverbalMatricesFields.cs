@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-//非言语矩阵题目生成器的第三部分：界面和素材字段、线段集、变换规则，以及启动时画出一道题
+//非言语矩阵题目生成器的界面和素材字段、线段集、变换规则，以及启动时画出一道题
 public partial class NonverbalMatrices : MonoBehaviour
 {
     //要画的题型（1-27），由场景设定
