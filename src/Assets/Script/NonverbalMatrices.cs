@@ -82,30 +82,30 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                         if (trans1 < 2)//颜色恒等
                         {
-                            tilecolor = (Color)colorstore[colorposition[0]];
+                            tilecolor = colorstore[colorposition[0]];
                         }
                         else if (trans1 < 4)
                         {
-                            tilecolor = (Color)colorstore[colorposition[((i / 3) + i) % 3]];
+                            tilecolor = colorstore[colorposition[((i / 3) + i) % 3]];
 
                         }
                         else
                         {
-                            tilecolor = (Color)colorstore[colorposition[((i % 3) + i) % 3]];
+                            tilecolor = colorstore[colorposition[((i % 3) + i) % 3]];
 
                         }
 
                         if (comparenumber < 2)//形状恒等
                         {
-                            tiletexture = (Sprite)picelements[picposition[0]];
+                            tiletexture = picelements[picposition[0]];
                         }
                         else if (comparenumber < 4)
                         {
-                            tiletexture = (Sprite)picelements[picposition[i % 3]];
+                            tiletexture = picelements[picposition[i % 3]];
                         }
                         else
                         {
-                            tiletexture = (Sprite)picelements[picposition[i / 3]];
+                            tiletexture = picelements[picposition[i / 3]];
                         }
 
                         GameObject temptile1 = Instantiate(panelprefab);
@@ -122,7 +122,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                         PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                         Element tempelement1 = new Element();
                         tempelement1.color = tilecolor;
-                        tempelement1.picture = (Sprite)tiletexture;
+                        tempelement1.picture = tiletexture;
                         tempelement1.position = Vector2.zero;
                         tempelement1.rotation = Vector3.zero;
                         tempelement1.rect = new Rect(0, 0, 1, 1);
@@ -183,8 +183,8 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 randresult = rand1 + "," + rand2;
                             }
                             resultequal.Add(randresult);
-                            tilecolor = (Color)colorstore[colorposition[rand1]];
-                            tiletexture = (Sprite)picelements[picposition[rand2]];
+                            tilecolor = colorstore[colorposition[rand1]];
+                            tiletexture = picelements[picposition[rand2]];
 
 
 
@@ -195,7 +195,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                             PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                             Element tempelement1 = new Element();
                             tempelement1.color = tilecolor;
-                            tempelement1.picture = (Sprite)tiletexture;
+                            tempelement1.picture = tiletexture;
                             tempelement1.position = Vector2.zero;
                             tempelement1.rotation = Vector3.zero;
                             tempelement1.rect = new Rect(0, 0, 1, 1);
@@ -218,26 +218,26 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                         if (trans1 < 2)//颜色恒等
                         {
-                            tilecolor = (Color)colorstore[colorposition[0]];
+                            tilecolor = colorstore[colorposition[0]];
                         }
                         else if (trans1 < 4)
                         {
-                            tilecolor = (Color)colorstore[colorposition[((i / 3) + i) % 3]];
+                            tilecolor = colorstore[colorposition[((i / 3) + i) % 3]];
 
                         }
                         else
                         {
-                            tilecolor = (Color)colorstore[colorposition[((i % 3) + i) % 3]];
+                            tilecolor = colorstore[colorposition[((i % 3) + i) % 3]];
 
                         }
 
                         if (trans2 == 0)
                         {
-                            tiletexture = (Sprite)picelements[picposition[((i % 3) + (i / 3)) % 3]];
+                            tiletexture = picelements[picposition[((i % 3) + (i / 3)) % 3]];
                         }
                         else
                         {
-                            tiletexture = (Sprite)picelements[picposition[((i % 3) + 3 - (i / 3)) % 3]];
+                            tiletexture = picelements[picposition[((i % 3) + 3 - (i / 3)) % 3]];
                         }
 
                         GameObject temptile1 = Instantiate(panelprefab);
@@ -254,7 +254,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                         PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                         Element tempelement1 = new Element();
                         tempelement1.color = tilecolor;
-                        tempelement1.picture = (Sprite)tiletexture;
+                        tempelement1.picture = tiletexture;
                         tempelement1.position = Vector2.zero;
                         tempelement1.rotation = Vector3.zero;
                         tempelement1.rect = new Rect(0, 0, 1, 1);
@@ -310,8 +310,8 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 randresult = rand1 + "," + rand2;
                             }
                             resultequal.Add(randresult);
-                            tilecolor = (Color)colorstore[colorposition[rand1]];
-                            tiletexture = (Sprite)picelements[picposition[rand2]];
+                            tilecolor = colorstore[colorposition[rand1]];
+                            tiletexture = picelements[picposition[rand2]];
 
                             GameObject temptile1 = Instantiate(panelprefab);
                             RectTransform temprectile1 = temptile1.GetComponent<RectTransform>();
@@ -320,7 +320,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                             PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                             Element tempelement1 = new Element();
                             tempelement1.color = tilecolor;
-                            tempelement1.picture = (Sprite)tiletexture;
+                            tempelement1.picture = tiletexture;
                             tempelement1.position = Vector2.zero;
                             tempelement1.rotation = Vector3.zero;
                             tempelement1.rect = new Rect(0, 0, 1, 1);
@@ -337,8 +337,8 @@ public partial class NonverbalMatrices : MonoBehaviour
                     difficulty = 1;
 
                     Vector3 centerscale = Vector3.one;
-                    tiletexture = (Sprite)picelements[picposition[0]];
-                    tilecolor = (Color)colorstore[colorposition[0]];
+                    tiletexture = picelements[picposition[0]];
+                    tilecolor = colorstore[colorposition[0]];
                     for (int i = 0; i < NineBoxes.Length; i++)
                     {
                         #region 元素制定
@@ -364,7 +364,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                         PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                         Element tempelement1 = new Element();
                         tempelement1.color = tilecolor;
-                        tempelement1.picture = (Sprite)tiletexture;
+                        tempelement1.picture = tiletexture;
                         tempelement1.position = Vector2.zero;
                         tempelement1.rotation = Vector3.zero;
                         tempelement1.rect = new Rect(0, 0, 1, 1);
@@ -411,7 +411,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                             PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                             Element tempelement1 = new Element();
                             tempelement1.color = tilecolor;
-                            tempelement1.picture = (Sprite)tiletexture;
+                            tempelement1.picture = tiletexture;
                             tempelement1.position = Vector2.zero;
                             tempelement1.rotation = Vector3.zero;
                             tempelement1.rect = new Rect(0, 0, 1, 1);
@@ -633,7 +633,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                     int correctrotate = 0;
 
                     tiletexture = picrotate[picrotateposition[0]];
-                    tilecolor = (Color)colorstore[colorposition[0]];
+                    tilecolor = colorstore[colorposition[0]];
                     for (int i = 0; i < NineBoxes.Length; i++)
                     {
                         #region 元素制定
@@ -660,7 +660,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                         PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                         Element tempelement1 = new Element();
                         tempelement1.color = tilecolor;
-                        tempelement1.picture = (Sprite)tiletexture;
+                        tempelement1.picture = tiletexture;
                         tempelement1.position = Vector2.zero;
 
                         if (trans2 == 0)
@@ -716,7 +716,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                             PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                             Element tempelement1 = new Element();
                             tempelement1.color = tilecolor;
-                            tempelement1.picture = (Sprite)tiletexture;
+                            tempelement1.picture = tiletexture;
                             tempelement1.position = Vector2.zero;
                             tempelement1.rotation = new Vector3(0, 0, temptempteamp * rotatescale * 45);
                             tempelement1.rect = new Rect(0, 0, 1, 1);
@@ -740,18 +740,18 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                         if (trans1 < 2)//颜色恒等
                         {
-                            tilecolor = (Color)colorstore[colorposition[0]];
+                            tilecolor = colorstore[colorposition[0]];
                             tranintersectionnumber = 0;
                         }
                         else if (trans1 < 4)
                         {
-                            tilecolor = (Color)colorstore[colorposition[((i / 3) + i) % 3]];
+                            tilecolor = colorstore[colorposition[((i / 3) + i) % 3]];
                             tranintersectionnumber = ((i / 3) + i) % 3;
 
                         }
                         else
                         {
-                            tilecolor = (Color)colorstore[colorposition[((i % 3) + i) % 3]];
+                            tilecolor = colorstore[colorposition[((i % 3) + i) % 3]];
                             tranintersectionnumber = ((i % 3) + i) % 3;
 
                         }
@@ -807,7 +807,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 PanelPB temptp2 = temptile2.GetComponent<PanelPB>();
                                 Element tempelement2 = new Element();
                                 tempelement2.color = tilecolor;
-                                tempelement2.picture = (Sprite)picelements[picposition[(((i / 3) * 2) + 1)]];
+                                tempelement2.picture = picelements[picposition[(((i / 3) * 2) + 1)]];
                                 tempelement2.position = Vector2.zero;
                                 tempelement2.rotation = Vector3.zero;
                                 tempelement2.rect = new Rect(0, 0, 1, 1);
@@ -848,7 +848,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 PanelPB temptp2 = temptile2.GetComponent<PanelPB>();
                                 Element tempelement2 = new Element();
                                 tempelement2.color = tilecolor;
-                                tempelement2.picture = (Sprite)picelements[picposition[((i % 3) + 3)]];
+                                tempelement2.picture = picelements[picposition[((i % 3) + 3)]];
                                 tempelement2.position = Vector2.zero;
                                 tempelement2.rotation = Vector3.zero;
                                 tempelement2.rect = new Rect(0, 0, 1, 1);
@@ -915,7 +915,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 randresult2 = rand2 + "," + rand1 + "," + rand;
                             }
                             resultequal.Add(randresult);
-                            tilecolor = (Color)colorstore[colorposition[rand]];
+                            tilecolor = colorstore[colorposition[rand]];
 
                             GameObject temptile1 = Instantiate(panelprefab);
                             RectTransform temprectile1 = temptile1.GetComponent<RectTransform>();
@@ -924,7 +924,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                             PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                             Element tempelement1 = new Element();
                             tempelement1.color = tilecolor;
-                            tempelement1.picture = (Sprite)picelements[picposition[rand1]];
+                            tempelement1.picture = picelements[picposition[rand1]];
                             tempelement1.position = Vector2.zero;
                             tempelement1.rotation = Vector3.zero;
                             tempelement1.rect = new Rect(0, 0, 1, 1);
@@ -938,7 +938,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                             PanelPB temptp2 = temptile2.GetComponent<PanelPB>();
                             Element tempelement2 = new Element();
                             tempelement2.color = tilecolor;
-                            tempelement2.picture = (Sprite)picelements[picposition[rand2]];
+                            tempelement2.picture = picelements[picposition[rand2]];
                             tempelement2.position = Vector2.zero;
                             tempelement2.rotation = Vector3.zero;
                             tempelement2.rect = new Rect(0, 0, 1, 1);
@@ -956,7 +956,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                     difficulty = 1;
                     List<int> resultequal7 = new List<int>();
                     List<string> resultsequal7 = new List<string>();
-                    tilecolor = (Color)colorstore[colorposition[0]];
+                    tilecolor = colorstore[colorposition[0]];
                     for (int i = 0; i < NineBoxes.Length; i++)
                     {
                         int pic = 0;
@@ -1071,7 +1071,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                                 Element tempelement1 = new Element();
                                 tempelement1.color = tilecolor;
-                                tempelement1.picture = (Sprite)piclines[rangersultsequal[j]];
+                                tempelement1.picture = piclines[rangersultsequal[j]];
                                 tempelement1.position = Vector2.zero;
                                 tempelement1.rotation = Vector3.zero;
                                 tempelement1.rect = new Rect(0, 0, 1, 1);
@@ -1099,18 +1099,18 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                         if (trans1 < 2)//颜色恒等
                         {
-                            tilecolor = (Color)colorstore[colorposition[0]];
+                            tilecolor = colorstore[colorposition[0]];
                             tranintersectionnumber = 0;
                         }
                         else if (trans1 < 4)
                         {
-                            tilecolor = (Color)colorstore[colorposition[((i / 3) + i) % 3]];
+                            tilecolor = colorstore[colorposition[((i / 3) + i) % 3]];
                             tranintersectionnumber = ((i / 3) + i) % 3;
 
                         }
                         else
                         {
-                            tilecolor = (Color)colorstore[colorposition[((i % 3) + i) % 3]];
+                            tilecolor = colorstore[colorposition[((i % 3) + i) % 3]];
                             tranintersectionnumber = ((i % 3) + i) % 3;
 
                         }
@@ -1147,7 +1147,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 MaskPanelPb temptp1 = temptile1.GetComponent<MaskPanelPb>();
                                 Element tempelement1 = new Element();
                                 tempelement1.color = tilecolor;
-                                tempelement1.picture = (Sprite)picelements[picposition[(((i / 3) * 2))]];
+                                tempelement1.picture = picelements[picposition[(((i / 3) * 2))]];
                                 tempelement1.position = Vector2.zero;
                                 tempelement1.rotation = Vector3.zero;
                                 if(tranmode == 0)
@@ -1189,7 +1189,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 MaskPanelPb temptp2 = temptile2.GetComponent<MaskPanelPb>();
                                 Element tempelement2 = new Element();
                                 tempelement2.color = tilecolor;
-                                tempelement2.picture = (Sprite)picelements[picposition[(((i / 3) * 2) + 1)]];
+                                tempelement2.picture = picelements[picposition[(((i / 3) * 2) + 1)]];
                                 tempelement2.position = Vector2.zero;
                                 tempelement1.rotation = Vector3.zero;
 
@@ -1259,7 +1259,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 MaskPanelPb temptp1 = temptile1.GetComponent<MaskPanelPb>();
                                 Element tempelement1 = new Element();
                                 tempelement1.color = tilecolor;
-                                tempelement1.picture = (Sprite)picelements[picposition[(i % 3)]];
+                                tempelement1.picture = picelements[picposition[(i % 3)]];
                                 tempelement1.position = Vector2.zero;
                                 tempelement1.rotation = Vector3.zero;
                                 if(tranmode == 0)
@@ -1301,7 +1301,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 MaskPanelPb temptp2 = temptile2.GetComponent<MaskPanelPb>();
                                 Element tempelement2 = new Element();
                                 tempelement2.color = tilecolor;
-                                tempelement2.picture = (Sprite)picelements[picposition[((i % 3) + 3)]];
+                                tempelement2.picture = picelements[picposition[((i % 3) + 3)]];
                                 tempelement2.position = Vector2.zero;
                                 tempelement1.rotation = Vector3.zero;
 
@@ -1386,7 +1386,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 randresult = rand + "," + rand1 + "," + rand + "," + rand2;
                             }
                             resultequal.Add(randresult);
-                            tilecolor = (Color)colorstore[colorposition[rand]];
+                            tilecolor = colorstore[colorposition[rand]];
 
                             GameObject temptile1 = Instantiate(maskpanelprefab);
                             RectTransform temprectile1 = temptile1.GetComponent<RectTransform>();
@@ -1395,7 +1395,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                             MaskPanelPb temptp1 = temptile1.GetComponent<MaskPanelPb>();
                             Element tempelement1 = new Element();
                             tempelement1.color = tilecolor;
-                            tempelement1.picture = (Sprite)picelements[picposition[rand1]];
+                            tempelement1.picture = picelements[picposition[rand1]];
                                 tempelement1.position = Vector2.zero;
                                 tempelement1.rotation = Vector3.zero;
                                 if(tranmode == 0)
@@ -1424,7 +1424,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                             MaskPanelPb temptp2 = temptile2.GetComponent<MaskPanelPb>();
                             Element tempelement2 = new Element();
                             tempelement2.color = tilecolor;
-                            tempelement2.picture = (Sprite)picelements[picposition[rand2]];
+                            tempelement2.picture = picelements[picposition[rand2]];
                                 tempelement2.position = Vector2.zero;
                                 tempelement2.rotation = Vector3.zero;
 
@@ -1475,11 +1475,11 @@ public partial class NonverbalMatrices : MonoBehaviour
                             Element tempelement1 = new Element();
                             if(trans2 == 0)
                             {
-                                tempelement1.color = (Color)lineframecolorstore[lineframecolorposition[((i + j) % 3)]];
+                                tempelement1.color = lineframecolorstore[lineframecolorposition[((i + j) % 3)]];
                                 tempelement1.picture = picframe[picframeposition[((i + j + i/3) % 3)]];
                             }
                             else if(trans2 == 1){
-                                tempelement1.color = (Color)lineframecolorstore[lineframecolorposition[((i +j+ i/3) % 3)]];
+                                tempelement1.color = lineframecolorstore[lineframecolorposition[((i +j+ i/3) % 3)]];
                                 tempelement1.picture = picframe[picframeposition[((i + 3 - j) % 3)]];
                             }
                             
@@ -1533,7 +1533,7 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                                 PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                                 Element tempelement1 = new Element();
-                                tempelement1.color = (Color)lineframecolorstore[lineframecolorposition[rand1[j]]];
+                                tempelement1.color = lineframecolorstore[lineframecolorposition[rand1[j]]];
                                 tempelement1.picture = picframe[picframeposition[rand2[j]]];
                                 tempelement1.position = Vector2.zero;
                                 tempelement1.rect = new Rect(0, 0, 1, 1);
@@ -2622,7 +2622,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                             PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                             Element tempelement1 = new Element();
                             tempelement1.color = diagonalcolor;
-                            tempelement1.picture = (Sprite)picdiagonal;
+                            tempelement1.picture = picdiagonal;
                             tempelement1.position = Vector2.zero;
 
                             if(tempresultequal[j] == 0)
@@ -2737,7 +2737,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 Element tempelement1 = new Element();
                                 
                                 tempelement1.color = diagonalcolor;
-                                tempelement1.picture = (Sprite)picdiagonal;
+                                tempelement1.picture = picdiagonal;
                                 tempelement1.position = Vector2.zero;
 
                                 if(tempresultequal2[j] == 0)
