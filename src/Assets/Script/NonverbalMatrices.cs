@@ -397,12 +397,12 @@ public partial class NonverbalMatrices : MonoBehaviour
                     {
                         if (i != answernumber)
                         {
-                            Vector3 temptemptc = new Vector3(foldsize[foldscaleposition2[Random.Range(0, 3)]], foldsize[foldscaleposition2[Random.Range(0, 3)]], 1);
-                            while (resultequal3.Contains(temptemptc))
+                            Vector3 optionscale = new Vector3(foldsize[foldscaleposition2[Random.Range(0, 3)]], foldsize[foldscaleposition2[Random.Range(0, 3)]], 1);
+                            while (resultequal3.Contains(optionscale))
                             {
-                                temptemptc = new Vector3(foldsize[foldscaleposition2[Random.Range(0, 3)]], foldsize[foldscaleposition2[Random.Range(0, 3)]], 1);
+                                optionscale = new Vector3(foldsize[foldscaleposition2[Random.Range(0, 3)]], foldsize[foldscaleposition2[Random.Range(0, 3)]], 1);
                             }
-                            resultequal3.Add(temptemptc);
+                            resultequal3.Add(optionscale);
                             GameObject temptile1 = Instantiate(panelprefab);
                             RectTransform temprectile1 = temptile1.GetComponent<RectTransform>();
 
@@ -415,7 +415,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                             tempelement1.position = Vector2.zero;
                             tempelement1.rotation = Vector3.zero;
                             tempelement1.rect = new Rect(0, 0, 1, 1);
-                            tempelement1.scale = temptemptc;
+                            tempelement1.scale = optionscale;
 
                             temptp1.SetShow(tempelement1);
                         }
@@ -702,12 +702,12 @@ public partial class NonverbalMatrices : MonoBehaviour
                     {
                         if (i != answernumber)
                         {
-                            int temptempteamp = Random.Range(0, 8);
-                            while (resultequal5.Contains(temptempteamp))
+                            int optionrotate = Random.Range(0, 8);
+                            while (resultequal5.Contains(optionrotate))
                             {
-                                temptempteamp = Random.Range(0, 8);
+                                optionrotate = Random.Range(0, 8);
                             }
-                            resultequal5.Add(temptempteamp);
+                            resultequal5.Add(optionrotate);
                             GameObject temptile1 = Instantiate(panelprefab);
                             RectTransform temprectile1 = temptile1.GetComponent<RectTransform>();
 
@@ -718,7 +718,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                             tempelement1.color = tilecolor;
                             tempelement1.picture = tiletexture;
                             tempelement1.position = Vector2.zero;
-                            tempelement1.rotation = new Vector3(0, 0, temptempteamp * rotatescale * 45);
+                            tempelement1.rotation = new Vector3(0, 0, optionrotate * rotatescale * 45);
                             tempelement1.rect = new Rect(0, 0, 1, 1);
                             tempelement1.scale = Vector3.one;
                             temptp1.SetShow(tempelement1);
@@ -1049,19 +1049,19 @@ public partial class NonverbalMatrices : MonoBehaviour
                     {
                         if (i != answernumber)
                         {
-                            int anum = Random.Range(2, 5);
-                            List<int> rangersultsequal = Global.CreatRandomList(32, anum);
-                            rangersultsequal.Sort();
-                            while (resultsequal7.Contains(Global.ArrayToString(rangersultsequal)))
+                            int linecount = Random.Range(2, 5);
+                            List<int> optionlines = Global.CreatRandomList(32, linecount);
+                            optionlines.Sort();
+                            while (resultsequal7.Contains(Global.ArrayToString(optionlines)))
                             {
-                                rangersultsequal.Clear();
-                                anum = Random.Range(2, 5);
-                                rangersultsequal = Global.CreatRandomList(32, anum);
-                                rangersultsequal.Sort();
+                                optionlines.Clear();
+                                linecount = Random.Range(2, 5);
+                                optionlines = Global.CreatRandomList(32, linecount);
+                                optionlines.Sort();
 
                             }
-                            resultsequal7.Add(Global.ArrayToString(rangersultsequal));
-                            for (int j = 0; j < rangersultsequal.Count; ++j)
+                            resultsequal7.Add(Global.ArrayToString(optionlines));
+                            for (int j = 0; j < optionlines.Count; ++j)
                             {
                                 GameObject temptile1 = Instantiate(panelprefab);
                                 RectTransform temprectile1 = temptile1.GetComponent<RectTransform>();
@@ -1071,7 +1071,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                                 Element tempelement1 = new Element();
                                 tempelement1.color = tilecolor;
-                                tempelement1.picture = piclines[rangersultsequal[j]];
+                                tempelement1.picture = piclines[optionlines[j]];
                                 tempelement1.position = Vector2.zero;
                                 tempelement1.rotation = Vector3.zero;
                                 tempelement1.rect = new Rect(0, 0, 1, 1);
@@ -3971,21 +3971,21 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                             temptp1.SetShow(tempelement1);
 
-                            List<int> temppp = new List<int>();
+                            List<int> optioncells = new List<int>();
 
                             for (int j = 0; j < temprulecount; ++j)
                             {
-                                temppp.Add(Random.Range(0,9));
+                                optioncells.Add(Random.Range(0,9));
                             }
-                            string rand = Global.ArrayToString(temppp);
+                            string rand = Global.ArrayToString(optioncells);
                             while(resultequal.Contains(rand))
                             {
-                                temppp.Clear();
+                                optioncells.Clear();
                                 for (int j = 0; j < temprulecount; ++j)
                                 {
-                                    temppp.Add(Random.Range(0,9));
+                                    optioncells.Add(Random.Range(0,9));
                                 }
-                                rand = Global.ArrayToString(temppp);
+                                rand = Global.ArrayToString(optioncells);
                             }
                             resultequal.Add(rand);
 
@@ -4006,7 +4006,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 tempelement2.position = Vector2.zero;
                                 tempelement2.rotation = Vector3.zero;
 
-                                tempelement2.rect = GetLocate_9(temppp[j]);
+                                tempelement2.rect = GetLocate_9(optioncells[j]);
 
                                 tempelement2.scale = Vector3.one;
                                 temptp2.SetShow(tempelement2);
@@ -4022,14 +4022,13 @@ public partial class NonverbalMatrices : MonoBehaviour
             case 21:
                 {
                     difficulty = 4;
-                    List<int> temppp = new List<int>();
+                    List<int> tablecells = new List<int>();
                     for(int i = 0;i<modeoutcomeposition.Count;++i)
                     {
-                        temppp.Add(modeoutcomeposition[i]%3);
+                        tablecells.Add(modeoutcomeposition[i]%3);
                     }
                     List<int> temppp2 = Global.CreatRandomList(2,2);
-                    List<int> list = new List<int>();
-                    list = GetRandomModeOrder();
+                    List<int> modeorder = GetRandomModeOrder();
                     for (int i = 0; i < NineBoxes.Length; i++)
                     {
                         GameObject temptile1 = Instantiate(panelprefab);
@@ -4072,10 +4071,10 @@ public partial class NonverbalMatrices : MonoBehaviour
                             tempelement2.color = new Color32(249,236,4,255);
                             if(trans2 == 0)
                             {
-                                tempelement2.picture = picsintable[temppp[j]];
+                                tempelement2.picture = picsintable[tablecells[j]];
                             }
                             else if(trans2 == 1){
-                                tempelement2.picture = picsintable2[temppp[j]];
+                                tempelement2.picture = picsintable2[tablecells[j]];
                             }
                             
                             tempelement2.position = Vector2.zero;
@@ -4088,13 +4087,13 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                         }
 
-                        for(int j = 0;j<list.Count;++j)
+                        for(int j = 0;j<modeorder.Count;++j)
                         {
-                            temppp = ChangeEffect(temppp,list[j]);
+                            tablecells = ChangeEffect(tablecells,modeorder[j]);
                         }
                     }
 
-                    string correctanswer = Global.ArrayToString(temppp);
+                    string correctanswer = Global.ArrayToString(tablecells);
                     resultequal.Clear();
                     resultequal.Add(correctanswer);
 
@@ -4119,21 +4118,21 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                             temptp1.SetShow(tempelement1);
 
-                            List<int> temppp3 = Global.CreatRandomList(9,9);
-                            for (int j = 0; j < temppp3.Count; ++j)
+                            List<int> optioncells = Global.CreatRandomList(9,9);
+                            for (int j = 0; j < optioncells.Count; ++j)
                             {
-                                temppp3[j] %= 3;
+                                optioncells[j] %= 3;
                             }
-                            string rand = Global.ArrayToString(temppp3);
+                            string rand = Global.ArrayToString(optioncells);
                             while(resultequal.Contains(rand))
                             {
-                                temppp3 = Global.CreatRandomList(9,9);
-                                for (int j = 0; j < temppp3.Count; ++j)
+                                optioncells = Global.CreatRandomList(9,9);
+                                for (int j = 0; j < optioncells.Count; ++j)
                                 {
-                                    temppp3[j] %= 3;
+                                    optioncells[j] %= 3;
                                 }
 
-                                rand = Global.ArrayToString(temppp3);
+                                rand = Global.ArrayToString(optioncells);
                             }
                             resultequal.Add(rand);
 
@@ -4152,10 +4151,10 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 tempelement2.color = new Color32(249, 236, 4, 255);
                                 if(trans2 == 0)
                                 {
-                                    tempelement2.picture = picsintable[temppp3[j]];
+                                    tempelement2.picture = picsintable[optioncells[j]];
                                 }
                                 else if(trans2 == 1){
-                                    tempelement2.picture = picsintable2[temppp3[j]];
+                                    tempelement2.picture = picsintable2[optioncells[j]];
                                 }
                                 tempelement2.position = Vector2.zero;
                                 tempelement2.rotation = Vector3.zero;
@@ -4182,18 +4181,17 @@ public partial class NonverbalMatrices : MonoBehaviour
                     Color32 framecolor = new Color32(248,209,86,255);
                     List<List<Rect>> tempresult = new List<List<Rect>>();
 
-                    int flag1 = 0;
-                    while (flag1 < 7)
+                    int framecount = 0;
+                    while (framecount < 7)
                     {
-                        Dictionary<int,int> temp = new Dictionary<int, int>();
+                        Dictionary<int,int> usedcells = new Dictionary<int, int>();
                         for (int i = 0; i < 16; ++i)
                         {
-                            temp.Add(i,0);
+                            usedcells.Add(i,0);
                         }
 
-                        int num111 = Random.Range(4,6);
-                        List<int> numberlist = new List<int>();
-                        numberlist = Global.CreatRandomList(num111, num111);
+                        int rectcount = Random.Range(4,6);
+                        List<int> numberlist = Global.CreatRandomList(rectcount, rectcount);
 
                         numberlist.Sort();
                         int range = 4;
@@ -4241,17 +4239,17 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 int end = templist[1];
                                 for(int j = start;j<=end;++j)
                                 {
-                                    if(temp[j] == 1)
+                                    if(usedcells[j] == 1)
                                     {
                                         continue;
                                     }
                                     else
                                     {
-                                        temp[j] = 1;
+                                        usedcells[j] = 1;
                                     }
                                 }
 
-                                rectresult.Add(new Rect(CombineRect(GetLocate_16(start),GetLocate_16(end))));
+                                rectresult.Add(CombineRect(GetLocate_16(start),GetLocate_16(end)));
 
                             }
                             else if(numberlist[i] == 1)
@@ -4266,18 +4264,18 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 int end = templist[1];
                                 for(int j = start;j<=end;++j)
                                 {
-                                    if(temp[j*4] == 1)
+                                    if(usedcells[j*4] == 1)
                                     {
                                         start ++;
                                     }
                                     else
                                     {
-                                        temp[j*4] = 1;
+                                        usedcells[j*4] = 1;
                                     }
                                 }
                                 if(end < start)end = start;
 
-                                rectresult.Add(new Rect(CombineRect(GetLocate_16(start*4),GetLocate_16(end*4))));
+                                rectresult.Add(CombineRect(GetLocate_16(start*4),GetLocate_16(end*4)));
                             }
                             else if(numberlist[i] == 2)
                             {
@@ -4291,18 +4289,18 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 int end = templist[1];
                                 for(int j = start;j<=end;++j)
                                 {
-                                    if(temp[j+4*3] == 1)
+                                    if(usedcells[j+4*3] == 1)
                                     {
                                         start ++;
                                     }
                                     else
                                     {
-                                        temp[j+4*3] = 1;
+                                        usedcells[j+4*3] = 1;
                                     }
                                 }
                                 if(end < start)end = start;
 
-                                rectresult.Add(new Rect(CombineRect(GetLocate_16(start+4*3),GetLocate_16(end+4*3))));
+                                rectresult.Add(CombineRect(GetLocate_16(start+4*3),GetLocate_16(end+4*3)));
                             }
                             else if(numberlist[i] == 3)
                             {
@@ -4316,7 +4314,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 int end = templist[1];
                                 for(int j = start;j<=end;++j)
                                 {
-                                    if(temp[j*4+3] == 1)
+                                    if(usedcells[j*4+3] == 1)
                                     {
                                         if(j == 0)
                                         {
@@ -4332,11 +4330,11 @@ public partial class NonverbalMatrices : MonoBehaviour
                                     }
                                     else
                                     {
-                                        temp[j*4+3] = 1;
+                                        usedcells[j*4+3] = 1;
                                     }
                                 }
                                 if(end < start)end = start;
-                                rectresult.Add(new Rect(CombineRect(GetLocate_16(start*4+3),GetLocate_16(end*4+3))));
+                                rectresult.Add(CombineRect(GetLocate_16(start*4+3),GetLocate_16(end*4+3)));
 
                             }
 
@@ -4352,11 +4350,11 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 int end = templist[1];
                                 for(int j = start;j<=end;++j)
                                 {
-                                    temp[j/2*4+j%2+5] = 1;
+                                    usedcells[j/2*4+j%2+5] = 1;
                                 }
                                 if(end < start)end = start;
 
-                                rectresult.Add(new Rect(CombineRect(GetLocate_16(start/2*4+start%2+5),GetLocate_16(end/2*4+end%2+5))));
+                                rectresult.Add(CombineRect(GetLocate_16(start/2*4+start%2+5),GetLocate_16(end/2*4+end%2+5)));
                             }
                         }
                         for(int i = 0;i<rectresult.Count;++i)
@@ -4391,20 +4389,20 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                         if(seg2.Count>0)
                         {
-                            bool flag2 = false;
+                            bool sameframe = false;
                             for(int i = 0;i<seg2.Count;++i)
                             {
                                 if(MyUtils.IsFrameSame(seg2[i],finalseg))
                                 {
-                                    flag2 = true;
+                                    sameframe = true;
                                     break;
                                 }
                             }
 
-                            if(!flag2)
+                            if(!sameframe)
                             {
                                 seg2.Add(finalseg);
-                                flag1++;
+                                framecount++;
                             }
                             else
                             {
@@ -4416,7 +4414,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                         {
                             seg2.Add(finalseg);
 
-                            flag1++;
+                            framecount++;
                         }
                         
                         tempresult.Add(rectresult);
@@ -5591,10 +5589,6 @@ public partial class NonverbalMatrices : MonoBehaviour
                     difficulty = 3;
                     ChooseUIGroup("calculaterect");
                     List<int> numberposition = Global.CreatRandomList(20, 4);
-                    int a1 = numberposition[0];
-                    int b1 = numberposition[1];
-                    int c1 = numberposition[2];
-                    int d1 = numberposition[3];
 
                     List<string> totalstrings = new List<string>();
                     List<int> changedata = new List<int>();
@@ -5611,9 +5605,9 @@ public partial class NonverbalMatrices : MonoBehaviour
                     List<int> tempsum6 = new List<int>();
                     List<int> tempsum7 = new List<int>();
                     List<int> tempsum8 = new List<int>();
-                    List<int> vec = new List<int>();
-                    bool getres = false;
-                    while (!getres)
+                    List<int> sums = new List<int>();
+                    bool enoughsums = false;
+                    while (!enoughsums)
                     {
                         totalstrings.Clear();
                         tempnumberlist1.Clear();
@@ -5630,7 +5624,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                         tempsum8.Clear();
                         temptotal.Clear();
                         changedata.Clear();
-                        vec.Clear();
+                        sums.Clear();
                         for (int i = 0; i < 4; ++i)
                         {
                             tempnumberlist1.Add(UnityEngine.Random.Range(0, 4));
@@ -5642,24 +5636,24 @@ public partial class NonverbalMatrices : MonoBehaviour
                         tempsum1.AddRange(tempnumberlist1);
                         tempsum1.Sort();
                         temptotal.Add(tempsum1);
-                        vec.Add(SymbolCalculate(numberposition, tempsum1));
+                        sums.Add(SymbolCalculate(numberposition, tempsum1));
 
                         tempsum2.AddRange(tempnumberlist2);
                         tempsum2.Sort();
                         temptotal.Add(tempsum2);
-                        vec.Add(SymbolCalculate(numberposition, tempsum2));
+                        sums.Add(SymbolCalculate(numberposition, tempsum2));
 
 
                         tempsum3.AddRange(tempnumberlist3);
                         tempsum3.Sort();
                         temptotal.Add(tempsum3);
-                        vec.Add(SymbolCalculate(numberposition, tempsum3));
+                        sums.Add(SymbolCalculate(numberposition, tempsum3));
 
 
                         tempsum4.AddRange(tempnumberlist4);
                         tempsum4.Sort();
                         temptotal.Add(tempsum4);
-                        vec.Add(SymbolCalculate(numberposition, tempsum4));
+                        sums.Add(SymbolCalculate(numberposition, tempsum4));
 
 
                         tempsum5.Add(tempnumberlist1[0]);
@@ -5668,7 +5662,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                         tempsum5.Add(tempnumberlist4[0]);
                         tempsum5.Sort();
                         temptotal.Add(tempsum5);
-                        vec.Add(SymbolCalculate(numberposition, tempsum5));
+                        sums.Add(SymbolCalculate(numberposition, tempsum5));
 
 
                         tempsum6.Add(tempnumberlist1[1]);
@@ -5677,7 +5671,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                         tempsum6.Add(tempnumberlist4[1]);
                         tempsum6.Sort();
                         temptotal.Add(tempsum6);
-                        vec.Add(SymbolCalculate(numberposition, tempsum6));
+                        sums.Add(SymbolCalculate(numberposition, tempsum6));
 
                         tempsum7.Add(tempnumberlist1[2]);
                         tempsum7.Add(tempnumberlist2[2]);
@@ -5685,7 +5679,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                         tempsum7.Add(tempnumberlist4[2]);
                         tempsum7.Sort();
                         temptotal.Add(tempsum7);
-                        vec.Add(SymbolCalculate(numberposition, tempsum7));
+                        sums.Add(SymbolCalculate(numberposition, tempsum7));
 
                         tempsum8.Add(tempnumberlist1[3]);
                         tempsum8.Add(tempnumberlist2[3]);
@@ -5693,7 +5687,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                         tempsum8.Add(tempnumberlist4[3]);
                         tempsum8.Sort();
                         temptotal.Add(tempsum8);
-                        vec.Add(SymbolCalculate(numberposition, tempsum8));
+                        sums.Add(SymbolCalculate(numberposition, tempsum8));
 
                         for (int i = 0; i < temptotal.Count; ++i)
                         {
@@ -5705,7 +5699,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                         }
                         if (totalstrings.Count > 4)
                         {
-                            getres = true;
+                            enoughsums = true;
                         }
 
                     }
@@ -5791,7 +5785,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                     }
 
                     List<int> rand = Global.CreatRandomList(changedata.Count, 5);
-                    List<int> temptreessult = new List<int>();
+                    List<int> choicevalues = new List<int>();
 
                     int result = 0;
                     for (int i = 0; i < rand.Count; ++i)
@@ -5799,25 +5793,25 @@ public partial class NonverbalMatrices : MonoBehaviour
                         if (i == rand.Count - 1)
                         {
                             RectSumTexts[changedata[rand[i]]].text = "?";
-                            result = vec[changedata[rand[i]]];
+                            result = sums[changedata[rand[i]]];
                         }
                         else
                         {
-                            RectSumTexts[changedata[rand[i]]].text = vec[changedata[rand[i]]] + string.Empty;
+                            RectSumTexts[changedata[rand[i]]].text = sums[changedata[rand[i]]] + string.Empty;
                         }
                     }
 
-                    temptreessult.Add(result);
+                    choicevalues.Add(result);
                     for (int i = 0; i < ChoiceTexts.Length; ++i)
                     {
                         if (i != foldscaleposition1[0])
                         {
                             int rand2 = Random.Range(result - 10, result + 10);
-                            while (temptreessult.Contains(rand2))
+                            while (choicevalues.Contains(rand2))
                             {
                                 rand2 = Random.Range(result - 10, result + 10);
                             }
-                            temptreessult.Add(rand2);
+                            choicevalues.Add(rand2);
                             ChoiceTexts[i].text = rand2 + string.Empty;
                         }
                         else
