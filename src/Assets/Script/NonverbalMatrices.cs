@@ -2594,14 +2594,14 @@ public partial class NonverbalMatrices : MonoBehaviour
                     {
                         tempresultequal.Add(foldscaleposition1[i]%2);
                     }
-                    int temptempcount1 = Random.Range(1,3);
-                    List<int> temptempcount2 = new List<int>();
+                    int flipcount = Random.Range(1,3);
+                    List<int> flipcells = new List<int>();
 
-                    for (int i = 0; i < temptempcount1; ++i)
+                    for (int i = 0; i < flipcount; ++i)
                     {
-                        temptempcount2.Add(foldscaleposition2[i]);
+                        flipcells.Add(foldscaleposition2[i]);
                     }
-                    int temptemprotatescale = Random.Range(0,2);
+                    int flipdirection = Random.Range(0,2);
 
                     for (int i = 0; i < NineBoxes.Length; i++)
                     {
@@ -2642,60 +2642,60 @@ public partial class NonverbalMatrices : MonoBehaviour
                         }
 
 
-                        for (int j = 0; j < temptempcount2.Count; ++j)
+                        for (int j = 0; j < flipcells.Count; ++j)
                         {
-                            tempresultequal[temptempcount2[j]] = tempresultequal[temptempcount2[j]] + 1;
-                            tempresultequal[temptempcount2[j]] %= 2;
+                            tempresultequal[flipcells[j]] = tempresultequal[flipcells[j]] + 1;
+                            tempresultequal[flipcells[j]] %= 2;
                         }
                         if(i % 3 == 2)
                         {
-                            int temprotatescaleboxnumber = Random.Range(0, 4);
-                            while (temptempcount2.Contains(temprotatescaleboxnumber))
+                            int extraflipcell = Random.Range(0, 4);
+                            while (flipcells.Contains(extraflipcell))
                             {
-                                temprotatescaleboxnumber = Random.Range(0, 4);
+                                extraflipcell = Random.Range(0, 4);
                             }
-                            tempresultequal[temprotatescaleboxnumber]++;
-                            tempresultequal[temprotatescaleboxnumber] %= 2;
+                            tempresultequal[extraflipcell]++;
+                            tempresultequal[extraflipcell] %= 2;
                         }
 
-                        for (int j = 0; j < temptempcount2.Count; ++j)
+                        for (int j = 0; j < flipcells.Count; ++j)
                         {
-                            if(temptemprotatescale == 0)
+                            if(flipdirection == 0)
                             {
-                                if(temptempcount2[j] == 0)
+                                if(flipcells[j] == 0)
                                 {
-                                    temptempcount2[j] = 1;
+                                    flipcells[j] = 1;
                                 }
-                                else if(temptempcount2[j] == 1)
+                                else if(flipcells[j] == 1)
                                 {
-                                    temptempcount2[j] = 3;
+                                    flipcells[j] = 3;
                                 }
-                                else if(temptempcount2[j] == 3)
+                                else if(flipcells[j] == 3)
                                 {
-                                    temptempcount2[j] = 2;
+                                    flipcells[j] = 2;
                                 }
-                                else if(temptempcount2[j] == 2)
+                                else if(flipcells[j] == 2)
                                 {
-                                    temptempcount2[j] = 0;
+                                    flipcells[j] = 0;
                                 }
                             }
-                            else if(temptemprotatescale == 1)
+                            else if(flipdirection == 1)
                             {
-                                if(temptempcount2[j] == 0)
+                                if(flipcells[j] == 0)
                                 {
-                                    temptempcount2[j] = 2;
+                                    flipcells[j] = 2;
                                 }
-                                else if(temptempcount2[j] == 2)
+                                else if(flipcells[j] == 2)
                                 {
-                                    temptempcount2[j] = 3;
+                                    flipcells[j] = 3;
                                 }
-                                else if(temptempcount2[j] == 3)
+                                else if(flipcells[j] == 3)
                                 {
-                                    temptempcount2[j] = 1;
+                                    flipcells[j] = 1;
                                 }
-                                else if(temptempcount2[j] == 1)
+                                else if(flipcells[j] == 1)
                                 {
-                                    temptempcount2[j] = 0;
+                                    flipcells[j] = 0;
                                 }
                             }
                             
@@ -4637,13 +4637,13 @@ public partial class NonverbalMatrices : MonoBehaviour
                         }
                         optionlist.Clear();
 
-                        int qtrans1difference = Random.Range(1, 20);
-                        int qtrans1num1 = qtrans1difference + qtrans1number;
+                        int qtrans1original = Random.Range(1, 20);
+                        int qtrans1num1 = qtrans1original + qtrans1number;
                         int qtrans1num2 = qtrans1num1 + qtrans1number;
                         int qtrans1num3 = qtrans1num2 + qtrans1number;
                         int qtrans1num4 = qtrans1num3 + qtrans1number;
 
-                        optionlist.Add(qtrans1difference);
+                        optionlist.Add(qtrans1original);
                         optionlist.Add(qtrans1num1);
                         optionlist.Add(qtrans1num2);
                         optionlist.Add(qtrans1num3);
@@ -4653,13 +4653,13 @@ public partial class NonverbalMatrices : MonoBehaviour
                     else if (qtrans1 == 1)//二级等差序列
                     {
                         difficulty = 2;
-                        int qtrans1difference = Random.Range(1, 19);
-                        int qtrans1num1 = qtrans1difference + qtrans1number * 1;
+                        int qtrans1original = Random.Range(1, 19);
+                        int qtrans1num1 = qtrans1original + qtrans1number * 1;
                         int qtrans1num2 = qtrans1num1 + qtrans1number * 2;
                         int qtrans1num3 = qtrans1num2 + qtrans1number * 3;
                         int qtrans1num4 = qtrans1num3 + qtrans1number * 4;
 
-                        optionlist.Add(qtrans1difference);
+                        optionlist.Add(qtrans1original);
                         optionlist.Add(qtrans1num1);
                         optionlist.Add(qtrans1num2);
                         optionlist.Add(qtrans1num3);
@@ -4670,13 +4670,13 @@ public partial class NonverbalMatrices : MonoBehaviour
                     {
                         difficulty = 1;
                         int qtrans1beginnum = Random.Range(50, 100);
-                        int qtrans1quotient = Random.Range(1, 19);
-                        int qtrans1num1 = qtrans1quotient * qtrans1number;
+                        int qtrans1original = Random.Range(1, 19);
+                        int qtrans1num1 = qtrans1original * qtrans1number;
                         int qtrans1num2 = qtrans1num1 * qtrans1number;
                         int qtrans1num3 = qtrans1num2 * qtrans1number;
                         int qtrans1num4 = qtrans1num3 * qtrans1number;
                         int qtrans1num5 = qtrans1num4 * qtrans1number;
-                        optionlist.Add(qtrans1quotient);
+                        optionlist.Add(qtrans1original);
                         optionlist.Add(qtrans1num1);
                         optionlist.Add(qtrans1num2);
                         optionlist.Add(qtrans1num3);
