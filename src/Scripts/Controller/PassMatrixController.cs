@@ -960,7 +960,7 @@ public partial class PassMatrixController : AssessmentTest
 						}
 						else
 						{
-							RectSumTexts[int.Parse(queB1[i])].text = queB1[i + 1] + "";
+							RectSumTexts[int.Parse(queB1[i])].text = queB1[i + 1];
 						}
 					}
 

@@ -328,13 +328,13 @@ public partial class PassMatrixController : AssessmentTest {
                         "10;15;23;,10;15;24;,10;16;21;,10;16;23;,10;16;24;,10;17;22;,10;17;23;,10;17;24;,10;18;23;,10;18;24;,10;19;22;,10;19;23;,10;19;24;,10;20;23;,10;20;24;,11;15;23;,11;15;24;,11;16;23;,11;16;24;,11;17;23;,11;17;24;,11;18;23;,11;18;24;,11;19;21;,11;19;23;,11;19;24;,11;20;21;,11;20;23;,11;20;24;,12;15;21;,12;15;23;,12;15;24;,12;16;21;,12;16;23;,12;16;24;,12;17;23;,12;17;24;," +
                         "12;18;23;,12;18;24;,12;19;23;,12;19;24;,12;20;23;,12;20;24;,13;15;23;,13;15;24;,13;16;22;,13;16;23;,13;16;24;,13;17;23;,13;17;24;,13;18;23;,13;18;24;,13;19;21;,13;19;23;,13;19;24;,13;20;21;,13;20;22;,13;20;23;,13;20;24;,14;15;21;,14;15;23;,14;15;24;,14;16;21;,14;16;22;,14;16;23;,14;16;24;,14;17;23;,14;17;24;,14;18;23;,14;18;24;,14;19;23;,14;19;24;,14;20;22;,14;20;23;,14;20;24;";
         string[] orderList = order.Split(new char[]{','});
-        string[] timeOrder = orderList[Random.Range(0, orderList.Length)].Split(new char[]{';'}, System.StringSplitOptions.RemoveEmptyEntries);
-        List<int> orderRandom = Global.CreatRandomList(timeOrder.Length, timeOrder.Length);
+        string[] chosenOrder = orderList[Random.Range(0, orderList.Length)].Split(new char[]{';'}, System.StringSplitOptions.RemoveEmptyEntries);
+        List<int> orderRandom = Global.CreatRandomList(chosenOrder.Length, chosenOrder.Length);
 
         List<int> modeOrder = new List<int>();
 
         for(int i = 0; i < orderRandom.Count; i ++)
-            modeOrder.Add(int.Parse(timeOrder[orderRandom[i]]));
+            modeOrder.Add(int.Parse(chosenOrder[orderRandom[i]]));
 
         return modeOrder;
     }
