@@ -140,7 +140,7 @@ public class MatricesTests : HostTest
     {
         UnityEngine.Random.InitState(376);
         Start("NonverbalMatrices22");
-        var frames = Enumerable.Range(0, 6).Select(i => MyUtils.CalculateFrame2(Tiles("answer" + i).Cast<RectTransform>()
+        var frames = Enumerable.Range(0, 6).Select(i => MyUtils.CalculateFrame(Tiles("answer" + i).Cast<RectTransform>()
             .Select(r => Square(r.anchorMin.x * 100, r.anchorMin.y * 100, r.anchorMax.x * 100, r.anchorMax.y * 100)).ToList())).ToList();
         Assert.All(Enumerable.Range(0, 6), a => Assert.All(Enumerable.Range(a + 1, 5 - a), b => Assert.False(MyUtils.IsFrameSame(frames[a], frames[b]))));
     }
@@ -158,12 +158,12 @@ public class MatricesTests : HostTest
     public void TheOutlineMergesTheSidesThatLieOnOneLine()
     {
         // the square with a strip along its bottom: the strip's bottom and sides lie on the square's sides
-        var outline = MyUtils.CalculateFrame2(new List<List<Segment>> { Square(0, 0, 100, 100), Square(0, 0, 100, 25) });
+        var outline = MyUtils.CalculateFrame(new List<List<Segment>> { Square(0, 0, 100, 100), Square(0, 0, 100, 25) });
         Assert.True(MyUtils.IsFrameSame(Square(0, 0, 100, 100).Append(Seg(0, 25, 100, 25)).ToList(), outline));
 
         // two strips side by side give the same figure as one strip cut in the middle
-        var two = MyUtils.CalculateFrame2(new List<List<Segment>> { Square(0, 0, 100, 100), Square(0, 0, 50, 25), Square(50, 0, 100, 25) });
-        var cut = MyUtils.CalculateFrame2(new List<List<Segment>> { Square(0, 0, 100, 100), Square(0, 0, 100, 25), new List<Segment> { Seg(50, 0, 50, 25) } });
+        var two = MyUtils.CalculateFrame(new List<List<Segment>> { Square(0, 0, 100, 100), Square(0, 0, 50, 25), Square(50, 0, 100, 25) });
+        var cut = MyUtils.CalculateFrame(new List<List<Segment>> { Square(0, 0, 100, 100), Square(0, 0, 100, 25), new List<Segment> { Seg(50, 0, 50, 25) } });
         Assert.True(MyUtils.IsFrameSame(two, cut));
         Assert.False(MyUtils.IsFrameSame(two, outline));
     }

@@ -38,7 +38,7 @@ public static class MyUtils
     }
 
     //外框和其中的矩形（各4条边）合成一个图形：同一直线上重叠或相接的线段合并为一条
-    public static List<Segment> CalculateFrame2(List<List<Segment>> frames)
+    public static List<Segment> CalculateFrame(List<List<Segment>> frames)
     {
         List<Segment> all = new List<Segment>();
         for (int i = 0; i < frames.Count; i++)

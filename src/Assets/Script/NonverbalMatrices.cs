@@ -4385,7 +4385,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                         }
 
 
-                        List<Segment> finalseg = MyUtils.CalculateFrame2(seg);
+                        List<Segment> finalseg = MyUtils.CalculateFrame(seg);
 
                         if(seg2.Count>0)
                         {
@@ -4775,11 +4775,11 @@ public partial class NonverbalMatrices : MonoBehaviour
                         int qtrans1num3 = Random.Range(1, 10);
                         int qtrans1num4 = Random.Range(1, 10);
                         int qtrans1num11 = qtrans1num1 * 1000 + qtrans1num2 * 100 + qtrans1num3 * 10 + qtrans1num4;
-                        int qtrans1num22 = PlaceCalculate(qtrans1num11);
-                        int qtrans1num33 = PlaceCalculate(qtrans1num22);
-                        int qtrans1num44 = PlaceCalculate(qtrans1num33);
-                        int qtrans1num55 = PlaceCalculate(qtrans1num44);
-                        int qtrans1num66 = PlaceCalculate(qtrans1num55);
+                        int qtrans1num22 = AdjacentDigitSums(qtrans1num11);
+                        int qtrans1num33 = AdjacentDigitSums(qtrans1num22);
+                        int qtrans1num44 = AdjacentDigitSums(qtrans1num33);
+                        int qtrans1num55 = AdjacentDigitSums(qtrans1num44);
+                        int qtrans1num66 = AdjacentDigitSums(qtrans1num55);
 
                         optionlist.Add(qtrans1num11);
                         optionlist.Add(qtrans1num22);
@@ -4854,13 +4854,13 @@ public partial class NonverbalMatrices : MonoBehaviour
                     {
                         difficulty = 3;
                         int qtrans1original = Random.Range(10, 100);
-                        int qtrans1sum = PlaceCalculate2(qtrans1original);
-                        int qtrans1num2 = PlaceCalculate2(qtrans1sum);
-                        int qtrans1num3 = PlaceCalculate2(qtrans1num2);
-                        int qtrans1num4 = PlaceCalculate2(qtrans1num3);
-                        int qtrans1num5 = PlaceCalculate2(qtrans1num4);
-                        int qtrans1num6 = PlaceCalculate2(qtrans1num5);
-                        int qtrans1num7 = PlaceCalculate2(qtrans1num6);
+                        int qtrans1sum = DigitSquareSum(qtrans1original);
+                        int qtrans1num2 = DigitSquareSum(qtrans1sum);
+                        int qtrans1num3 = DigitSquareSum(qtrans1num2);
+                        int qtrans1num4 = DigitSquareSum(qtrans1num3);
+                        int qtrans1num5 = DigitSquareSum(qtrans1num4);
+                        int qtrans1num6 = DigitSquareSum(qtrans1num5);
+                        int qtrans1num7 = DigitSquareSum(qtrans1num6);
 
                         optionlist.Add(qtrans1original);
                         optionlist.Add(qtrans1sum);
@@ -4946,13 +4946,13 @@ public partial class NonverbalMatrices : MonoBehaviour
                     {
                         difficulty = 3;
                         int qtrans1original = Random.Range(10, 100);
-                        int qtrans1num2 = qtrans1original + PlaceCalculate3(qtrans1original);
-                        int qtrans1num3 = qtrans1num2 + PlaceCalculate3(qtrans1num2);
-                        int qtrans1num4 = qtrans1num3 + PlaceCalculate3(qtrans1num3);
-                        int qtrans1num5 = qtrans1num4 + PlaceCalculate3(qtrans1num4);
-                        int qtrans1num6 = qtrans1num5 + PlaceCalculate3(qtrans1num5);
-                        int qtrans1num7 = qtrans1num6 + PlaceCalculate3(qtrans1num6);
-                        int qtrans1num8 = qtrans1num7 + PlaceCalculate3(qtrans1num7);
+                        int qtrans1num2 = qtrans1original + DigitSum(qtrans1original);
+                        int qtrans1num3 = qtrans1num2 + DigitSum(qtrans1num2);
+                        int qtrans1num4 = qtrans1num3 + DigitSum(qtrans1num3);
+                        int qtrans1num5 = qtrans1num4 + DigitSum(qtrans1num4);
+                        int qtrans1num6 = qtrans1num5 + DigitSum(qtrans1num5);
+                        int qtrans1num7 = qtrans1num6 + DigitSum(qtrans1num6);
+                        int qtrans1num8 = qtrans1num7 + DigitSum(qtrans1num7);
 
                         optionlist.Add(qtrans1original);
                         optionlist.Add(qtrans1num2);

@@ -105,7 +105,7 @@ public partial class NonverbalMatrices : MonoBehaviour
         }
     }
 
-    int PlaceCalculate(int val)
+    int AdjacentDigitSums(int val)
     {   string str = val.ToString();
         string res = string.Empty;
 
@@ -115,7 +115,7 @@ public partial class NonverbalMatrices : MonoBehaviour
         return int.Parse(res);
     }
 
-    int PlaceCalculate2(int val)
+    int DigitSquareSum(int val)
     {   string str = val.ToString();
         int res = 0;
 
@@ -125,7 +125,7 @@ public partial class NonverbalMatrices : MonoBehaviour
         return res;
     }
 
-    int PlaceCalculate3(int val)
+    int DigitSum(int val)
     {   string str = val.ToString();
         int res = 0;
 

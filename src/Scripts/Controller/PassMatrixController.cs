@@ -1124,7 +1124,7 @@ public partial class PassMatrixController : AssessmentTest
 	}
 
 	// 相邻数位数值相加操作，1236 = 1+2、2+3、3+6 = 359
-	int PlaceCalculate(int val)
+	int AdjacentDigitSums(int val)
 	{
 		string temp = val.ToString();
 		string res = string.Empty;
@@ -1138,7 +1138,7 @@ public partial class PassMatrixController : AssessmentTest
 	}
 
 	// 各数位数值平方操作，1236 = 1+4+9+36 = 50
-	int PlaceCalculate2(int val)
+	int DigitSquareSum(int val)
 	{
 		string temp = val.ToString();
 		int res = 0;
@@ -1152,7 +1152,7 @@ public partial class PassMatrixController : AssessmentTest
 	}
 
 	// 各数位数值相加操作，1236 = 1+2+3+6 = 12
-	int PlaceCalculate3(int val)
+	int DigitSum(int val)
 	{
 		string temp = val.ToString();
 		int res = 0;
