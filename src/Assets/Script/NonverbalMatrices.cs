@@ -2015,9 +2015,9 @@ public partial class NonverbalMatrices : MonoBehaviour
                     {
                         if (i == 0 || i == 1 || i == 3 || i == 4)
                         {
-                            int anum11 = Random.Range(2, 4);
-                            List<int> rangersultsequal11 = Global.CreatRandomList(4, anum11);
-                            resultequal11.Add(rangersultsequal11);
+                            int cellcount = Random.Range(2, 4);
+                            List<int> chosencells = Global.CreatRandomList(4, cellcount);
+                            resultequal11.Add(chosencells);
                         }
                         else if (i == 2)
                         {
@@ -2135,20 +2135,20 @@ public partial class NonverbalMatrices : MonoBehaviour
                         if (i != answernumber)
                         {
 
-                            int anum11 = Random.Range(0, 5);
-                            List<int> rangersultsequal11 = Global.CreatRandomList(4, anum11);
-                            rangersultsequal11.Sort();
-                            while (resultsequal11.Contains(Global.ArrayToString(rangersultsequal11)))
+                            int cellcount = Random.Range(0, 5);
+                            List<int> chosencells = Global.CreatRandomList(4, cellcount);
+                            chosencells.Sort();
+                            while (resultsequal11.Contains(Global.ArrayToString(chosencells)))
                             {
-                                rangersultsequal11.Clear();
-                                anum11 = Random.Range(0, 5);
-                                rangersultsequal11 = Global.CreatRandomList(4, anum11);
-                                rangersultsequal11.Sort();
+                                chosencells.Clear();
+                                cellcount = Random.Range(0, 5);
+                                chosencells = Global.CreatRandomList(4, cellcount);
+                                chosencells.Sort();
 
                             }
-                            resultsequal11.Add(Global.ArrayToString(rangersultsequal11));
+                            resultsequal11.Add(Global.ArrayToString(chosencells));
 
-                            int tempnum11 = i < answernumber ? i + 1 : i;
+                            int optionindex = i < answernumber ? i + 1 : i;
                             for (int j = 0; j < 4; ++j)
                             {
                                 GameObject temptile1 = Instantiate(panelprefab);
@@ -2158,7 +2158,7 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                                 PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                                 Element tempelement1 = new Element();
-                                if (resultsequal11[tempnum11].Contains(j.ToString()))
+                                if (resultsequal11[optionindex].Contains(j.ToString()))
                                 {
                                     tempelement1.color = tilecolor11_2;
                                 }
@@ -2212,9 +2212,9 @@ public partial class NonverbalMatrices : MonoBehaviour
                     {
                         if (i == 0 || i == 1 || i == 3 || i == 4)
                         {
-                            int anum11 = Random.Range(5, 9);
-                            List<int> rangersultsequal11 = Global.CreatRandomList(9, anum11);
-                            resultequal11.Add(rangersultsequal11);
+                            int cellcount = Random.Range(5, 9);
+                            List<int> chosencells = Global.CreatRandomList(9, cellcount);
+                            resultequal11.Add(chosencells);
                         }
                         else if (i == 2)
                         {
@@ -2332,20 +2332,20 @@ public partial class NonverbalMatrices : MonoBehaviour
                         if (i != answernumber)
                         {
 
-                            int anum11 = Random.Range(0, 10);
-                            List<int> rangersultsequal11 = Global.CreatRandomList(9, anum11);
-                            rangersultsequal11.Sort();
-                            while (resultsequal11.Contains(Global.ArrayToString(rangersultsequal11)))
+                            int cellcount = Random.Range(0, 10);
+                            List<int> chosencells = Global.CreatRandomList(9, cellcount);
+                            chosencells.Sort();
+                            while (resultsequal11.Contains(Global.ArrayToString(chosencells)))
                             {
-                                rangersultsequal11.Clear();
-                                anum11 = Random.Range(0, 10);
-                                rangersultsequal11 = Global.CreatRandomList(9, anum11);
-                                rangersultsequal11.Sort();
+                                chosencells.Clear();
+                                cellcount = Random.Range(0, 10);
+                                chosencells = Global.CreatRandomList(9, cellcount);
+                                chosencells.Sort();
 
                             }
-                            resultsequal11.Add(Global.ArrayToString(rangersultsequal11));
+                            resultsequal11.Add(Global.ArrayToString(chosencells));
 
-                            int tempnum11 = i < answernumber ? i + 1 : i;
+                            int optionindex = i < answernumber ? i + 1 : i;
                             for (int j = 0; j < 9; ++j)
                             {
                                 GameObject temptile1 = Instantiate(panelprefab);
@@ -2355,7 +2355,7 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                                 PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                                 Element tempelement1 = new Element();
-                                if (resultsequal11[tempnum11].Contains(j.ToString()))
+                                if (resultsequal11[optionindex].Contains(j.ToString()))
                                 {
                                     tempelement1.color = tilecolor11_2;
                                 }
@@ -2409,9 +2409,9 @@ public partial class NonverbalMatrices : MonoBehaviour
                     {
                         if (i == 0 || i == 1 || i == 3 || i == 4)
                         {
-                            int anum11 = Random.Range(8, 16);
-                            List<int> rangersultsequal11 = Global.CreatRandomList(16, anum11);
-                            resultequal11.Add(rangersultsequal11);
+                            int cellcount = Random.Range(8, 16);
+                            List<int> chosencells = Global.CreatRandomList(16, cellcount);
+                            resultequal11.Add(chosencells);
                         }
                         else if (i == 2)
                         {
@@ -2529,18 +2529,18 @@ public partial class NonverbalMatrices : MonoBehaviour
                         if (i != answernumber)
                         {
 
-                            int anum11 = Random.Range(0, 17);
-                            List<int> rangersultsequal11 = Global.CreatRandomList(16, anum11);
-                            rangersultsequal11.Sort();
-                            while (resultsequal11.Contains(Global.ArrayToString(rangersultsequal11)))
+                            int cellcount = Random.Range(0, 17);
+                            List<int> chosencells = Global.CreatRandomList(16, cellcount);
+                            chosencells.Sort();
+                            while (resultsequal11.Contains(Global.ArrayToString(chosencells)))
                             {
-                                rangersultsequal11.Clear();
-                                anum11 = Random.Range(0, 17);
-                                rangersultsequal11 = Global.CreatRandomList(16, anum11);
-                                rangersultsequal11.Sort();
+                                chosencells.Clear();
+                                cellcount = Random.Range(0, 17);
+                                chosencells = Global.CreatRandomList(16, cellcount);
+                                chosencells.Sort();
 
                             }
-                            resultsequal11.Add(Global.ArrayToString(rangersultsequal11));
+                            resultsequal11.Add(Global.ArrayToString(chosencells));
 
                             for (int j = 0; j < 16; ++j)
                             {
@@ -2551,7 +2551,7 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                                 PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                                 Element tempelement1 = new Element();
-                                if (rangersultsequal11.Contains(j))
+                                if (chosencells.Contains(j))
                                 {
                                     tempelement1.color = tilecolor11_2;
                                 }
@@ -2725,7 +2725,6 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                             }
                             resultequal.Add(Global.ArrayToString(tempresultequal2));
-                            int tempnum11 = i < answernumber ? i + 1 : i;
                             for(int j = 0;j<4;++j)
                             {
                                 GameObject temptile1 = Instantiate(panelprefab);
@@ -3467,7 +3466,6 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                             }
                             resultequal.Add(Global.ArrayToString(rand));
-                            int tempnum11 = i < answernumber ? i + 1 : i;
                             for(int j = 0;j<4;++j)
                             {
                                 GameObject temptile1 = Instantiate(panelprefab);
@@ -3649,7 +3647,6 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                             }
                             resultequal.Add(Global.ArrayToString(randomorder));
-                            int tempnum11 = i < answernumber ? i + 1 : i;
                             for(int j = 0;j<4;++j)
                             {
                                 GameObject temptile1 = Instantiate(panelprefab);
@@ -3807,7 +3804,6 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                             }
                             resultequal.Add(Global.ArrayToString(randomorder));
-                            int tempnum11 = i < answernumber ? i + 1 : i;
                             for(int j = 0;j<4;++j)
                             {
                                 GameObject temptile1 = Instantiate(panelprefab);
