@@ -2781,9 +2781,9 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                     if(trans2 == 0)
                     {
-                        List<int> temp = Global.CreatRandomList(2*4 , 2);
-                        position1 = temp[0];
-                        position2 = temp[1];
+                        List<int> positions = Global.CreatRandomList(2*4 , 2);
+                        position1 = positions[0];
+                        position2 = positions[1];
                         shape2number = position1;
                         shape2number2 = position2;
                     }

@@ -927,40 +927,40 @@ public partial class PassMatrixController : AssessmentTest
 					string queA = quelist[0];
 					string queB = quelist[1];
 
-					string[] queA1 = queA.Split(',');
-					string[] queB1 = queB.Split(',');
+					string[] symbollist = queA.Split(',');
+					string[] sumlist = queB.Split(',');
 
 					for (int i = 0; i < RectSymbolTexts.Length; i++)
 					{
-						if (int.Parse(queA1[i]) == 0)
+						if (int.Parse(symbollist[i]) == 0)
 						{
 							RectSymbolTexts[i].text = "A";
 						}
-						else if (int.Parse(queA1[i]) == 1)
+						else if (int.Parse(symbollist[i]) == 1)
 						{
 							RectSymbolTexts[i].text = "B";
 						}
-						else if (int.Parse(queA1[i]) == 2)
+						else if (int.Parse(symbollist[i]) == 2)
 						{
 							RectSymbolTexts[i].text = "C";
 						}
-						else if (int.Parse(queA1[i]) == 3)
+						else if (int.Parse(symbollist[i]) == 3)
 						{
 							RectSymbolTexts[i].text = "D";
 						}
 
 					}
 
-					for (int i = 0; i < queB1.Length; i += 2)
+					for (int i = 0; i < sumlist.Length; i += 2)
 					{
 						//最后一个为？
-						if (i == queB1.Length - 2)
+						if (i == sumlist.Length - 2)
 						{
-							RectSumTexts[int.Parse(queB1[i])].text = "?";
+							RectSumTexts[int.Parse(sumlist[i])].text = "?";
 						}
 						else
 						{
-							RectSumTexts[int.Parse(queB1[i])].text = queB1[i + 1];
+							RectSumTexts[int.Parse(sumlist[i])].text = sumlist[i + 1];
 						}
 					}
 
