@@ -82,30 +82,30 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                         if (trans1 < 2)//颜色恒等
                         {
-                            tilecolor = (Color)colorstore[colorposition[0]];
+                            tilecolor = colorstore[colorposition[0]];
                         }
                         else if (trans1 < 4)
                         {
-                            tilecolor = (Color)colorstore[colorposition[((i / 3) + i) % 3]];
+                            tilecolor = colorstore[colorposition[((i / 3) + i) % 3]];
 
                         }
                         else
                         {
-                            tilecolor = (Color)colorstore[colorposition[((i % 3) + i) % 3]];
+                            tilecolor = colorstore[colorposition[((i % 3) + i) % 3]];
 
                         }
 
                         if (comparenumber < 2)//形状恒等
                         {
-                            tiletexture = (Sprite)picelements[picposition[0]];
+                            tiletexture = picelements[picposition[0]];
                         }
                         else if (comparenumber < 4)
                         {
-                            tiletexture = (Sprite)picelements[picposition[i % 3]];
+                            tiletexture = picelements[picposition[i % 3]];
                         }
                         else
                         {
-                            tiletexture = (Sprite)picelements[picposition[i / 3]];
+                            tiletexture = picelements[picposition[i / 3]];
                         }
 
                         GameObject temptile1 = Instantiate(panelprefab);
@@ -122,7 +122,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                         PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                         Element tempelement1 = new Element();
                         tempelement1.color = tilecolor;
-                        tempelement1.picture = (Sprite)tiletexture;
+                        tempelement1.picture = tiletexture;
                         tempelement1.position = Vector2.zero;
                         tempelement1.rotation = Vector3.zero;
                         tempelement1.rect = new Rect(0, 0, 1, 1);
@@ -183,8 +183,8 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 randresult = rand1 + "," + rand2;
                             }
                             resultequal.Add(randresult);
-                            tilecolor = (Color)colorstore[colorposition[rand1]];
-                            tiletexture = (Sprite)picelements[picposition[rand2]];
+                            tilecolor = colorstore[colorposition[rand1]];
+                            tiletexture = picelements[picposition[rand2]];
 
 
 
@@ -195,7 +195,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                             PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                             Element tempelement1 = new Element();
                             tempelement1.color = tilecolor;
-                            tempelement1.picture = (Sprite)tiletexture;
+                            tempelement1.picture = tiletexture;
                             tempelement1.position = Vector2.zero;
                             tempelement1.rotation = Vector3.zero;
                             tempelement1.rect = new Rect(0, 0, 1, 1);
@@ -218,26 +218,26 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                         if (trans1 < 2)//颜色恒等
                         {
-                            tilecolor = (Color)colorstore[colorposition[0]];
+                            tilecolor = colorstore[colorposition[0]];
                         }
                         else if (trans1 < 4)
                         {
-                            tilecolor = (Color)colorstore[colorposition[((i / 3) + i) % 3]];
+                            tilecolor = colorstore[colorposition[((i / 3) + i) % 3]];
 
                         }
                         else
                         {
-                            tilecolor = (Color)colorstore[colorposition[((i % 3) + i) % 3]];
+                            tilecolor = colorstore[colorposition[((i % 3) + i) % 3]];
 
                         }
 
                         if (trans2 == 0)
                         {
-                            tiletexture = (Sprite)picelements[picposition[((i % 3) + (i / 3)) % 3]];
+                            tiletexture = picelements[picposition[((i % 3) + (i / 3)) % 3]];
                         }
                         else
                         {
-                            tiletexture = (Sprite)picelements[picposition[((i % 3) + 3 - (i / 3)) % 3]];
+                            tiletexture = picelements[picposition[((i % 3) + 3 - (i / 3)) % 3]];
                         }
 
                         GameObject temptile1 = Instantiate(panelprefab);
@@ -254,7 +254,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                         PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                         Element tempelement1 = new Element();
                         tempelement1.color = tilecolor;
-                        tempelement1.picture = (Sprite)tiletexture;
+                        tempelement1.picture = tiletexture;
                         tempelement1.position = Vector2.zero;
                         tempelement1.rotation = Vector3.zero;
                         tempelement1.rect = new Rect(0, 0, 1, 1);
@@ -310,8 +310,8 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 randresult = rand1 + "," + rand2;
                             }
                             resultequal.Add(randresult);
-                            tilecolor = (Color)colorstore[colorposition[rand1]];
-                            tiletexture = (Sprite)picelements[picposition[rand2]];
+                            tilecolor = colorstore[colorposition[rand1]];
+                            tiletexture = picelements[picposition[rand2]];
 
                             GameObject temptile1 = Instantiate(panelprefab);
                             RectTransform temprectile1 = temptile1.GetComponent<RectTransform>();
@@ -320,7 +320,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                             PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                             Element tempelement1 = new Element();
                             tempelement1.color = tilecolor;
-                            tempelement1.picture = (Sprite)tiletexture;
+                            tempelement1.picture = tiletexture;
                             tempelement1.position = Vector2.zero;
                             tempelement1.rotation = Vector3.zero;
                             tempelement1.rect = new Rect(0, 0, 1, 1);
@@ -337,8 +337,8 @@ public partial class NonverbalMatrices : MonoBehaviour
                     difficulty = 1;
 
                     Vector3 centerscale = Vector3.one;
-                    tiletexture = (Sprite)picelements[picposition[0]];
-                    tilecolor = (Color)colorstore[colorposition[0]];
+                    tiletexture = picelements[picposition[0]];
+                    tilecolor = colorstore[colorposition[0]];
                     for (int i = 0; i < NineBoxes.Length; i++)
                     {
                         #region 元素制定
@@ -364,7 +364,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                         PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                         Element tempelement1 = new Element();
                         tempelement1.color = tilecolor;
-                        tempelement1.picture = (Sprite)tiletexture;
+                        tempelement1.picture = tiletexture;
                         tempelement1.position = Vector2.zero;
                         tempelement1.rotation = Vector3.zero;
                         tempelement1.rect = new Rect(0, 0, 1, 1);
@@ -397,12 +397,12 @@ public partial class NonverbalMatrices : MonoBehaviour
                     {
                         if (i != answernumber)
                         {
-                            Vector3 temptemptc = new Vector3(foldsize[foldscaleposition2[Random.Range(0, 3)]], foldsize[foldscaleposition2[Random.Range(0, 3)]], 1);
-                            while (resultequal3.Contains(temptemptc))
+                            Vector3 optionscale = new Vector3(foldsize[foldscaleposition2[Random.Range(0, 3)]], foldsize[foldscaleposition2[Random.Range(0, 3)]], 1);
+                            while (resultequal3.Contains(optionscale))
                             {
-                                temptemptc = new Vector3(foldsize[foldscaleposition2[Random.Range(0, 3)]], foldsize[foldscaleposition2[Random.Range(0, 3)]], 1);
+                                optionscale = new Vector3(foldsize[foldscaleposition2[Random.Range(0, 3)]], foldsize[foldscaleposition2[Random.Range(0, 3)]], 1);
                             }
-                            resultequal3.Add(temptemptc);
+                            resultequal3.Add(optionscale);
                             GameObject temptile1 = Instantiate(panelprefab);
                             RectTransform temprectile1 = temptile1.GetComponent<RectTransform>();
 
@@ -411,11 +411,11 @@ public partial class NonverbalMatrices : MonoBehaviour
                             PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                             Element tempelement1 = new Element();
                             tempelement1.color = tilecolor;
-                            tempelement1.picture = (Sprite)tiletexture;
+                            tempelement1.picture = tiletexture;
                             tempelement1.position = Vector2.zero;
                             tempelement1.rotation = Vector3.zero;
                             tempelement1.rect = new Rect(0, 0, 1, 1);
-                            tempelement1.scale = temptemptc;
+                            tempelement1.scale = optionscale;
 
                             temptp1.SetShow(tempelement1);
                         }
@@ -633,7 +633,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                     int correctrotate = 0;
 
                     tiletexture = picrotate[picrotateposition[0]];
-                    tilecolor = (Color)colorstore[colorposition[0]];
+                    tilecolor = colorstore[colorposition[0]];
                     for (int i = 0; i < NineBoxes.Length; i++)
                     {
                         #region 元素制定
@@ -660,7 +660,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                         PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                         Element tempelement1 = new Element();
                         tempelement1.color = tilecolor;
-                        tempelement1.picture = (Sprite)tiletexture;
+                        tempelement1.picture = tiletexture;
                         tempelement1.position = Vector2.zero;
 
                         if (trans2 == 0)
@@ -702,12 +702,12 @@ public partial class NonverbalMatrices : MonoBehaviour
                     {
                         if (i != answernumber)
                         {
-                            int temptempteamp = Random.Range(0, 8);
-                            while (resultequal5.Contains(temptempteamp))
+                            int optionrotate = Random.Range(0, 8);
+                            while (resultequal5.Contains(optionrotate))
                             {
-                                temptempteamp = Random.Range(0, 8);
+                                optionrotate = Random.Range(0, 8);
                             }
-                            resultequal5.Add(temptempteamp);
+                            resultequal5.Add(optionrotate);
                             GameObject temptile1 = Instantiate(panelprefab);
                             RectTransform temprectile1 = temptile1.GetComponent<RectTransform>();
 
@@ -716,9 +716,9 @@ public partial class NonverbalMatrices : MonoBehaviour
                             PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                             Element tempelement1 = new Element();
                             tempelement1.color = tilecolor;
-                            tempelement1.picture = (Sprite)tiletexture;
+                            tempelement1.picture = tiletexture;
                             tempelement1.position = Vector2.zero;
-                            tempelement1.rotation = new Vector3(0, 0, temptempteamp * rotatescale * 45);
+                            tempelement1.rotation = new Vector3(0, 0, optionrotate * rotatescale * 45);
                             tempelement1.rect = new Rect(0, 0, 1, 1);
                             tempelement1.scale = Vector3.one;
                             temptp1.SetShow(tempelement1);
@@ -740,18 +740,18 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                         if (trans1 < 2)//颜色恒等
                         {
-                            tilecolor = (Color)colorstore[colorposition[0]];
+                            tilecolor = colorstore[colorposition[0]];
                             tranintersectionnumber = 0;
                         }
                         else if (trans1 < 4)
                         {
-                            tilecolor = (Color)colorstore[colorposition[((i / 3) + i) % 3]];
+                            tilecolor = colorstore[colorposition[((i / 3) + i) % 3]];
                             tranintersectionnumber = ((i / 3) + i) % 3;
 
                         }
                         else
                         {
-                            tilecolor = (Color)colorstore[colorposition[((i % 3) + i) % 3]];
+                            tilecolor = colorstore[colorposition[((i % 3) + i) % 3]];
                             tranintersectionnumber = ((i % 3) + i) % 3;
 
                         }
@@ -807,7 +807,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 PanelPB temptp2 = temptile2.GetComponent<PanelPB>();
                                 Element tempelement2 = new Element();
                                 tempelement2.color = tilecolor;
-                                tempelement2.picture = (Sprite)picelements[picposition[(((i / 3) * 2) + 1)]];
+                                tempelement2.picture = picelements[picposition[(((i / 3) * 2) + 1)]];
                                 tempelement2.position = Vector2.zero;
                                 tempelement2.rotation = Vector3.zero;
                                 tempelement2.rect = new Rect(0, 0, 1, 1);
@@ -848,7 +848,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 PanelPB temptp2 = temptile2.GetComponent<PanelPB>();
                                 Element tempelement2 = new Element();
                                 tempelement2.color = tilecolor;
-                                tempelement2.picture = (Sprite)picelements[picposition[((i % 3) + 3)]];
+                                tempelement2.picture = picelements[picposition[((i % 3) + 3)]];
                                 tempelement2.position = Vector2.zero;
                                 tempelement2.rotation = Vector3.zero;
                                 tempelement2.rect = new Rect(0, 0, 1, 1);
@@ -915,7 +915,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 randresult2 = rand2 + "," + rand1 + "," + rand;
                             }
                             resultequal.Add(randresult);
-                            tilecolor = (Color)colorstore[colorposition[rand]];
+                            tilecolor = colorstore[colorposition[rand]];
 
                             GameObject temptile1 = Instantiate(panelprefab);
                             RectTransform temprectile1 = temptile1.GetComponent<RectTransform>();
@@ -924,7 +924,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                             PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                             Element tempelement1 = new Element();
                             tempelement1.color = tilecolor;
-                            tempelement1.picture = (Sprite)picelements[picposition[rand1]];
+                            tempelement1.picture = picelements[picposition[rand1]];
                             tempelement1.position = Vector2.zero;
                             tempelement1.rotation = Vector3.zero;
                             tempelement1.rect = new Rect(0, 0, 1, 1);
@@ -938,7 +938,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                             PanelPB temptp2 = temptile2.GetComponent<PanelPB>();
                             Element tempelement2 = new Element();
                             tempelement2.color = tilecolor;
-                            tempelement2.picture = (Sprite)picelements[picposition[rand2]];
+                            tempelement2.picture = picelements[picposition[rand2]];
                             tempelement2.position = Vector2.zero;
                             tempelement2.rotation = Vector3.zero;
                             tempelement2.rect = new Rect(0, 0, 1, 1);
@@ -956,7 +956,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                     difficulty = 1;
                     List<int> resultequal7 = new List<int>();
                     List<string> resultsequal7 = new List<string>();
-                    tilecolor = (Color)colorstore[colorposition[0]];
+                    tilecolor = colorstore[colorposition[0]];
                     for (int i = 0; i < NineBoxes.Length; i++)
                     {
                         int pic = 0;
@@ -1049,19 +1049,19 @@ public partial class NonverbalMatrices : MonoBehaviour
                     {
                         if (i != answernumber)
                         {
-                            int anum = Random.Range(2, 5);
-                            List<int> rangersultsequal = Global.CreatRandomList(32, anum);
-                            rangersultsequal.Sort();
-                            while (resultsequal7.Contains(Global.ArrayToString(rangersultsequal)))
+                            int linecount = Random.Range(2, 5);
+                            List<int> optionlines = Global.CreatRandomList(32, linecount);
+                            optionlines.Sort();
+                            while (resultsequal7.Contains(Global.ArrayToString(optionlines)))
                             {
-                                rangersultsequal.Clear();
-                                anum = Random.Range(2, 5);
-                                rangersultsequal = Global.CreatRandomList(32, anum);
-                                rangersultsequal.Sort();
+                                optionlines.Clear();
+                                linecount = Random.Range(2, 5);
+                                optionlines = Global.CreatRandomList(32, linecount);
+                                optionlines.Sort();
 
                             }
-                            resultsequal7.Add(Global.ArrayToString(rangersultsequal));
-                            for (int j = 0; j < rangersultsequal.Count; ++j)
+                            resultsequal7.Add(Global.ArrayToString(optionlines));
+                            for (int j = 0; j < optionlines.Count; ++j)
                             {
                                 GameObject temptile1 = Instantiate(panelprefab);
                                 RectTransform temprectile1 = temptile1.GetComponent<RectTransform>();
@@ -1071,7 +1071,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                                 Element tempelement1 = new Element();
                                 tempelement1.color = tilecolor;
-                                tempelement1.picture = (Sprite)piclines[rangersultsequal[j]];
+                                tempelement1.picture = piclines[optionlines[j]];
                                 tempelement1.position = Vector2.zero;
                                 tempelement1.rotation = Vector3.zero;
                                 tempelement1.rect = new Rect(0, 0, 1, 1);
@@ -1099,18 +1099,18 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                         if (trans1 < 2)//颜色恒等
                         {
-                            tilecolor = (Color)colorstore[colorposition[0]];
+                            tilecolor = colorstore[colorposition[0]];
                             tranintersectionnumber = 0;
                         }
                         else if (trans1 < 4)
                         {
-                            tilecolor = (Color)colorstore[colorposition[((i / 3) + i) % 3]];
+                            tilecolor = colorstore[colorposition[((i / 3) + i) % 3]];
                             tranintersectionnumber = ((i / 3) + i) % 3;
 
                         }
                         else
                         {
-                            tilecolor = (Color)colorstore[colorposition[((i % 3) + i) % 3]];
+                            tilecolor = colorstore[colorposition[((i % 3) + i) % 3]];
                             tranintersectionnumber = ((i % 3) + i) % 3;
 
                         }
@@ -1147,7 +1147,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 MaskPanelPb temptp1 = temptile1.GetComponent<MaskPanelPb>();
                                 Element tempelement1 = new Element();
                                 tempelement1.color = tilecolor;
-                                tempelement1.picture = (Sprite)picelements[picposition[(((i / 3) * 2))]];
+                                tempelement1.picture = picelements[picposition[(((i / 3) * 2))]];
                                 tempelement1.position = Vector2.zero;
                                 tempelement1.rotation = Vector3.zero;
                                 if(tranmode == 0)
@@ -1189,7 +1189,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 MaskPanelPb temptp2 = temptile2.GetComponent<MaskPanelPb>();
                                 Element tempelement2 = new Element();
                                 tempelement2.color = tilecolor;
-                                tempelement2.picture = (Sprite)picelements[picposition[(((i / 3) * 2) + 1)]];
+                                tempelement2.picture = picelements[picposition[(((i / 3) * 2) + 1)]];
                                 tempelement2.position = Vector2.zero;
                                 tempelement1.rotation = Vector3.zero;
 
@@ -1259,7 +1259,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 MaskPanelPb temptp1 = temptile1.GetComponent<MaskPanelPb>();
                                 Element tempelement1 = new Element();
                                 tempelement1.color = tilecolor;
-                                tempelement1.picture = (Sprite)picelements[picposition[(i % 3)]];
+                                tempelement1.picture = picelements[picposition[(i % 3)]];
                                 tempelement1.position = Vector2.zero;
                                 tempelement1.rotation = Vector3.zero;
                                 if(tranmode == 0)
@@ -1301,7 +1301,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 MaskPanelPb temptp2 = temptile2.GetComponent<MaskPanelPb>();
                                 Element tempelement2 = new Element();
                                 tempelement2.color = tilecolor;
-                                tempelement2.picture = (Sprite)picelements[picposition[((i % 3) + 3)]];
+                                tempelement2.picture = picelements[picposition[((i % 3) + 3)]];
                                 tempelement2.position = Vector2.zero;
                                 tempelement1.rotation = Vector3.zero;
 
@@ -1386,7 +1386,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 randresult = rand + "," + rand1 + "," + rand + "," + rand2;
                             }
                             resultequal.Add(randresult);
-                            tilecolor = (Color)colorstore[colorposition[rand]];
+                            tilecolor = colorstore[colorposition[rand]];
 
                             GameObject temptile1 = Instantiate(maskpanelprefab);
                             RectTransform temprectile1 = temptile1.GetComponent<RectTransform>();
@@ -1395,7 +1395,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                             MaskPanelPb temptp1 = temptile1.GetComponent<MaskPanelPb>();
                             Element tempelement1 = new Element();
                             tempelement1.color = tilecolor;
-                            tempelement1.picture = (Sprite)picelements[picposition[rand1]];
+                            tempelement1.picture = picelements[picposition[rand1]];
                                 tempelement1.position = Vector2.zero;
                                 tempelement1.rotation = Vector3.zero;
                                 if(tranmode == 0)
@@ -1424,7 +1424,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                             MaskPanelPb temptp2 = temptile2.GetComponent<MaskPanelPb>();
                             Element tempelement2 = new Element();
                             tempelement2.color = tilecolor;
-                            tempelement2.picture = (Sprite)picelements[picposition[rand2]];
+                            tempelement2.picture = picelements[picposition[rand2]];
                                 tempelement2.position = Vector2.zero;
                                 tempelement2.rotation = Vector3.zero;
 
@@ -1475,11 +1475,11 @@ public partial class NonverbalMatrices : MonoBehaviour
                             Element tempelement1 = new Element();
                             if(trans2 == 0)
                             {
-                                tempelement1.color = (Color)lineframecolorstore[lineframecolorposition[((i + j) % 3)]];
+                                tempelement1.color = lineframecolorstore[lineframecolorposition[((i + j) % 3)]];
                                 tempelement1.picture = picframe[picframeposition[((i + j + i/3) % 3)]];
                             }
                             else if(trans2 == 1){
-                                tempelement1.color = (Color)lineframecolorstore[lineframecolorposition[((i +j+ i/3) % 3)]];
+                                tempelement1.color = lineframecolorstore[lineframecolorposition[((i +j+ i/3) % 3)]];
                                 tempelement1.picture = picframe[picframeposition[((i + 3 - j) % 3)]];
                             }
                             
@@ -1533,7 +1533,7 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                                 PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                                 Element tempelement1 = new Element();
-                                tempelement1.color = (Color)lineframecolorstore[lineframecolorposition[rand1[j]]];
+                                tempelement1.color = lineframecolorstore[lineframecolorposition[rand1[j]]];
                                 tempelement1.picture = picframe[picframeposition[rand2[j]]];
                                 tempelement1.position = Vector2.zero;
                                 tempelement1.rect = new Rect(0, 0, 1, 1);
@@ -2015,9 +2015,9 @@ public partial class NonverbalMatrices : MonoBehaviour
                     {
                         if (i == 0 || i == 1 || i == 3 || i == 4)
                         {
-                            int anum11 = Random.Range(2, 4);
-                            List<int> rangersultsequal11 = Global.CreatRandomList(4, anum11);
-                            resultequal11.Add(rangersultsequal11);
+                            int cellcount = Random.Range(2, 4);
+                            List<int> chosencells = Global.CreatRandomList(4, cellcount);
+                            resultequal11.Add(chosencells);
                         }
                         else if (i == 2)
                         {
@@ -2135,20 +2135,20 @@ public partial class NonverbalMatrices : MonoBehaviour
                         if (i != answernumber)
                         {
 
-                            int anum11 = Random.Range(0, 5);
-                            List<int> rangersultsequal11 = Global.CreatRandomList(4, anum11);
-                            rangersultsequal11.Sort();
-                            while (resultsequal11.Contains(Global.ArrayToString(rangersultsequal11)))
+                            int cellcount = Random.Range(0, 5);
+                            List<int> chosencells = Global.CreatRandomList(4, cellcount);
+                            chosencells.Sort();
+                            while (resultsequal11.Contains(Global.ArrayToString(chosencells)))
                             {
-                                rangersultsequal11.Clear();
-                                anum11 = Random.Range(0, 5);
-                                rangersultsequal11 = Global.CreatRandomList(4, anum11);
-                                rangersultsequal11.Sort();
+                                chosencells.Clear();
+                                cellcount = Random.Range(0, 5);
+                                chosencells = Global.CreatRandomList(4, cellcount);
+                                chosencells.Sort();
 
                             }
-                            resultsequal11.Add(Global.ArrayToString(rangersultsequal11));
+                            resultsequal11.Add(Global.ArrayToString(chosencells));
 
-                            int tempnum11 = i < answernumber ? i + 1 : i;
+                            int optionindex = i < answernumber ? i + 1 : i;
                             for (int j = 0; j < 4; ++j)
                             {
                                 GameObject temptile1 = Instantiate(panelprefab);
@@ -2158,7 +2158,7 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                                 PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                                 Element tempelement1 = new Element();
-                                if (resultsequal11[tempnum11].Contains(j.ToString()))
+                                if (resultsequal11[optionindex].Contains(j.ToString()))
                                 {
                                     tempelement1.color = tilecolor11_2;
                                 }
@@ -2212,9 +2212,9 @@ public partial class NonverbalMatrices : MonoBehaviour
                     {
                         if (i == 0 || i == 1 || i == 3 || i == 4)
                         {
-                            int anum11 = Random.Range(5, 9);
-                            List<int> rangersultsequal11 = Global.CreatRandomList(9, anum11);
-                            resultequal11.Add(rangersultsequal11);
+                            int cellcount = Random.Range(5, 9);
+                            List<int> chosencells = Global.CreatRandomList(9, cellcount);
+                            resultequal11.Add(chosencells);
                         }
                         else if (i == 2)
                         {
@@ -2332,20 +2332,20 @@ public partial class NonverbalMatrices : MonoBehaviour
                         if (i != answernumber)
                         {
 
-                            int anum11 = Random.Range(0, 10);
-                            List<int> rangersultsequal11 = Global.CreatRandomList(9, anum11);
-                            rangersultsequal11.Sort();
-                            while (resultsequal11.Contains(Global.ArrayToString(rangersultsequal11)))
+                            int cellcount = Random.Range(0, 10);
+                            List<int> chosencells = Global.CreatRandomList(9, cellcount);
+                            chosencells.Sort();
+                            while (resultsequal11.Contains(Global.ArrayToString(chosencells)))
                             {
-                                rangersultsequal11.Clear();
-                                anum11 = Random.Range(0, 10);
-                                rangersultsequal11 = Global.CreatRandomList(9, anum11);
-                                rangersultsequal11.Sort();
+                                chosencells.Clear();
+                                cellcount = Random.Range(0, 10);
+                                chosencells = Global.CreatRandomList(9, cellcount);
+                                chosencells.Sort();
 
                             }
-                            resultsequal11.Add(Global.ArrayToString(rangersultsequal11));
+                            resultsequal11.Add(Global.ArrayToString(chosencells));
 
-                            int tempnum11 = i < answernumber ? i + 1 : i;
+                            int optionindex = i < answernumber ? i + 1 : i;
                             for (int j = 0; j < 9; ++j)
                             {
                                 GameObject temptile1 = Instantiate(panelprefab);
@@ -2355,7 +2355,7 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                                 PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                                 Element tempelement1 = new Element();
-                                if (resultsequal11[tempnum11].Contains(j.ToString()))
+                                if (resultsequal11[optionindex].Contains(j.ToString()))
                                 {
                                     tempelement1.color = tilecolor11_2;
                                 }
@@ -2409,9 +2409,9 @@ public partial class NonverbalMatrices : MonoBehaviour
                     {
                         if (i == 0 || i == 1 || i == 3 || i == 4)
                         {
-                            int anum11 = Random.Range(8, 16);
-                            List<int> rangersultsequal11 = Global.CreatRandomList(16, anum11);
-                            resultequal11.Add(rangersultsequal11);
+                            int cellcount = Random.Range(8, 16);
+                            List<int> chosencells = Global.CreatRandomList(16, cellcount);
+                            resultequal11.Add(chosencells);
                         }
                         else if (i == 2)
                         {
@@ -2529,18 +2529,18 @@ public partial class NonverbalMatrices : MonoBehaviour
                         if (i != answernumber)
                         {
 
-                            int anum11 = Random.Range(0, 17);
-                            List<int> rangersultsequal11 = Global.CreatRandomList(16, anum11);
-                            rangersultsequal11.Sort();
-                            while (resultsequal11.Contains(Global.ArrayToString(rangersultsequal11)))
+                            int cellcount = Random.Range(0, 17);
+                            List<int> chosencells = Global.CreatRandomList(16, cellcount);
+                            chosencells.Sort();
+                            while (resultsequal11.Contains(Global.ArrayToString(chosencells)))
                             {
-                                rangersultsequal11.Clear();
-                                anum11 = Random.Range(0, 17);
-                                rangersultsequal11 = Global.CreatRandomList(16, anum11);
-                                rangersultsequal11.Sort();
+                                chosencells.Clear();
+                                cellcount = Random.Range(0, 17);
+                                chosencells = Global.CreatRandomList(16, cellcount);
+                                chosencells.Sort();
 
                             }
-                            resultsequal11.Add(Global.ArrayToString(rangersultsequal11));
+                            resultsequal11.Add(Global.ArrayToString(chosencells));
 
                             for (int j = 0; j < 16; ++j)
                             {
@@ -2551,7 +2551,7 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                                 PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                                 Element tempelement1 = new Element();
-                                if (rangersultsequal11.Contains(j))
+                                if (chosencells.Contains(j))
                                 {
                                     tempelement1.color = tilecolor11_2;
                                 }
@@ -2594,14 +2594,14 @@ public partial class NonverbalMatrices : MonoBehaviour
                     {
                         tempresultequal.Add(foldscaleposition1[i]%2);
                     }
-                    int temptempcount1 = Random.Range(1,3);
-                    List<int> temptempcount2 = new List<int>();
+                    int flipcount = Random.Range(1,3);
+                    List<int> flipcells = new List<int>();
 
-                    for (int i = 0; i < temptempcount1; ++i)
+                    for (int i = 0; i < flipcount; ++i)
                     {
-                        temptempcount2.Add(foldscaleposition2[i]);
+                        flipcells.Add(foldscaleposition2[i]);
                     }
-                    int temptemprotatescale = Random.Range(0,2);
+                    int flipdirection = Random.Range(0,2);
 
                     for (int i = 0; i < NineBoxes.Length; i++)
                     {
@@ -2622,7 +2622,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                             PanelPB temptp1 = temptile1.GetComponent<PanelPB>();
                             Element tempelement1 = new Element();
                             tempelement1.color = diagonalcolor;
-                            tempelement1.picture = (Sprite)picdiagonal;
+                            tempelement1.picture = picdiagonal;
                             tempelement1.position = Vector2.zero;
 
                             if(tempresultequal[j] == 0)
@@ -2642,60 +2642,60 @@ public partial class NonverbalMatrices : MonoBehaviour
                         }
 
 
-                        for (int j = 0; j < temptempcount2.Count; ++j)
+                        for (int j = 0; j < flipcells.Count; ++j)
                         {
-                            tempresultequal[temptempcount2[j]] = tempresultequal[temptempcount2[j]] + 1;
-                            tempresultequal[temptempcount2[j]] %= 2;
+                            tempresultequal[flipcells[j]] = tempresultequal[flipcells[j]] + 1;
+                            tempresultequal[flipcells[j]] %= 2;
                         }
                         if(i % 3 == 2)
                         {
-                            int temprotatescaleboxnumber = Random.Range(0, 4);
-                            while (temptempcount2.Contains(temprotatescaleboxnumber))
+                            int extraflipcell = Random.Range(0, 4);
+                            while (flipcells.Contains(extraflipcell))
                             {
-                                temprotatescaleboxnumber = Random.Range(0, 4);
+                                extraflipcell = Random.Range(0, 4);
                             }
-                            tempresultequal[temprotatescaleboxnumber]++;
-                            tempresultequal[temprotatescaleboxnumber] %= 2;
+                            tempresultequal[extraflipcell]++;
+                            tempresultequal[extraflipcell] %= 2;
                         }
 
-                        for (int j = 0; j < temptempcount2.Count; ++j)
+                        for (int j = 0; j < flipcells.Count; ++j)
                         {
-                            if(temptemprotatescale == 0)
+                            if(flipdirection == 0)
                             {
-                                if(temptempcount2[j] == 0)
+                                if(flipcells[j] == 0)
                                 {
-                                    temptempcount2[j] = 1;
+                                    flipcells[j] = 1;
                                 }
-                                else if(temptempcount2[j] == 1)
+                                else if(flipcells[j] == 1)
                                 {
-                                    temptempcount2[j] = 3;
+                                    flipcells[j] = 3;
                                 }
-                                else if(temptempcount2[j] == 3)
+                                else if(flipcells[j] == 3)
                                 {
-                                    temptempcount2[j] = 2;
+                                    flipcells[j] = 2;
                                 }
-                                else if(temptempcount2[j] == 2)
+                                else if(flipcells[j] == 2)
                                 {
-                                    temptempcount2[j] = 0;
+                                    flipcells[j] = 0;
                                 }
                             }
-                            else if(temptemprotatescale == 1)
+                            else if(flipdirection == 1)
                             {
-                                if(temptempcount2[j] == 0)
+                                if(flipcells[j] == 0)
                                 {
-                                    temptempcount2[j] = 2;
+                                    flipcells[j] = 2;
                                 }
-                                else if(temptempcount2[j] == 2)
+                                else if(flipcells[j] == 2)
                                 {
-                                    temptempcount2[j] = 3;
+                                    flipcells[j] = 3;
                                 }
-                                else if(temptempcount2[j] == 3)
+                                else if(flipcells[j] == 3)
                                 {
-                                    temptempcount2[j] = 1;
+                                    flipcells[j] = 1;
                                 }
-                                else if(temptempcount2[j] == 1)
+                                else if(flipcells[j] == 1)
                                 {
-                                    temptempcount2[j] = 0;
+                                    flipcells[j] = 0;
                                 }
                             }
                             
@@ -2725,7 +2725,6 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                             }
                             resultequal.Add(Global.ArrayToString(tempresultequal2));
-                            int tempnum11 = i < answernumber ? i + 1 : i;
                             for(int j = 0;j<4;++j)
                             {
                                 GameObject temptile1 = Instantiate(panelprefab);
@@ -2737,7 +2736,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 Element tempelement1 = new Element();
                                 
                                 tempelement1.color = diagonalcolor;
-                                tempelement1.picture = (Sprite)picdiagonal;
+                                tempelement1.picture = picdiagonal;
                                 tempelement1.position = Vector2.zero;
 
                                 if(tempresultequal2[j] == 0)
@@ -2782,9 +2781,9 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                     if(trans2 == 0)
                     {
-                        List<int> temp = Global.CreatRandomList(2*4 , 2);
-                        position1 = temp[0];
-                        position2 = temp[1];
+                        List<int> positions = Global.CreatRandomList(2*4 , 2);
+                        position1 = positions[0];
+                        position2 = positions[1];
                         shape2number = position1;
                         shape2number2 = position2;
                     }
@@ -3467,7 +3466,6 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                             }
                             resultequal.Add(Global.ArrayToString(rand));
-                            int tempnum11 = i < answernumber ? i + 1 : i;
                             for(int j = 0;j<4;++j)
                             {
                                 GameObject temptile1 = Instantiate(panelprefab);
@@ -3649,7 +3647,6 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                             }
                             resultequal.Add(Global.ArrayToString(randomorder));
-                            int tempnum11 = i < answernumber ? i + 1 : i;
                             for(int j = 0;j<4;++j)
                             {
                                 GameObject temptile1 = Instantiate(panelprefab);
@@ -3807,7 +3804,6 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                             }
                             resultequal.Add(Global.ArrayToString(randomorder));
-                            int tempnum11 = i < answernumber ? i + 1 : i;
                             for(int j = 0;j<4;++j)
                             {
                                 GameObject temptile1 = Instantiate(panelprefab);
@@ -3971,21 +3967,21 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                             temptp1.SetShow(tempelement1);
 
-                            List<int> temppp = new List<int>();
+                            List<int> optioncells = new List<int>();
 
                             for (int j = 0; j < temprulecount; ++j)
                             {
-                                temppp.Add(Random.Range(0,9));
+                                optioncells.Add(Random.Range(0,9));
                             }
-                            string rand = Global.ArrayToString(temppp);
+                            string rand = Global.ArrayToString(optioncells);
                             while(resultequal.Contains(rand))
                             {
-                                temppp.Clear();
+                                optioncells.Clear();
                                 for (int j = 0; j < temprulecount; ++j)
                                 {
-                                    temppp.Add(Random.Range(0,9));
+                                    optioncells.Add(Random.Range(0,9));
                                 }
-                                rand = Global.ArrayToString(temppp);
+                                rand = Global.ArrayToString(optioncells);
                             }
                             resultequal.Add(rand);
 
@@ -4006,7 +4002,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 tempelement2.position = Vector2.zero;
                                 tempelement2.rotation = Vector3.zero;
 
-                                tempelement2.rect = GetLocate_9(temppp[j]);
+                                tempelement2.rect = GetLocate_9(optioncells[j]);
 
                                 tempelement2.scale = Vector3.one;
                                 temptp2.SetShow(tempelement2);
@@ -4022,14 +4018,13 @@ public partial class NonverbalMatrices : MonoBehaviour
             case 21:
                 {
                     difficulty = 4;
-                    List<int> temppp = new List<int>();
+                    List<int> tablecells = new List<int>();
                     for(int i = 0;i<modeoutcomeposition.Count;++i)
                     {
-                        temppp.Add(modeoutcomeposition[i]%3);
+                        tablecells.Add(modeoutcomeposition[i]%3);
                     }
                     List<int> temppp2 = Global.CreatRandomList(2,2);
-                    List<int> list = new List<int>();
-                    list = GetRandomModeOrder();
+                    List<int> modeorder = GetRandomModeOrder();
                     for (int i = 0; i < NineBoxes.Length; i++)
                     {
                         GameObject temptile1 = Instantiate(panelprefab);
@@ -4072,10 +4067,10 @@ public partial class NonverbalMatrices : MonoBehaviour
                             tempelement2.color = new Color32(249,236,4,255);
                             if(trans2 == 0)
                             {
-                                tempelement2.picture = picsintable[temppp[j]];
+                                tempelement2.picture = picsintable[tablecells[j]];
                             }
                             else if(trans2 == 1){
-                                tempelement2.picture = picsintable2[temppp[j]];
+                                tempelement2.picture = picsintable2[tablecells[j]];
                             }
                             
                             tempelement2.position = Vector2.zero;
@@ -4088,13 +4083,13 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                         }
 
-                        for(int j = 0;j<list.Count;++j)
+                        for(int j = 0;j<modeorder.Count;++j)
                         {
-                            temppp = ChangeEffect(temppp,list[j]);
+                            tablecells = ChangeEffect(tablecells,modeorder[j]);
                         }
                     }
 
-                    string correctanswer = Global.ArrayToString(temppp);
+                    string correctanswer = Global.ArrayToString(tablecells);
                     resultequal.Clear();
                     resultequal.Add(correctanswer);
 
@@ -4119,21 +4114,21 @@ public partial class NonverbalMatrices : MonoBehaviour
 
                             temptp1.SetShow(tempelement1);
 
-                            List<int> temppp3 = Global.CreatRandomList(9,9);
-                            for (int j = 0; j < temppp3.Count; ++j)
+                            List<int> optioncells = Global.CreatRandomList(9,9);
+                            for (int j = 0; j < optioncells.Count; ++j)
                             {
-                                temppp3[j] %= 3;
+                                optioncells[j] %= 3;
                             }
-                            string rand = Global.ArrayToString(temppp3);
+                            string rand = Global.ArrayToString(optioncells);
                             while(resultequal.Contains(rand))
                             {
-                                temppp3 = Global.CreatRandomList(9,9);
-                                for (int j = 0; j < temppp3.Count; ++j)
+                                optioncells = Global.CreatRandomList(9,9);
+                                for (int j = 0; j < optioncells.Count; ++j)
                                 {
-                                    temppp3[j] %= 3;
+                                    optioncells[j] %= 3;
                                 }
 
-                                rand = Global.ArrayToString(temppp3);
+                                rand = Global.ArrayToString(optioncells);
                             }
                             resultequal.Add(rand);
 
@@ -4152,10 +4147,10 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 tempelement2.color = new Color32(249, 236, 4, 255);
                                 if(trans2 == 0)
                                 {
-                                    tempelement2.picture = picsintable[temppp3[j]];
+                                    tempelement2.picture = picsintable[optioncells[j]];
                                 }
                                 else if(trans2 == 1){
-                                    tempelement2.picture = picsintable2[temppp3[j]];
+                                    tempelement2.picture = picsintable2[optioncells[j]];
                                 }
                                 tempelement2.position = Vector2.zero;
                                 tempelement2.rotation = Vector3.zero;
@@ -4182,18 +4177,17 @@ public partial class NonverbalMatrices : MonoBehaviour
                     Color32 framecolor = new Color32(248,209,86,255);
                     List<List<Rect>> tempresult = new List<List<Rect>>();
 
-                    int flag1 = 0;
-                    while (flag1 < 7)
+                    int framecount = 0;
+                    while (framecount < 7)
                     {
-                        Dictionary<int,int> temp = new Dictionary<int, int>();
+                        Dictionary<int,int> usedcells = new Dictionary<int, int>();
                         for (int i = 0; i < 16; ++i)
                         {
-                            temp.Add(i,0);
+                            usedcells.Add(i,0);
                         }
 
-                        int num111 = Random.Range(4,6);
-                        List<int> numberlist = new List<int>();
-                        numberlist = Global.CreatRandomList(num111, num111);
+                        int rectcount = Random.Range(4,6);
+                        List<int> numberlist = Global.CreatRandomList(rectcount, rectcount);
 
                         numberlist.Sort();
                         int range = 4;
@@ -4241,17 +4235,17 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 int end = templist[1];
                                 for(int j = start;j<=end;++j)
                                 {
-                                    if(temp[j] == 1)
+                                    if(usedcells[j] == 1)
                                     {
                                         continue;
                                     }
                                     else
                                     {
-                                        temp[j] = 1;
+                                        usedcells[j] = 1;
                                     }
                                 }
 
-                                rectresult.Add(new Rect(CombineRect(GetLocate_16(start),GetLocate_16(end))));
+                                rectresult.Add(CombineRect(GetLocate_16(start),GetLocate_16(end)));
 
                             }
                             else if(numberlist[i] == 1)
@@ -4266,18 +4260,18 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 int end = templist[1];
                                 for(int j = start;j<=end;++j)
                                 {
-                                    if(temp[j*4] == 1)
+                                    if(usedcells[j*4] == 1)
                                     {
                                         start ++;
                                     }
                                     else
                                     {
-                                        temp[j*4] = 1;
+                                        usedcells[j*4] = 1;
                                     }
                                 }
                                 if(end < start)end = start;
 
-                                rectresult.Add(new Rect(CombineRect(GetLocate_16(start*4),GetLocate_16(end*4))));
+                                rectresult.Add(CombineRect(GetLocate_16(start*4),GetLocate_16(end*4)));
                             }
                             else if(numberlist[i] == 2)
                             {
@@ -4291,18 +4285,18 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 int end = templist[1];
                                 for(int j = start;j<=end;++j)
                                 {
-                                    if(temp[j+4*3] == 1)
+                                    if(usedcells[j+4*3] == 1)
                                     {
                                         start ++;
                                     }
                                     else
                                     {
-                                        temp[j+4*3] = 1;
+                                        usedcells[j+4*3] = 1;
                                     }
                                 }
                                 if(end < start)end = start;
 
-                                rectresult.Add(new Rect(CombineRect(GetLocate_16(start+4*3),GetLocate_16(end+4*3))));
+                                rectresult.Add(CombineRect(GetLocate_16(start+4*3),GetLocate_16(end+4*3)));
                             }
                             else if(numberlist[i] == 3)
                             {
@@ -4316,7 +4310,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 int end = templist[1];
                                 for(int j = start;j<=end;++j)
                                 {
-                                    if(temp[j*4+3] == 1)
+                                    if(usedcells[j*4+3] == 1)
                                     {
                                         if(j == 0)
                                         {
@@ -4332,11 +4326,11 @@ public partial class NonverbalMatrices : MonoBehaviour
                                     }
                                     else
                                     {
-                                        temp[j*4+3] = 1;
+                                        usedcells[j*4+3] = 1;
                                     }
                                 }
                                 if(end < start)end = start;
-                                rectresult.Add(new Rect(CombineRect(GetLocate_16(start*4+3),GetLocate_16(end*4+3))));
+                                rectresult.Add(CombineRect(GetLocate_16(start*4+3),GetLocate_16(end*4+3)));
 
                             }
 
@@ -4352,11 +4346,11 @@ public partial class NonverbalMatrices : MonoBehaviour
                                 int end = templist[1];
                                 for(int j = start;j<=end;++j)
                                 {
-                                    temp[j/2*4+j%2+5] = 1;
+                                    usedcells[j/2*4+j%2+5] = 1;
                                 }
                                 if(end < start)end = start;
 
-                                rectresult.Add(new Rect(CombineRect(GetLocate_16(start/2*4+start%2+5),GetLocate_16(end/2*4+end%2+5))));
+                                rectresult.Add(CombineRect(GetLocate_16(start/2*4+start%2+5),GetLocate_16(end/2*4+end%2+5)));
                             }
                         }
                         for(int i = 0;i<rectresult.Count;++i)
@@ -4387,24 +4381,24 @@ public partial class NonverbalMatrices : MonoBehaviour
                         }
 
 
-                        List<Segment> finalseg = MyUtils.CalculateFrame2(seg);
+                        List<Segment> finalseg = MyUtils.CalculateFrame(seg);
 
                         if(seg2.Count>0)
                         {
-                            bool flag2 = false;
+                            bool sameframe = false;
                             for(int i = 0;i<seg2.Count;++i)
                             {
                                 if(MyUtils.IsFrameSame(seg2[i],finalseg))
                                 {
-                                    flag2 = true;
+                                    sameframe = true;
                                     break;
                                 }
                             }
 
-                            if(!flag2)
+                            if(!sameframe)
                             {
                                 seg2.Add(finalseg);
-                                flag1++;
+                                framecount++;
                             }
                             else
                             {
@@ -4416,7 +4410,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                         {
                             seg2.Add(finalseg);
 
-                            flag1++;
+                            framecount++;
                         }
                         
                         tempresult.Add(rectresult);
@@ -4639,13 +4633,13 @@ public partial class NonverbalMatrices : MonoBehaviour
                         }
                         optionlist.Clear();
 
-                        int qtrans1difference = Random.Range(1, 20);
-                        int qtrans1num1 = qtrans1difference + qtrans1number;
+                        int qtrans1original = Random.Range(1, 20);
+                        int qtrans1num1 = qtrans1original + qtrans1number;
                         int qtrans1num2 = qtrans1num1 + qtrans1number;
                         int qtrans1num3 = qtrans1num2 + qtrans1number;
                         int qtrans1num4 = qtrans1num3 + qtrans1number;
 
-                        optionlist.Add(qtrans1difference);
+                        optionlist.Add(qtrans1original);
                         optionlist.Add(qtrans1num1);
                         optionlist.Add(qtrans1num2);
                         optionlist.Add(qtrans1num3);
@@ -4655,13 +4649,13 @@ public partial class NonverbalMatrices : MonoBehaviour
                     else if (qtrans1 == 1)//二级等差序列
                     {
                         difficulty = 2;
-                        int qtrans1difference = Random.Range(1, 19);
-                        int qtrans1num1 = qtrans1difference + qtrans1number * 1;
+                        int qtrans1original = Random.Range(1, 19);
+                        int qtrans1num1 = qtrans1original + qtrans1number * 1;
                         int qtrans1num2 = qtrans1num1 + qtrans1number * 2;
                         int qtrans1num3 = qtrans1num2 + qtrans1number * 3;
                         int qtrans1num4 = qtrans1num3 + qtrans1number * 4;
 
-                        optionlist.Add(qtrans1difference);
+                        optionlist.Add(qtrans1original);
                         optionlist.Add(qtrans1num1);
                         optionlist.Add(qtrans1num2);
                         optionlist.Add(qtrans1num3);
@@ -4672,13 +4666,13 @@ public partial class NonverbalMatrices : MonoBehaviour
                     {
                         difficulty = 1;
                         int qtrans1beginnum = Random.Range(50, 100);
-                        int qtrans1quotient = Random.Range(1, 19);
-                        int qtrans1num1 = qtrans1quotient * qtrans1number;
+                        int qtrans1original = Random.Range(1, 19);
+                        int qtrans1num1 = qtrans1original * qtrans1number;
                         int qtrans1num2 = qtrans1num1 * qtrans1number;
                         int qtrans1num3 = qtrans1num2 * qtrans1number;
                         int qtrans1num4 = qtrans1num3 * qtrans1number;
                         int qtrans1num5 = qtrans1num4 * qtrans1number;
-                        optionlist.Add(qtrans1quotient);
+                        optionlist.Add(qtrans1original);
                         optionlist.Add(qtrans1num1);
                         optionlist.Add(qtrans1num2);
                         optionlist.Add(qtrans1num3);
@@ -4777,11 +4771,11 @@ public partial class NonverbalMatrices : MonoBehaviour
                         int qtrans1num3 = Random.Range(1, 10);
                         int qtrans1num4 = Random.Range(1, 10);
                         int qtrans1num11 = qtrans1num1 * 1000 + qtrans1num2 * 100 + qtrans1num3 * 10 + qtrans1num4;
-                        int qtrans1num22 = PlaceCalculate(qtrans1num11);
-                        int qtrans1num33 = PlaceCalculate(qtrans1num22);
-                        int qtrans1num44 = PlaceCalculate(qtrans1num33);
-                        int qtrans1num55 = PlaceCalculate(qtrans1num44);
-                        int qtrans1num66 = PlaceCalculate(qtrans1num55);
+                        int qtrans1num22 = AdjacentDigitSums(qtrans1num11);
+                        int qtrans1num33 = AdjacentDigitSums(qtrans1num22);
+                        int qtrans1num44 = AdjacentDigitSums(qtrans1num33);
+                        int qtrans1num55 = AdjacentDigitSums(qtrans1num44);
+                        int qtrans1num66 = AdjacentDigitSums(qtrans1num55);
 
                         optionlist.Add(qtrans1num11);
                         optionlist.Add(qtrans1num22);
@@ -4856,13 +4850,13 @@ public partial class NonverbalMatrices : MonoBehaviour
                     {
                         difficulty = 3;
                         int qtrans1original = Random.Range(10, 100);
-                        int qtrans1sum = PlaceCalculate2(qtrans1original);
-                        int qtrans1num2 = PlaceCalculate2(qtrans1sum);
-                        int qtrans1num3 = PlaceCalculate2(qtrans1num2);
-                        int qtrans1num4 = PlaceCalculate2(qtrans1num3);
-                        int qtrans1num5 = PlaceCalculate2(qtrans1num4);
-                        int qtrans1num6 = PlaceCalculate2(qtrans1num5);
-                        int qtrans1num7 = PlaceCalculate2(qtrans1num6);
+                        int qtrans1sum = DigitSquareSum(qtrans1original);
+                        int qtrans1num2 = DigitSquareSum(qtrans1sum);
+                        int qtrans1num3 = DigitSquareSum(qtrans1num2);
+                        int qtrans1num4 = DigitSquareSum(qtrans1num3);
+                        int qtrans1num5 = DigitSquareSum(qtrans1num4);
+                        int qtrans1num6 = DigitSquareSum(qtrans1num5);
+                        int qtrans1num7 = DigitSquareSum(qtrans1num6);
 
                         optionlist.Add(qtrans1original);
                         optionlist.Add(qtrans1sum);
@@ -4948,13 +4942,13 @@ public partial class NonverbalMatrices : MonoBehaviour
                     {
                         difficulty = 3;
                         int qtrans1original = Random.Range(10, 100);
-                        int qtrans1num2 = qtrans1original + PlaceCalculate3(qtrans1original);
-                        int qtrans1num3 = qtrans1num2 + PlaceCalculate3(qtrans1num2);
-                        int qtrans1num4 = qtrans1num3 + PlaceCalculate3(qtrans1num3);
-                        int qtrans1num5 = qtrans1num4 + PlaceCalculate3(qtrans1num4);
-                        int qtrans1num6 = qtrans1num5 + PlaceCalculate3(qtrans1num5);
-                        int qtrans1num7 = qtrans1num6 + PlaceCalculate3(qtrans1num6);
-                        int qtrans1num8 = qtrans1num7 + PlaceCalculate3(qtrans1num7);
+                        int qtrans1num2 = qtrans1original + DigitSum(qtrans1original);
+                        int qtrans1num3 = qtrans1num2 + DigitSum(qtrans1num2);
+                        int qtrans1num4 = qtrans1num3 + DigitSum(qtrans1num3);
+                        int qtrans1num5 = qtrans1num4 + DigitSum(qtrans1num4);
+                        int qtrans1num6 = qtrans1num5 + DigitSum(qtrans1num5);
+                        int qtrans1num7 = qtrans1num6 + DigitSum(qtrans1num6);
+                        int qtrans1num8 = qtrans1num7 + DigitSum(qtrans1num7);
 
                         optionlist.Add(qtrans1original);
                         optionlist.Add(qtrans1num2);
@@ -5591,10 +5585,6 @@ public partial class NonverbalMatrices : MonoBehaviour
                     difficulty = 3;
                     ChooseUIGroup("calculaterect");
                     List<int> numberposition = Global.CreatRandomList(20, 4);
-                    int a1 = numberposition[0];
-                    int b1 = numberposition[1];
-                    int c1 = numberposition[2];
-                    int d1 = numberposition[3];
 
                     List<string> totalstrings = new List<string>();
                     List<int> changedata = new List<int>();
@@ -5611,9 +5601,9 @@ public partial class NonverbalMatrices : MonoBehaviour
                     List<int> tempsum6 = new List<int>();
                     List<int> tempsum7 = new List<int>();
                     List<int> tempsum8 = new List<int>();
-                    List<int> vec = new List<int>();
-                    bool getres = false;
-                    while (!getres)
+                    List<int> sums = new List<int>();
+                    bool enoughsums = false;
+                    while (!enoughsums)
                     {
                         totalstrings.Clear();
                         tempnumberlist1.Clear();
@@ -5630,7 +5620,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                         tempsum8.Clear();
                         temptotal.Clear();
                         changedata.Clear();
-                        vec.Clear();
+                        sums.Clear();
                         for (int i = 0; i < 4; ++i)
                         {
                             tempnumberlist1.Add(UnityEngine.Random.Range(0, 4));
@@ -5642,24 +5632,24 @@ public partial class NonverbalMatrices : MonoBehaviour
                         tempsum1.AddRange(tempnumberlist1);
                         tempsum1.Sort();
                         temptotal.Add(tempsum1);
-                        vec.Add(SymbolCalculate(numberposition, tempsum1));
+                        sums.Add(SymbolCalculate(numberposition, tempsum1));
 
                         tempsum2.AddRange(tempnumberlist2);
                         tempsum2.Sort();
                         temptotal.Add(tempsum2);
-                        vec.Add(SymbolCalculate(numberposition, tempsum2));
+                        sums.Add(SymbolCalculate(numberposition, tempsum2));
 
 
                         tempsum3.AddRange(tempnumberlist3);
                         tempsum3.Sort();
                         temptotal.Add(tempsum3);
-                        vec.Add(SymbolCalculate(numberposition, tempsum3));
+                        sums.Add(SymbolCalculate(numberposition, tempsum3));
 
 
                         tempsum4.AddRange(tempnumberlist4);
                         tempsum4.Sort();
                         temptotal.Add(tempsum4);
-                        vec.Add(SymbolCalculate(numberposition, tempsum4));
+                        sums.Add(SymbolCalculate(numberposition, tempsum4));
 
 
                         tempsum5.Add(tempnumberlist1[0]);
@@ -5668,7 +5658,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                         tempsum5.Add(tempnumberlist4[0]);
                         tempsum5.Sort();
                         temptotal.Add(tempsum5);
-                        vec.Add(SymbolCalculate(numberposition, tempsum5));
+                        sums.Add(SymbolCalculate(numberposition, tempsum5));
 
 
                         tempsum6.Add(tempnumberlist1[1]);
@@ -5677,7 +5667,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                         tempsum6.Add(tempnumberlist4[1]);
                         tempsum6.Sort();
                         temptotal.Add(tempsum6);
-                        vec.Add(SymbolCalculate(numberposition, tempsum6));
+                        sums.Add(SymbolCalculate(numberposition, tempsum6));
 
                         tempsum7.Add(tempnumberlist1[2]);
                         tempsum7.Add(tempnumberlist2[2]);
@@ -5685,7 +5675,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                         tempsum7.Add(tempnumberlist4[2]);
                         tempsum7.Sort();
                         temptotal.Add(tempsum7);
-                        vec.Add(SymbolCalculate(numberposition, tempsum7));
+                        sums.Add(SymbolCalculate(numberposition, tempsum7));
 
                         tempsum8.Add(tempnumberlist1[3]);
                         tempsum8.Add(tempnumberlist2[3]);
@@ -5693,7 +5683,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                         tempsum8.Add(tempnumberlist4[3]);
                         tempsum8.Sort();
                         temptotal.Add(tempsum8);
-                        vec.Add(SymbolCalculate(numberposition, tempsum8));
+                        sums.Add(SymbolCalculate(numberposition, tempsum8));
 
                         for (int i = 0; i < temptotal.Count; ++i)
                         {
@@ -5705,7 +5695,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                         }
                         if (totalstrings.Count > 4)
                         {
-                            getres = true;
+                            enoughsums = true;
                         }
 
                     }
@@ -5791,7 +5781,7 @@ public partial class NonverbalMatrices : MonoBehaviour
                     }
 
                     List<int> rand = Global.CreatRandomList(changedata.Count, 5);
-                    List<int> temptreessult = new List<int>();
+                    List<int> choicevalues = new List<int>();
 
                     int result = 0;
                     for (int i = 0; i < rand.Count; ++i)
@@ -5799,25 +5789,25 @@ public partial class NonverbalMatrices : MonoBehaviour
                         if (i == rand.Count - 1)
                         {
                             RectSumTexts[changedata[rand[i]]].text = "?";
-                            result = vec[changedata[rand[i]]];
+                            result = sums[changedata[rand[i]]];
                         }
                         else
                         {
-                            RectSumTexts[changedata[rand[i]]].text = vec[changedata[rand[i]]] + string.Empty;
+                            RectSumTexts[changedata[rand[i]]].text = sums[changedata[rand[i]]] + string.Empty;
                         }
                     }
 
-                    temptreessult.Add(result);
+                    choicevalues.Add(result);
                     for (int i = 0; i < ChoiceTexts.Length; ++i)
                     {
                         if (i != foldscaleposition1[0])
                         {
                             int rand2 = Random.Range(result - 10, result + 10);
-                            while (temptreessult.Contains(rand2))
+                            while (choicevalues.Contains(rand2))
                             {
                                 rand2 = Random.Range(result - 10, result + 10);
                             }
-                            temptreessult.Add(rand2);
+                            choicevalues.Add(rand2);
                             ChoiceTexts[i].text = rand2 + string.Empty;
                         }
                         else
