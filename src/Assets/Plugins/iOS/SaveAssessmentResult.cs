@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 public class SaveAssessmentResult : MonoBehaviour {
 	private static SaveAssessmentResult _instance = null;
-	private int ya, yb, A, B;
+	private int row, column, rowCount, columnCount;
 	List<string> stringlist = new List<string>();
 
 	public static SaveAssessmentResult GetInstance()
@@ -27,7 +27,7 @@ public class SaveAssessmentResult : MonoBehaviour {
 	{
 		SaveToSDcard(subid, testname, data);
 
-		ExportToSvc(subid, testname, data);
+		ExportToCsv(subid, testname, data);
 	}
 	public void SaveToSDcard(string subid, string testname, JsonData data)
 	{
@@ -55,7 +55,7 @@ public class SaveAssessmentResult : MonoBehaviour {
 		}
 	}
 
-	public void ExportToSvc(string subid, string testname, JsonData data)
+	public void ExportToCsv(string subid, string testname, JsonData data)
 	{
 		string iospath = string.Format(@"/{0}_{1}_{2}.csv", subid, testname, System.DateTime.Now.ToString("O"));
 		string path = Application.persistentDataPath + iospath;
@@ -83,24 +83,23 @@ public class SaveAssessmentResult : MonoBehaviour {
 
 			sw.WriteLine(sb);
 
-			A = GetJsonDeep(data);
-			B = columnlist.Count;
+			rowCount = GetJsonDeep(data);
+			columnCount = columnlist.Count;
 			
 			stringlist.Clear();
-			for (int i = 0; i < A * B; i++)
+			for (int i = 0; i < rowCount * columnCount; i++)
 			{
 				stringlist.Add(string.Empty);
 			}
 
-			ya = 0;
-			yb = 0;
-			JsonData jD = JsonMapper.ToObject (data.ToJson());
-			AnalysisJson2 (jD);
+			row = 0;
+			column = 0;
+			AnalysisJson2 (JsonMapper.ToObject (data.ToJson()));
 			
-			for(int i=0; i<A*B; i++)
+			for(int i=0; i<rowCount*columnCount; i++)
 			{
 				sbchild.Append(stringlist[i]);
-				if((i+1)%B == 0)
+				if((i+1)%columnCount == 0)
 				{
 					sbchild.Append("\n");
 				}
@@ -126,32 +125,32 @@ public class SaveAssessmentResult : MonoBehaviour {
 	{
 
 		JsonData data = JsonMapper.ToObject(js.ToJson());
-		List<string> g_Tablecolumn = new List<string>();
-		List<string> lj = new List<string>();
+		List<string> columns = new List<string>();
+		List<string> keys = new List<string>();
 
 		if(data.IsObject)
 		{
 			foreach(string key in js.Keys){
-				lj.Add(key);
+				keys.Add(key);
 			}
 		}
 		else if(data.IsArray)
 		{
-			g_Tablecolumn.AddRange(gettablecolumn(data[0]));
+			columns.AddRange(gettablecolumn(data[0]));
 		}
 
-		for(int i = 0; i < lj.Count; i++)
+		for(int i = 0; i < keys.Count; i++)
 		{
-			if(data[lj[i]].IsArray)
+			if(data[keys[i]].IsArray)
 			{//包含
-				g_Tablecolumn.AddRange(gettablecolumn(data[lj[i]][0]));
+				columns.AddRange(gettablecolumn(data[keys[i]][0]));
 			}
 			else
 			{//不包含
-				g_Tablecolumn.Add(lj[i]);
+				columns.Add(keys[i]);
 			}
 		}
-		return g_Tablecolumn;
+		return columns;
 	}
 
 	void AnalysisJson(JsonData data)
@@ -164,8 +163,8 @@ public class SaveAssessmentResult : MonoBehaviour {
 		//判定子类的深度
 		int deep = GetJsonDeep (jd);
 
-		//保存当前数据行处理前的ya值，回溯数据该值时不用重新计算
-		int prey = ya;
+		//保存当前数据行处理前的row值，回溯数据该值时不用重新计算
+		int startRow = row;
 
 		if(deep==1)
 		{
@@ -179,11 +178,11 @@ public class SaveAssessmentResult : MonoBehaviour {
 					}
 					else
 					{
-						ya = ya%A;
-						yb = Mathf.Clamp(yb, 0, B-1);
+						row = row%rowCount;
+						column = Mathf.Clamp(column, 0, columnCount-1);
 						
-						stringlist[ya*B+yb] = jd[i].ToJson();
-						yb++;
+						stringlist[row*columnCount+column] = jd[i].ToJson();
+						column++;
 					}
 				}
 			}
@@ -192,15 +191,15 @@ public class SaveAssessmentResult : MonoBehaviour {
 				AnalysisJson(jd[0]);
 				if(!isJsonContainArray(jd[0]))
 				{
-					ya++;
+					row++;
 				}
 			}
 			else
 			{
-				yb = Mathf.Clamp(yb, 0, B-1);
+				column = Mathf.Clamp(column, 0, columnCount-1);
 				
-				stringlist[ya*B+yb] = jd.ToJson();
-				yb++;
+				stringlist[row*columnCount+column] = jd.ToJson();
+				column++;
 			}
 		}
 		else
@@ -217,11 +216,11 @@ public class SaveAssessmentResult : MonoBehaviour {
 					}
 					else
 					{
-						ya = ya%A;
-						yb = Mathf.Clamp(yb, 0, B-1);
+						row = row%rowCount;
+						column = Mathf.Clamp(column, 0, columnCount-1);
 						
-						stringlist[ya*B+yb] = jd[i].ToJson();
-						yb++;
+						stringlist[row*columnCount+column] = jd[i].ToJson();
+						column++;
 					}
 				}
 			}
@@ -234,16 +233,16 @@ public class SaveAssessmentResult : MonoBehaviour {
 
 					if(i<jd.Count-1)
 					{//非最后一列时，减去当前列长度
-						yb -= GetJsonLength(jd[i]);
+						column -= GetJsonLength(jd[i]);
 					}
 					if(!isJsonContainArray(jd[i]))
 					{
-						ya++;
+						row++;
 					}
 				}
 
-				ya -= GetJsonDeep(jd);
-				ya = ya < prey ? prey : ya;
+				row -= GetJsonDeep(jd);
+				row = row < startRow ? startRow : row;
 			}
 		}
 	}
@@ -258,8 +257,8 @@ public class SaveAssessmentResult : MonoBehaviour {
 		//判定子类的深度
 		int deep = GetJsonDeep (jd);
 		
-		//保存当前数据行处理前的ya值，回溯数据该值时不用重新计算
-		int prey = ya;
+		//保存当前数据行处理前的row值，回溯数据该值时不用重新计算
+		int startRow = row;
 		
 		if(deep==1)
 		{
@@ -273,11 +272,11 @@ public class SaveAssessmentResult : MonoBehaviour {
 					}
 					else
 					{
-						ya = Mathf.Clamp(ya, 0, A-1);
-						yb = Mathf.Clamp(yb, 0, B-1);
+						row = Mathf.Clamp(row, 0, rowCount-1);
+						column = Mathf.Clamp(column, 0, columnCount-1);
 						
-						stringlist[ya*B+yb] = jd[i].ToJson();
-						yb++;
+						stringlist[row*columnCount+column] = jd[i].ToJson();
+						column++;
 					}
 				}
 			}
@@ -287,10 +286,10 @@ public class SaveAssessmentResult : MonoBehaviour {
 			}
 			else
 			{
-				yb = Mathf.Clamp(yb, 0, B-1);
+				column = Mathf.Clamp(column, 0, columnCount-1);
 				
-				stringlist[ya*B+yb] = jd.ToJson();
-				yb++;
+				stringlist[row*columnCount+column] = jd.ToJson();
+				column++;
 			}
 		}
 		else
@@ -307,12 +306,12 @@ public class SaveAssessmentResult : MonoBehaviour {
 					}
 					else
 					{
-						ya = ya%A;
-						ya = Mathf.Clamp(ya, 0, A-1);
-						yb = Mathf.Clamp(yb, 0, B-1);
+						row = row%rowCount;
+						row = Mathf.Clamp(row, 0, rowCount-1);
+						column = Mathf.Clamp(column, 0, columnCount-1);
 						
-						stringlist[ya*B+yb] = jd[i].ToJson();
-						yb++;
+						stringlist[row*columnCount+column] = jd[i].ToJson();
+						column++;
 					}
 				}
 			}
@@ -323,7 +322,7 @@ public class SaveAssessmentResult : MonoBehaviour {
 
 					if(i > 0)
 					{
-						ya += GetJsonDeep(jd[i - 1]) - 1;
+						row += GetJsonDeep(jd[i - 1]) - 1;
 					}
 
 					JsonData jdchild = JsonMapper.ToObject(jd[i].ToJson());
@@ -331,14 +330,14 @@ public class SaveAssessmentResult : MonoBehaviour {
 					
 					if(i<jd.Count-1)
 					{//非最后一列时，减去当前列长度
-						yb -= GetJsonLength(jd[i]);
+						column -= GetJsonLength(jd[i]);
 					}
 					
-					ya++;
+					row++;
 				}
 				
-				ya -= GetJsonDeep(jd);
-				ya = ya < prey ? prey : ya;
+				row -= GetJsonDeep(jd);
+				row = row < startRow ? startRow : row;
 			}
 		}
 	}
