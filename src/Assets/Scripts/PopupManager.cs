@@ -72,15 +72,15 @@ public class PopupManager : MonoBehaviour
 	{
 		if (executing && taskqueue.Count>0) {
 			PopWindow[] windows =GetComponentsInChildren<PopWindow>();
-			bool contains = true;
+			bool missing = true;
 			foreach (PopWindow w in windows) {
 				if (w.key.Equals (taskqueue.Peek () ["keyword"].ToString ())	&& w.used)
 				{
-					contains = false;
+					missing = false;
 					break;
 				}
 			}
-			if (contains) {
+			if (missing) {
 				JsonData data = taskqueue.Peek ();
 				data ["result"] = 0;
 				Utils.print (LogLevel.INFO, "错误弹窗：{0}", data.ToJson ());
@@ -205,8 +205,7 @@ public class PopupManager : MonoBehaviour
 
 	public void Hide ()
 	{
-		JsonData data = new JsonData ();
-		BroadcastManager.GetInstance ().BroadCast ("HidePopWin", data);
+		BroadcastManager.GetInstance ().BroadCast ("HidePopWin", new JsonData ());
 	}
 
 	#region Pop
@@ -226,7 +225,7 @@ public class PopupManager : MonoBehaviour
 				cpw.transform.SetParent (this.transform, false);
 			}
 		} else {
-			GameObject go = (GameObject)Instantiate (popuppage);
+			GameObject go = Instantiate (popuppage);
 			go.transform.SetParent (this.transform, false);
 			cpw = go.GetComponent<CPopupWindowNew> ();
 		}

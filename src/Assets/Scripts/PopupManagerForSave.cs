@@ -183,8 +183,7 @@ public class PopupManagerForSave : MonoBehaviour
 
 	public void Hide ()
 	{
-		JsonData data = new JsonData ();
-		BroadcastManager.GetInstance ().BroadCast ("HidePopWin", data);
+		BroadcastManager.GetInstance ().BroadCast ("HidePopWin", new JsonData ());
 	}
 
 	#region Pop
@@ -204,7 +203,7 @@ public class PopupManagerForSave : MonoBehaviour
 				cpw.transform.SetParent (this.transform, false);
 			}
 		} else {
-			GameObject go = (GameObject)Instantiate (popuppage);
+			GameObject go = Instantiate (popuppage);
 			go.transform.SetParent (this.transform, false);
 			cpw = go.GetComponent<CPopupWindowNew> ();
 		}

@@ -107,8 +107,7 @@ public class ShareManager : MonoBehaviour {
 				}
 			}
 
-			JsonData jd = new JsonData();
-			PopupManager.GetInstance().HideHodeOnPage(jd);
+			PopupManager.GetInstance().HideHodeOnPage(new JsonData());
 		}
 
 		authorwechat = false;
@@ -168,8 +167,7 @@ public class ShareManager : MonoBehaviour {
 			}
 		}
 
-		JsonData jd = new JsonData();
-		BroadcastManager.GetInstance().BroadCast("ShareCallback", jd);
+		BroadcastManager.GetInstance().BroadCast("ShareCallback", new JsonData());
 	}
 
 	void GetFriendsResultHandler(int reqID, ResponseState state, PlatformType type, Hashtable result)

@@ -50,8 +50,7 @@ public class PW_Friend : PopWindow
 		gender = gender + " " + province;
 		grade.text = gender;
 
-		string msg = data ["message"] ["content"].ToString ();
-		messagetext.text = msg;
+		messagetext.text = data ["message"] ["content"].ToString ();
 		positive.text = data["positive"].ToString();
 		negative.text = data["negative"].ToString();
 

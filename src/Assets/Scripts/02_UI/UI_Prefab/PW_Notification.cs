@@ -14,20 +14,20 @@ public class PW_Notification : PopWindow
 		Show (data, callback);
 		messagetext.text = data ["message"].ToString ();
 
-		long tlong = (long)data ["spacetime"] / 10000000;
+		long seconds = (long)data ["spacetime"] / 10000000;
 		string time = string.Empty;
-		if (tlong < 10) {
+		if (seconds < 10) {
 			time = "刚刚";
-		} else if (tlong < 60) {
-			time = tlong + "秒钟前";
-		} else if (tlong < 600) {
-			time = tlong / 60 + "分钟前";
-		} else if (tlong < 3600) {
-			time = tlong / 600 + "0分钟前";
-		} else if (tlong < 86400) {
-			time = tlong / 3600 + "小时前";
+		} else if (seconds < 60) {
+			time = seconds + "秒钟前";
+		} else if (seconds < 600) {
+			time = seconds / 60 + "分钟前";
+		} else if (seconds < 3600) {
+			time = seconds / 600 + "0分钟前";
+		} else if (seconds < 86400) {
+			time = seconds / 3600 + "小时前";
 		} else {
-			time = tlong / 86400 + "天前";
+			time = seconds / 86400 + "天前";
 		}
 		timetext.text = time;
 

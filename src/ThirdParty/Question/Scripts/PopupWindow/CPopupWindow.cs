@@ -318,33 +318,31 @@ public class CPopupWindow : MonoBehaviour
         MessageWin.SetActive(true);
         msgtext.text = message;
 
-        long tlong = spacetime / 10000000;
+        long seconds = spacetime / 10000000;
         string time = string.Empty;
-        if (tlong < 10)
+        if (seconds < 10)
         {
             time = "刚刚";
         }
-        else if (tlong >= 10 && tlong < 60)
+        else if (seconds >= 10 && seconds < 60)
         {
-            time = tlong + "秒钟前";
+            time = seconds + "秒钟前";
         }
-        else if (tlong >= 60 && tlong < 600)
+        else if (seconds >= 60 && seconds < 600)
         {
-            time = tlong / 60 + "分钟前";
+            time = seconds / 60 + "分钟前";
         }
-        else if (tlong >= 600 && tlong < 3600)
+        else if (seconds >= 600 && seconds < 3600)
         {
-            time = tlong / 600 + "0分钟前";
+            time = seconds / 600 + "0分钟前";
         }
-        else if (tlong >= 3600 && tlong < 86400)
+        else if (seconds >= 3600 && seconds < 86400)
         {
-            int t = (int)(tlong / 3600);
-            time = t + "小时前";
+            time = seconds / 3600 + "小时前";
         }
-        else if (tlong >= 86400)
+        else if (seconds >= 86400)
         {
-            int t = (int)(tlong / 86400);
-            time = t + "天前";
+            time = seconds / 86400 + "天前";
         }
         timetext.text = time;
 
@@ -378,14 +376,14 @@ public class CPopupWindow : MonoBehaviour
         BgPanel.SetActive(true);
         HideAllWindows();
         windows[3].SetActive(true);
-        JsonData Q_usr = message["ext"]["info"];
+        JsonData user = message["ext"]["info"];
         if (fportrait != null && fportrait.enabled && fportrait.gameObject.activeSelf)
         {
-            fportrait.SetPicture(Q_usr["headimguri"].ToString());
+            fportrait.SetPicture(user["headimguri"].ToString());
         }
 
-        fnickname.text = Global.StringToUTF32(Q_usr["nickname"].ToString());
-        string sex = Q_usr["gender"].ToString();
+        fnickname.text = Global.StringToUTF32(user["nickname"].ToString());
+        string sex = user["gender"].ToString();
         if (sex.Equals("0"))
         {
             sex = "未知";
@@ -398,10 +396,10 @@ public class CPopupWindow : MonoBehaviour
         {
             sex = "女";
         }
-        string area = Q_usr["province"].ToString();
+        string area = user["province"].ToString();
         if (string.IsNullOrEmpty(area))
         {
-            area = Q_usr["country"].ToString();
+            area = user["country"].ToString();
         }
         if (string.IsNullOrEmpty(area))
         {
@@ -410,8 +408,7 @@ public class CPopupWindow : MonoBehaviour
         sex += " " + area;
         fgrade.text = sex;
 
-        string fmessage = message["content"].ToString();
-        messagetext3.text = fmessage;
+        messagetext3.text = message["content"].ToString();
         positiveb3.text = message["positivestr"].ToString();
         negativeb3.text = message["negativestr"].ToString();
         if (string.IsNullOrEmpty(message["negativestr"].ToString()))
@@ -492,11 +489,11 @@ public class CPopupWindow : MonoBehaviour
 
     IEnumerator AutoChoose(float t)
     {
-        float s = 0f;
-        while (s < t)
+        float elapsed = 0f;
+        while (elapsed < t)
         {
             yield return null;
-            s += Time.deltaTime;
+            elapsed += Time.deltaTime;
         }
         ErrorWin.SetActive(false);
         MessageWin.SetActive(false);
@@ -522,11 +519,11 @@ public class CPopupWindow : MonoBehaviour
     }
     IEnumerator AutoClose(float t)
     {
-        float s = 0f;
-        while (s < t)
+        float elapsed = 0f;
+        while (elapsed < t)
         {
             yield return null;
-            s += Time.deltaTime;
+            elapsed += Time.deltaTime;
         }
         HideHodeOnPage();
     }
