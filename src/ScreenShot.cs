@@ -52,21 +52,20 @@ public class ScreenShot : MonoBehaviour
         Texture2D tex = new Texture2D((int)textrect.width, (int)textrect.height, TextureFormat.RGB24, false);
         tex.ReadPixels(textrect, 0, 0);
         tex.Apply();
-        Texture2D t = tex;
         byte[] bytes = tex.EncodeToPNG();
 
-        string oldFilePath = string.Empty;
+        string filePath = string.Empty;
         if (replace)
         {
-            oldFilePath = Application.persistentDataPath + "/sharepicture.png";
+            filePath = Application.persistentDataPath + "/sharepicture.png";
         }
         else
         {
-            oldFilePath = Application.persistentDataPath + @"/截屏" + System.DateTime.Now.ToString("s").Replace(':', '-');
+            filePath = Application.persistentDataPath + @"/截屏" + System.DateTime.Now.ToString("s").Replace(':', '-');
         }
-        File.WriteAllBytes(oldFilePath, bytes);
+        File.WriteAllBytes(filePath, bytes);
         
-        shotcallback(t);
+        shotcallback(tex);
     }
     
 }

@@ -32,11 +32,11 @@ public class ResourceLoad : MonoBehaviour
 	public void requireImage (string url, bool cache,ImageOKEvent callback)
 	{
 		Utils.print (LogLevel.DEBUG, "File URL:---> {0}", url);
-		long time;
+		long expireSeconds;
 		if (url.StartsWith ("http://wx.qlogo.cn")) {
-			time = -1;
+			expireSeconds = -1;
 		} else {
-			time = 259200;
+			expireSeconds = 259200;
 		}
 
 		if (cache) {
@@ -50,14 +50,13 @@ public class ResourceLoad : MonoBehaviour
 
 			if (File.Exists (filePath)) {
 				
-				if (time != -1) {
+				if (expireSeconds != -1) {
 					if (expireData.Keys.Contains (imageName)) {
 						long nowtime = Global.ComTime ();
-						if (nowtime - (long)expireData [imageName] > time*1000) {					
+						if (nowtime - (long)expireData [imageName] > expireSeconds*1000) {					
 							Utils.print (LogLevel.DEBUG, "File expired, need to downlond again");
 							DownloadFromNetwork (url, callback);
-							long downloadtime = Global.ComTime ();
-							expireData [imageName] = downloadtime;
+							expireData [imageName] = Global.ComTime ();
 						} else{
 							Utils.print (LogLevel.DEBUG, "File doesn't expired and exist at {0}", filePath);
 							LoadFromLocal (filePath, callback, imageName);
@@ -67,19 +66,17 @@ public class ResourceLoad : MonoBehaviour
 						DownloadFromNetwork (url, callback);
 						expireData [imageName] = Global.ComTime ();
 					}
-				} else {//time==-1 永不过期则本地文件存在直接加载
+				} else {//expireSeconds==-1 永不过期则本地文件存在直接加载
 					Utils.print (LogLevel.DEBUG, "File exist at {0}", filePath);
 					LoadFromLocal (filePath, callback, imageName);
 				}
 
 			} else {
 				Utils.print (LogLevel.DEBUG, "File doesn't exist, create it at---> {0}", filePath);
-				long dowtime = Global.ComTime ();
-				expireData [imageName] = dowtime;
+				expireData [imageName] = Global.ComTime ();
 				DownloadFromNetwork (url, callback);
 			}
-			string data = expireData.ToJson ();
-			PlayerPrefs.SetString ("expiredata",data);
+			PlayerPrefs.SetString ("expiredata",expireData.ToJson ());
 		} else {
 			Utils.print (LogLevel.DEBUG, "Load From Network directly");
 			LoadFromNetwork (url, callback);
@@ -93,7 +90,7 @@ public class ResourceLoad : MonoBehaviour
 	public void clearCache(ClearFinish callback)
 	{
 		DirectoryInfo directory = new DirectoryInfo (Application.persistentDataPath + "/imagecache/");
-		cache (directory,callback);
+		deleteCachedImages (directory,callback);
 	}
 
 	public void deleteFiles(DirectoryInfo dir)
@@ -117,12 +114,11 @@ public class ResourceLoad : MonoBehaviour
 				}
 			}
 		}
-		string sizeOfString = string.Format ("{0:F1}M", size * 0.000001f);
-		return sizeOfString;
+		return string.Format ("{0:F1}M", size * 0.000001f);
 	}
 
 
-	private void cache(DirectoryInfo dirs,ClearFinish callback)
+	private void deleteCachedImages(DirectoryInfo dirs,ClearFinish callback)
 	{
 
 		if (dirs == null || !dirs.Exists) {
@@ -252,11 +248,11 @@ public class ResourceLoad : MonoBehaviour
 	{
 		WWW data = new WWW ("file://" + filepath);
 		yield return data;
-		Extend (data, callback,imagename);
+		CreateSprite (data, callback,imagename);
 	}
 
 
-	private void Extend (WWW data, ImageOKEvent callback, string imagename)
+	private void CreateSprite (WWW data, ImageOKEvent callback, string imagename)
 	{
 
 		try {

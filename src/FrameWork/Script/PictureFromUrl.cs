@@ -17,8 +17,7 @@ public class PictureFromUrl : MonoBehaviour
 		{
 			ResourceLoad.GetInstance().requireImage(url,true,applypicture);
 		} else {
-			Sprite s=Global.LoadSprite(url);
-			applypicture(s);
+			applypicture(Global.LoadSprite(url));
 		}
 
 	}
