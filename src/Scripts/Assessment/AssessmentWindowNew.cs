@@ -134,14 +134,14 @@ public class AssessmentWindowNew : MonoBehaviour
 
 	}
 	//编辑年龄
-	public void EditAges(string a)
+	public void EditAges(string text)
 	{
-		int n;
-		if(!int.TryParse(a,out n))
+		int age;
+		if(!int.TryParse(text,out age))
 		{
 			return;
 		}
-		PlayerPrefs.SetInt("AssessTesterAges",n);
+		PlayerPrefs.SetInt("AssessTesterAges",age);
 		if(PlayerPrefs.HasKey("SubjectID")&&PlayerPrefs.HasKey("AssessTesterGender")&&PlayerPrefs.HasKey("AssessTesterAges"))
 		{
 			enterbtn.interactable=true;

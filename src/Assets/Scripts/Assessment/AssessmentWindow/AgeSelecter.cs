@@ -31,10 +31,10 @@ public class AgeSelecter : MonoBehaviour
     public void SetShow()
     {
         //PlayerPrefs读取年龄保存值，如果有，则显示，如果没有初始化为1990
-        int defaultho = 1990;
+        int defaultYear = 1990;
         if (PlayerPrefs.HasKey("AssessTesterAges"))
         {
-            defaultho = PlayerPrefs.GetInt("AssessTesterAges");
+            defaultYear = PlayerPrefs.GetInt("AssessTesterAges");
         }
         else
         {
@@ -55,13 +55,13 @@ public class AgeSelecter : MonoBehaviour
         {
             textstore.Add((1900 + idx * 5) + string.Empty);
         }
-        int io = defaultho % 5;
-        io = io > 2 ? (io - 5) : io;
-        int index = defaultho - io;
-        float offset = -1f * io * ListArea.rect.width / 15f;//滑动条偏移量
-        slideoffset = (defaultho - 1900) * 1f / 15f * ListArea.rect.width;//拖动的偏移-相对控制
+        int yearOffset = defaultYear % 5;
+        yearOffset = yearOffset > 2 ? (yearOffset - 5) : yearOffset;
+        int roundedYear = defaultYear - yearOffset;
+        float offset = -1f * yearOffset * ListArea.rect.width / 15f;//滑动条偏移量
+        slideoffset = (defaultYear - 1900) * 1f / 15f * ListArea.rect.width;//拖动的偏移-相对控制
         oldslideoffset = slideoffset;//拖动的偏移-相对控制2-相对拖动之前的值
-        curindex = (index - 1900) / 5 - 1;//当前size对应表里的index
+        curindex = (roundedYear - 1900) / 5 - 1;//当前size对应表里的index
         curindex = Mathf.Clamp(curindex, 1, textstore.Count - 1);
         //列表选项初始化
         for (int idx = 0; idx < choices.Count; idx++)
@@ -116,13 +116,13 @@ public class AgeSelecter : MonoBehaviour
         //拖动列表随之变化-对应Eventtrig里面每像素的事件
         PointerEventData pt = (PointerEventData)e;
         slideoffset -= pt.delta.x;
-        curindex = (int)(((float)slideoffset / ListArea.rect.width)*3)-1;
+        curindex = (int)((slideoffset / ListArea.rect.width)*3)-1;
         curindex = Mathf.Clamp(curindex, 1, textstore.Count-3);
         slideoffset = Mathf.Clamp(slideoffset, 1f / 3f * ListArea.rect.width, (textstore.Count-2) / 3f * ListArea.rect.width);
-        float slideoffset2 = slideoffset - oldslideoffset;
+        float slideDelta = slideoffset - oldslideoffset;
         for (int idx = 0; idx < 4; idx++)
         {
-            choicelist[idx].anchoredPosition += new Vector2(-1 * slideoffset2, 0f);
+            choicelist[idx].anchoredPosition += new Vector2(-1 * slideDelta, 0f);
             if (choicelist[idx].anchoredPosition.x > ListArea.rect.width) 
             {
                 choicelist[idx].anchoredPosition -= new Vector2(ListArea.rect.width * 4f / 3f, 0f);
@@ -136,7 +136,7 @@ public class AgeSelecter : MonoBehaviour
         }
         for (int idx = 0; idx < 4; idx++)
         {
-            gradeationlist[idx].anchoredPosition += new Vector2(-1 * slideoffset2, 0f);
+            gradeationlist[idx].anchoredPosition += new Vector2(-1 * slideDelta, 0f);
             if (gradeationlist[idx].anchoredPosition.x > ListArea.rect.width)
             {
                 gradeationlist[idx].anchoredPosition -= new Vector2(ListArea.rect.width * 4f / 3f, 0f);
@@ -153,19 +153,19 @@ public class AgeSelecter : MonoBehaviour
     public void SlideEnd()
     {
         //拖动后定格到待定步长
-        int add = (int)((slideoffset*15f / ListArea.rect.width) + 0.5f);
-        float offo = add * ListArea.rect.width / 15f - slideoffset;
-        slideoffset = slideoffset + offo ;
+        int years = (int)((slideoffset*15f / ListArea.rect.width) + 0.5f);
+        float snapOffset = years * ListArea.rect.width / 15f - slideoffset;
+        slideoffset = slideoffset + snapOffset ;
         oldslideoffset = slideoffset;
         for (int idx = 0; idx < 4; idx++)
         {
-            choicelist[idx].anchoredPosition += new Vector2(-1*offo, 0f);
+            choicelist[idx].anchoredPosition += new Vector2(-1*snapOffset, 0f);
         }
         for (int idx = 0; idx < 4; idx++)
         {
-            gradeationlist[idx].anchoredPosition += new Vector2(-1 * offo, 0f);
+            gradeationlist[idx].anchoredPosition += new Vector2(-1 * snapOffset, 0f);
         }
-        PlayerPrefs.SetInt("AssessTesterAges", 1900 + add);
+        PlayerPrefs.SetInt("AssessTesterAges", 1900 + years);
         //设置完当前年龄后，判断一下出现开始按钮
         if (PlayerPrefs.HasKey("AssessTesterGender") && PlayerPrefs.HasKey("AssessTesterAges"))
         {

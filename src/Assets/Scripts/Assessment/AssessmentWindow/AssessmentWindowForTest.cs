@@ -129,14 +129,14 @@ public class AssessmentWindowForTest : MonoBehaviour {
     {
         AgeInput.text = string.Empty;
     }
-    public void EditAges(string a)
+    public void EditAges(string text)
     {
-        int tmp;
-        if (!int.TryParse(a, out tmp))
+        int age;
+        if (!int.TryParse(text, out age))
         {
             return;
         }
-        PlayerPrefs.SetString("AssessTesterAges", tmp.ToString());
+        PlayerPrefs.SetString("AssessTesterAges", age.ToString());
         AgeInput.text = PlayerPrefs.GetString("AssessTesterAges") + string.Empty;
         if (PlayerPrefs.HasKey("SubjectID") && PlayerPrefs.HasKey("AssessTesterGender") && PlayerPrefs.HasKey("AssessTesterAges"))
         {
