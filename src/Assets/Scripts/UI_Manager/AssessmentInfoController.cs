@@ -18,113 +18,113 @@ public class AssessmentInfoController : MonoBehaviour {
 	
 	void Start()
 	{
-		JsonData tempdata =  new JsonData();
-		tempdata["icon"] = "asslistast";
-		tempdata["name1"] = "AST";
-		tempdata["name2"] = "注意力切换任务";
-		saveddata.Add(tempdata);
+		JsonData ast =  new JsonData();
+		ast["icon"] = "asslistast";
+		ast["name1"] = "AST";
+		ast["name2"] = "注意力切换任务";
+		saveddata.Add(ast);
 		
-		JsonData tempdata1 =  new JsonData();
-		tempdata1["icon"] = "asslistblc";
-		tempdata1["name1"] = "B/LC";
-		tempdata1["name2"] = "大小圈";
-		saveddata.Add(tempdata1);
+		JsonData blc =  new JsonData();
+		blc["icon"] = "asslistblc";
+		blc["name1"] = "B/LC";
+		blc["name2"] = "大小圈";
+		saveddata.Add(blc);
 		
-		JsonData tempdata2 =  new JsonData();
-		tempdata2["icon"] = "asslistdms";
-		tempdata2["name1"] = "DMS";
-		tempdata2["name2"] = "延迟取样匹配";
-		saveddata.Add(tempdata2);
+		JsonData dms =  new JsonData();
+		dms["icon"] = "asslistdms";
+		dms["name1"] = "DMS";
+		dms["name2"] = "延迟取样匹配";
+		saveddata.Add(dms);
 		
-		JsonData tempdata3 =  new JsonData();
-		tempdata3["icon"] = "asslistist";
-		tempdata3["name1"] = "IST";
-		tempdata3["name2"] = "信息采集任务";
-		saveddata.Add(tempdata3);
+		JsonData ist =  new JsonData();
+		ist["icon"] = "asslistist";
+		ist["name1"] = "IST";
+		ist["name2"] = "信息采集任务";
+		saveddata.Add(ist);
 		
-		JsonData tempdata4 =  new JsonData();
-		tempdata4["icon"] = "asslistpal";
-		tempdata4["name1"] = "PAL";
-		tempdata4["name2"] = "配对联想学习";
-		saveddata.Add(tempdata4);
+		JsonData pal =  new JsonData();
+		pal["icon"] = "asslistpal";
+		pal["name1"] = "PAL";
+		pal["name2"] = "配对联想学习";
+		saveddata.Add(pal);
 		
-		JsonData tempdata5 =  new JsonData();
-		tempdata5["icon"] = "asslistprm";
-		tempdata5["name1"] = "PRM";
-		tempdata5["name2"] = "模式识别记忆";
-		saveddata.Add(tempdata5);
+		JsonData prm =  new JsonData();
+		prm["icon"] = "asslistprm";
+		prm["name1"] = "PRM";
+		prm["name2"] = "模式识别记忆";
+		saveddata.Add(prm);
 		
-		JsonData tempdata6 =  new JsonData();
-		tempdata6["icon"] = "asslistrti";
-		tempdata6["name1"] = "RTI";
-		tempdata6["name2"] = "反应时间";
-		saveddata.Add(tempdata6);
+		JsonData rti =  new JsonData();
+		rti["icon"] = "asslistrti";
+		rti["name1"] = "RTI";
+		rti["name2"] = "反应时间";
+		saveddata.Add(rti);
 		
-		JsonData tempdata7 =  new JsonData();
-		tempdata7["icon"] = "asslistrvp";
-		tempdata7["name1"] = "RVP";
-		tempdata7["name2"] = "快速视觉信息加工";
-		saveddata.Add(tempdata7);
+		JsonData rvp =  new JsonData();
+		rvp["icon"] = "asslistrvp";
+		rvp["name1"] = "RVP";
+		rvp["name2"] = "快速视觉信息加工";
+		saveddata.Add(rvp);
 		
-		JsonData tempdata8 =  new JsonData();
-		tempdata8["icon"] = "asslistsrm";
-		tempdata8["name1"] = "SRM";
-		tempdata8["name2"] = "空间识别记忆";
-		saveddata.Add(tempdata8);
+		JsonData srm =  new JsonData();
+		srm["icon"] = "asslistsrm";
+		srm["name1"] = "SRM";
+		srm["name2"] = "空间识别记忆";
+		saveddata.Add(srm);
 		
-		JsonData tempdata9 =  new JsonData();
-		tempdata9["icon"] = "asslistssp";
-		tempdata9["name1"] = "SSP";
-		tempdata9["name2"] = "空间跨度";
-		saveddata.Add(tempdata9);
+		JsonData ssp =  new JsonData();
+		ssp["icon"] = "asslistssp";
+		ssp["name1"] = "SSP";
+		ssp["name2"] = "空间跨度";
+		saveddata.Add(ssp);
 		
-		JsonData tempdata10 = new JsonData();
-		tempdata10["icon"] = "asslistswm";
-		tempdata10["name1"] = "SWM";
-		tempdata10["name2"] = "空间工作记忆";
-		saveddata.Add(tempdata10);
+		JsonData swm = new JsonData();
+		swm["icon"] = "asslistswm";
+		swm["name1"] = "SWM";
+		swm["name2"] = "空间工作记忆";
+		saveddata.Add(swm);
 		
-		JsonData tempdata11 = new JsonData();
-		tempdata11["icon"] = "passvisualsearch";
-		tempdata11["name1"] = "PVS";
-		tempdata11["name2"] = "视觉搜索测试";
-		saveddata.Add(tempdata11);
+		JsonData pvs = new JsonData();
+		pvs["icon"] = "passvisualsearch";
+		pvs["name1"] = "PVS";
+		pvs["name2"] = "视觉搜索测试";
+		saveddata.Add(pvs);
 		
-		JsonData tempdata12 = new JsonData();
-		tempdata12["icon"] = "passplannedconnections";
-		tempdata12["name1"] = "PPC";
-		tempdata12["name2"] = "计划链接测试";
-		saveddata.Add(tempdata12);
+		JsonData ppc = new JsonData();
+		ppc["icon"] = "passplannedconnections";
+		ppc["name1"] = "PPC";
+		ppc["name2"] = "计划链接测试";
+		saveddata.Add(ppc);
 		
-		JsonData tempdata13 = new JsonData();
-		tempdata13["icon"] = "passnumbermatch";
-		tempdata13["name1"] = "PNC";
-		tempdata13["name2"] = "数字匹配测试";
-		saveddata.Add(tempdata13);
+		JsonData pnc = new JsonData();
+		pnc["icon"] = "passnumbermatch";
+		pnc["name1"] = "PNC";
+		pnc["name2"] = "数字匹配测试";
+		saveddata.Add(pnc);
 		
-		JsonData tempdata14 = new JsonData();
-		tempdata14["icon"] = "passexpressiveattention";
-		tempdata14["name1"] = "PEA";
-		tempdata14["name2"] = "表达性注意测试";
-		saveddata.Add(tempdata14);
+		JsonData pea = new JsonData();
+		pea["icon"] = "passexpressiveattention";
+		pea["name1"] = "PEA";
+		pea["name2"] = "表达性注意测试";
+		saveddata.Add(pea);
 		
-		JsonData tempdata15 = new JsonData();
-		tempdata15["icon"] = "passfindnumber";
-		tempdata15["name1"] = "PFN";
-		tempdata15["name2"] = "寻找数字";
-		saveddata.Add(tempdata15);
+		JsonData pfn = new JsonData();
+		pfn["icon"] = "passfindnumber";
+		pfn["name1"] = "PFN";
+		pfn["name2"] = "寻找数字";
+		saveddata.Add(pfn);
 		
-		JsonData tempdata16 = new JsonData();
-		tempdata16["icon"] = "passreceptiveattention";
-		tempdata16["name1"] = "PRA";
-		tempdata16["name2"] = "接受性注意";
-		saveddata.Add(tempdata16);
+		JsonData pra = new JsonData();
+		pra["icon"] = "passreceptiveattention";
+		pra["name1"] = "PRA";
+		pra["name2"] = "接受性注意";
+		saveddata.Add(pra);
 		
-		JsonData tempdata17 = new JsonData();
-		tempdata17["icon"] = "passmatrix";
-		tempdata17["name1"] = "PMT";
-		tempdata17["name2"] = "矩阵";
-		saveddata.Add(tempdata17);
+		JsonData pmt = new JsonData();
+		pmt["icon"] = "passmatrix";
+		pmt["name1"] = "PMT";
+		pmt["name2"] = "矩阵";
+		saveddata.Add(pmt);
 		
 		listmanager.RefreshInfo(saveddata);
 	}
