@@ -468,7 +468,7 @@ public class APITool : MonoBehaviour
     }
 
     //! 个人在某个榜单中的排名
-    public void PresonalRank(string username, string guid, DataCallback callback)
+    public void PersonalRank(string username, string guid, DataCallback callback)
     {
         if (isEmptyHost())
         {
@@ -941,9 +941,9 @@ public class APITool : MonoBehaviour
     {
         if (type == APIType.Login)
         {
-            StartThread(APIType.Login, _host, data, 0, (string rc, long t) =>
+            StartThread(APIType.Login, _host, data, 0, (string response, long token) =>
             {
-                JsonData json = Utils.JSONToJsonData(rc);
+                JsonData json = Utils.JSONToJsonData(response);
                 int err = (int)json["error"];
                 if (err == 0)
                 {
@@ -952,17 +952,17 @@ public class APITool : MonoBehaviour
                 }
                 if (callback != null)
                 {
-                    callback(rc, Utils.getToken());
+                    callback(response, Utils.getToken());
                 }
             });
         }
         else
         {
-            StartThread(type, _host, data, 0, (string rc, long t) =>
+            StartThread(type, _host, data, 0, (string response, long token) =>
             {
                 if (callback != null)
                 {
-                    callback(rc, Utils.getToken());
+                    callback(response, Utils.getToken());
                 }
             });
         }
@@ -1009,10 +1009,10 @@ public class APITool : MonoBehaviour
         WWWForm form = Hashtable2Form(data);
 
         WWW www = new WWW(url, form);
-        float t = 0f;
-        while (t <= timeout && !www.isDone)
+        float elapsed = 0f;
+        while (elapsed <= timeout && !www.isDone)
         {
-            t += Time.deltaTime;
+            elapsed += Time.deltaTime;
             yield return null;
         }
 

@@ -95,9 +95,9 @@ public static class Global
         count = count > length ? length : count;
         for (int idx = 0; idx < count; idx++)
         {
-            int tmp = UnityEngine.Random.Range(0, total.Count);
-            returns.Add(total[tmp]);
-            total.Remove(total[tmp]);
+            int pick = UnityEngine.Random.Range(0, total.Count);
+            returns.Add(total[pick]);
+            total.Remove(total[pick]);
         }
         return returns;
     }
