@@ -55,8 +55,8 @@ public class ShareManager : MonoBehaviour {
 
 	public void GetCredential(cn.sharesdk.unity3d.PlatformType platform)
 	{
-		Hashtable ht = ssdk.GetAuthInfo(platform);
-		GetTokenResultHandler(reqID, platform, ht);
+		Hashtable authInfo = ssdk.GetAuthInfo(platform);
+		GetTokenResultHandler(reqID, platform, authInfo);
 	}	
 	
 	int reqID;

@@ -73,10 +73,10 @@ public class UserInfoClass {
 		Utils.print(LogLevel.DEBUG, "属性：{0}", data.ToJson());
 		gradenumber = Mathf.Max((int)data["level"] - 1, 0);
 
-		JsonData ljs = LitJson.JsonMapper.ToObject(PlayerPrefs.GetString("LevelData"));
-		if(ljs["levels"].Count>1)
+		JsonData levelData = LitJson.JsonMapper.ToObject(PlayerPrefs.GetString("LevelData"));
+		if(levelData["levels"].Count>1)
 		{
-			grade = ljs["levels"][gradenumber]["name"].ToString();
+			grade = levelData["levels"][gradenumber]["name"].ToString();
 		}
 
 		focus = Global.convert(data["prop"]["focus"], 200f);

@@ -1,4 +1,4 @@
-// The project's missing "hold on" pop-up: shows {message} until the "HideHodeOnPage" broadcast or 10 s, then closes with result 0.
+// "Hold on" pop-up: shows {message} until the "HideHodeOnPage" broadcast or 10 s, then closes with result 0.
 using UnityEngine;
 using UnityEngine.UI;
 

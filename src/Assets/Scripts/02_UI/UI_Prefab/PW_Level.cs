@@ -1,4 +1,4 @@
-// The project's missing grade-change pop-up: message.ext {levelChange, lastLevel, currLevel} → title and the two grade icons.
+// Grade-change pop-up: message.ext {levelChange, lastLevel, currLevel} → title and the two grade icons.
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,4 @@
-// The project's missing message pop-up without buttons: shows {message}, closes itself after 2 s with result 0.
+// Message pop-up without buttons: shows {message}, closes itself after 2 s with result 0.
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,4 @@
-// The project's missing notification pop-up: {message, spacetime: its age in .NET ticks} with "N分钟前"-style age, closes after 2 s with result 0.
+// Notification pop-up: {message, spacetime: its age in .NET ticks} with "N分钟前"-style age, closes after 2 s with result 0.
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,4 @@
-// The project's missing share pop-up: {message, sharestate}; buttons Choose(1..4) = WeChat, Moments, QQ, Weibo as ShareManager.ShareToPlantform expects, 0 = cancel.
+// Share pop-up: {message, sharestate}; buttons Choose(1..4) = WeChat, Moments, QQ, Weibo as ShareManager.ShareToPlantform expects, 0 = cancel.
 using UnityEngine;
 using UnityEngine.UI;
 

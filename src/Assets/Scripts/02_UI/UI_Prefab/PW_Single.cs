@@ -1,4 +1,4 @@
-// The project's missing one-button pop-up: {message, positive}; the button calls Choose.
+// One-button pop-up: {message, positive}; the button calls Choose.
 using UnityEngine;
 using UnityEngine.UI;
 

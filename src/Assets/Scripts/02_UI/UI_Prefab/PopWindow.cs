@@ -1,4 +1,4 @@
-// The project's missing pop-up window base: CPopupWindowNew shows its subclasses, PopupManager watches key/used.
+// Pop-up window base: CPopupWindowNew shows its subclasses, PopupManager watches key/used.
 using UnityEngine;
 using System.Collections;
 

@@ -38,7 +38,7 @@ public class AgeSelecter : MonoBehaviour
         }
         else
         {
-            PlayerPrefs.SetInt("AssessTesterAges", 1990);
+            PlayerPrefs.SetInt("AssessTesterAges", defaultYear);
         }
         //进测试开始按钮的控制
         if (PlayerPrefs.HasKey("AssessTesterGender") && PlayerPrefs.HasKey("AssessTesterAges"))
