@@ -34,23 +34,23 @@ public class ScreenShot : MonoBehaviour
     public delegate void PictureShot(Texture2D tex);
 
 
-    public void ShotSharePicture(Rect textrect, PictureShot callback)
+    public void ShotSharePicture(Rect rect, PictureShot callback)
     {
         SetCallback(callback);
-        StartCoroutine(DoScreenShot(textrect, false));
+        StartCoroutine(DoScreenShot(rect, false));
     }
 
-    public void ShotSharePicture(Rect textrect, PictureShot callback, bool replace)
+    public void ShotSharePicture(Rect rect, PictureShot callback, bool replace)
     {
         SetCallback(callback);
-        StartCoroutine(DoScreenShot(textrect,replace));
+        StartCoroutine(DoScreenShot(rect,replace));
     }
 
-    private IEnumerator DoScreenShot(Rect textrect, bool replace)
+    private IEnumerator DoScreenShot(Rect rect, bool replace)
     {
         yield return new WaitForEndOfFrame();
-        Texture2D tex = new Texture2D((int)textrect.width, (int)textrect.height, TextureFormat.RGB24, false);
-        tex.ReadPixels(textrect, 0, 0);
+        Texture2D tex = new Texture2D((int)rect.width, (int)rect.height, TextureFormat.RGB24, false);
+        tex.ReadPixels(rect, 0, 0);
         tex.Apply();
         byte[] bytes = tex.EncodeToPNG();
 
